@@ -1,0 +1,49 @@
+using System.ComponentModel;
+using System.Windows.Forms;
+using Autodesk.Map.IM.Modules.Survey.Client.Commands;
+
+namespace Autodesk.Map.IM.Modules.Survey.Client.DataGridControls
+{
+    partial class CoordinatePlanimetryNewPointsCtrl
+    {
+        /// <summary> 
+        /// Required designer variable.
+        /// </summary>
+        private IContainer components = null;
+
+        /// <summary> 
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CoordinatePlanimetryNewPointsCtrl));
+            this.SuspendLayout();
+            // 
+            // $this
+            // 
+            resources.ApplyResources(this, "$this");
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Name = "CoordinatePlanimetryNewPointsCtrl";
+            this.ResumeLayout(false);
+
+        }
+
+        #endregion
+    }
+}

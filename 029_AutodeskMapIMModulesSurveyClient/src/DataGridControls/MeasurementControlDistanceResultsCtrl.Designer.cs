@@ -1,0 +1,147 @@
+namespace Autodesk.Map.IM.Modules.Survey.Client.DataGridControls
+{
+    partial class MeasurementControlDistanceResultsCtrl
+    {
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle1 = new System.Windows.Forms.DataGridViewCellStyle();
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MeasurementControlDistanceResultsCtrl));
+            System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle2 = new System.Windows.Forms.DataGridViewCellStyle();
+            System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle3 = new System.Windows.Forms.DataGridViewCellStyle();
+            System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle4 = new System.Windows.Forms.DataGridViewCellStyle();
+            System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle5 = new System.Windows.Forms.DataGridViewCellStyle();
+            this.dataGridMeasurementControlDistanceResults = new Autodesk.Map.IM.Modules.Survey.Client.CustomDataGrid.DataGridViewSurveyCustom();
+            this.ColumnIdentifierFrom = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.ColumnFieldCodeFrom = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.ColumnIdentifierTarget = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.ColumnFieldCodeTo = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.ColumnFsDistance = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.ColumnResultDistance = new Autodesk.Map.IM.Modules.Survey.Client.CustomDataGrid.Controls.DataGridViewStatusImageColumn();
+            ((System.ComponentModel.ISupportInitialize)(this.dataGridMeasurementControlDistanceResults)).BeginInit();
+            this.SuspendLayout();
+            // 
+            // dataGridMeasurementControlDistanceResults
+            // 
+            this.dataGridMeasurementControlDistanceResults.AllowUserToAddRows = false;
+            this.dataGridMeasurementControlDistanceResults.AllowUserToDeleteRows = false;
+            this.dataGridMeasurementControlDistanceResults.AllowUserToOrderColumns = true;
+            this.dataGridMeasurementControlDistanceResults.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            this.dataGridMeasurementControlDistanceResults.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
+            this.ColumnIdentifierFrom,
+            this.ColumnFieldCodeFrom,
+            this.ColumnIdentifierTarget,
+            this.ColumnFieldCodeTo,
+            this.ColumnFsDistance,
+            this.ColumnResultDistance});
+            resources.ApplyResources(this.dataGridMeasurementControlDistanceResults, "dataGridMeasurementControlDistanceResults");
+            this.dataGridMeasurementControlDistanceResults.FidPropertyName = "FID";
+            this.dataGridMeasurementControlDistanceResults.Name = "dataGridMeasurementControlDistanceResults";
+            this.dataGridMeasurementControlDistanceResults.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+            // 
+            // ColumnIdentifierFrom
+            // 
+            this.ColumnIdentifierFrom.DataPropertyName = "FromIdentifier";
+            dataGridViewCellStyle1.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleRight;
+            this.ColumnIdentifierFrom.DefaultCellStyle = dataGridViewCellStyle1;
+            this.ColumnIdentifierFrom.Frozen = true;
+            resources.ApplyResources(this.ColumnIdentifierFrom, "ColumnIdentifierFrom");
+            this.ColumnIdentifierFrom.Name = "ColumnIdentifierFrom";
+            this.ColumnIdentifierFrom.ReadOnly = true;
+            // 
+            // ColumnFieldCodeFrom
+            // 
+            this.ColumnFieldCodeFrom.DataPropertyName = "FromFieldCode";
+            dataGridViewCellStyle2.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleRight;
+            this.ColumnFieldCodeFrom.DefaultCellStyle = dataGridViewCellStyle2;
+            this.ColumnFieldCodeFrom.DividerWidth = 3;
+            this.ColumnFieldCodeFrom.Frozen = true;
+            resources.ApplyResources(this.ColumnFieldCodeFrom, "ColumnFieldCodeFrom");
+            this.ColumnFieldCodeFrom.Name = "ColumnFieldCodeFrom";
+            this.ColumnFieldCodeFrom.ReadOnly = true;
+            // 
+            // ColumnIdentifierTarget
+            // 
+            this.ColumnIdentifierTarget.DataPropertyName = "ToIdentifier";
+            dataGridViewCellStyle3.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleRight;
+            this.ColumnIdentifierTarget.DefaultCellStyle = dataGridViewCellStyle3;
+            this.ColumnIdentifierTarget.Frozen = true;
+            resources.ApplyResources(this.ColumnIdentifierTarget, "ColumnIdentifierTarget");
+            this.ColumnIdentifierTarget.Name = "ColumnIdentifierTarget";
+            this.ColumnIdentifierTarget.ReadOnly = true;
+            // 
+            // ColumnFieldCodeTo
+            // 
+            this.ColumnFieldCodeTo.DataPropertyName = "ToFieldCode";
+            dataGridViewCellStyle4.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleRight;
+            this.ColumnFieldCodeTo.DefaultCellStyle = dataGridViewCellStyle4;
+            this.ColumnFieldCodeTo.DividerWidth = 3;
+            resources.ApplyResources(this.ColumnFieldCodeTo, "ColumnFieldCodeTo");
+            this.ColumnFieldCodeTo.Name = "ColumnFieldCodeTo";
+            this.ColumnFieldCodeTo.ReadOnly = true;
+            // 
+            // ColumnFsDistance
+            // 
+            this.ColumnFsDistance.DataPropertyName = "Fs";
+            dataGridViewCellStyle5.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleRight;
+            dataGridViewCellStyle5.Format = "N3";
+            this.ColumnFsDistance.DefaultCellStyle = dataGridViewCellStyle5;
+            resources.ApplyResources(this.ColumnFsDistance, "ColumnFsDistance");
+            this.ColumnFsDistance.Name = "ColumnFsDistance";
+            this.ColumnFsDistance.ReadOnly = true;
+            // 
+            // ColumnResultDistance
+            // 
+            this.ColumnResultDistance.DataPropertyName = "ResultType";
+            this.ColumnResultDistance.DefaultStatus = default(Autodesk.Map.IM.Modules.Survey.API.SurveyControlDistanceResultType);
+            resources.ApplyResources(this.ColumnResultDistance, "ColumnResultDistance");
+            this.ColumnResultDistance.Name = "ColumnResultDistance";
+            this.ColumnResultDistance.ReadOnly = true;
+            this.ColumnResultDistance.Resizable = System.Windows.Forms.DataGridViewTriState.True;
+            this.ColumnResultDistance.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.Automatic;
+            // 
+            // MeasurementControlDistanceResultsCtrl
+            // 
+            resources.ApplyResources(this, "$this");
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add(this.dataGridMeasurementControlDistanceResults);
+            this.Name = "MeasurementControlDistanceResultsCtrl";
+            ((System.ComponentModel.ISupportInitialize)(this.dataGridMeasurementControlDistanceResults)).EndInit();
+            this.ResumeLayout(false);
+
+        }
+
+        #endregion
+
+        internal Autodesk.Map.IM.Modules.Survey.Client.CustomDataGrid.DataGridViewSurveyCustom dataGridMeasurementControlDistanceResults;
+        private System.Windows.Forms.DataGridViewTextBoxColumn ColumnIdentifierFrom;
+        private System.Windows.Forms.DataGridViewTextBoxColumn ColumnFieldCodeFrom;
+        private System.Windows.Forms.DataGridViewTextBoxColumn ColumnIdentifierTarget;
+        private System.Windows.Forms.DataGridViewTextBoxColumn ColumnFieldCodeTo;
+        private System.Windows.Forms.DataGridViewTextBoxColumn ColumnFsDistance;
+        private Autodesk.Map.IM.Modules.Survey.Client.CustomDataGrid.Controls.DataGridViewStatusImageColumn ColumnResultDistance;
+    }
+}

@@ -1,0 +1,15 @@
+namespace Autodesk.Map.IM.Modules.Survey.ImportAPI
+{
+    /// <summary>
+    /// Fixed codes; member order does not match numeric order for the face measurements.
+    /// </summary>
+    public enum MeasureType : long
+    {
+        FirstHousetop = 1,
+        SecondHousetop = 2,
+        FirstManhole = 3,
+        SecondManhole = 4,
+        SecondFaceMeasurement = 5,
+        FirstFaceMeasurement = 6
+    };
+}

@@ -1,0 +1,325 @@
+using System;
+
+namespace Autodesk.Gis.Map.DataConnect.UI
+{
+    /// <summary>
+    /// Class to display Oracle connection Win UI
+    /// </summary>
+    public class OracleConnectionPlugin : BaseDataConnectPlugin
+	{
+        #region Protected members
+        /// <summary>
+        /// Version name
+        /// </summary>
+        protected string _pVersionName;
+        /// <summary>
+        /// control
+        /// </summary>
+        protected System.Windows.Forms.Control _pControl;
+        /// <summary>
+        /// Oracle constant
+        /// </summary>
+        protected static string k_strDefaultConnPreName = "Oracle";
+
+        /// <summary>
+        /// Oracle constant
+        /// </summary>
+        protected static string k_strParamService = "Service";
+
+        /// <summary>
+        /// Oracle constant
+        /// </summary>
+        protected static string k_strParamDatastore = "DataStore";
+
+        /// <summary>
+        /// Oracle constant
+        /// </summary>
+        protected static string k_strParamUsername = "Username";
+
+        /// <summary>
+        /// Oracle constant
+        /// </summary>
+        protected static string k_strParamPassword = "Password";
+        #endregion
+
+        /// <summary>
+        /// constructor
+        /// </summary>
+        public OracleConnectionPlugin()
+		{
+			// The body only nulls a field; the catch path disposes and rethrows the original
+			// exception.
+			try
+			{
+				_pControl = null;
+			}
+			catch
+			{
+				Dispose(true);
+				throw;
+  			}
+		}
+
+        private void m_Dispose()
+        {
+        }
+
+        /// <summary>
+        /// dispose
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            // Only a disposing call runs the local cleanup; the base class always gets the
+            // matching call.
+            if (disposing)
+            {
+                try
+                {
+                    m_Dispose();
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+            }
+            else
+                base.Dispose(false);
+        }
+
+        /// <summary>        
+        /// Returns the UI control for this plugin.        
+        /// The Connection dialog will add this control automatically.
+        /// </summary>
+        public override System.Windows.Forms.Control PluginControl
+		{
+			get
+			{
+				System.Windows.Forms.Control pControl;
+
+				// Created lazily on first request and reused afterwards; other members see null
+				// until then.
+				if (null == _pControl)
+					_pControl = new OracleConnectionControl();
+				pControl = _pControl;
+				return pControl;
+			}
+		}
+		/// <summary>
+		/// Determines whether the provider being used with this plugin requires a two-stage connection. 
+		/// </summary>
+		public override bool TwoStageConnect
+		{
+			get
+			{
+				// Always true, so the dialog also asks for ConnectionParametersStageTwo after the
+				// first connect.
+				return true;
+			}
+		}
+
+		/// <summary>
+		/// The name of the Autodesk_FDO provider being used with this plugin (without a version number)
+		/// </summary>
+		public override string ProviderName
+		{
+			get
+			{
+				return "Autodesk.Oracle.4.2";
+			}
+		}
+
+        /// <summary>
+        /// The parameters to set in the connection object to connect
+        /// to the datastore used (i.e. Filename paramter for an
+        /// SDF data store)
+        /// </summary>
+        public override System.Collections.IDictionary ConnectionParameters
+        {
+            get
+            {
+                string strPropName;
+                // Keys compare case-insensitively.
+                System.Collections.IDictionary pipnv = new System.Collections.Hashtable(System.StringComparer.CurrentCultureIgnoreCase);
+                OracleConnectionControl _pTypedControl = _pControl as OracleConnectionControl;
+
+                if (_pTypedControl != null)
+                {
+                    strPropName = k_strParamService;
+                    pipnv[strPropName] = (System.Object)_pTypedControl.ServiceName;
+                    strPropName = k_strParamUsername;
+                    pipnv[strPropName] = (System.Object)_pTypedControl.UserName;
+                    strPropName = k_strParamPassword;
+                    pipnv[strPropName] = (System.Object)_pTypedControl.Password;
+                    // DataStore isn't needed for connecting, but will be used to retreive the correct
+                    // file name when searching the repository
+                    pipnv[k_strParamDatastore] = (System.Object)string.Empty;
+                    // The remembered-password entry names the password parameter; leaving it out
+                    // tells the setter not to restore the password.
+                    if (_pTypedControl.RememberPassword)
+                    {
+                        string strPropPassword;
+                        strPropPassword = k_strParamPassword;
+                        pipnv[PasswordRememberedParameterKey] = (System.Object)strPropPassword;
+                    }
+                    else
+                    {
+                        // If the user doesn't want to remember the password,
+                        // we want to explicitly delete it
+                        pipnv.Remove(PasswordRememberedParameterKey);
+                    }
+                }
+                GC.KeepAlive(this);
+                return pipnv;
+            }
+            set
+            {
+                // No null check on the control here, so it must already exist when parameters are
+                // assigned.
+                OracleConnectionControl _pTypedControl = _pControl as OracleConnectionControl;
+
+                if (value != null)
+                {
+                    // Service and Username must be present; a missing key gives null and ToString
+                    // throws.
+                    _pTypedControl.ServiceName = (value[k_strParamService]).ToString();
+                    _pTypedControl.UserName = (value[k_strParamUsername]).ToString();
+                    if (value.Contains(PasswordRememberedParameterKey))
+                    {
+                        // RememberPassword is only ever turned on here, never cleared.
+                        _pTypedControl.RememberPassword = true;
+                        if (value.Contains(k_strParamPassword))
+                            _pTypedControl.Password = (value[k_strParamPassword]).ToString();
+                    }
+                }
+                GC.KeepAlive(this);
+            }
+        }
+		/// <summary>
+		/// The parameters to set in the connection object to connect
+		/// to the datastore used for the 2nd stage (i.e. ConfigurationFile)
+		/// </summary>
+		public override System.Collections.IDictionary ConnectionParametersStageTwo
+		{
+			get
+			{
+				string strPropName;
+				// Starts from the stage-one set, so stage two carries every first-stage value plus
+				// the real DataStore.
+				System.Collections.IDictionary pipnv = ConnectionParameters;
+				OracleConnectionControl _pTypedControl = _pControl as OracleConnectionControl;
+
+                if (_pTypedControl != null)
+				{
+					strPropName = k_strParamDatastore;
+					pipnv[strPropName] = (System.Object)_pTypedControl.DataStoreName;
+				}
+                GC.KeepAlive(this);
+                return pipnv;
+			}
+			set
+			{
+				OracleConnectionControl _pTypedControl = _pControl as OracleConnectionControl;
+
+				if (value != null)
+				{
+					// Restores the stage-one fields first, then DataStore, which must be present
+					// in the dictionary.
+					ConnectionParameters = value; // This is in case the providers first and second stage aren't separate
+					_pTypedControl.DataStoreName = (value[k_strParamDatastore]).ToString();
+				}
+                GC.KeepAlive(this);
+            }
+		}
+
+		/// <summary>
+		/// ConnectionName of the value being modified
+		/// </summary>
+		public override string ConnectionName
+		{
+			get
+			{
+				string oConnectionName;
+				OracleConnectionControl _pTypedControl = _pControl as OracleConnectionControl;
+
+                if (_pTypedControl != null)
+					oConnectionName = _pTypedControl.ConnectionName;
+				else
+					oConnectionName = string.Empty;
+                GC.KeepAlive(this);
+                return oConnectionName;
+			}
+			set
+			{
+				OracleConnectionControl _pTypedControl = _pControl as OracleConnectionControl;
+
+				if (_pTypedControl != null)
+					_pTypedControl.ConnectionName = value;
+                GC.KeepAlive(this);
+            }
+		}
+
+		/// <summary>
+		/// Prefix that should be used in the default connection name
+		/// </summary>
+		public override string DefaultConnectionNamePrefix
+		{
+			get
+			{
+				return k_strDefaultConnPreName;
+			}
+		}
+
+		/// <summary>
+		/// PasswordParameterKey
+		/// The name  of the parameter.  This will be either Password,
+		/// or an empty string if one wishes to indicate no password.
+		/// </summary>
+		public override string PasswordParameterKey
+		{
+			get
+			{
+				return k_strParamPassword;
+			}
+		}
+
+		/// <summary>
+		/// PluginNoteStateChanged
+		/// </summary>
+		public override void PluginNoteStateChanged()
+		{
+			OracleConnectionControl _pTypedControl = _pControl as OracleConnectionControl;
+
+			if (null != _pTypedControl)
+				_pTypedControl.SetPlugin(this);
+		}
+
+        /// <summary>
+        /// BeforeConnect
+        /// </summary>
+        public override void BeforeConnect()
+        {
+            OracleConnectionControl _pTypedControl = _pControl as OracleConnectionControl;
+
+            // Pushes the version choice from the control before connecting; does nothing if the
+            // control was never created.
+            if (null != _pTypedControl)
+                _pTypedControl.SetVersion();
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// VersionName
+        /// </summary>
+        public string VersionName
+        {
+            get
+            {
+                return _pVersionName;
+            }
+            set
+            {
+                _pVersionName = value;
+            }
+        }
+    }
+}
