@@ -1174,6 +1174,41 @@ namespace Autodesk.Map.IM.ImageResources.Desktop
                 return GetIconAsImage("Collapse");
             }
         }
+        
+        [global::JetBrains.Annotations.NotNullAttribute()]
+        public static Bitmap EditRecord {
+            get {
+                return GetIconAsImage(IconNames.EditRecord);
+            }
+        }
+        
+        [global::JetBrains.Annotations.NotNullAttribute()]
+        public static Bitmap PositionFinder {
+            get {
+                return GetIconAsImage(IconNames.PositionFinder);
+            }
+        }
+        
+        [global::JetBrains.Annotations.NotNullAttribute()]
+        public static Bitmap Success {
+            get {
+                return GetIconAsImage(IconNames.Success);
+            }
+        }
+        
+        [global::JetBrains.Annotations.NotNullAttribute()]
+        public static Bitmap SurveyError {
+            get {
+                return GetIconAsImage(IconNames.SurveyError);
+            }
+        }
+        
+        [global::JetBrains.Annotations.NotNullAttribute()]
+        public static Bitmap TapeError {
+            get {
+                return GetIconAsImage(IconNames.TapeError);
+            }
+        }
     }
 
 }

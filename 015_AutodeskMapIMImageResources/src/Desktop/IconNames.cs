@@ -1445,9 +1445,16 @@ namespace Autodesk.Map.IM.ImageResources.Desktop
         zoom_to_survey_data_store,
         ZoomInSelected,
         /// <summary>
-        /// This is the highest value, one less than the member count. Appending new members after
-        /// it keeps every existing number unchanged.
+        /// Appending new members after it keeps every existing number unchanged.
         /// </summary>
         ZoomToExtents,
+        // Window icons that parts 027, 029, 030 and 037 name.
+        Generate,
+        DisplayModelManagerIcon,
+        Settings__2,
+        AutoSurfDef,
+        Surface_Definition,
+        SurveyTopobaseInfrastructureManager,
+        SurveyTopobaseAssetManager,
     }
 }

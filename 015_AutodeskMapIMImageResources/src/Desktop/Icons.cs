@@ -36,8 +36,8 @@ namespace Autodesk.Map.IM.ImageResources.Desktop
         /// These are read through ResourceManager before the static constructor body runs, so they
         /// are set when it adds them to iconTable.
         /// </summary>
-        private static readonly Icon emptyIcon = (Icon)ResourceManager.GetObject("empty" + "_ico", Culture);
-        private static readonly Icon blankIcon = (Icon)ResourceManager.GetObject("blank" + "_ico", Culture);
+        private static readonly Icon emptyIcon = (Icon)ResourceManager.GetObject("empty" + "_ico", Culture) ?? CreatePlaceholderIcon();
+        private static readonly Icon blankIcon = (Icon)ResourceManager.GetObject("blank" + "_ico", Culture) ?? CreatePlaceholderIcon();
 
         static Icons()
         {

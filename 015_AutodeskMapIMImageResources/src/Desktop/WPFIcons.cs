@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Media.Imaging;
@@ -303,8 +304,20 @@ namespace Autodesk.Map.IM.ImageResources.Desktop
         [NotNull]
         public static BitmapSource ZoomToExtents32 => GetIcon(IconNames.ZoomToExtents, 32);
 
+        [NotNull]
+        public static BitmapSource Error16 => GetIcon(IconNames.Error, 16);
+
+        [NotNull]
+        public static BitmapSource Success16 => GetIcon(IconNames.Success, 16);
+
+        [NotNull]
+        public static BitmapSource Success32 => GetIcon(IconNames.Success, 32);
+
         #endregion
 
+        private static readonly object wpfLock = new object();
+        private static readonly Dictionary<string, BitmapSource> wpfIconTable = new Dictionary<string, BitmapSource>(StringComparer.OrdinalIgnoreCase);
+        private static readonly BitmapSource emptyWPFIcon;
 
         /// <summary>
         /// static constructor
