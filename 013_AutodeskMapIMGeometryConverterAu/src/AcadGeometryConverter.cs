@@ -202,6 +202,31 @@ namespace Autodesk.Map.IM.GeometryConverter.AutoCAD
         }
       
         /// <summary>
+        /// Converts an AutoCAD Polyline or Polyline3d to a topobase linestring; other objects give null
+        /// </summary>
+        internal Geometry ConvertTopobaseGeometry(DBObject dbObject)
+        {
+            Polyline polyline = dbObject as Polyline;
+            if (polyline != null)
+            {
+                return CreateTopobaseLineString(polyline);
+            }
+            Polyline3d polyline3d = dbObject as Polyline3d;
+            if (polyline3d == null)
+            {
+                return null;
+            }
+            // 3D doesnt support arcs: one point per vertex, a closed polyline ends on its first point
+            LineString ls = new LineString();
+            for (double parameter = polyline3d.StartParam; parameter <= polyline3d.EndParam; parameter++)
+            {
+                Point3d vertex = polyline3d.GetPointAtParameter(parameter);
+                ls.Add(new LinePoint(vertex.X, vertex.Y, vertex.Z, Interpretations.None));
+            }
+            return ls;
+        }
+
+        /// <summary>
         /// Creates a new TopobasePolygon object from an AutoCAD Polyline3d object
         /// </summary>
         /// <param name="polyline3d">The AutoCAD Polyline3d object to base the topobase polygon geometry on</param>

@@ -175,6 +175,45 @@ namespace Autodesk.Map.IM.GeometryConverter.AutoCAD
 
 		}
 
+		/// <summary>
+		/// Converts a MapIM geometry object to an AutoCAD entity of the demanded type
+		/// </summary>
+		public virtual Object ConvertTo( Autodesk.Map.IM.Graphic.Geometry geometry, Type destinationType )
+		{
+			if( null == geometry )
+			{
+				throw new ArgumentNullException( "geometry" );
+			}
+			if( null == destinationType )
+			{
+				throw new ArgumentNullException( "destinationType" );
+			}
+			// A polygon with its holes as hatched loops
+			if( typeof( MPolygon ) == destinationType )
+			{
+				Graphic.Polygon polygon = geometry as Graphic.Polygon;
+				if( null == polygon )
+					return null;
+				MPolygon mPolygon = new MPolygon();
+				converter.Convert( mPolygon, polygon );
+				return mPolygon;
+			}
+			// 3D without arcs
+			if( typeof( Polyline3d ) == destinationType )
+			{
+				Graphic.LineString lineString = geometry as Graphic.LineString;
+				return null == lineString ? null : converter.ConvertToPolyline3d( lineString );
+			}
+			// else the plain conversion, when the demanded type accepts it
+			Object result = ConvertTo( geometry );
+			if( null != result && !destinationType.IsInstanceOfType( result ) )
+			{
+				( (IDisposable) result ).Dispose();
+				return null;
+			}
+			return result;
+		}
+
         /// <summary>
         /// Converts a MapIM geometry object to an AutoCAD entity
         /// </summary>

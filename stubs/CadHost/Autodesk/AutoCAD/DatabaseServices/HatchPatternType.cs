@@ -1,0 +1,10 @@
+// Stand-in for the CAD host's hatch pattern kinds.
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public enum HatchPatternType
+    {
+        UserDefined,
+        PreDefined,
+        CustomDefined
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in for the framework's bounding box geometry.
+using System;
+
+namespace Autodesk.Map.IM.Graphic
+{
+    public class BoundingCube : Geometry
+    {
+        /// <summary>The two corners may come in any order; the box keeps the lower and upper values.</summary>
+        public BoundingCube(double x1, double y1, double x2, double y2)
+        {
+            MinX = Math.Min(x1, x2);
+            MinY = Math.Min(y1, y2);
+            MaxX = Math.Max(x1, x2);
+            MaxY = Math.Max(y1, y2);
+        }
+
+        public double MinX { get; }
+
+        public double MinY { get; }
+
+        public double MaxX { get; }
+
+        public double MaxY { get; }
+    }
+}
