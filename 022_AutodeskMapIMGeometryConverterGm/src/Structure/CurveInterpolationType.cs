@@ -88,7 +88,7 @@ namespace Autodesk.Map.IM.GeometryConverter.Gml.Structure
      {
      	if(!IsValidEnumerationValue(ToString())) 
 	{
-		throw new Exception("Value of " + "CurveInterpolationType" + " is invalid.");
+		throw new System.Exception("Value of " + "CurveInterpolationType" + " is invalid.");
 	}
      }
   }
