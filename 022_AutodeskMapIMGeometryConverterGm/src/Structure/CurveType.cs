@@ -21,6 +21,21 @@ namespace Autodesk.Map.IM.GeometryConverter.Gml.Structure
 
         public CurveSegmentArrayPropertyType Getsegments() => GetsegmentsAt(0);
 
-        public void Addsegments(CurveSegmentArrayPropertyType segments) => AppendChild("segments", segments);
+        /// <summary>
+        /// A curve holds one segments element: the segments of a further one join it, in order.
+        /// </summary>
+        public void Addsegments(CurveSegmentArrayPropertyType segments)
+        {
+            if (GetsegmentsCount() == 0)
+            {
+                AppendChild("segments", segments);
+                return;
+            }
+            XmlNode existing = Getsegments().DomNode;
+            foreach (XmlNode segment in segments.DomNode.ChildNodes)
+            {
+                existing.AppendChild(existing.OwnerDocument.ImportNode(segment, true));
+            }
+        }
     }
 }
