@@ -225,9 +225,9 @@ namespace Autodesk.Map.IM.GeometryConverter.AutoCAD
             }
             // Polygon is assignable to LineString, so polygons also arrive here and become closed
             // Polylines, not MPolygons. Other geometries give null.
-            if (typeof (Map.IM.Graphic.LineString).IsAssignableFrom(geometry.GetType()))
+            if (typeof (Autodesk.Map.IM.Graphic.LineString).IsAssignableFrom(geometry.GetType()))
             {
-                Map.IM.Graphic.LineString ls = (Map.IM.Graphic.LineString) geometry;
+                Autodesk.Map.IM.Graphic.LineString ls = (Autodesk.Map.IM.Graphic.LineString) geometry;
                 return converter.Convert(ls);
             }
             return null;

@@ -4,7 +4,7 @@ namespace Autodesk.Map.IM.GeometryConverter.AutoCAD
 {
     public class MPolygonConverter
     {
-        private Map.IM.Graphic.Geometry polygon;
+        private Autodesk.Map.IM.Graphic.Geometry polygon;
 
 		/// <summary>
 		/// Read-only access to the stored geometry.

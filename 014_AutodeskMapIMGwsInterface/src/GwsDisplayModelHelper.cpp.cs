@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 namespace Autodesk.Map.IM.GwsInterface
@@ -33,6 +34,49 @@ namespace Autodesk.Map.IM.GwsInterface
         Marshal.FreeHGlobal( pSymbolName );
       }
       return valid;
+    }
+
+    /// <summary>
+    /// Saves the map with its layers and the names of the symbol libraries its layers use to the file.
+    /// </summary>
+    /// <param name="mapResourceId">The resource id of the map.</param>
+    /// <param name="fileName">The file to write.</param>
+    /// <param name="symbolLibraries">The symbol libraries of the layers.</param>
+    public void SaveResource(string mapResourceId, string fileName, ICollection<string> symbolLibraries)
+    {
+      Autodesk.Gis.Map.Platform.AcMapMap map = Autodesk.Gis.Map.Platform.AcMapMap.GetCurrentMap();
+      if (null == map)
+      {
+        throw new GwsResourceNotFoundException("No current map: " + mapResourceId);
+      }
+      try
+      {
+        using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(fileName, new System.Xml.XmlWriterSettings { Indent = true }))
+        {
+          writer.WriteStartElement("MapDefinition");
+          writer.WriteElementString("Name", mapResourceId);
+          foreach (OSGeo.MapGuide.MgLayerBase layer in map.GetLayers())
+          {
+            writer.WriteStartElement("MapLayer");
+            writer.WriteElementString("Name", layer.GetName());
+            writer.WriteElementString("ResourceId", layer.GetLayerDefinition().ToString());
+            writer.WriteEndElement();
+          }
+          foreach (string symbolLibrary in symbolLibraries ?? new string[0])
+          {
+            writer.WriteElementString("SymbolLibrary", symbolLibrary);
+          }
+          writer.WriteEndElement();
+        }
+      }
+      catch (System.IO.IOException ex)
+      {
+        throw new GwsSaveFailedException("Saving " + fileName + " failed", ex);
+      }
+      catch (UnauthorizedAccessException ex)
+      {
+        throw new GwsSaveFailedException("Saving " + fileName + " failed", ex);
+      }
     }
 
     /// <summary>

@@ -52,5 +52,18 @@ namespace Autodesk.Map.IM.GwsInterface
 
 			return null;
 		}
+
+		/// <summary>
+		/// Marks the active drawing as changed, so that it is saved with the changes made to its
+		/// databases.
+		/// </summary>
+		public void MakeCurrentDrawingDirty()
+		{
+			Autodesk.AutoCAD.ApplicationServices.Document document = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+			if (document != null)
+			{
+				document.Database.Dbmod |= 1;
+			}
+		}
 	}
 }

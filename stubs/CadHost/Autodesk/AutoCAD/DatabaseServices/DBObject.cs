@@ -1,12 +1,20 @@
-// Stand-in for the CAD host's database object: the base of everything a drawing holds.
-using System;
+// Stand-in for the CAD host's database object: the base of everything a drawing holds; knows its database, id and handle.
+using Autodesk.AutoCAD.GraphicsInterface;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public class DBObject : IDisposable
+    public class DBObject : Drawable
     {
-        public virtual void Dispose()
+        public Database Database { get; private set; }
+
+        public ObjectId ObjectId { get; private set; }
+
+        public Handle Handle => new Handle(ObjectId.OldIdPtr.ToInt64());
+
+        internal void SetOwner(Database database, ObjectId id)
         {
+            Database = database;
+            ObjectId = id;
         }
     }
 }

@@ -14,12 +14,21 @@ namespace Autodesk.Map.IM.Graphic
             MaxY = Math.Max(y1, y2);
         }
 
-        public double MinX { get; }
+        public double MinX { get; private set; }
 
-        public double MinY { get; }
+        public double MinY { get; private set; }
 
-        public double MaxX { get; }
+        public double MaxX { get; private set; }
 
-        public double MaxY { get; }
+        public double MaxY { get; private set; }
+
+        /// <summary>Grows this box to hold the other one too.</summary>
+        public void UpdateBounds(BoundingCube other)
+        {
+            MinX = Math.Min(MinX, other.MinX);
+            MinY = Math.Min(MinY, other.MinY);
+            MaxX = Math.Max(MaxX, other.MaxX);
+            MaxY = Math.Max(MaxY, other.MaxY);
+        }
     }
 }

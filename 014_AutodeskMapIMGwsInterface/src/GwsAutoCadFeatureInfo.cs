@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using Autodesk.AutoCAD.DatabaseServices;
+
+namespace Autodesk.Map.IM.GwsInterface
+{
+  /// <summary>
+  /// The drawing side of a picked or found feature: the entity, its converted geometry and its
+  /// attributes.
+  /// </summary>
+  public class GwsAutoCadFeatureInfo
+  {
+    private ObjectId autoCadObjectId;
+    private GwsTopobaseGeometryAttributes geometryAttributes;
+
+    internal GwsAutoCadFeatureInfo(ObjectId autoCadObjectId, GwsTopobaseGeometryAttributes geometryAttributes)
+    {
+      this.autoCadObjectId = autoCadObjectId;
+      this.geometryAttributes = geometryAttributes;
+    }
+
+    public ObjectId AutoCadObjectId
+    {
+      get { return autoCadObjectId; }
+    }
+
+    /// <summary>Null when the entity's kind has no geometry conversion.</summary>
+    public Autodesk.Map.IM.Graphic.Geometry Geometry
+    {
+      get { return geometryAttributes.Geometry; }
+    }
+
+    public List<GwsAttribute> GwsAttributes
+    {
+      get { return geometryAttributes.GwsAttributes; }
+    }
+  }
+}

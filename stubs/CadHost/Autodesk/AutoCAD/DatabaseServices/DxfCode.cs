@@ -1,0 +1,9 @@
+// Stand-in for the CAD host's DXF group codes.
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public enum DxfCode
+    {
+        Operator = -4,
+        Start = 0
+    }
+}

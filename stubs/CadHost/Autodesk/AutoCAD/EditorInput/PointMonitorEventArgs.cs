@@ -1,0 +1,15 @@
+// Stand-in for the CAD host's point monitor event data.
+using System;
+
+namespace Autodesk.AutoCAD.EditorInput
+{
+    public class PointMonitorEventArgs : EventArgs
+    {
+        public PointMonitorEventArgs(InputPointContext context)
+        {
+            Context = context;
+        }
+
+        public InputPointContext Context { get; }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the feature data objects connection states.
+namespace OSGeo.FDO.Connections
+{
+    public enum ConnectionState
+    {
+        ConnectionState_Busy,
+        ConnectionState_Closed,
+        ConnectionState_Open,
+        ConnectionState_Pending
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the feature data objects connection information.
+using System;
+
+namespace OSGeo.FDO.Connections
+{
+    public interface IConnectionInfo : IDisposable
+    {
+        string ProviderName { get; }
+
+        IConnectionPropertyDictionary ConnectionProperties { get; }
+    }
+}

@@ -1,0 +1,55 @@
+// Stand-in for the framework's connection identifier: names the kind and place of a database (nested: one class per kind).
+using System;
+using System.IO;
+
+namespace Autodesk.Map.IM.Data.Provider
+{
+    public abstract class ConnectionIdentifier
+    {
+        /// <summary>The kind of database, e.g. "SQLite" or "Oracle".</summary>
+        public abstract string DatabaseType { get; }
+
+        public static T Create<T>() where T : ConnectionIdentifier, new()
+        {
+            return new T();
+        }
+
+        /// <summary>True when both identifiers name the same database.</summary>
+        public abstract bool EqualsDataSource(ConnectionIdentifier other);
+
+        /// <summary>A database held in one file.</summary>
+        public class SQLite : ConnectionIdentifier
+        {
+            public override string DatabaseType => "SQLite";
+
+            public string FileName { get; set; }
+
+            public override bool EqualsDataSource(ConnectionIdentifier other)
+            {
+                SQLite sqlite = other as SQLite;
+                return sqlite != null && FileName != null && sqlite.FileName != null
+                    && string.Equals(Path.GetFullPath(FileName), Path.GetFullPath(sqlite.FileName), StringComparison.OrdinalIgnoreCase);
+            }
+        }
+
+        /// <summary>A database schema (user) on an Oracle service.</summary>
+        public class Oracle : ConnectionIdentifier
+        {
+            public override string DatabaseType => "Oracle";
+
+            public string UserName { get; set; }
+
+            public string Password { get; set; }
+
+            public string ServiceName { get; set; }
+
+            public override bool EqualsDataSource(ConnectionIdentifier other)
+            {
+                Oracle oracle = other as Oracle;
+                return oracle != null
+                    && string.Equals(UserName, oracle.UserName, StringComparison.OrdinalIgnoreCase)
+                    && string.Equals(ServiceName, oracle.ServiceName, StringComparison.OrdinalIgnoreCase);
+            }
+        }
+    }
+}

@@ -1,0 +1,90 @@
+// Stand-in for the map platform's map of a drawing: its layers, edit-set saving and offline mode, with their before-events.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using Autodesk.AutoCAD.DatabaseServices;
+using OSGeo.MapGuide;
+
+namespace Autodesk.Gis.Map.Platform
+{
+    public class AcMapMap
+    {
+        private static readonly Dictionary<Database, AcMapMap> maps = new Dictionary<Database, AcMapMap>();
+        private readonly MgLayerCollection layers = new MgLayerCollection();
+
+        private AcMapMap()
+        {
+        }
+
+        /// <summary>Raised before an edit set is saved; a handler may cancel the save.</summary>
+        public event EventHandler<EditSetSavingEventArgs> EditSetSaving;
+
+        /// <summary>Raised before the map goes offline or online; a handler may cancel the switch.</summary>
+        public event EventHandler<OfflineModeChangingEventArgs> OfflineModeChanging;
+
+        public bool IsOffline { get; private set; }
+
+        /// <summary>The map of the active drawing; null when no drawing is open.</summary>
+        public static AcMapMap GetCurrentMap()
+        {
+            var document = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            return document == null ? null : GetMap(document.Database);
+        }
+
+        /// <summary>The map of the drawing, made when first asked for.</summary>
+        public static AcMapMap GetMap(Database database)
+        {
+            lock (maps)
+            {
+                AcMapMap map;
+                if (!maps.TryGetValue(database, out map))
+                    maps.Add(database, map = new AcMapMap());
+                return map;
+            }
+        }
+
+        public MgLayerCollection GetLayers() => layers;
+
+        /// <summary>Saves the layer's edit set unless a handler cancels; true when saved.</summary>
+        public bool SaveEditSet(AcMapLayer layer)
+        {
+            EditSetSavingEventArgs e = new EditSetSavingEventArgs(layer);
+            EditSetSaving?.Invoke(this, e);
+            if (e.Cancel)
+                return false;
+            layer.EditSet.Clear();
+            return true;
+        }
+
+        /// <summary>Switches the map offline or online unless a handler cancels; true when switched.</summary>
+        public bool SetOffline(bool offline)
+        {
+            OfflineModeChangingEventArgs e = new OfflineModeChangingEventArgs(offline);
+            OfflineModeChanging?.Invoke(this, e);
+            if (e.Cancel)
+                return false;
+            IsOffline = offline;
+            return true;
+        }
+
+        public class EditSetSavingEventArgs : CancelEventArgs
+        {
+            public EditSetSavingEventArgs(AcMapLayer layer)
+            {
+                Layer = layer;
+            }
+
+            public AcMapLayer Layer { get; }
+        }
+
+        public class OfflineModeChangingEventArgs : CancelEventArgs
+        {
+            public OfflineModeChangingEventArgs(bool offline)
+            {
+                Offline = offline;
+            }
+
+            public bool Offline { get; }
+        }
+    }
+}
