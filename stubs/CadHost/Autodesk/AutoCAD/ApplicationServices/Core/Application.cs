@@ -1,0 +1,43 @@
+// Stand-in for the CAD host's application object: the open drawings, system variables and the idle and quit events of the console host.
+using System;
+using System.Collections.Generic;
+using Autodesk.AutoCAD.Windows;
+
+namespace Autodesk.AutoCAD.ApplicationServices.Core
+{
+    public class Application
+    {
+        static readonly Dictionary<string, object> systemVariables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+
+        protected Application() { }
+
+        public static DocumentCollection DocumentManager { get; } = new DocumentCollection();
+
+        public static Window MainWindow { get; } = new Window { Text = "CadHost" };
+
+        /// <summary>Raised each time the host waits for the next command.</summary>
+        public static event EventHandler Idle;
+
+        public static event EventHandler QuitWillStart;
+
+        public static event EventHandler BeginQuit;
+
+        public static void SetSystemVariable(string name, object value) => systemVariables[name] = value;
+
+        public static object GetSystemVariable(string name)
+        {
+            object value;
+            if (!systemVariables.TryGetValue(name, out value))
+                throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "Unknown system variable " + name);
+            return value;
+        }
+
+        internal static void RaiseIdle() => Idle?.Invoke(null, EventArgs.Empty);
+
+        internal static void RaiseQuit()
+        {
+            QuitWillStart?.Invoke(null, EventArgs.Empty);
+            BeginQuit?.Invoke(null, EventArgs.Empty);
+        }
+    }
+}

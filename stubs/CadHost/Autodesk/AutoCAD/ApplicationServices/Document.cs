@@ -1,0 +1,50 @@
+// Stand-in for the CAD host's drawing document: its database, command line editor, running command and queued input.
+using System;
+using System.IO;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Windows;
+
+namespace Autodesk.AutoCAD.ApplicationServices
+{
+    public class Document : IDisposable
+    {
+        internal Document(string name, Database database)
+        {
+            Name = name;
+            Database = database;
+            Editor = new Editor(this);
+            Window = new Window { Text = Path.GetFileName(name) };
+        }
+
+        public string Name { get; internal set; }
+
+        public Database Database { get; }
+
+        public Editor Editor { get; }
+
+        public Window Window { get; }
+
+        /// <summary>Global name of the command that runs, empty between commands.</summary>
+        public string CommandInProgress { get; internal set; } = string.Empty;
+
+        public bool IsDisposed { get; private set; }
+
+        public event DocumentBeginCloseEventHandler BeginDocumentClose;
+
+        /// <summary>Queues the text as typed input, run when the current command has ended.</summary>
+        public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand)
+        {
+            global::CadHost.Host.Queue(command);
+        }
+
+        internal bool RaiseBeginClose()
+        {
+            var args = new DocumentBeginCloseEventArgs();
+            BeginDocumentClose?.Invoke(this, args);
+            return !args.IsVetoed;
+        }
+
+        public void Dispose() => IsDisposed = true;
+    }
+}

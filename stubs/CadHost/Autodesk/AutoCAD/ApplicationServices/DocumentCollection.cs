@@ -1,0 +1,73 @@
+// Stand-in for the CAD host's set of open drawings: held in memory, one of them active.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+
+namespace Autodesk.AutoCAD.ApplicationServices
+{
+    public class DocumentCollection : IEnumerable
+    {
+        readonly List<Document> documents = new List<Document>();
+        Document active;
+        int drawingNumber;
+
+        internal DocumentCollection() { }
+
+        public event DocumentCollectionEventHandler DocumentCreated;
+
+        public event DocumentCollectionEventHandler DocumentToBeDestroyed;
+
+        public event DocumentCollectionEventHandler DocumentActivated;
+
+        public int Count => documents.Count;
+
+        public Document MdiActiveDocument
+        {
+            get { return active; }
+            set
+            {
+                if (ReferenceEquals(active, value)) return;
+                active = value;
+                if (value != null) DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value));
+            }
+        }
+
+        public IEnumerator GetEnumerator() => documents.ToArray().GetEnumerator();
+
+        /// <summary>Creates a new drawing named DrawingN.dwg and makes it active.</summary>
+        public Document Add(string templateFileName)
+        {
+            drawingNumber++;
+            return Open(new Document("Drawing" + drawingNumber + ".dwg", new DatabaseServices.Database()));
+        }
+
+        /// <summary>Opens a drawing file saved by this host and makes it active.</summary>
+        public Document Open(string fileName)
+        {
+            string path = Path.GetFullPath(fileName);
+            if (!File.Exists(path)) throw new Runtime.Exception(Runtime.ErrorStatus.FileNotFound, "Cannot find " + fileName);
+            return Open(new Document(path, DatabaseServices.Database.Read(path)));
+        }
+
+        Document Open(Document document)
+        {
+            documents.Add(document);
+            DocumentCreated?.Invoke(this, new DocumentCollectionEventArgs(document));
+            MdiActiveDocument = document;
+            return document;
+        }
+
+        /// <summary>Closes a drawing unless a begin-close handler vetoes; returns whether it closed.</summary>
+        internal bool Close(Document document)
+        {
+            if (!document.RaiseBeginClose()) return false;
+            DocumentToBeDestroyed?.Invoke(this, new DocumentCollectionEventArgs(document));
+            documents.Remove(document);
+            document.Dispose();
+            if (ReferenceEquals(active, document))
+                MdiActiveDocument = documents.Count > 0 ? documents[documents.Count - 1] : null;
+            return true;
+        }
+    }
+}

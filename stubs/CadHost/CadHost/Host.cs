@@ -1,0 +1,249 @@
+// Stand-in for the CAD host application itself (console): loads part assemblies, registers their commands and runs the command line on the input lines.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.Runtime;
+using CoreApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+
+namespace CadHost
+{
+    /// <summary>
+    /// The console host: a line of input is a command name, prompts of a running command read the following lines,
+    /// text sent for execution runs after the current command, and the end of input ends the session.
+    /// </summary>
+    public static class Host
+    {
+        static readonly Dictionary<string, List<string>> settings = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
+        static readonly Dictionary<string, Action> commands = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
+        static readonly Dictionary<string, string> globalNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        static readonly List<Assembly> loaded = new List<Assembly>();
+        static readonly List<IExtensionApplication> extensions = new List<IExtensionApplication>();
+        static readonly Dictionary<Document, Dictionary<Type, object>> commandObjects = new Dictionary<Document, Dictionary<Type, object>>();
+        static readonly Queue<string> input = new Queue<string>();
+        static readonly List<string> sent = new List<string>();
+        static TextReader reader = TextReader.Null;
+
+        static Host()
+        {
+            AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
+            AddCommand(null, "NEW", null, () => CoreApplication.DocumentManager.Add(null));
+            AddCommand(null, "OPEN", null, OpenCommand);
+            AddCommand(null, "QSAVE", null, () => SaveCommand(false));
+            AddCommand(null, "SAVEAS", null, () => SaveCommand(true));
+            AddCommand(null, "CLOSE", null, CloseCommand);
+        }
+
+        /// <summary>Where messages and prompts are written.</summary>
+        public static TextWriter Out { get; set; } = Console.Out;
+
+        /// <summary>Reads the settings file: "key = value" lines, '#' starts a comment, a key may repeat.</summary>
+        public static void ReadSettings(string fileName)
+        {
+            string folder = Path.GetDirectoryName(Path.GetFullPath(fileName));
+            foreach (string raw in File.ReadAllLines(fileName))
+            {
+                string line = raw.Trim();
+                int equals = line.IndexOf('=');
+                if (line.StartsWith("#") || equals <= 0) continue;
+                string key = line.Substring(0, equals).Trim(), value = line.Substring(equals + 1).Trim();
+                if (string.Equals(key, "load", StringComparison.OrdinalIgnoreCase)) value = Path.GetFullPath(Path.Combine(folder, value));
+                if (!settings.ContainsKey(key)) settings[key] = new List<string>();
+                settings[key].Add(value);
+            }
+        }
+
+        /// <summary>The last value of a setting, or <paramref name="defaultValue"/>.</summary>
+        public static string Setting(string key, string defaultValue)
+        {
+            List<string> values;
+            return settings.TryGetValue(key, out values) ? values[values.Count - 1] : defaultValue;
+        }
+
+        /// <summary>The assembly files named by the "load" settings, in their order.</summary>
+        public static IList<string> AssembliesToLoad
+        {
+            get { List<string> values; return settings.TryGetValue("load", out values) ? values : new List<string>(); }
+        }
+
+        /// <summary>Loads an assembly as the host loads an application: calls Initialize of each extension application, then registers each command method.</summary>
+        public static void Load(Assembly assembly)
+        {
+            if (loaded.Contains(assembly)) return;
+            loaded.Add(assembly);
+            Type[] types = assembly.GetTypes();
+            foreach (Type type in types.Where(t => typeof(IExtensionApplication).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null))
+            {
+                var extension = (IExtensionApplication)Activator.CreateInstance(type);
+                extensions.Add(extension);
+                try { extension.Initialize(); }
+                catch (System.Exception ex) { Report(ex); }
+            }
+            foreach (Type type in types)
+            {
+                foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+                {
+                    foreach (CommandMethodAttribute attribute in method.GetCustomAttributes(typeof(CommandMethodAttribute), false))
+                    {
+                        MethodInfo target = method;
+                        AddCommand(attribute.GroupName, attribute.GlobalName, null, () => target.Invoke(target.IsStatic ? null : CommandObject(target.DeclaringType), null));
+                    }
+                }
+            }
+        }
+
+        public static void AddCommand(string group, string globalName, string localName, Action action)
+        {
+            commands[globalName] = action;
+            globalNames[globalName] = globalName;
+            if (!string.IsNullOrEmpty(localName))
+            {
+                commands[localName] = action;
+                globalNames[localName] = globalName;
+            }
+        }
+
+        public static void RemoveCommand(string globalName)
+        {
+            foreach (string name in globalNames.Where(p => string.Equals(p.Value, globalName, StringComparison.OrdinalIgnoreCase)).Select(p => p.Key).ToList())
+            {
+                commands.Remove(name);
+                globalNames.Remove(name);
+            }
+        }
+
+        /// <summary>Queues text as typed input (lines split at newlines); it runs after the current command has ended.</summary>
+        public static void Queue(string text)
+        {
+            string[] lines = text.Replace("\x03", string.Empty).Split('\n');
+            // A trailing newline submits the last line; it opens no further one.
+            int count = text.EndsWith("\n") ? lines.Length - 1 : lines.Length;
+            sent.AddRange(lines.Take(count));
+        }
+
+        /// <summary>Runs the commands read from <paramref name="commandLines"/> until its end.</summary>
+        public static void Run(TextReader commandLines)
+        {
+            reader = commandLines;
+            while (true)
+            {
+                CoreApplication.RaiseIdle();
+                string line = NextLine();
+                if (line == null) break;
+                line = line.Trim();
+                if (line.Length > 0) Execute(line);
+            }
+            reader = TextReader.Null;
+        }
+
+        /// <summary>Ends the session: raises the quit events and calls Terminate of each extension application.</summary>
+        public static void Quit()
+        {
+            CoreApplication.RaiseQuit();
+            foreach (IExtensionApplication extension in extensions)
+            {
+                try { extension.Terminate(); }
+                catch (System.Exception ex) { Report(ex); }
+            }
+            Out.WriteLine();
+        }
+
+        /// <summary>Writes the prompt and returns the next input line, or null at the end of input.</summary>
+        public static string Prompt(string message)
+        {
+            Out.Write(message.StartsWith("\n") ? message : "\n" + message);
+            Out.Write(message.EndsWith(" ") ? string.Empty : " ");
+            string line = NextLine();
+            Out.Write(line ?? "*Cancel*");
+            return line;
+        }
+
+        static void Execute(string line)
+        {
+            Out.Write("\nCommand: " + line);
+            string name = line.TrimStart('_', '.');
+            Action action;
+            if (!commands.TryGetValue(name, out action))
+            {
+                Out.Write("\nUnknown command \"" + name.ToUpperInvariant() + "\".");
+                return;
+            }
+            Document document = CoreApplication.DocumentManager.MdiActiveDocument;
+            if (document != null) document.CommandInProgress = globalNames[name].ToUpperInvariant();
+            try { action(); }
+            catch (System.Exception ex) { Report(ex); }
+            finally { if (document != null) document.CommandInProgress = string.Empty; }
+        }
+
+        static string NextLine()
+        {
+            if (input.Count > 0) return input.Dequeue();
+            if (sent.Count > 0)
+            {
+                sent.ForEach(input.Enqueue);
+                sent.Clear();
+                return input.Dequeue();
+            }
+            return reader.ReadLine();
+        }
+
+        static object CommandObject(Type type)
+        {
+            Document document = CoreApplication.DocumentManager.MdiActiveDocument;
+            Dictionary<Type, object> objects;
+            if (!commandObjects.TryGetValue(document, out objects)) commandObjects[document] = objects = new Dictionary<Type, object>();
+            object instance;
+            if (!objects.TryGetValue(type, out instance)) objects[type] = instance = Activator.CreateInstance(type);
+            return instance;
+        }
+
+        static void OpenCommand()
+        {
+            string fileName = Prompt("Enter name of drawing to open:");
+            if (!string.IsNullOrEmpty(fileName)) CoreApplication.DocumentManager.Open(fileName);
+        }
+
+        static void SaveCommand(bool askName)
+        {
+            Document document = CoreApplication.DocumentManager.MdiActiveDocument;
+            if (document == null) return;
+            string fileName = document.Database.Filename;
+            if (askName || string.IsNullOrEmpty(fileName))
+            {
+                fileName = Prompt("Enter file name:");
+                if (string.IsNullOrEmpty(fileName)) return;
+            }
+            fileName = Path.GetFullPath(fileName);
+            document.Database.Save(fileName);
+            document.Name = fileName;
+            document.Window.Text = Path.GetFileName(fileName);
+        }
+
+        static void CloseCommand()
+        {
+            Document document = CoreApplication.DocumentManager.MdiActiveDocument;
+            if (document != null && CoreApplication.DocumentManager.Close(document)) commandObjects.Remove(document);
+        }
+
+        static void Report(System.Exception ex)
+        {
+            while (ex is TargetInvocationException && ex.InnerException != null) ex = ex.InnerException;
+            Out.Write("\n" + ex.GetType().Name + ": " + ex.Message);
+        }
+
+        static Assembly ResolveAssembly(object sender, ResolveEventArgs args)
+        {
+            string name = new AssemblyName(args.Name).Name;
+            Assembly known = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name);
+            if (known != null) return known;
+            foreach (string folder in loaded.Select(a => Path.GetDirectoryName(a.Location)).Distinct())
+            {
+                foreach (string file in new[] { name + ".dll", name + ".exe" }.Select(f => Path.Combine(folder, f)))
+                    if (File.Exists(file)) return Assembly.LoadFrom(file);
+            }
+            return null;
+        }
+    }
+}
