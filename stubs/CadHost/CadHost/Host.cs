@@ -34,6 +34,7 @@ namespace CadHost
             AddCommand(null, "QSAVE", null, () => SaveCommand(false));
             AddCommand(null, "SAVEAS", null, () => SaveCommand(true));
             AddCommand(null, "CLOSE", null, CloseCommand);
+            AddCommand(null, "RIBBON", null, () => CoreApplication.SetSystemVariable("RIBBONSTATE", 1));
         }
 
         /// <summary>Where messages and prompts are written.</summary>

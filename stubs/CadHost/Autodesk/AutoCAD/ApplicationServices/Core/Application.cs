@@ -15,6 +15,8 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static Window MainWindow { get; } = new Window { Text = "CadHost" };
 
+        public static UserConfigurationManager UserConfigurationManager { get; } = new UserConfigurationManager();
+
         /// <summary>Raised each time the host waits for the next command.</summary>
         public static event EventHandler Idle;
 
