@@ -235,7 +235,7 @@ namespace Autodesk.Map.IM.Loader
                 // Set the flag to true to signal AutoCAD that there is an embedded topobase DB in it
                 SetDrawingContainsEmbeddedDbSystemVariable(true);
 
-                WorkspaceNotification.ShowWorkspaceNotificationBalloon(WorkspaceNotification.ProposedWorkspace.EditDataWorkspace);
+                WorkspaceNotification.ShowWorkspaceNotificationBalloon(WorkspaceNotification.ProposedWorkspace.MaintenanceEmbedded);
             }
         }
 

@@ -1,8 +1,21 @@
-// Stand-in for the CAD host's application object as the UI layer names it; everything lives in the core application.
+// Stand-in for the CAD host's application object as the UI layer names it: UI bindings, workspaces and help; the rest lives in the core application.
+using Autodesk.AutoCAD.Windows.Data;
+
 namespace Autodesk.AutoCAD.ApplicationServices
 {
     public sealed class Application : Core.Application
     {
         Application() { }
+
+        public static UIBindings UIBindings { get; } = new UIBindings();
+
+        /// <summary>Makes the named workspace the current one (WSCURRENT).</summary>
+        public static void SetCurrentWorkspace(string name) => SetSystemVariable("WSCURRENT", name);
+
+        /// <summary>The console host prints the help file and topic asked for.</summary>
+        public static void InvokeHelp(string helpFile, string topic)
+        {
+            global::CadHost.Host.Out.Write("\nHelp: " + (string.IsNullOrEmpty(helpFile) ? "(product help)" : helpFile) + " " + topic);
+        }
     }
 }

@@ -24,7 +24,16 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static event EventHandler BeginQuit;
 
-        public static void SetSystemVariable(string name, object value) => systemVariables[name] = value;
+        /// <summary>Raised with the variable's name when a set changes its value.</summary>
+        internal static event Action<string> SystemVariableChanged;
+
+        public static void SetSystemVariable(string name, object value)
+        {
+            object old;
+            bool known = systemVariables.TryGetValue(name, out old);
+            systemVariables[name] = value;
+            if (!known || !Equals(old, value)) SystemVariableChanged?.Invoke(name);
+        }
 
         public static object GetSystemVariable(string name)
         {
