@@ -74,8 +74,11 @@ namespace CadHost
         {
             if (loaded.Contains(assembly)) return;
             loaded.Add(assembly);
-            Type[] types = assembly.GetTypes();
-            foreach (Type type in types.Where(t => typeof(IExtensionApplication).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null))
+            Type[] types;
+            // Types whose base cannot load here (WPF windows) are skipped; the others still register.
+            try { types = assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
+            foreach (Type type in types.Where(IsExtensionApplication))
             {
                 var extension = (IExtensionApplication)Activator.CreateInstance(type);
                 extensions.Add(extension);
@@ -84,7 +87,10 @@ namespace CadHost
             }
             foreach (Type type in types)
             {
-                foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+                MethodInfo[] methods;
+                try { methods = type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance | BindingFlags.DeclaredOnly); }
+                catch (TypeLoadException) { continue; }
+                foreach (MethodInfo method in methods)
                 {
                     foreach (CommandMethodAttribute attribute in method.GetCustomAttributes(typeof(CommandMethodAttribute), false))
                     {
@@ -93,6 +99,13 @@ namespace CadHost
                     }
                 }
             }
+        }
+
+        static bool IsExtensionApplication(Type type)
+        {
+            // A type with a field of a type that cannot load here (WPF) is no extension application and has no commands.
+            try { return typeof(IExtensionApplication).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null; }
+            catch (TypeLoadException) { return false; }
         }
 
         public static void AddCommand(string group, string globalName, string localName, Action action)
@@ -166,7 +179,17 @@ namespace CadHost
             Out.Write("\nCommand: " + line);
             string name = line.TrimStart('_', '.');
             Action action;
-            if (!commands.TryGetValue(name, out action))
+            object variable;
+            if (!commands.TryGetValue(name, out action) && CoreApplication.TryGetSystemVariable(name, out variable))
+            {
+                // A system variable's name asks for its new value; an empty line keeps it.
+                string value = Prompt("Enter new value for " + name.ToUpperInvariant() + " <" + variable + ">:");
+                int number = 0;
+                if (variable is int && !int.TryParse(value, out number)) Out.Write("\nRequires an integer value.");
+                else if (!string.IsNullOrEmpty(value)) CoreApplication.SetSystemVariable(name, variable is int ? (object)number : value);
+                return;
+            }
+            if (action == null)
             {
                 Out.Write("\nUnknown command \"" + name.ToUpperInvariant() + "\".");
                 return;

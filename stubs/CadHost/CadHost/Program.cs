@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Autodesk.AutoCAD.Customization;
 using CoreApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace CadHost
@@ -13,6 +14,11 @@ namespace CadHost
         {
             string settingsFile = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CadHost.settings");
             if (File.Exists(settingsFile)) Host.ReadSettings(settingsFile);
+            // MENUNAME: the main customization file without its .cuix; its default workspace is the current one.
+            string menu = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Host.Setting("menuName", "CadHost"));
+            CoreApplication.SetSystemVariable("MENUNAME", menu);
+            CoreApplication.SetSystemVariable("WSCURRENT", File.Exists(menu + ".cuix")
+                ? new CustomizationSection(menu + ".cuix").Workspaces.Find(w => w.DefaultWorkspace)?.Name ?? string.Empty : string.Empty);
             CoreApplication.DocumentManager.Add(null);
             foreach (string assemblyFile in Host.AssembliesToLoad)
             {

@@ -35,10 +35,12 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             if (!known || !Equals(old, value)) SystemVariableChanged?.Invoke(name);
         }
 
+        internal static bool TryGetSystemVariable(string name, out object value) => systemVariables.TryGetValue(name, out value);
+
         public static object GetSystemVariable(string name)
         {
             object value;
-            if (!systemVariables.TryGetValue(name, out value))
+            if (!TryGetSystemVariable(name, out value))
                 throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "Unknown system variable " + name);
             return value;
         }
