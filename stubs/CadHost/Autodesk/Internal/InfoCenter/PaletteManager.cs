@@ -1,6 +1,4 @@
 // Stand-in for the CAD host's InfoCenter palette: its configuration and its notification balloons, printed on the console.
-using System;
-
 namespace Autodesk.Internal.InfoCenter
 {
     public class PaletteManager
@@ -13,7 +11,7 @@ namespace Autodesk.Internal.InfoCenter
         public void ShowBalloon(string id, string appName, string title, object content)
         {
             if (Configuration.IsEnabledBalloon)
-                Console.Out.WriteLine("[{0}] {1}", appName, title);
+                global::CadHost.Host.Out.Write("\n[" + appName + "] " + title);
         }
     }
 }
