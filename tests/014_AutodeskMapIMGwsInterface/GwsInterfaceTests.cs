@@ -20,9 +20,6 @@ using GwsApi = Autodesk.Map.IM.GwsInterface.GwsInterface;
 
 namespace Tests.GwsInterface
 {
-    /// <summary>
-    /// One class, so that the tests, which share the host's active drawing, run one after another.
-    /// </summary>
     public class GwsInterfaceTests
     {
         private const string Topobase = "Autodesk.Topobase.FdoProvider";
@@ -228,16 +225,8 @@ namespace Tests.GwsInterface
                 // An empty pick-first set is the same.
                 Assert.Equal(GwsFeatureInfoSelectionStatus.Success, gws.FeatureInfo().Status);
 
-                TextReader input = Console.In;
-                try
-                {
-                    Console.SetIn(new StringReader(""));
-                    Assert.Equal(GwsFeatureInfoSelectionStatus.Cancel, gws.FeatureInfo("Pick", true).Status);
-                }
-                finally
-                {
-                    Console.SetIn(input);
-                }
+                // The end of input cancels.
+                Assert.Equal(GwsFeatureInfoSelectionStatus.Cancel, gws.FeatureInfo("Pick", true).Status);
 
                 // Selecting works only in the active drawing.
                 NewDrawing();

@@ -1,54 +1,62 @@
-// Stand-in for the CAD host's open drawing: its database, editor, window, user data and pick-first set.
+// Stand-in for the CAD host's drawing document: its database, command line editor, running command, queued input, user data and pick-first set.
 using System;
 using System.Collections;
-using System.Collections.Generic;
+using System.IO;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Windows;
 
 namespace Autodesk.AutoCAD.ApplicationServices
 {
-    public class Document
+    public class Document : IDisposable
     {
-        private readonly Queue<string> pendingInput = new Queue<string>();
-
         internal Document(string name, Database database)
         {
             Name = name;
             Database = database;
             Editor = new Editor(this);
-            Window = new Autodesk.AutoCAD.Windows.Window(IntPtr.Zero);
+            Window = new Window { Text = Path.GetFileName(name) };
         }
 
-        public string Name { get; }
+        public string Name { get; internal set; }
 
         public Database Database { get; }
 
         public Editor Editor { get; }
 
-        public Autodesk.AutoCAD.Windows.Window Window { get; }
+        public Window Window { get; }
 
+        /// <summary>Data applications keep with the drawing while it is open, by key.</summary>
         public Hashtable UserData { get; } = new Hashtable();
 
+        /// <summary>Global name of the command that runs, empty between commands.</summary>
+        public string CommandInProgress { get; internal set; } = string.Empty;
+
+        public bool IsDisposed { get; private set; }
+
+        public event DocumentBeginCloseEventHandler BeginDocumentClose;
+
+        /// <summary>Raised when the pick-first set changes.</summary>
         public event EventHandler ImpliedSelectionChanged;
 
-        /// <summary>Queues the text as typed input; the editor's prompts read it before the console.</summary>
+        /// <summary>Queues the text as typed input, run when the current command has ended.</summary>
         public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand)
         {
-            string[] lines = command.Replace("\r", "").Split('\n');
-            int count = command.EndsWith("\n") ? lines.Length - 1 : lines.Length;
-            for (int i = 0; i < count; i++)
-                pendingInput.Enqueue(lines[i]);
+            global::CadHost.Host.Queue(command);
         }
 
-        /// <summary>The next input line: queued text first, then the console; null at end of input.</summary>
-        internal string ReadLine()
+        internal bool RaiseBeginClose()
         {
-            return pendingInput.Count > 0 ? pendingInput.Dequeue() : Console.In.ReadLine();
+            var args = new DocumentBeginCloseEventArgs();
+            BeginDocumentClose?.Invoke(this, args);
+            return !args.IsVetoed;
         }
 
         internal void OnImpliedSelectionChanged()
         {
             ImpliedSelectionChanged?.Invoke(this, EventArgs.Empty);
         }
+
+        public void Dispose() => IsDisposed = true;
     }
 }

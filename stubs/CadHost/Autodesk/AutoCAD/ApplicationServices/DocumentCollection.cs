@@ -1,32 +1,76 @@
-// Stand-in for the CAD host's document manager: the open drawings and the active one.
+// Stand-in for the CAD host's set of open drawings: held in memory, one of them active.
+using System;
 using System.Collections;
 using System.Collections.Generic;
-using Autodesk.AutoCAD.DatabaseServices;
+using System.IO;
 
 namespace Autodesk.AutoCAD.ApplicationServices
 {
     public class DocumentCollection : IEnumerable
     {
-        private readonly List<Document> documents = new List<Document>();
+        readonly List<Document> documents = new List<Document>();
+        Document active;
+        int drawingNumber;
 
-        public Document MdiActiveDocument { get; set; }
+        internal DocumentCollection() { }
+
+        public event DocumentCollectionEventHandler DocumentCreated;
+
+        public event DocumentCollectionEventHandler DocumentToBeDestroyed;
+
+        public event DocumentCollectionEventHandler DocumentActivated;
 
         public int Count => documents.Count;
 
-        /// <summary>Opens a new drawing in memory and makes it the active one.</summary>
+        public Document MdiActiveDocument
+        {
+            get { return active; }
+            set
+            {
+                if (ReferenceEquals(active, value)) return;
+                active = value;
+                if (value != null) DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value));
+            }
+        }
+
+        public IEnumerator GetEnumerator() => documents.ToArray().GetEnumerator();
+
+        /// <summary>The open drawing of the database; null when none holds it.</summary>
+        public Document GetDocument(DatabaseServices.Database database) => documents.Find(d => d.Database == database);
+
+        /// <summary>Creates a new drawing named DrawingN.dwg and makes it active.</summary>
         public Document Add(string templateFileName)
         {
-            Document document = new Document("Drawing" + (documents.Count + 1) + ".dwg", new Database(true, false));
+            drawingNumber++;
+            return Open(new Document("Drawing" + drawingNumber + ".dwg", new DatabaseServices.Database()));
+        }
+
+        /// <summary>Opens a drawing file saved by this host and makes it active.</summary>
+        public Document Open(string fileName)
+        {
+            string path = Path.GetFullPath(fileName);
+            if (!File.Exists(path)) throw new Runtime.Exception(Runtime.ErrorStatus.FileNotFound, "Cannot find " + fileName);
+            return Open(new Document(path, DatabaseServices.Database.Read(path)));
+        }
+
+        Document Open(Document document)
+        {
             documents.Add(document);
+            DocumentCreated?.Invoke(this, new DocumentCollectionEventArgs(document));
             MdiActiveDocument = document;
             return document;
         }
 
-        public Document GetDocument(Database database)
+        /// <summary>Closes a drawing unless a begin-close handler vetoes; returns whether it closed.</summary>
+        internal bool Close(Document document)
         {
-            return documents.Find(d => d.Database == database);
+            if (!document.RaiseBeginClose()) return false;
+            DocumentToBeDestroyed?.Invoke(this, new DocumentCollectionEventArgs(document));
+            documents.Remove(document);
+            document.Dispose();
+            if (ReferenceEquals(active, document))
+                MdiActiveDocument = documents.Count > 0 ? documents[documents.Count - 1] : null;
+            return true;
         }
-
-        public IEnumerator GetEnumerator() => documents.GetEnumerator();
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the CAD host's editor: messages go to standard output, prompts read the document's next input line.
+// Stand-in for the CAD host's command line editor of a document: messages go to the host's output, prompts read the next input lines; the pick-first set.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -18,23 +18,14 @@ namespace Autodesk.AutoCAD.EditorInput
 
         public Document Document { get; }
 
-        /// <summary>True while no command is running; the stand-in runs commands to the end before the next line.</summary>
-        public bool IsQuiescent => true;
+        /// <summary>True while no command runs.</summary>
+        public bool IsQuiescent => string.IsNullOrEmpty(Document.CommandInProgress);
 
         /// <summary>Number of regenerations asked for.</summary>
         public int RegenCount { get; private set; }
 
+        /// <summary>Not raised: the console host has no pointing device.</summary>
         public event PointMonitorEventHandler PointMonitor;
-
-        public void WriteMessage(string message)
-        {
-            Console.Write(message);
-        }
-
-        public void WriteMessage(string message, params object[] parameter)
-        {
-            Console.Write(string.Format(CultureInfo.InvariantCulture, message, parameter));
-        }
 
         public void Regen()
         {
@@ -70,8 +61,7 @@ namespace Autodesk.AutoCAD.EditorInput
         /// </summary>
         public PromptSelectionResult GetSelection(PromptSelectionOptions options, SelectionFilter filter)
         {
-            WriteMessage("\n" + (options == null || string.IsNullOrEmpty(options.MessageForAdding) ? "Select objects:" : options.MessageForAdding) + " ");
-            string line = Document.ReadLine();
+            string line = global::CadHost.Host.Prompt(options == null || string.IsNullOrEmpty(options.MessageForAdding) ? "Select objects:" : options.MessageForAdding);
             if (line == null)
                 return new PromptSelectionResult(PromptStatus.Cancel, null);
 
@@ -91,6 +81,45 @@ namespace Autodesk.AutoCAD.EditorInput
             if (objects.Count == 0)
                 return new PromptSelectionResult(PromptStatus.Error, null);
             return new PromptSelectionResult(PromptStatus.OK, new SelectionSet(objects));
+        }
+
+        public void WriteMessage(string message, params object[] parameter)
+        {
+            global::CadHost.Host.Out.Write(parameter == null || parameter.Length == 0 ? message : string.Format(message, parameter));
+        }
+
+        /// <summary>The next input line; end of input cancels.</summary>
+        public PromptResult GetString(string message)
+        {
+            string line = global::CadHost.Host.Prompt(message);
+            return line == null ? new PromptResult(PromptStatus.Cancel, null) : new PromptResult(PromptStatus.OK, line);
+        }
+
+        /// <summary>
+        /// Reads lines until one names a keyword (global or local, any case; the global name is returned), or is
+        /// taken as it is when arbitrary input is allowed. An empty line gives None where allowed; end of input cancels.
+        /// </summary>
+        public PromptResult GetKeywords(PromptKeywordOptions options)
+        {
+            while (true)
+            {
+                string line = global::CadHost.Host.Prompt(options.Message);
+                if (line == null) return new PromptResult(PromptStatus.Cancel, null);
+                line = line.Trim();
+                if (line.Length == 0)
+                {
+                    if (options.AllowNone) return new PromptResult(PromptStatus.None, string.Empty);
+                    continue;
+                }
+                foreach (Keyword keyword in options.Keywords)
+                {
+                    if (string.Equals(line, keyword.GlobalName, StringComparison.OrdinalIgnoreCase)
+                        || string.Equals(line, keyword.LocalName, StringComparison.OrdinalIgnoreCase))
+                        return new PromptResult(PromptStatus.OK, keyword.GlobalName);
+                }
+                if (options.AllowArbitraryInput) return new PromptResult(PromptStatus.OK, line);
+                WriteMessage("\nInvalid option keyword.");
+            }
         }
     }
 }

@@ -1,14 +1,11 @@
-// Stand-in for the CAD host's prompt result codes.
+// Stand-in for the CAD host's prompt outcome.
 namespace Autodesk.AutoCAD.EditorInput
 {
     public enum PromptStatus
     {
-        Cancel = -5002,
-        None = 5000,
-        Error = -5001,
-        Keyword = -5005,
-        OK = 5100,
-        Modeless = 5027,
-        Other = 5028
+        OK,
+        None,
+        Cancel,
+        Error,
     }
 }

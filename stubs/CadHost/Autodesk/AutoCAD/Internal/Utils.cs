@@ -1,11 +1,24 @@
-// Stand-in for the CAD host's internal utilities: running a command string in the active drawing.
+// Stand-in for the CAD host's internal utilities: commands added and removed at run time, and command text queued for execution.
+using System;
+
 namespace Autodesk.AutoCAD.Internal
 {
     public static class Utils
     {
-        public static void Do_Cmd(string cmd, bool echo, bool quiet, bool showAsDialog, bool transparent)
+        /// <summary>Registers <paramref name="func"/> under the global (and local) command name; the flags are any flags enum.</summary>
+        public static void AddCommand(string cmdGroupName, string cmdGlobalName, string cmdLocalName, Enum cmdFlags, CommandCallback func)
         {
-            Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument?.SendStringToExecute(cmd + "\n", true, false, echo);
+            global::CadHost.Host.AddCommand(cmdGroupName, cmdGlobalName, cmdLocalName, () => func());
+        }
+
+        public static void RemoveCommand(string cmdGroupName, string cmdGlobalName)
+        {
+            global::CadHost.Host.RemoveCommand(cmdGlobalName);
+        }
+
+        public static void Do_Cmd(string command, bool echo, bool forceExecute, bool isLispCmd, bool wrapUpInactiveDoc)
+        {
+            global::CadHost.Host.Queue(command);
         }
     }
 }
