@@ -17,6 +17,7 @@ using OSGeo.MapGuide;
 using Xunit;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using GwsApi = Autodesk.Map.IM.GwsInterface.GwsInterface;
+using Host = CadHost.Host;
 
 namespace Tests.GwsInterface
 {
@@ -91,7 +92,13 @@ namespace Tests.GwsInterface
                 layer.FeatureEntities[7] = feature;
                 using (new GwsApi(drawing.Database))
                 {
-                    GwsApi.ToggleSelectionHighlight();
+                    // Typed into the host, which registers the command when it loads the assembly.
+                    var output = new StringWriter();
+                    Host.Out = output;
+                    Host.Load(typeof(GwsApi).Assembly);
+                    Host.Run(new StringReader("ToggleSelectionHighlight\n"));
+                    Host.Out = Console.Out;
+                    Assert.Contains("Command: ToggleSelectionHighlight", output.ToString());
                     Assert.True(GwsApi.EnableSelectionHighlight);
                     drawing.Editor.SetImpliedSelection(new[] { feature, plain });
                     Assert.True(Highlighted(feature));
