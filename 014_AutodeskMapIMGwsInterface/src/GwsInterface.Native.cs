@@ -228,7 +228,8 @@ namespace Autodesk.Map.IM.GwsInterface
 
     /// <summary>
     /// True when a layer shows an industry model feature source of one of the data stores (of any
-    /// when null); with <paramref name="requiresConnected"/> only connected sources count.
+    /// when null); with <paramref name="requiresConnected"/> only connected sources count. A layer
+    /// whose feature source the drawing lacks fails the check.
     /// </summary>
     internal unsafe bool CheckForTopobaseLayers(IEnumerable<GwsDataStoreConnection> dataStores, bool requiresConnected)
     {
@@ -236,6 +237,10 @@ namespace Autodesk.Map.IM.GwsInterface
       foreach (MgLayerBase layer in AcMapMap.GetMap(_database).GetLayers())
       {
         IGWSFeatureSource featureSource = featureSources.Find(layer.GetFeatureSourceId());
+        if (null == featureSource && !string.IsNullOrEmpty(layer.GetFeatureSourceId()))
+        {
+          throw new GwsFeatureSourceNotFoundForLayerException(layer.GetName());
+        }
         if (null == featureSource || !featureSource.IsModelBased || (requiresConnected && !featureSource.IsConnected))
         {
           continue;

@@ -307,6 +307,9 @@ namespace Tests.GwsInterface
                 AcMapFeatureSourceManager.GetInstance(drawing.Database).Find("TBSEWER").Connect();
                 Assert.True(gws.HasTopobaseLayers(new[] { store }, true));
                 Assert.True(gws.IsModelBasedDataStore("Library://TBSEWER.FeatureSource"));
+
+                AddLayer(drawing, "ROADS", "Library://Roads.FeatureSource", "Default:ROADS");
+                Assert.Equal("ROADS", Assert.Throws<GwsFeatureSourceNotFoundForLayerException>(() => gws.HasTopobaseLayers(new[] { other })).Message);
             }
         }
 
