@@ -8,6 +8,8 @@ namespace Autodesk.Map.IM.Modules.Survey.ImportAPI
         Null = 0,
         Slope = 2,
         Horizontal = 4,
-        WithNoReduction = 13
+        WithNoReduction = 13,
+        ObliqueDistance = Slope,
+        HorizontalDistance = Horizontal
     }
 }

@@ -291,7 +291,8 @@ namespace Autodesk.Map.IM.Modules.Survey.ImportAPI
       {
         if (this.currentInstrument != null)
         {
-          return this.currentInstrument.Type;
+          // The survey API's instrument kinds and InstrumentType are matched by their numeric value.
+          return (InstrumentType)(long)this.currentInstrument.Type;
         }
 
         // Before an instrument is set, long.MinValue is cast to the enum, which is not one of its

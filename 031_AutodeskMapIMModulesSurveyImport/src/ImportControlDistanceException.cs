@@ -10,7 +10,7 @@ namespace Autodesk.Map.IM.Modules.Survey.ImportAPI
     {
         public ImportControlDistanceException([CanBeNull] string fromIdentifier, [CanBeNull] string toIdentifier, [NotNull] string message)
             : base(
-                string.Format(Resources.CoordinateMeasureSessionNumber, fromIdentifier, toIdentifier,
+                string.Format(Resources.ControlDistanceMeasureIdentifiers, fromIdentifier, toIdentifier,
                               message))
         {
         }

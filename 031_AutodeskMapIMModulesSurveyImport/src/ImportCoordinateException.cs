@@ -10,7 +10,7 @@ namespace Autodesk.Map.IM.Modules.Survey.ImportAPI
         /// </summary>
         public ImportCoordinateException(long fidSession, [CanBeNull] string identifier, [NotNull] string message)
             : base(
-                string.Format(Resources.CoordinateMeasureSessionNumber, System.Convert.ToString(fidSession), identifier,
+                string.Format(Resources.MeasurementAndSessionNumber, System.Convert.ToString(fidSession), identifier,
                               message))
         {
         }

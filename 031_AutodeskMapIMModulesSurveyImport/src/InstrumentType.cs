@@ -9,6 +9,15 @@ namespace Autodesk.Map.IM.Modules.Survey.ImportAPI
         Transformation = 2,
         Tape = 3,
         Digitizer = 4,
-        Levelling = 5
+        Levelling = 5,
+
+        // Names the GSI plug-in gives the same kinds.
+        Theodolite = Tachymeter,
+        CoordinateMeasuring = Transformation,
+        Gnss = Transformation,
+        DistanceMeasuring = Tape,
+        TapeMeasure = Tape,
+        TacheometerWithSD = Levelling,
+        LeicaSurveyMonument = 6
     }
 }

@@ -10,6 +10,8 @@ namespace Autodesk.Map.IM.Modules.Survey.ImportAPI
         FirstManhole = 3,
         SecondManhole = 4,
         SecondFaceMeasurement = 5,
-        FirstFaceMeasurement = 6
+        FirstFaceMeasurement = 6,
+        ObservationsToCoordinateDerivation = 7,
+        Coordinates = 8
     };
 }

@@ -6,6 +6,8 @@ namespace Autodesk.Map.IM.Modules.Survey.ImportAPI
     public enum PointType : long
     {
         Base = 1,
-        Detail = 2
+        Detail = 2,
+        ControlPoint = Base,
+        DetailPoint = Detail
     }
 }

@@ -8,6 +8,8 @@ namespace Autodesk.Map.IM.Modules.Survey.ImportAPI
         Null = 0,
         Zenith = 14,
         Nadir = 15,
-        Vertical = 5
+        Vertical = 5,
+        Unknown = Null,
+        Height = Vertical
     }
 }

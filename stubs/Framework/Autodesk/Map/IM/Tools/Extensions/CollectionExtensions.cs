@@ -1,0 +1,20 @@
+// Stand-in for the framework's collection extensions: Put adds an item that the collection does not hold yet.
+using System.Collections.Generic;
+
+namespace Autodesk.Map.IM.Tools.Extensions
+{
+    public static class CollectionExtensions
+    {
+        /// <summary>Adds the item unless it is already there; true when it was added.</summary>
+        public static bool Put<T>(this ICollection<T> collection, T item)
+        {
+            if (collection.Contains(item))
+            {
+                return false;
+            }
+
+            collection.Add(item);
+            return true;
+        }
+    }
+}
