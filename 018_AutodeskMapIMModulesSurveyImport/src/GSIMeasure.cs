@@ -555,17 +555,18 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.LeicaGSI
                     }
                     return;
 
+                // Codes 3 and 4 carry degrees, so they need a degree unit like codes 2 and 5.
                 case 3:
-                    if (angleUnitID != MeasuringUnit.angleUnitMil6400 &&
-                        angleUnitID != MeasuringUnit.angleUnitMil6000)
+                    if (angleUnitID != MeasuringUnit.angleUnitDegree360 &&
+                        angleUnitID != MeasuringUnit.angleUnitDegree400)
                     {
                         throw new UnitException(Resources.InformationAngleUnitRad, line);
                     }
                     return;
 
                 case 4:
-                    if (angleUnitID != MeasuringUnit.angleUnitMil6400 &&
-                        angleUnitID != MeasuringUnit.angleUnitMil6000)
+                    if (angleUnitID != MeasuringUnit.angleUnitDegree360 &&
+                        angleUnitID != MeasuringUnit.angleUnitDegree400)
                     {
                         throw new UnitException(Resources.InformationAngleUnit360SexagesimalDegree, line);
                     }

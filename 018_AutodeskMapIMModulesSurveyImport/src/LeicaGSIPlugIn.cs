@@ -63,9 +63,15 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.LeicaGSI
             try
             {
                 String dataLine;
-                // The GSI type is reset for each import and then fixed by the first line that
-                // reveals it. Later lines are read with that type.
+                // The GSI type, the user format and the state of the previous file are reset for
+                // each import; the type is then fixed by the first line that reveals it. Later
+                // lines are read with that type.
                 _gsiType = GSIType.Unknown;
+                _userFormat = GSIUserFormat.Unknown;
+                _recentGSIMeasure = null;
+                _stationFID = Constant.NullLong;
+                _messageNum = 0;
+                _notSupportedUsedBlockCodeCPlan1Measure.Clear();
                 GSILine measureLine = null;
                 GSILine codeblockLine = null;
                 while ((dataLine = ReadLine()) != null)
@@ -573,7 +579,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.LeicaGSI
         /// The messages of the whole inner exception chain are joined one per line, so the cause of
         /// a wrapped GSIFormatException is kept as well.
         /// </summary>
-        private void AddErrorDataException(Exception dataException)
+        private void AddErrorDataException(System.Exception dataException)
         {
             var exMessage = new List<string>();
             for (var ex = dataException; ex != null; ex = ex.InnerException)

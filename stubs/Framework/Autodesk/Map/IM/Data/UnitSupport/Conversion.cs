@@ -16,6 +16,9 @@ namespace Autodesk.Map.IM.Data.UnitSupport
             { MeasuringUnit.Degree, Unit(MeasuringUnitType.Angle, Math.PI / 180.0) },
             { MeasuringUnit.angleUnitMil6400, Unit(MeasuringUnitType.Angle, Math.PI / 3200.0) },
             { MeasuringUnit.angleUnitMil6000, Unit(MeasuringUnitType.Angle, Math.PI / 3000.0) },
+            { MeasuringUnit.GonAngleRadian, Unit(MeasuringUnitType.Angle, 1.0) },
+            { MeasuringUnit.GonAngleGon, Unit(MeasuringUnitType.Angle, Math.PI / 200.0) },
+            { MeasuringUnit.GonAngleDegree, Unit(MeasuringUnitType.Angle, Math.PI / 180.0) },
             { MeasuringUnit.MeiosPascal, Unit(MeasuringUnitType.Pressure, 1000.0) },
         };
 

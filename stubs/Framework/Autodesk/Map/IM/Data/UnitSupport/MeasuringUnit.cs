@@ -1,4 +1,4 @@
-// Stand-in for the framework's unit identifiers; several spellings name the same unit.
+// Stand-in for the framework's unit identifiers; several spellings name the same unit, the GonAngle* units have the sizes of their SxAngle* namesakes under numbers of their own.
 namespace Autodesk.Map.IM.Data.UnitSupport
 {
     public enum MeasuringUnit
@@ -9,20 +9,21 @@ namespace Autodesk.Map.IM.Data.UnitSupport
 
         Radian = 10,
         SxAngleRadian = Radian,
-        GonAngleRadian = Radian,
 
         Gon = 11,
         SxAngleGon = Gon,
-        GonAngleGon = Gon,
         angleUnitDegree400 = Gon,
 
         Degree = 12,
         SxAngleDegree = Degree,
-        GonAngleDegree = Degree,
         angleUnitDegree360 = Degree,
 
         angleUnitMil6400 = 13,
         angleUnitMil6000 = 14,
+
+        GonAngleRadian = 20,
+        GonAngleGon = 21,
+        GonAngleDegree = 22,
 
         /// <summary>The survey importers' pressure unit: readings in pascal divided by 1000.</summary>
         MeiosPascal = 9001
