@@ -407,8 +407,8 @@ namespace Autodesk.Map.IM.Modules.Survey.ImportAPI
         if (string.IsNullOrEmpty(message))
         {
           // The count summary replaces only an empty message. A plug-in that returns its own text
-          // suppresses it.
-          message = string.Format(ImportAPI.Properties.Resources.TotalLineReadAndImportedSessionMeasureCoordinateNumber, this.stationCounter, this.measureCounter, this.coordMeasureCounter, this.controlDistanceCounter);
+          // suppresses it. The text counts lines read, sessions, measurements and coordinates.
+          message = string.Format(ImportAPI.Properties.Resources.TotalLineReadAndImportedSessionMeasureCoordinateNumber, this.lineCounter, this.stationCounter, this.measureCounter, this.coordMeasureCounter);
         }
 
         // Add errormessages to the import message...
