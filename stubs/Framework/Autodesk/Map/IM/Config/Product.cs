@@ -1,0 +1,17 @@
+// Stand-in for the framework's product list: the products the framework can run as.
+namespace Autodesk.Map.IM.Config
+{
+    public enum Product
+    {
+        Genuine,
+        IndustryModelData,
+        Desktop,
+        Topobase_Client,
+        AutocadMapCore,
+        Dw,
+        View,
+        ADVANCE,
+        VisualNext,
+        TopobaseInfrastructureManager
+    }
+}

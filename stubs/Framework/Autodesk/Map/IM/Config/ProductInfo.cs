@@ -1,0 +1,21 @@
+// Stand-in for the framework's product information: which product this process runs as.
+using System.Text.RegularExpressions;
+
+namespace Autodesk.Map.IM.Config
+{
+    public static class ProductInfo
+    {
+        public static Product CurrentlyRunning { get; private set; }
+
+        /// <summary>The running product's name, made from its enum name ("IndustryModelData" gives "Industry Model Data").</summary>
+        public static string CurrentProductName
+        {
+            get { return Regex.Replace(CurrentlyRunning.ToString().Replace('_', ' '), "(?<=[a-z])(?=[A-Z])", " "); }
+        }
+
+        public static void SetCurrentlyRunningProduct(Product product)
+        {
+            CurrentlyRunning = product;
+        }
+    }
+}

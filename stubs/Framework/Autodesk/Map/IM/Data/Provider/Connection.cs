@@ -1,0 +1,54 @@
+// Stand-in for the framework's data-layer connection: an ADO.NET connection to the database its identifier names (SQLite through Mono.Data.Sqlite).
+using System;
+using System.Data;
+using Mono.Data.Sqlite;
+using SQLiteIdentifier = Autodesk.Map.IM.Data.Provider.ConnectionIdentifier.SQLite;
+
+namespace Autodesk.Map.IM.Data.Provider
+{
+    public class Connection : IDisposable
+    {
+        private IDbConnection dbConnection;
+
+        public Connection(ConnectionIdentifier.ConnectionIdentifier identifier)
+        {
+            Identifier = identifier ?? throw new ArgumentNullException(nameof(identifier));
+        }
+
+        public ConnectionIdentifier.ConnectionIdentifier Identifier { get; }
+
+        public bool IsOpen
+        {
+            get { return dbConnection != null && dbConnection.State == ConnectionState.Open; }
+        }
+
+        /// <summary>Opens the database; an SQLite file that does not exist yet is created.</summary>
+        public virtual void Open()
+        {
+            if (IsOpen) return;
+            var sqlite = Identifier as SQLiteIdentifier;
+            if (sqlite == null)
+                throw new NotSupportedException(Identifier.DatabaseType + " databases cannot be opened here; only SQLite files can.");
+            dbConnection = new SqliteConnection("Data Source=" + sqlite.FileName);
+            dbConnection.Open();
+        }
+
+        public virtual void Close()
+        {
+            if (dbConnection == null) return;
+            dbConnection.Dispose();
+            dbConnection = null;
+        }
+
+        public IDbCommand CreateCommand()
+        {
+            if (!IsOpen) throw new InvalidOperationException("The connection is not open.");
+            return dbConnection.CreateCommand();
+        }
+
+        public void Dispose()
+        {
+            Close();
+        }
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for the framework's registered document: a name bound to a database identifier.
+using System;
+
+namespace Autodesk.Map.IM.Data.Sys
+{
+    public class Document
+    {
+        private TBConnection connection;
+
+        public Document(string name, Provider.ConnectionIdentifier.ConnectionIdentifier identifier)
+        {
+            Name = name;
+            ConnectionIdentifier = identifier;
+            Id = Guid.NewGuid().ToString();
+        }
+
+        public string Name { get; }
+
+        public string Id { get; }
+
+        public Provider.ConnectionIdentifier.ConnectionIdentifier ConnectionIdentifier { get; }
+
+        /// <summary>The connection to the document's database, made on first use.</summary>
+        public TBConnection TBConnection
+        {
+            get { return connection ?? (connection = new TBConnection(ConnectionIdentifier)); }
+        }
+    }
+}

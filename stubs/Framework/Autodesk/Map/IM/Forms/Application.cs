@@ -1,0 +1,135 @@
+// Stand-in for the framework's application object (real start code): services, the command registry, documents and the plug-ins of the loaded parts.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Autodesk.Map.IM.CommandRegistry.API;
+using Autodesk.Map.IM.Config;
+using Autodesk.Map.IM.Data.Services;
+using Autodesk.Map.IM.Data.Sys;
+using Autodesk.Map.IM.Services;
+using Autodesk.Map.IM.Sys;
+using log4net;
+
+namespace Autodesk.Map.IM.Forms
+{
+    public class Application : IDisposable
+    {
+        private static readonly ILog log = LogManager.GetLogger(typeof(Application));
+        private readonly List<Type> plugInTypes;
+        private readonly List<ApplicationPlugIn> plugIns;
+
+        /// <summary>Starts an application on the local system connection with the plug-ins of the parts the settings name.</summary>
+        public Application()
+            : this(LocalSysConnectionManager.Instance.LocalSysConnection, Init.StartSettings.LoadPlugInAssemblies())
+        {
+        }
+
+        /// <summary>
+        /// Starts an application: registers the default command registry and the undo service, finds
+        /// the plug-in classes of the given assemblies, and loads the application plug-ins
+        /// (PreLoad, Load, InitComplete, each step for all plug-ins before the next).
+        /// </summary>
+        public Application(SysConnection connection, IEnumerable<Assembly> plugInAssemblies)
+        {
+            Connection = connection;
+            Services = new ServiceRegistry();
+            Documents = new DocumentCollection(this);
+            Active = this;
+            Services.RegisterService(new DefaultCommandRegistry(this));
+            Services.RegisterService(new UndoService());
+            plugInTypes = plugInAssemblies.SelectMany(GetLoadableTypes)
+                .Where(t => typeof(PlugIn).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                .ToList();
+            plugIns = CreatePlugIns<ApplicationPlugIn>(p => p.Application = this);
+            RunStep(plugIns, p => p.OnPreLoad(this, EventArgs.Empty));
+            RunStep(plugIns, p => p.OnLoad(this, EventArgs.Empty));
+            RunStep(plugIns, p => p.OnInitComplete(this, EventArgs.Empty));
+        }
+
+        /// <summary>The application started last and not yet disposed.</summary>
+        public static Application Active { get; private set; }
+
+        public ServiceRegistry Services { get; }
+
+        public DocumentCollection Documents { get; }
+
+        public SysConnection Connection { get; }
+
+        public IList<ApplicationPlugIn> PlugIns
+        {
+            get { return plugIns; }
+        }
+
+        public void MessageBox(string text)
+        {
+            System.Windows.Forms.MessageBox.Show(text, ProductInfo.CurrentProductName);
+        }
+
+        /// <summary>Makes one plug-in of each found class of kind T whose licence is available.</summary>
+        internal List<T> CreatePlugIns<T>(Action<T> attach) where T : PlugIn
+        {
+            var result = new List<T>();
+            foreach (Type type in plugInTypes.Where(typeof(T).IsAssignableFrom))
+            {
+                try
+                {
+                    var plugIn = (T)Activator.CreateInstance(type, true);
+                    attach(plugIn);
+                    if (plugIn.LicenseAvailable())
+                        result.Add(plugIn);
+                    else
+                        log.InfoFormat("Plug-in {0} is not loaded: no licence.", type.FullName);
+                }
+                catch (Exception ex)
+                {
+                    log.Error("Plug-in " + type.FullName + " could not be created.", ex);
+                }
+            }
+            return result;
+        }
+
+        /// <summary>Runs one lifecycle step on every plug-in; one that fails is logged and dropped.</summary>
+        internal static void RunStep<T>(IList<T> plugIns, Action<T> step) where T : PlugIn
+        {
+            foreach (T plugIn in plugIns.ToList())
+            {
+                try
+                {
+                    step(plugIn);
+                }
+                catch (Exception ex)
+                {
+                    log.Error("Plug-in " + plugIn.GetType().FullName + " failed and is unloaded.", ex);
+                    plugIns.Remove(plugIn);
+                }
+            }
+        }
+
+        private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                return ex.Types.Where(t => t != null);
+            }
+        }
+
+        /// <summary>Closes every document, unloads the application plug-ins (last loaded first) and disposes the services.</summary>
+        public void Dispose()
+        {
+            foreach (Document document in Documents.ToList())
+                Documents.CheckOut(document.Name);
+            var reversed = Enumerable.Reverse(plugIns).ToList();
+            RunStep(reversed, p => p.OnUnload(this, EventArgs.Empty));
+            plugIns.Clear();
+            Services.Clear();
+            if (Active == this)
+                Active = null;
+        }
+    }
+}

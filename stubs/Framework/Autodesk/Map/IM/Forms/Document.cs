@@ -1,0 +1,47 @@
+// Stand-in for the framework's open document: one database of the workspace, with its plug-ins, menus and toolbars.
+using System.Collections.Generic;
+using Autodesk.Map.IM.Data;
+
+namespace Autodesk.Map.IM.Forms
+{
+    public class Document
+    {
+        private readonly Data.Sys.Document sysDocument;
+
+        internal Document(Application application, Data.Sys.Document sysDocument)
+        {
+            Application = application;
+            this.sysDocument = sysDocument;
+        }
+
+        public Application Application { get; }
+
+        public string Name
+        {
+            get { return sysDocument.Name; }
+        }
+
+        public string Id
+        {
+            get { return sysDocument.Id; }
+        }
+
+        public TBConnection Connection
+        {
+            get { return sysDocument.TBConnection; }
+        }
+
+        /// <summary>True only in the administrator's preview of a document; the editor opens documents for real.</summary>
+        public bool IsAdminPreview
+        {
+            get { return false; }
+        }
+
+        public Menus Menus { get; } = new Menus();
+
+        public ToolBars ToolBars { get; } = new ToolBars();
+
+        /// <summary>The document plug-ins loaded for this document, in load order.</summary>
+        public IList<DocumentPlugIn> PlugIns { get; } = new List<DocumentPlugIn>();
+    }
+}

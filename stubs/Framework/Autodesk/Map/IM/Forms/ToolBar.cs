@@ -1,0 +1,8 @@
+// Stand-in for the framework's toolbar of a document.
+namespace Autodesk.Map.IM.Forms
+{
+    public class ToolBar
+    {
+        public ToolBarButtonCollection Buttons { get; } = new ToolBarButtonCollection();
+    }
+}
