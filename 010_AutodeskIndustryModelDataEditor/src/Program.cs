@@ -11,6 +11,7 @@ using Autodesk.IDM.Embedded;
 using Autodesk.IDM.RealDWGEmbedded;
 using Autodesk.IndustryModelDataEditor.Properties;
 using Autodesk.Map.IM.Sys;
+using Application = System.Windows.Forms.Application;
 
 namespace Autodesk.IndustryModelDataEditor
 {

@@ -15,7 +15,7 @@ namespace Autodesk.Map.IM.Forms.Init
     {
         private readonly MenuStrip menuStrip = new MenuStrip();
         private readonly ToolStrip toolStrip = new ToolStrip();
-        private readonly ToolStripTextBox commandBox = new ToolStripTextBox { Width = 200 };
+        private readonly ToolStripTextBox commandBox = new ToolStripTextBox { AutoSize = false, Width = 200 };
         private readonly TreeView workspaceTree = new TreeView { Dock = DockStyle.Fill };
         private readonly StatusStrip statusStrip = new StatusStrip();
         private readonly ToolStripStatusLabel statusLabel = new ToolStripStatusLabel();
