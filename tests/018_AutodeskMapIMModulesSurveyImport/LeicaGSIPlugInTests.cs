@@ -18,7 +18,7 @@ namespace Tests.LeicaGSI
         private const string Station = "410002+00000002 42....+00000001 43....+00000003 44....+00000100 45....+00001500 46....+00000010 ";
         private const string DetailBlock = "410004+00000004 42....+00000002 43....+00000020 44....+00000020 45....+00001600 ";
 
-        private readonly TBConnection connection = new TBConnection();
+        private readonly TBConnection connection = new TBConnection(new Autodesk.Map.IM.Data.Provider.ConnectionIdentifier.SQLite { FileName = ":memory:" });
 
         private static string Measure(string point, string words)
         {

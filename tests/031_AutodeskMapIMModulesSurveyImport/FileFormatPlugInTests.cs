@@ -36,7 +36,7 @@ namespace Tests.SurveyImportAPI
 
     public class FileFormatPlugInTests
     {
-        private readonly TBConnection connection = new TBConnection();
+        private readonly TBConnection connection = new TBConnection(new Autodesk.Map.IM.Data.Provider.ConnectionIdentifier.SQLite { FileName = ":memory:" });
 
         internal static ImportMetadata Metadata(TBConnection connection, SurveyInstrumentType type, MeasuringUnit distanceUnit = MeasuringUnit.Meter)
         {
