@@ -21,9 +21,9 @@ namespace Autodesk.Map.IM.Data.UnitSupport
         angleUnitMil6400 = 13,
         angleUnitMil6000 = 14,
 
-        GonAngleRadian = 20,
-        GonAngleGon = 21,
-        GonAngleDegree = 22,
+        GonAngleRadian = 15,
+        GonAngleGon = 16,
+        GonAngleDegree = 17,
 
         /// <summary>The survey importers' pressure unit: readings in pascal divided by 1000.</summary>
         MeiosPascal = 9001
