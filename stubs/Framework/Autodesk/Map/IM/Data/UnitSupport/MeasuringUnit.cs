@@ -1,0 +1,31 @@
+// Stand-in for the framework's unit identifiers; several spellings name the same unit, the GonAngle* units have the sizes of their SxAngle* namesakes under numbers of their own.
+namespace Autodesk.Map.IM.Data.UnitSupport
+{
+    public enum MeasuringUnit
+    {
+        Meter = 1,
+        distanceUnitMeter = Meter,
+        distanceUnitFeet = 2,
+
+        Radian = 10,
+        SxAngleRadian = Radian,
+
+        Gon = 11,
+        SxAngleGon = Gon,
+        angleUnitDegree400 = Gon,
+
+        Degree = 12,
+        SxAngleDegree = Degree,
+        angleUnitDegree360 = Degree,
+
+        angleUnitMil6400 = 13,
+        angleUnitMil6000 = 14,
+
+        GonAngleRadian = 15,
+        GonAngleGon = 16,
+        GonAngleDegree = 17,
+
+        /// <summary>The survey importers' pressure unit: readings in pascal divided by 1000.</summary>
+        MeiosPascal = 9001
+    }
+}
