@@ -21,15 +21,12 @@ namespace Autodesk.AutoCAD.EditorInput
         /// <summary>True while no command runs.</summary>
         public bool IsQuiescent => string.IsNullOrEmpty(Document.CommandInProgress);
 
-        /// <summary>Number of regenerations asked for.</summary>
-        public int RegenCount { get; private set; }
-
         /// <summary>Not raised: the console host has no pointing device.</summary>
         public event PointMonitorEventHandler PointMonitor;
 
+        /// <summary>The console host draws nothing, so there is nothing to regenerate.</summary>
         public void Regen()
         {
-            RegenCount++;
         }
 
         /// <summary>The pick-first set: Error with no value when nothing is selected.</summary>

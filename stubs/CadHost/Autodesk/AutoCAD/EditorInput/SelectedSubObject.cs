@@ -3,12 +3,5 @@ namespace Autodesk.AutoCAD.EditorInput
 {
     public class SelectedSubObject
     {
-        public SelectedSubObject(int index)
-        {
-            Index = index;
-        }
-
-        /// <summary>The subentity's index within its entity.</summary>
-        public int Index { get; }
     }
 }

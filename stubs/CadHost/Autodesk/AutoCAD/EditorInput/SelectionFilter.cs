@@ -1,17 +1,12 @@
-// Stand-in for the CAD host's selection filter: DXF code and value pairs.
+// Stand-in for the CAD host's selection filter: the console host's entities carry no DXF class names, so it filters nothing.
 using Autodesk.AutoCAD.DatabaseServices;
 
 namespace Autodesk.AutoCAD.EditorInput
 {
     public class SelectionFilter
     {
-        private readonly TypedValue[] values;
-
         public SelectionFilter(TypedValue[] value)
         {
-            values = value;
         }
-
-        public TypedValue[] GetFilter() => values;
     }
 }

@@ -110,8 +110,6 @@ namespace OSGeo.FDO.ClientServices
                 this.connection = connection;
             }
 
-            public IConnection Connection => connection;
-
             public string SQLStatement { get; set; }
 
             public int ExecuteNonQuery()

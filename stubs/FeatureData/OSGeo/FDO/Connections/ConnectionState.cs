@@ -3,9 +3,7 @@ namespace OSGeo.FDO.Connections
 {
     public enum ConnectionState
     {
-        ConnectionState_Busy,
         ConnectionState_Closed,
-        ConnectionState_Open,
-        ConnectionState_Pending
+        ConnectionState_Open
     }
 }
