@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Autodesk.Map.IM.Collections.Generic;
 using Autodesk.Map.IM.Modules.Survey.PointCalculation.Exceptions;
 using Autodesk.Map.IM.Modules.Survey.PointCalculation.ReductionModule;
 

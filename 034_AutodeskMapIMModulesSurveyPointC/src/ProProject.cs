@@ -267,7 +267,7 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation {
         if (sessions != null) {
           // The null branch is never reached, because the constructor always creates the sessions
           // collection.
-          return sessions.Values;
+          return (ICollection)sessions.Values;
         } else {
           return null;
         }

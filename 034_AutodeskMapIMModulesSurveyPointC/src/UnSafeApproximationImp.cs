@@ -4,7 +4,6 @@ using System.Collections.Generic ;
 
 using Autodesk.Map.IM.Collections;
 using Autodesk.Map.IM.Data;
-using Autodesk.Map.IM.Access;
 using Autodesk.Map.IM.Modules.Survey.PointCalculation.Exceptions;
 using Autodesk.Map.IM.Modules.Survey.PointCalculation.Matrices;
 using Autodesk.Map.IM.Modules.Survey.PointCalculation.Properties;
@@ -12,6 +11,8 @@ using Autodesk.Map.IM.Modules.Survey.PointCalculation.Properties;
 
 namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
 {
+    using Math = System.Math;
+
     /// <summary>
     /// This class approximates planimetric coordinates session by session. Terrestrial setups are
     /// oriented over a known point or as free stations. Satellite and digitised sessions get shift,

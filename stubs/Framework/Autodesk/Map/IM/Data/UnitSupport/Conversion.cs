@@ -17,6 +17,8 @@ namespace Autodesk.Map.IM.Data.UnitSupport
             { MeasuringUnit.angleUnitMil6400, Unit(MeasuringUnitType.Angle, Math.PI / 3200.0) },
             { MeasuringUnit.angleUnitMil6000, Unit(MeasuringUnitType.Angle, Math.PI / 3000.0) },
             { MeasuringUnit.MeiosPascal, Unit(MeasuringUnitType.Pressure, 1000.0) },
+            { MeasuringUnit.Second, Unit(MeasuringUnitType.Time, 1.0) },
+            { MeasuringUnit.Radian_Accuracy, Unit(MeasuringUnitType.Angular_Accuracy, 1.0) },
         };
 
         public static double FromUnitToUnit(double value, MeasuringUnit fromUnit, MeasuringUnit toUnit)
@@ -34,6 +36,17 @@ namespace Autodesk.Map.IM.Data.UnitSupport
             }
 
             return value * from.Value / to.Value;
+        }
+
+        public static double FromUnitToUnit(double value, UnitDefinition fromUnit, UnitDefinition toUnit)
+        {
+            return FromUnitToUnit(value, fromUnit.Unit, toUnit.Unit);
+        }
+
+        /// <summary>The kind of value a unit measures.</summary>
+        internal static MeasuringUnitType KindOf(MeasuringUnit unit)
+        {
+            return Lookup(unit).Key;
         }
 
         private static KeyValuePair<MeasuringUnitType, double> Lookup(MeasuringUnit unit)

@@ -24,6 +24,11 @@ namespace Autodesk.Map.IM.Data.UnitSupport
         angleUnitMil6400 = 13,
         angleUnitMil6000 = 14,
 
+        Second = 20,
+
+        /// <summary>Accuracy of an angle, in radians.</summary>
+        Radian_Accuracy = 30,
+
         /// <summary>The survey importers' pressure unit: readings in pascal divided by 1000.</summary>
         MeiosPascal = 9001
     }

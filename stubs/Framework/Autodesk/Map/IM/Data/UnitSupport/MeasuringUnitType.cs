@@ -6,6 +6,8 @@ namespace Autodesk.Map.IM.Data.UnitSupport
         Length = 1,
         Angle = 2,
         Pressure = 3,
-        Temperature = 4
+        Temperature = 4,
+        Time = 5,
+        Angular_Accuracy = 6
     }
 }

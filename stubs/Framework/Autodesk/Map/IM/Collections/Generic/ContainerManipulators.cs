@@ -1,0 +1,28 @@
+// Stand-in for the framework's container manipulators: how a multi-map creates and fills the collection of one key.
+using System.Collections.Generic;
+
+namespace Autodesk.Map.IM.Collections.Generic
+{
+    public static class ContainerManipulators
+    {
+        /// <summary>Collects the values of one key in a list, in the order they are put.</summary>
+        public sealed class CollectingListManipulator<T> : IContainerManipulator<T, List<T>>
+        {
+            public static readonly CollectingListManipulator<T> Instance = new CollectingListManipulator<T>();
+
+            private CollectingListManipulator()
+            {
+            }
+
+            public List<T> Create()
+            {
+                return new List<T>();
+            }
+
+            public void Add(List<T> container, T value)
+            {
+                container.Add(value);
+            }
+        }
+    }
+}

@@ -1,0 +1,43 @@
+// Stand-in for the framework's multi-map: each key holds a collection of values.
+using System.Collections.Generic;
+
+namespace Autodesk.Map.IM.Collections.Generic
+{
+    public class MultiHashMap<TKey, TValue, TContainer> where TContainer : ICollection<TValue>
+    {
+        private readonly Dictionary<TKey, TContainer> map = new Dictionary<TKey, TContainer>();
+        private readonly IContainerManipulator<TValue, TContainer> manipulator;
+
+        public MultiHashMap(IContainerManipulator<TValue, TContainer> manipulator)
+        {
+            this.manipulator = manipulator;
+        }
+
+        public ICollection<TKey> Keys
+        {
+            get { return map.Keys; }
+        }
+
+        /// <summary>The values of a key; a key with no values throws KeyNotFoundException.</summary>
+        public TContainer this[TKey key]
+        {
+            get { return map[key]; }
+        }
+
+        public bool ContainsKey(TKey key)
+        {
+            return map.ContainsKey(key);
+        }
+
+        public void PutValue(TKey key, TValue value)
+        {
+            TContainer container;
+            if (!map.TryGetValue(key, out container))
+            {
+                container = manipulator.Create();
+                map.Add(key, container);
+            }
+            manipulator.Add(container, value);
+        }
+    }
+}
