@@ -2307,9 +2307,9 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
                     StringBuilder cmdText = new StringBuilder();
                     // Single quotes in the session value are doubled so they cannot end the SQL
                     // string literal early; for example "O'Hara" is written as 'O''Hara'. A null
-                    // value is written as an empty string rather than as NULL. The use flags are
-                    // written as the integer values of SessionTransCalcPara, so reordering or
-                    // renumbering that enum changes the meaning of rows already stored. Project
+                    // value is written as an empty string rather than as NULL. The session type and
+                    // the use flags are written as the integer values of their enums, so reordering or
+                    // renumbering those enums changes the meaning of rows already stored. Project
                     // must be set before Save is called, because the table name is read from
                     // project.Parameters.
                     cmdText.AppendFormat(
@@ -2318,7 +2318,7 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
                         this.project.Parameters.DatSession,
                         this.ID,
                         (this.sessionValue ?? string.Empty).Replace("'", "''"),
-                        Tool.CheckObjectNull(this.type),
+                        (int)this.type,
                         (int)this.useDeltaE,
                         (int)this.useDeltaN,
                         (int)this.useRot1,
@@ -2328,7 +2328,7 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
                         (int)this.useRotE,
                         (int)this.useRotN,
                         (int)this.useDeltaH,
-                        Tool.CheckObjectNull(this.project));
+                        this.project.ID);
 
                     cmd.CommandText = cmdText.ToString();
                     cmd.ExecuteNonQuery();

@@ -417,10 +417,10 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation {
         cmd = connect.CreateCommand();
         using (cmd) {
           StringBuilder sb = new StringBuilder(); 
-          // Values are formatted into the SQL text with the current culture, not passed as
-          // parameters. In a locale that uses a comma as the decimal separator, a double like 1.5
-          // becomes 1,5 and shifts the VALUES list. Only the fields shown are saved. Result groups
-          // and control distances are not written here.
+          // Values are formatted into the SQL text, not passed as parameters; doubles go through
+          // Tool.CheckDoubleNan, which writes them with the invariant culture (1.5, never 1,5).
+          // Only the fields shown are saved. Result groups and control distances are not written
+          // here.
           sb.AppendFormat("INSERT INTO {0} (id, nb_obs, nb_unk, so_comp, chi2_test, nb_iter, " +
                          "nb_obs_alt, nb_unk_alt, so_comp_alt, chi2_test_alt, nb_iter_alt) " +
                          "VALUES ({1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}, {9}, {10}, {11})", 

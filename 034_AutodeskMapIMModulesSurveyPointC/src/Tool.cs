@@ -118,7 +118,7 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
             }
             else
             {
-                return data.ToString();
+                return data.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 

@@ -43,7 +43,7 @@ namespace Autodesk.Map.IM.Data.Provider
         public IDbCommand CreateCommand()
         {
             if (!IsOpen) throw new InvalidOperationException("The connection is not open.");
-            return dbConnection.CreateCommand();
+            return new SqlDialectCommand(dbConnection.CreateCommand());
         }
 
         public void Dispose()
