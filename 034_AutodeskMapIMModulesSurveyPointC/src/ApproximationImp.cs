@@ -1751,7 +1751,7 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
                     if ( !dictionary.ContainsKey(coordinate.ID))
                         dictionary.Add(coordinate.ID,coordinate);
                 }
-                project.ApproximatedCoordinates = dictionary.Values;
+                project.ApproximatedCoordinates = new List<DatCoordinate>(dictionary.Values);
             }
             else
                 project.ApproximatedCoordinates = altiCompensation.UnknownCoordinates;

@@ -41,12 +41,24 @@ namespace Tests.PointCalculation
                 ID = nextMeasureId++,
                 Type = type,
                 GroupID = groupId,
-                FromPoint = new MeasurePoint { Coordinate = from },
-                ToPoint = to == null ? null : new MeasurePoint { Coordinate = to },
+                // Instrument and target are 1.6 m (± 1 mm) above their points, centred within 1 mm.
+                FromPoint = Above(from),
+                ToPoint = to == null ? null : Above(to),
                 Observation = new ObservationValue(new DoubleUnitData(value, unit), new DoubleUnitData(std, unit)),
             };
             session.AddMeasure(measure);
             return measure;
+        }
+
+        private static MeasurePoint Above(DatCoordinate point)
+        {
+            return new MeasurePoint
+            {
+                Coordinate = point,
+                Height = new DoubleUnitData(1.6, Meter),
+                StdHeight = new DoubleUnitData(0.001, Meter),
+                EccentricityError = new DoubleUnitData(0.001, Meter),
+            };
         }
 
         /// <summary>Adds a pointing from the station: a direction (bearing − orientation) and, if asked, the distance.</summary>

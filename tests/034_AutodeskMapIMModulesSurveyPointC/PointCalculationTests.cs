@@ -134,5 +134,45 @@ namespace Tests.PointCalculation
             Assert.Equal(401.732, result.ResultCoordinates.Single(c => c.ID == 12).HeightCompensation, 4);
             Assert.All(result.ResultMeasures, m => Assert.Equal(-0.001, m.VI, 4));
         }
+        [Fact]
+        public void PositionsAndHeightsWithReductionCanBeCalculatedAgain()
+        {
+            var network = new NetworkBuilder();
+            network.Project.Parameters.ReduceDistance = true;
+            DatCoordinate a = network.Point(1, 2600000, 1200000, 500.0, true);
+            DatCoordinate b = network.Point(2, 2600200, 1200000, 502.0, true);
+            DatCoordinate c = network.Point(3, 2600000, 1200200, 498.0, true);
+            DatCoordinate p1 = network.Point(11, 2600100, 1200080, 501.0, false);
+            DatCoordinate p2 = network.Point(12, 2600150, 1200150, 503.0, false);
+            foreach (var setup in new[] { new { Id = 101L, Station = a, Orientation = 0.4 }, new { Id = 102L, Station = b, Orientation = 2.0 } })
+            {
+                DatSession session = network.Session(setup.Id, DatTypeSession.Terrestrial);
+                foreach (DatCoordinate target in new[] { a, b, c, p1, p2 }.Where(t => t != setup.Station))
+                {
+                    long group = setup.Id * 100 + target.ID;
+                    double direction = NetworkBuilder.Bearing(setup.Station, target) - setup.Orientation;
+                    direction -= Math.Floor(direction / (2 * Math.PI)) * 2 * Math.PI;
+                    network.Measure(session, DatTypeMeasure.Direction_Angle, setup.Station, target, direction, 5e-6, NetworkBuilder.Radian, group);
+                    double horizontal = NetworkBuilder.Distance(setup.Station, target);
+                    double elevation = Math.Atan((target.Height - setup.Station.Height) / horizontal);
+                    network.Measure(session, DatTypeMeasure.Slope_Distance, setup.Station, target, horizontal / Math.Cos(elevation), 0.003, NetworkBuilder.Meter, group);
+                    network.Measure(session, DatTypeMeasure.Vertical_Angle, setup.Station, target, elevation, 1e-5, NetworkBuilder.Radian, group);
+                }
+            }
+            p1.Easting = p1.Northing = p1.Height = double.NaN;
+            p2.Easting = p2.Northing = p2.Height = double.NaN;
+
+            network.Project.Approximate(Determinations.PlanimetryAltimetryWithDistanceReduction);
+            ResCompensation positions = network.Project.Compensate(true);
+            ResCompensation heights = network.Project.Compensate(false);
+            network.Project.Approximate(Determinations.PlanimetryAltimetryWithDistanceReduction);
+
+            // Reduced to sea level and the projection, the distances shrink by about 80 ppm; the
+            // adjusted positions keep their shape within a few centimeters.
+            Assert.Equal(2600100, positions.ResultCoordinates.Single(r => r.ID == 11).EastingCompensation, 0);
+            Assert.Equal(501.0, heights.ResultCoordinates.Single(r => r.ID == 11).HeightCompensation, 2);
+            Assert.Equal(503.0, heights.ResultCoordinates.Single(r => r.ID == 12).HeightCompensation, 2);
+            Assert.Empty(network.Project.ResultCompensations);
+        }
     }
 }
