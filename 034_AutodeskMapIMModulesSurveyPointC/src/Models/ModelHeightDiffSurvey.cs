@@ -12,14 +12,26 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
         {
         }
 
+        /// <summary>Gets the observed height difference (meters).</summary>
+        protected virtual double HeightDifference()
+        {
+            return ObservedValue();
+        }
+
+        /// <summary>Gets the standard deviation of the height difference (meters).</summary>
+        protected virtual double HeightDifferenceStandardDeviation()
+        {
+            return ObservedStandardDeviation();
+        }
+
         protected override double ComputeResidual(out double standardDeviation)
         {
             DatCoordinate from = observation.FromPoint.Coordinate;
             DatCoordinate to = observation.ToPoint.Coordinate;
             AddCoordinate(from, DatCoordinate.Axis.Height, -1);
             AddCoordinate(to, DatCoordinate.Axis.Height, 1);
-            standardDeviation = ObservedStandardDeviation() * 1000;
-            return (ObservedValue() - (to[DatCoordinate.Axis.Height] - from[DatCoordinate.Axis.Height])) * 1000;
+            standardDeviation = HeightDifferenceStandardDeviation() * 1000;
+            return (HeightDifference() - (to[DatCoordinate.Axis.Height] - from[DatCoordinate.Axis.Height])) * 1000;
         }
     }
 }

@@ -6,21 +6,21 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
     /// A vertical angle, as the height difference H(target) − H(station) that the approximation
     /// derived from it (with its distance, curvature, refraction and instrument/target heights).
     /// </summary>
-    internal class ModelVerticalAngleSurvey : SurveyModel
+    internal class ModelVerticalAngleSurvey : ModelHeightDiffSurvey
     {
         internal ModelVerticalAngleSurvey(DatMeasure observation, Dictionary<long, int> unknownCoordPos, DatSessions sessions, bool isHorizontal)
             : base(observation, unknownCoordPos, sessions, isHorizontal)
         {
         }
 
-        protected override double ComputeResidual(out double standardDeviation)
+        protected override double HeightDifference()
         {
-            DatCoordinate from = observation.FromPoint.Coordinate;
-            DatCoordinate to = observation.ToPoint.Coordinate;
-            AddCoordinate(from, DatCoordinate.Axis.Height, -1);
-            AddCoordinate(to, DatCoordinate.Axis.Height, 1);
-            standardDeviation = observation.ReducedStdObservation * 1000;
-            return (observation.ReducedObservation - (to[DatCoordinate.Axis.Height] - from[DatCoordinate.Axis.Height])) * 1000;
+            return observation.ReducedObservation;
+        }
+
+        protected override double HeightDifferenceStandardDeviation()
+        {
+            return observation.ReducedStdObservation;
         }
     }
 }

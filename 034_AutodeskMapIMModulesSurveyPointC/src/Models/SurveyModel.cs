@@ -96,6 +96,23 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
             values.Add(new MatrixValue(column, coefficient));
         }
 
+        /// <summary>
+        /// Adds the coefficients of the bearing from one point to another (cc per mm) and returns
+        /// that bearing (radians).
+        /// </summary>
+        protected double AddBearingCoefficients(DatCoordinate from, DatCoordinate to)
+        {
+            double deltaEast = to[DatCoordinate.Axis.East] - from[DatCoordinate.Axis.East];
+            double deltaNorth = to[DatCoordinate.Axis.North] - from[DatCoordinate.Axis.North];
+            double factor = Rho / 1000 / (deltaEast * deltaEast + deltaNorth * deltaNorth);
+            AddCoordinate(from, DatCoordinate.Axis.East, -deltaNorth * factor);
+            AddCoordinate(from, DatCoordinate.Axis.North, deltaEast * factor);
+            AddCoordinate(to, DatCoordinate.Axis.East, deltaNorth * factor);
+            AddCoordinate(to, DatCoordinate.Axis.North, -deltaEast * factor);
+            return Tool.CalculateBearing(from[DatCoordinate.Axis.East], from[DatCoordinate.Axis.North],
+                                         to[DatCoordinate.Axis.East], to[DatCoordinate.Axis.North]);
+        }
+
         /// <summary>Gets the column of the orientation unknown of a terrestrial session.</summary>
         protected int OrientationColumn(DatSession session)
         {
