@@ -81,15 +81,15 @@ namespace Autodesk.Map.Catalog.Resource.Utility
             }
             else if (String.Compare(info.Extension, ".mp3", true) == 0 || 
                 String.Compare(info.Extension, ".mp2", true) == 0 || 
-                String.Compare(info.Extension, "aac", true) == 0 || 
-                String.Compare(info.Extension, "ac3", true) == 0 || 
-                String.Compare(info.Extension, "aif", true) == 0 || 
-                String.Compare(info.Extension, "aiff", true) == 0 || 
-                String.Compare(info.Extension, "ogg", true) == 0 || 
-                String.Compare(info.Extension, "ogm", true) == 0 || 
-                String.Compare(info.Extension, "ram", true) == 0 || 
-                String.Compare(info.Extension, "wav", true) == 0 || 
-                String.Compare(info.Extension, "wma", true) == 0)
+                String.Compare(info.Extension, ".aac", true) == 0 || 
+                String.Compare(info.Extension, ".ac3", true) == 0 || 
+                String.Compare(info.Extension, ".aif", true) == 0 || 
+                String.Compare(info.Extension, ".aiff", true) == 0 || 
+                String.Compare(info.Extension, ".ogg", true) == 0 || 
+                String.Compare(info.Extension, ".ogm", true) == 0 || 
+                String.Compare(info.Extension, ".ram", true) == 0 || 
+                String.Compare(info.Extension, ".wav", true) == 0 || 
+                String.Compare(info.Extension, ".wma", true) == 0)
             {
                 return "audio";
             }
@@ -119,29 +119,29 @@ namespace Autodesk.Map.Catalog.Resource.Utility
             {
                 return "vector digital data";
             }
-            else if (String.Compare(info.Extension, "asf", true) == 0 || 
-                String.Compare(info.Extension, "avi", true) == 0 || 
-                String.Compare(info.Extension, "divx", true) == 0 || 
-                String.Compare(info.Extension, "dv", true) == 0 || 
-                String.Compare(info.Extension, "m1v", true) == 0 || 
-                String.Compare(info.Extension, "m2p", true) == 0 || 
-                String.Compare(info.Extension, "m2v", true) == 0 || 
-                String.Compare(info.Extension, "mov", true) == 0 || 
-                String.Compare(info.Extension, "moov", true) == 0 || 
-                String.Compare(info.Extension, "mpa", true) == 0 || 
-                String.Compare(info.Extension, "mpg", true) == 0 || 
-                String.Compare(info.Extension, "mpeg", true) == 0 || 
-                String.Compare(info.Extension, "mp1", true) == 0 || 
-                String.Compare(info.Extension, "mp2", true) == 0 || 
-                String.Compare(info.Extension, "mp3", true) == 0 || 
-                String.Compare(info.Extension, "mp4", true) == 0 || 
-                String.Compare(info.Extension, "mpv", true) == 0 || 
-                String.Compare(info.Extension, "omf", true) == 0 || 
-                String.Compare(info.Extension, "qt", true) == 0 || 
-                String.Compare(info.Extension, "rm", true) == 0 || 
-                String.Compare(info.Extension, "swf", true) == 0 || 
-                String.Compare(info.Extension, "vob", true) == 0 || 
-                String.Compare(info.Extension, "wmv", true) == 0)
+            else if (String.Compare(info.Extension, ".asf", true) == 0 || 
+                String.Compare(info.Extension, ".avi", true) == 0 || 
+                String.Compare(info.Extension, ".divx", true) == 0 || 
+                String.Compare(info.Extension, ".dv", true) == 0 || 
+                String.Compare(info.Extension, ".m1v", true) == 0 || 
+                String.Compare(info.Extension, ".m2p", true) == 0 || 
+                String.Compare(info.Extension, ".m2v", true) == 0 || 
+                String.Compare(info.Extension, ".mov", true) == 0 || 
+                String.Compare(info.Extension, ".moov", true) == 0 || 
+                String.Compare(info.Extension, ".mpa", true) == 0 || 
+                String.Compare(info.Extension, ".mpg", true) == 0 || 
+                String.Compare(info.Extension, ".mpeg", true) == 0 || 
+                String.Compare(info.Extension, ".mp1", true) == 0 || 
+                String.Compare(info.Extension, ".mp2", true) == 0 || 
+                String.Compare(info.Extension, ".mp3", true) == 0 || 
+                String.Compare(info.Extension, ".mp4", true) == 0 || 
+                String.Compare(info.Extension, ".mpv", true) == 0 || 
+                String.Compare(info.Extension, ".omf", true) == 0 || 
+                String.Compare(info.Extension, ".qt", true) == 0 || 
+                String.Compare(info.Extension, ".rm", true) == 0 || 
+                String.Compare(info.Extension, ".swf", true) == 0 || 
+                String.Compare(info.Extension, ".vob", true) == 0 || 
+                String.Compare(info.Extension, ".wmv", true) == 0)
             {
                 return "video";
             }

@@ -1,0 +1,16 @@
+// Stand-in for the feature data objects API's SchemaElement: named, described element of a schema.
+namespace OSGeo.FDO.Schema
+{
+    public abstract class SchemaElement
+    {
+        protected SchemaElement(string name, string description)
+        {
+            Name = name;
+            Description = description;
+        }
+
+        public string Name { get; set; }
+
+        public string Description { get; set; }
+    }
+}
