@@ -30,9 +30,9 @@ namespace Autodesk.Gis.Map.PrintLayout.UI.Toolbar
             {
                 IntPtr hWnd = Extensions.IsValidWindowHandle(handle) ? handle : Extensions.GetFocusedWindow();
 
-                // Only a valid handle passed in is stored; otherwise focusHwnd stays zero and
-                // Dispose does nothing.
-                if (Extensions.IsValidWindowHandle(handle))
+                // The handle passed in, else the focused window, is stored when valid; otherwise
+                // focusHwnd stays zero and Dispose does nothing.
+                if (Extensions.IsValidWindowHandle(hWnd))
                 {
                     focusHwnd = hWnd;
                 }
