@@ -3,7 +3,11 @@ namespace OSGeo.FDO.Commands
 {
     public enum CommandType
     {
+        CommandType_Select = 0,
+        CommandType_DescribeSchema = 10,
         CommandType_SQLCommand = 15,
+        Select = CommandType_Select,
+        DescribeSchema = CommandType_DescribeSchema,
         SQLCommand = CommandType_SQLCommand
     }
 }
