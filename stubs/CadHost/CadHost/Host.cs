@@ -1,6 +1,7 @@
 // Stand-in for the CAD host application itself (console): loads part assemblies, registers their commands and runs the command line on the input lines.
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -16,7 +17,6 @@ namespace CadHost
     /// </summary>
     public static class Host
     {
-        static readonly Dictionary<string, List<string>> settings = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, Action> commands = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, string> globalNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         static readonly List<Assembly> loaded = new List<Assembly>();
@@ -40,34 +40,12 @@ namespace CadHost
         /// <summary>Where messages and prompts are written.</summary>
         public static TextWriter Out { get; set; } = Console.Out;
 
-        /// <summary>Reads the settings file: "key = value" lines, '#' starts a comment, a key may repeat.</summary>
-        public static void ReadSettings(string fileName)
-        {
-            string folder = Path.GetDirectoryName(Path.GetFullPath(fileName));
-            foreach (string raw in File.ReadAllLines(fileName))
-            {
-                string line = raw.Trim();
-                int equals = line.IndexOf('=');
-                if (line.StartsWith("#") || equals <= 0) continue;
-                string key = line.Substring(0, equals).Trim(), value = line.Substring(equals + 1).Trim();
-                if (string.Equals(key, "load", StringComparison.OrdinalIgnoreCase)) value = Path.GetFullPath(Path.Combine(folder, value));
-                if (!settings.ContainsKey(key)) settings[key] = new List<string>();
-                settings[key].Add(value);
-            }
-        }
+        /// <summary>A setting of the program's configuration file, or <paramref name="defaultValue"/>.</summary>
+        public static string Setting(string key, string defaultValue) => ConfigurationManager.AppSettings[key] ?? defaultValue;
 
-        /// <summary>The last value of a setting, or <paramref name="defaultValue"/>.</summary>
-        public static string Setting(string key, string defaultValue)
-        {
-            List<string> values;
-            return settings.TryGetValue(key, out values) ? values[values.Count - 1] : defaultValue;
-        }
-
-        /// <summary>The assembly files named by the "load" settings, in their order.</summary>
-        public static IList<string> AssembliesToLoad
-        {
-            get { List<string> values; return settings.TryGetValue("load", out values) ? values : new List<string>(); }
-        }
+        /// <summary>The assembly files named by the "Load" setting (';' between them, relative to the program's folder), in their order.</summary>
+        public static IList<string> AssembliesToLoad => Setting("Load", string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+            .Select(f => Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, f.Trim()))).ToList();
 
         /// <summary>Loads an assembly as the host loads an application: calls Initialize of each extension application, then registers each command method.</summary>
         public static void Load(Assembly assembly)

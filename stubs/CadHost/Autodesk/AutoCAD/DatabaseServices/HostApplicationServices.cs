@@ -7,7 +7,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public static Database WorkingDatabase => ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument?.Database;
 
-        /// <summary>The host's per-user product key, from the host settings.</summary>
-        public string UserRegistryProductRootKey => global::CadHost.Host.Setting("productKey", @"Software\CadHost\User");
+        /// <summary>The host's per-user product key, from the host's configuration file.</summary>
+        public string UserRegistryProductRootKey => global::CadHost.Host.Setting("ProductKey", @"Software\CadHost\User");
     }
 }

@@ -17,7 +17,7 @@ namespace Autodesk.Map.IM.ExceptionDialog
         /// Logs and shows the exception; with <paramref name="allowKill"/> the user may end the
         /// process (Abort), which raises <see cref="ProcessKill"/> first.
         /// </summary>
-        public static void ShowExceptionDialog(Exception exception, bool allowKill, bool showDetails)
+        public static void ShowExceptionDialog(System.Exception exception, bool allowKill, bool showDetails)
         {
             log.Error("Unhandled exception", exception);
             string text = exception == null ? "Unknown error" : (showDetails ? exception.ToString() : exception.Message);

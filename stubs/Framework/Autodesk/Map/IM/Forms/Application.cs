@@ -82,7 +82,7 @@ namespace Autodesk.Map.IM.Forms
                     else
                         log.InfoFormat("Plug-in {0} is not loaded: no licence.", type.FullName);
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     log.Error("Plug-in " + type.FullName + " could not be created.", ex);
                 }
@@ -99,7 +99,7 @@ namespace Autodesk.Map.IM.Forms
                 {
                     step(plugIn);
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     log.Error("Plug-in " + plugIn.GetType().FullName + " failed and is unloaded.", ex);
                     plugIns.Remove(plugIn);
