@@ -83,7 +83,7 @@ namespace Autodesk.Map.IM.FeatureSearch
                     }
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 // Any failure is shown in the exception dialog instead of propagating back into
                 // the search control's event.

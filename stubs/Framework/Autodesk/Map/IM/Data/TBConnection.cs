@@ -1,13 +1,97 @@
-// Stand-in for the framework's document connection: the data-layer connection of one document's database.
+// Stand-in for the framework's document connection: the data-layer connection of one document's database, with the meta tables it reads on opening.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
 using Autodesk.Map.IM.Data.Provider;
+using Autodesk.Map.IM.Exception;
 
 namespace Autodesk.Map.IM.Data
 {
     public class TBConnection : Connection
     {
+        /// <summary>The meta table that configures the position finder's searches, one row per entry.</summary>
+        internal const string PositionFinderTable = "TB_POSITION_FINDER";
+
+        private readonly List<PositionFinderEntry> positionFinder = new List<PositionFinderEntry>();
+
         public TBConnection(Provider.ConnectionIdentifier.ConnectionIdentifier identifier)
             : base(identifier)
         {
+        }
+
+        /// <summary>Raised when the meta tables have been read, after the database was opened.</summary>
+        public event EventHandler MetaTablesLoaded;
+
+        /// <summary>The position finder's search entries of the database, read when it opens.</summary>
+        public IList<PositionFinderEntry> PositionFinder
+        {
+            get { return positionFinder; }
+        }
+
+        internal Forms.Document Document { get; set; }
+
+        /// <summary>The open document this connection belongs to, or null.</summary>
+        public Forms.Document GetDocument()
+        {
+            return Document;
+        }
+
+        /// <summary>Opens the database and reads its meta tables.</summary>
+        public override void Open()
+        {
+            if (IsOpen) return;
+            base.Open();
+            positionFinder.Clear();
+            if (new DBTable(this, PositionFinderTable).Exists())
+            {
+                string[] columns;
+                foreach (object[] row in Query("SELECT * FROM " + PositionFinderTable + " ORDER BY ID", out columns))
+                {
+                    var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+                    for (int i = 0; i < columns.Length; i++)
+                        values[columns[i]] = row[i] is DBNull ? null : row[i];
+                    positionFinder.Add(new PositionFinderEntry(this, values));
+                }
+            }
+            MetaTablesLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>Runs a statement with the values bound to @P1, @P2, ...; a database error becomes an IMException.</summary>
+        internal List<object[]> Query(string sql, out string[] columns, params object[] values)
+        {
+            var rows = new List<object[]>();
+            try
+            {
+                using (IDbCommand command = CreateCommand())
+                {
+                    command.CommandText = sql;
+                    for (int i = 0; i < values.Length; i++)
+                    {
+                        IDbDataParameter parameter = command.CreateParameter();
+                        parameter.ParameterName = "@P" + (i + 1);
+                        parameter.Value = values[i] ?? DBNull.Value;
+                        command.Parameters.Add(parameter);
+                    }
+                    using (IDataReader reader = command.ExecuteReader())
+                    {
+                        columns = new string[reader.FieldCount];
+                        for (int i = 0; i < columns.Length; i++)
+                            columns[i] = reader.GetName(i);
+                        while (reader.Read())
+                        {
+                            var row = new object[reader.FieldCount];
+                            reader.GetValues(row);
+                            rows.Add(row);
+                        }
+                    }
+                }
+            }
+            catch (DbException ex)
+            {
+                throw new IMException(ex.Message, sql);
+            }
+            return rows;
         }
     }
 }

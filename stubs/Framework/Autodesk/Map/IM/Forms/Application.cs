@@ -48,8 +48,33 @@ namespace Autodesk.Map.IM.Forms
             RunStep(plugIns, p => p.OnInitComplete(this, EventArgs.Empty));
         }
 
+        private static Application active;
+
+        /// <summary>Raised when another application (or none) becomes the active one.</summary>
+        public static event Events.ApplicationActivatedHandler ApplicationActivated;
+
         /// <summary>The application started last and not yet disposed.</summary>
-        public static Application Active { get; private set; }
+        public static Application Active
+        {
+            get { return active; }
+            private set
+            {
+                if (ReferenceEquals(active, value)) return;
+                active = value;
+                ApplicationActivated?.Invoke(null, new Events.ApplicationActivatedEventArgs(value));
+            }
+        }
+
+        /// <summary>Raised when a document of the workspace has been opened.</summary>
+        public event EventHandler WorkspaceOpened;
+
+        public event EventHandler WorkspaceRefreshed;
+
+        /// <summary>Raised before the workspace's documents are closed.</summary>
+        public event EventHandler WorkspaceClose;
+
+        /// <summary>Raised when the application is being disposed, while its documents are still there.</summary>
+        public event EventHandler Unload;
 
         public ServiceRegistry Services { get; }
 
@@ -107,6 +132,11 @@ namespace Autodesk.Map.IM.Forms
             }
         }
 
+        internal void RaiseWorkspaceOpened()
+        {
+            WorkspaceOpened?.Invoke(this, EventArgs.Empty);
+        }
+
         private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)
         {
             try
@@ -122,6 +152,9 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>Closes every document, unloads the application plug-ins (last loaded first) and disposes the services.</summary>
         public void Dispose()
         {
+            if (Documents.Count > 0)
+                WorkspaceClose?.Invoke(this, EventArgs.Empty);
+            Unload?.Invoke(this, EventArgs.Empty);
             foreach (Document document in Documents.ToList())
                 Documents.CheckOut(document.Name);
             var reversed = Enumerable.Reverse(plugIns).ToList();

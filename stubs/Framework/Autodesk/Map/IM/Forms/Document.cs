@@ -1,4 +1,5 @@
 // Stand-in for the framework's open document: one database of the workspace, with its plug-ins, menus and toolbars.
+using System;
 using System.Collections.Generic;
 using Autodesk.Map.IM.Data;
 
@@ -12,6 +13,18 @@ namespace Autodesk.Map.IM.Forms
         {
             Application = application;
             this.sysDocument = sysDocument;
+            sysDocument.TBConnection.Document = this;
+        }
+
+        /// <summary>Raised when the document becomes the application's active document.</summary>
+        public event EventHandler Activated;
+
+        /// <summary>The document's map view.</summary>
+        public DocumentMap Map { get; } = new DocumentMap();
+
+        internal void RaiseActivated()
+        {
+            Activated?.Invoke(this, EventArgs.Empty);
         }
 
         public Application Application { get; }

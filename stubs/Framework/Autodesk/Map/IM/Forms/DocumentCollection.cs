@@ -17,8 +17,19 @@ namespace Autodesk.Map.IM.Forms
             this.application = application;
         }
 
-        /// <summary>The document opened last and not closed since.</summary>
-        public Document Active { get; private set; }
+        private Document active;
+
+        /// <summary>The document opened last and not closed since; a newly active document raises its Activated event.</summary>
+        public Document Active
+        {
+            get { return active; }
+            private set
+            {
+                if (ReferenceEquals(active, value)) return;
+                active = value;
+                value?.RaiseActivated();
+            }
+        }
 
         public int Count
         {
@@ -60,6 +71,7 @@ namespace Autodesk.Map.IM.Forms
             Application.RunStep(plugIns, p => p.OnInitComplete(document, EventArgs.Empty));
             foreach (DocumentPlugIn plugIn in plugIns)
                 document.PlugIns.Add(plugIn);
+            application.RaiseWorkspaceOpened();
             return document;
         }
 

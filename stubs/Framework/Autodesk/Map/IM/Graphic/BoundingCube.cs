@@ -21,5 +21,7 @@ namespace Autodesk.Map.IM.Graphic
         public double MaxX { get; }
 
         public double MaxY { get; }
+
+        public Point CenterPoint => new Point((MinX + MaxX) / 2, (MinY + MaxY) / 2);
     }
 }

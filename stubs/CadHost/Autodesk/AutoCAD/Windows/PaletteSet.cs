@@ -1,0 +1,66 @@
+// Stand-in for the CAD host's palette set: a tool window whose pages (palettes) each hold one control.
+using System;
+using System.Windows.Forms;
+
+namespace Autodesk.AutoCAD.Windows
+{
+    public class PaletteSet : Window, IDisposable
+    {
+        private readonly Form form;
+        private readonly TabControl pages = new TabControl { Dock = DockStyle.Fill };
+
+        public PaletteSet(string name, string cmd, Guid toolID)
+        {
+            Text = name;
+            form = new Form { Text = name, FormBorderStyle = FormBorderStyle.SizableToolWindow, ShowInTaskbar = false };
+            form.Controls.Add(pages);
+        }
+
+        public PaletteSetStyles Style { get; set; }
+
+        public bool Visible
+        {
+            get { return form.Visible; }
+            set { form.Visible = value; }
+        }
+
+        public int Count
+        {
+            get { return pages.TabPages.Count; }
+        }
+
+        public bool IsDisposed { get; private set; }
+
+        /// <summary>Adds a page showing the control, filling it.</summary>
+        public Palette Add(string name, Control control)
+        {
+            var page = new TabPage(name) { Name = name };
+            control.Dock = DockStyle.Fill;
+            page.Controls.Add(control);
+            pages.TabPages.Add(page);
+            return new Palette(name);
+        }
+
+        public void Remove(int index)
+        {
+            pages.TabPages.RemoveAt(index);
+        }
+
+        /// <summary>Brings the page at that index to the front.</summary>
+        public void Activate(int index)
+        {
+            pages.SelectedIndex = index;
+        }
+
+        public void Close()
+        {
+            form.Hide();
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+            IsDisposed = true;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for the framework's attributes of a table: looked up by name (ignoring case), with the primary key column.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Map.IM.Data
+{
+    public class Attributes
+    {
+        private readonly List<Attribute> items;
+
+        public Attributes(IEnumerable<Attribute> items, Attribute primaryKey)
+        {
+            this.items = items.ToList();
+            PrimaryKey = primaryKey;
+        }
+
+        /// <summary>The key column, or null for a table without a single-column key.</summary>
+        public Attribute PrimaryKey { get; }
+
+        /// <summary>The attribute of that name, or null.</summary>
+        public Attribute this[string name]
+        {
+            get { return items.FirstOrDefault(a => string.Equals(a.Name, name, StringComparison.OrdinalIgnoreCase)); }
+        }
+    }
+}
