@@ -1114,9 +1114,9 @@ namespace Autodesk.Map.IM.FeatureSearch
         }
 
         /// <summary>
-        /// Selects the first item whose PFSeqResult key matches exactly (ordinal, case-sensitive).
-        /// Items of any other type are skipped. When nothing matches, the selection is left as it
-        /// was. Setting SelectedIndex raises SelectedIndexChanged, which drives the next cascading
+        /// Selects the first item whose PFSeqResult key, or PositionFinderEntry id, matches exactly
+        /// (ordinal, case-sensitive). Items of any other type are skipped. When nothing matches, the
+        /// selection is left as it was. Setting SelectedIndex raises SelectedIndexChanged, which drives the next cascading
         /// step.
         /// </summary>
         private void SelectPFItem(System.Windows.Forms.ComboBox cbx, string key)
@@ -1131,6 +1131,11 @@ namespace Autodesk.Map.IM.FeatureSearch
                         cbx.SelectedIndex = i;
                         break;
                     }
+                }
+                else if (cbx.Items[i] is PositionFinderEntry && string.Compare(key, ((PositionFinderEntry)cbx.Items[i]).ID.ToString()) == 0)
+                {
+                    cbx.SelectedIndex = i;
+                    break;
                 }
             }
         }

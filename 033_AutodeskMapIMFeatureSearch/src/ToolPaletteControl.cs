@@ -38,6 +38,8 @@ namespace Autodesk.Map.IM.FeatureSearch
                 document = value;
                 // Setting a null document also clears the search control's connection.
                 pfControl.Connection = value != null ? value.Connection : null;
+                // Plug-in searches load their assemblies from the application's folder.
+                pfControl.WorkingDirectory = value != null ? value.Application.BinDirectory : "";
             }
         }
 

@@ -82,6 +82,12 @@ namespace Autodesk.Map.IM.Forms
 
         public SysConnection Connection { get; }
 
+        /// <summary>The folder of the program's assemblies.</summary>
+        public string BinDirectory
+        {
+            get { return InstallationInfo.RootDirectory.FullName; }
+        }
+
         public IList<ApplicationPlugIn> PlugIns
         {
             get { return plugIns; }
