@@ -57,6 +57,11 @@ namespace Autodesk.Map.IM.Forms
 
         public SysConnection Connection { get; }
 
+        /// <summary>The open form dialogs of the application.</summary>
+        public IList<Dialog> Dialogs { get; } = new List<Dialog>();
+
+        public Desktop.ApplicationDesktop Desktop { get; } = new Desktop.ApplicationDesktop();
+
         public IList<ApplicationPlugIn> PlugIns
         {
             get { return plugIns; }

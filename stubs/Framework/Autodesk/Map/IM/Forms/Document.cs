@@ -37,6 +37,8 @@ namespace Autodesk.Map.IM.Forms
             get { return false; }
         }
 
+        public Desktop.DocumentDesktop Desktop { get; } = new Desktop.DocumentDesktop();
+
         public Menus Menus { get; } = new Menus();
 
         public ToolBars ToolBars { get; } = new ToolBars();

@@ -102,6 +102,8 @@ namespace Autodesk.Map.IM.CommandRegistry.API
 
         public virtual string GetCommandParameter(string prompt, Dictionary<string, string> globalLocalKeywords) => CommandAdapter.GetCommandParameter(prompt, globalLocalKeywords);
 
+        public virtual void AddCommandToMap(IList<TBCommandAttribute> commandAttributes) => CommandAdapter.AddCommandToMap(commandAttributes);
+
         public virtual void WriteMessage(string message) => CommandAdapter.WriteMessage(message);
 
         public virtual bool SendCommands(bool abortRunning, string command, params string[] additionalCommands) => CommandAdapter.SendCommands(abortRunning, command, additionalCommands);

@@ -93,6 +93,19 @@ namespace Autodesk.Map.IM.CommandRegistry.API
             return commandInProgress;
         }
 
+        /// <summary>The console has no command map of its own: commands are reached through the registry.</summary>
+        public void AddCommandToMap(IList<TBCommandAttribute> commandAttributes)
+        {
+        }
+
+        public void AddCommandToMap(object component)
+        {
+        }
+
+        public void AddCommandToMap(IList<CommandExecute> targetMethods)
+        {
+        }
+
         public bool IsCompatible(IService service) => true;
 
         public void RegisterRequiredServices()

@@ -25,5 +25,11 @@ namespace Autodesk.Map.IM.CommandRegistry.API
         bool SendCommands(bool abortRunning, string command, params string[] additionalCommands);
 
         string GetCommandInProgress();
+
+        void AddCommandToMap(IList<TBCommandAttribute> commandAttributes);
+
+        void AddCommandToMap(object component);
+
+        void AddCommandToMap(IList<CommandExecute> targetMethods);
     }
 }

@@ -1,0 +1,14 @@
+// Stand-in for the framework's hash map: a dictionary.
+using System.Collections.Generic;
+
+namespace Autodesk.Map.IM.Collections.Generic
+{
+    public class HashMap<TKey, TValue> : Dictionary<TKey, TValue>
+    {
+        /// <summary>Sets the value of the key, replacing one it had.</summary>
+        public void Put(TKey key, TValue value)
+        {
+            this[key] = value;
+        }
+    }
+}

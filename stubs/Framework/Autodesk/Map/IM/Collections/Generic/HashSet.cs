@@ -1,0 +1,16 @@
+// Stand-in for the framework's hash set: a set of distinct values.
+namespace Autodesk.Map.IM.Collections.Generic
+{
+    public class HashSet<T> : System.Collections.Generic.HashSet<T>
+    {
+        public HashSet()
+        {
+        }
+
+        /// <summary>Adds the value unless the set holds it already.</summary>
+        public void Put(T value)
+        {
+            Add(value);
+        }
+    }
+}
