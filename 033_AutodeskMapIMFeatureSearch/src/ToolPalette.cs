@@ -215,8 +215,8 @@ namespace Autodesk.Map.IM.FeatureSearch
             foreach (Document document in application.Documents)
             {
                 // Each removal shifts the remaining palettes down, so removing index 0 once per
-                // document empties the set when the counts match.
-                paletteSet.Remove(0);
+                // document empties the set; a document added since the last build has no palette.
+                if (paletteSet.Count > 0) paletteSet.Remove(0);
                 document.Activated -= DocumentActivated;
                 document.Connection.MetaTablesLoaded -= DocumentMetaTablesLoaded;
             }
