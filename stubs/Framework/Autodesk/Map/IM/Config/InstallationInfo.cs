@@ -13,6 +13,19 @@ namespace Autodesk.Map.IM.Config
             get { return new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); }
         }
 
+        /// <summary>The per-user product key of the host the framework runs in.</summary>
+        public static string RegistryRoot { get; set; }
+
+        /// <summary>Whether the administration tools are installed (setting "AdminIsInstalled" of the program's configuration file).</summary>
+        public static bool AdminIsInstalled
+        {
+            get
+            {
+                bool installed;
+                return bool.TryParse(System.Configuration.ConfigurationManager.AppSettings["AdminIsInstalled"], out installed) && installed;
+            }
+        }
+
         public static CultureInfo ClientCultureInfo
         {
             get { return CultureInfo.CurrentUICulture; }

@@ -17,6 +17,17 @@ namespace Autodesk.Map.IM.ExceptionDialog
         /// Logs and shows the exception; with <paramref name="allowKill"/> the user may end the
         /// process (Abort), which raises <see cref="ProcessKill"/> first.
         /// </summary>
+        public static void ShowExceptionDialog(System.Exception exception, bool allowKill)
+        {
+            ShowExceptionDialog(exception, allowKill, false);
+        }
+
+        /// <summary>Shows the exception over <paramref name="owner"/> (the dialog has no owner of its own here).</summary>
+        public static void ShowExceptionDialog(System.Windows.Forms.IWin32Window owner, System.Exception exception, bool allowKill, bool showDetails)
+        {
+            ShowExceptionDialog(exception, allowKill, showDetails);
+        }
+
         public static void ShowExceptionDialog(System.Exception exception, bool allowKill, bool showDetails)
         {
             log.Error("Unhandled exception", exception);

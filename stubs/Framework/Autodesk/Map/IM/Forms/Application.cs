@@ -46,6 +46,27 @@ namespace Autodesk.Map.IM.Forms
             RunStep(plugIns, p => p.OnPreLoad(this, EventArgs.Empty));
             RunStep(plugIns, p => p.OnLoad(this, EventArgs.Empty));
             RunStep(plugIns, p => p.OnInitComplete(this, EventArgs.Empty));
+            if (Active == this)
+                ApplicationActivated?.Invoke(this, new Events.ApplicationActivatedEventArgs(this));
+            ApplicationInitialized?.Invoke(this, new Events.ApplicationInitializedEventArgs(this));
+        }
+
+        /// <summary>Raised when an application has started (after its plug-ins' InitComplete).</summary>
+        public static event Events.ApplicationInitializedHandler ApplicationInitialized;
+
+        /// <summary>Raised when another application (or none) becomes the active one.</summary>
+        public static event Events.ApplicationActivatedHandler ApplicationActivated;
+
+        /// <summary>Raised when the application is disposed, before its plug-ins unload.</summary>
+        public event EventHandler Unload;
+
+        /// <summary>Makes this the active application.</summary>
+        public void Activate()
+        {
+            if (Active == this)
+                return;
+            Active = this;
+            ApplicationActivated?.Invoke(this, new Events.ApplicationActivatedEventArgs(this));
         }
 
         /// <summary>The application started last and not yet disposed.</summary>
@@ -56,6 +77,9 @@ namespace Autodesk.Map.IM.Forms
         public DocumentCollection Documents { get; }
 
         public SysConnection Connection { get; }
+
+        /// <summary>The open workspace, null before one is opened.</summary>
+        public Workspace Workspace { get; protected set; }
 
         /// <summary>The open form dialogs of the application.</summary>
         public IList<Dialog> Dialogs { get; } = new List<Dialog>();
@@ -70,6 +94,11 @@ namespace Autodesk.Map.IM.Forms
         public void MessageBox(string text)
         {
             System.Windows.Forms.MessageBox.Show(text, ProductInfo.CurrentProductName);
+        }
+
+        public void MessageBox(string text, string title, System.Windows.Forms.MessageBoxIcon icon)
+        {
+            System.Windows.Forms.MessageBox.Show(text, title, System.Windows.Forms.MessageBoxButtons.OK, icon);
         }
 
         /// <summary>Makes one plug-in of each found class of kind T whose licence is available.</summary>
@@ -125,8 +154,9 @@ namespace Autodesk.Map.IM.Forms
         }
 
         /// <summary>Closes every document, unloads the application plug-ins (last loaded first) and disposes the services.</summary>
-        public void Dispose()
+        public virtual void Dispose()
         {
+            Unload?.Invoke(this, EventArgs.Empty);
             foreach (Document document in Documents.ToList())
                 Documents.CheckOut(document.Name);
             var reversed = Enumerable.Reverse(plugIns).ToList();
@@ -134,7 +164,10 @@ namespace Autodesk.Map.IM.Forms
             plugIns.Clear();
             Services.Clear();
             if (Active == this)
+            {
                 Active = null;
+                ApplicationActivated?.Invoke(this, new Events.ApplicationActivatedEventArgs(null));
+            }
         }
     }
 }

@@ -34,6 +34,24 @@ namespace Autodesk.Map.IM.Forms
             Document document = Find(name) ?? new Document(application, sysDocument);
             if (!documents.Contains(document))
                 documents.Add(document);
+            if (!application.Connection.WorkspaceDocumentList.Contains(new Guid(sysDocument.Id)))
+                application.Connection.WorkspaceDocumentList.Add(new Guid(sysDocument.Id));
+            return document;
+        }
+
+        /// <summary>Checks the document in, reporting on <paramref name="status"/>.</summary>
+        public Document CheckIn(string name, Data.Util.IStatusDisplay status)
+        {
+            Document document = CheckIn(name);
+            if (status != null) status.Value = status.Maximum;
+            return document;
+        }
+
+        /// <summary>Opens the document, reporting on <paramref name="status"/>.</summary>
+        public Document Open(string name, Data.Util.IStatusDisplay status)
+        {
+            Document document = Open(name);
+            if (status != null) status.Value = status.Maximum;
             return document;
         }
 

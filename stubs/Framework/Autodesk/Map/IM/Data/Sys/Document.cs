@@ -14,7 +14,15 @@ namespace Autodesk.Map.IM.Data.Sys
             Id = Guid.NewGuid().ToString();
         }
 
-        public string Name { get; }
+        public string Name { get; set; }
+
+        internal DocumentCollection Owner { get; set; }
+
+        /// <summary>Stores a changed name in the registry of the system connection.</summary>
+        public void Update()
+        {
+            Owner?.Rename(this);
+        }
 
         public string Id { get; }
 

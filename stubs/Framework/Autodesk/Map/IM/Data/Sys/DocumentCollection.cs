@@ -26,9 +26,27 @@ namespace Autodesk.Map.IM.Data.Sys
         {
             if (documents.ContainsKey(name))
                 throw new ArgumentException("A document named '" + name + "' is already registered.", nameof(name));
-            var document = new Document(name, identifier);
+            var document = new Document(name, identifier) { Owner = this };
             documents.Add(name, document);
             return document;
+        }
+
+        /// <summary>The document with the given id, or null.</summary>
+        public Document Find(Guid id)
+        {
+            foreach (Document document in documents.Values)
+                if (new Guid(document.Id) == id)
+                    return document;
+            return null;
+        }
+
+        /// <summary>Files a renamed document under its new name.</summary>
+        internal void Rename(Document document)
+        {
+            foreach (var entry in new List<KeyValuePair<string, Document>>(documents))
+                if (entry.Value == document)
+                    documents.Remove(entry.Key);
+            documents[document.Name] = document;
         }
 
         public bool Remove(string name)

@@ -1,0 +1,25 @@
+// Stand-in for the framework's application of a server (enterprise) workspace.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Autodesk.Map.IM.Data.Sys;
+
+namespace Autodesk.Map.IM.Forms
+{
+    public class EnterpriseApplication : Application
+    {
+        public EnterpriseApplication(SysConnection connection, IEnumerable<Assembly> plugInAssemblies)
+            : base(connection, plugInAssemblies)
+        {
+        }
+
+        /// <summary>Raised before a workspace is opened.</summary>
+        public event EventHandler WorkspaceOpening;
+
+        public void OpenWorkspace(string name)
+        {
+            WorkspaceOpening?.Invoke(this, EventArgs.Empty);
+            Workspace = Connection.Workspaces[name] ?? Connection.Workspaces.Add(name);
+        }
+    }
+}
