@@ -17,7 +17,7 @@ namespace Autodesk.Map.IM.CommandRegistry.AutoCAD
         {
             // In any other product the default registry stays in place and the base initialization
             // is skipped as well.
-            if (ProductInfo.CurrentlyRunning != Product.AutocadMapCore) { return; }
+            if (ProductInfo.CurrentlyRunning != Product.Desktop) { return; }
 
             // stop the service if it is default.
             IService registered = Application.Services.GetService(typeof(ICommandRegistry));

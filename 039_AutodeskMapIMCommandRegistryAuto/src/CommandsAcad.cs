@@ -346,8 +346,8 @@ namespace Autodesk.Map.IM.CommandRegistry.AutoCAD
             }
 
             // The command string must match the registry's own name for the command. Async and
-            // args are passed through unchanged. The plot commands send an empty args array here,
-            // because args: true binds to the bool parameter async.
+            // args are passed through unchanged. The plot commands send { true } here, which asks
+            // for their windows and progress display.
             cr.Execute(command, async, args);
         }
 

@@ -1,0 +1,161 @@
+using System;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.IDM.Embedded;
+using Autodesk.Map.IM.Forms;
+using Autodesk.Map.IM.Loader.Enterprise;
+using Autodesk.Map.IM.Loader.Initialization;
+using Autodesk.Map.IM.Services;
+using log4net;
+using AcadApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+using Document = Autodesk.AutoCAD.ApplicationServices.Document;
+
+namespace Autodesk.Map.IM.Loader
+{
+    /// <summary>
+    /// The framework's start in the CAD host: the registry service, the GIS and feature service glue, and the
+    /// document manager that ties each drawing holding databases to its own embedded application.
+    /// </summary>
+    public static class TopobaseLoader
+    {
+        private static readonly ILog log = LogManager.GetLogger(typeof(TopobaseLoader));
+        private static RegistryService registryService;
+
+        /// <summary>
+        /// Ties drawings to their applications; null before <see cref="Initialize"/> and after <see cref="Quit"/>.
+        /// </summary>
+        public static EnterpriseDocumentManager DocumentManager { get; private set; }
+
+        /// <summary>
+        /// Starts the framework in the host: registers the registry service (the active service registry follows the
+        /// active application), sets up the glue, creates the document manager and loads the databases of the drawings
+        /// open now and opened later.
+        /// </summary>
+        public static void Initialize()
+        {
+            registryService = new RegistryService();
+            ServiceRegistry.GlobalServices.RegisterService(registryService);
+            GwsIntegration.Setup();
+            FeatureServiceIntegration.Setup();
+
+            DocumentManager = new EnterpriseDocumentManager();
+            DocumentCollection drawings = AcadApplication.DocumentManager;
+            drawings.DocumentCreated += DrawingCreated;
+            drawings.DocumentToBeDestroyed += DrawingToBeDestroyed;
+            drawings.DocumentActivated += DrawingActivated;
+            foreach (Document drawing in drawings)
+            {
+                LoadDrawing(drawing);
+            }
+        }
+
+        /// <summary>
+        /// Ends the framework in the host: closes the drawings' applications, releases the document manager and the
+        /// registry service, and removes the folder the embedded databases were unpacked to.
+        /// </summary>
+        public static void Quit()
+        {
+            if (ReferenceEquals(null, DocumentManager))
+            {
+                return;
+            }
+            DocumentCollection drawings = AcadApplication.DocumentManager;
+            drawings.DocumentCreated -= DrawingCreated;
+            drawings.DocumentToBeDestroyed -= DrawingToBeDestroyed;
+            drawings.DocumentActivated -= DrawingActivated;
+            foreach (IDMDocument document in DocumentManager.ManagedDocuments)
+            {
+                CloseDrawing(document.AutoCADDocument);
+            }
+            DocumentManager.Dispose();
+            DocumentManager = null;
+            ServiceRegistry.GlobalServices.DeregisterService(registryService);
+            registryService.Dispose();
+            EmbeddedConstants.TryDeleteSessionTempPath();
+        }
+
+        /// <summary>
+        /// Ties a drawing that holds databases to a new embedded application and loads its databases; a drawing whose
+        /// databases do not load leaves no application behind.
+        /// </summary>
+        private static void LoadDrawing(Document drawing)
+        {
+            if (DocumentManager.Contains(drawing) || !IDMDocumentManager.IsIDMDocument(drawing))
+            {
+                return;
+            }
+            EmbeddedApplication application = new EmbeddedApplication(drawing.Name, false);
+            IDMDocument document;
+            try
+            {
+                application.OpenIDMWorkspace();
+                using (IDMProgressMeter meter = new IDMProgressMeter(drawing.Window.Text))
+                {
+                    document = DocumentManager.LoadDocument(application, drawing, meter);
+                }
+            }
+            catch
+            {
+                application.Dispose();
+                throw;
+            }
+            if (ReferenceEquals(null, document))
+            {
+                application.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Releases what ties a drawing to an application: an embedded drawing closes its databases and application,
+        /// a drawing of the enterprise application leaves it.
+        /// </summary>
+        private static void CloseDrawing(Document drawing)
+        {
+            if (!ReferenceEquals(null, DocumentManager.GetIDMDocument(drawing)))
+            {
+                DocumentManager.CloseDocument(drawing);
+            }
+            else
+            {
+                DocumentManager.RemoveEnterpriseDocument(DocumentManager.EnterpriseApplication as EnterpriseApplication, drawing);
+            }
+        }
+
+        private static void DrawingCreated(object sender, DocumentCollectionEventArgs e)
+        {
+            try
+            {
+                LoadDrawing(e.Document);
+            }
+            catch (System.Exception ex)
+            {
+                log.Error("Loading the databases of " + e.Document.Name + " failed", ex);
+                TopobaseExtension.AutoCADDocumentEditorWrite(ex.Message);
+            }
+        }
+
+        private static void DrawingToBeDestroyed(object sender, DocumentCollectionEventArgs e)
+        {
+            try
+            {
+                CloseDrawing(e.Document);
+            }
+            catch (System.Exception ex)
+            {
+                log.Error("Closing the databases of " + e.Document.Name + " failed", ex);
+                TopobaseExtension.AutoCADDocumentEditorWrite(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// The application of the drawing made active becomes the active application.
+        /// </summary>
+        private static void DrawingActivated(object sender, DocumentCollectionEventArgs e)
+        {
+            Application application = DocumentManager.GetApplication(e.Document);
+            if (!ReferenceEquals(null, application))
+            {
+                application.Activate();
+            }
+        }
+    }
+}
