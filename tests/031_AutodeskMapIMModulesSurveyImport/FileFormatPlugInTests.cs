@@ -17,6 +17,9 @@ namespace Tests.SurveyImportAPI
         public string Status { get; set; }
         public int Value { get; set; }
         public bool CancelRequested { get; set; }
+        public int Minimum { get; set; }
+        public int Maximum { get; set; }
+        public int UpdateInterval { get; set; }
     }
 
     /// <summary>A format plug-in whose import is the test's own steps.</summary>
