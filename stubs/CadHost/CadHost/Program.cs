@@ -1,6 +1,8 @@
 // Stand-in for the CAD host's program start: opens a first drawing, loads the assemblies named in its configuration file and reads commands from standard input.
 using System;
+using System.IO;
 using System.Reflection;
+using Autodesk.AutoCAD.Customization;
 using CoreApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace CadHost
@@ -9,6 +11,11 @@ namespace CadHost
     {
         public static int Main()
         {
+            // MENUNAME: the main customization file without its .cuix; its default workspace is the current one.
+            string menu = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Host.Setting("MenuName", "CadHost"));
+            CoreApplication.SetSystemVariable("MENUNAME", menu);
+            CoreApplication.SetSystemVariable("WSCURRENT", File.Exists(menu + ".cuix")
+                ? new CustomizationSection(menu + ".cuix").Workspaces.Find(w => w.DefaultWorkspace)?.Name ?? string.Empty : string.Empty);
             CoreApplication.DocumentManager.Add(null);
             foreach (string assemblyFile in Host.AssembliesToLoad)
             {

@@ -24,12 +24,23 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static event EventHandler BeginQuit;
 
-        public static void SetSystemVariable(string name, object value) => systemVariables[name] = value;
+        /// <summary>Raised with the variable's name when a set changes its value.</summary>
+        internal static event Action<string> SystemVariableChanged;
+
+        public static void SetSystemVariable(string name, object value)
+        {
+            object old;
+            bool known = systemVariables.TryGetValue(name, out old);
+            systemVariables[name] = value;
+            if (!known || !Equals(old, value)) SystemVariableChanged?.Invoke(name);
+        }
+
+        internal static bool TryGetSystemVariable(string name, out object value) => systemVariables.TryGetValue(name, out value);
 
         public static object GetSystemVariable(string name)
         {
             object value;
-            if (!systemVariables.TryGetValue(name, out value))
+            if (!TryGetSystemVariable(name, out value))
                 throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "Unknown system variable " + name);
             return value;
         }

@@ -1,9 +1,10 @@
-// Stand-in for the framework's document connection: the data-layer connection of one document's database, with the meta tables it reads on opening.
+// Stand-in for the framework's document connection: the data-layer connection of one document's database, with its unit settings and the meta tables it reads on opening.
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using Autodesk.Map.IM.Data.Provider;
+using Autodesk.Map.IM.Data.UnitSupport;
 using Autodesk.Map.IM.Exception;
 
 namespace Autodesk.Map.IM.Data
@@ -14,6 +15,14 @@ namespace Autodesk.Map.IM.Data
         internal const string PositionFinderTable = "TB_POSITION_FINDER";
 
         private readonly List<PositionFinderEntry> positionFinder = new List<PositionFinderEntry>();
+
+        /// <summary>The document's unit settings; a new document starts in meters, gon and the survey pressure unit.</summary>
+        private readonly Dictionary<MeasuringUnitType, MeasuringUnit> units = new Dictionary<MeasuringUnitType, MeasuringUnit>
+        {
+            { MeasuringUnitType.Length, MeasuringUnit.Meter },
+            { MeasuringUnitType.Angle, MeasuringUnit.Gon },
+            { MeasuringUnitType.Pressure, MeasuringUnit.MeiosPascal },
+        };
 
         public TBConnection(Provider.ConnectionIdentifier.ConnectionIdentifier identifier)
             : base(identifier)
@@ -92,6 +101,14 @@ namespace Autodesk.Map.IM.Data
                 throw new IMException(ex.Message, sql);
             }
             return rows;
+        }
+
+        /// <summary>The unit the document uses for a kind of value; a kind without a setting gives no unit (0).</summary>
+        public MeasuringUnit GetUnit(MeasuringUnitType type)
+        {
+            MeasuringUnit unit;
+            units.TryGetValue(type, out unit);
+            return unit;
         }
     }
 }

@@ -46,24 +46,31 @@ namespace Autodesk.Map.IM.Forms
             RunStep(plugIns, p => p.OnPreLoad(this, EventArgs.Empty));
             RunStep(plugIns, p => p.OnLoad(this, EventArgs.Empty));
             RunStep(plugIns, p => p.OnInitComplete(this, EventArgs.Empty));
+            if (Active == this)
+                ApplicationActivated?.Invoke(this, new Events.ApplicationActivatedEventArgs(this));
+            ApplicationInitialized?.Invoke(this, new Events.ApplicationInitializedEventArgs(this));
         }
 
-        private static Application active;
+        /// <summary>Raised when an application has started (after its plug-ins' InitComplete).</summary>
+        public static event Events.ApplicationInitializedHandler ApplicationInitialized;
 
         /// <summary>Raised when another application (or none) becomes the active one.</summary>
         public static event Events.ApplicationActivatedHandler ApplicationActivated;
 
-        /// <summary>The application started last and not yet disposed.</summary>
-        public static Application Active
+        /// <summary>Raised when the application is disposed, before its plug-ins unload.</summary>
+        public event EventHandler Unload;
+
+        /// <summary>Makes this the active application.</summary>
+        public void Activate()
         {
-            get { return active; }
-            private set
-            {
-                if (ReferenceEquals(active, value)) return;
-                active = value;
-                ApplicationActivated?.Invoke(null, new Events.ApplicationActivatedEventArgs(value));
-            }
+            if (Active == this)
+                return;
+            Active = this;
+            ApplicationActivated?.Invoke(this, new Events.ApplicationActivatedEventArgs(this));
         }
+
+        /// <summary>The application started last and not yet disposed.</summary>
+        public static Application Active { get; private set; }
 
         /// <summary>Raised when a document of the workspace has been opened.</summary>
         public event EventHandler WorkspaceOpened;
@@ -72,9 +79,6 @@ namespace Autodesk.Map.IM.Forms
 
         /// <summary>Raised before the workspace's documents are closed.</summary>
         public event EventHandler WorkspaceClose;
-
-        /// <summary>Raised when the application is being disposed, while its documents are still there.</summary>
-        public event EventHandler Unload;
 
         public ServiceRegistry Services { get; }
 
@@ -87,6 +91,9 @@ namespace Autodesk.Map.IM.Forms
         {
             get { return InstallationInfo.RootDirectory.FullName; }
         }
+
+        /// <summary>The open workspace, null before one is opened.</summary>
+        public Workspace Workspace { get; protected set; }
 
         /// <summary>The open form dialogs of the application.</summary>
         public IList<Dialog> Dialogs { get; } = new List<Dialog>();
@@ -101,6 +108,11 @@ namespace Autodesk.Map.IM.Forms
         public void MessageBox(string text)
         {
             System.Windows.Forms.MessageBox.Show(text, ProductInfo.CurrentProductName);
+        }
+
+        public void MessageBox(string text, string title, System.Windows.Forms.MessageBoxIcon icon)
+        {
+            System.Windows.Forms.MessageBox.Show(text, title, System.Windows.Forms.MessageBoxButtons.OK, icon);
         }
 
         /// <summary>Makes one plug-in of each found class of kind T whose licence is available.</summary>
@@ -161,7 +173,7 @@ namespace Autodesk.Map.IM.Forms
         }
 
         /// <summary>Closes every document, unloads the application plug-ins (last loaded first) and disposes the services.</summary>
-        public void Dispose()
+        public virtual void Dispose()
         {
             if (Documents.Count > 0)
                 WorkspaceClose?.Invoke(this, EventArgs.Empty);
@@ -173,7 +185,10 @@ namespace Autodesk.Map.IM.Forms
             plugIns.Clear();
             Services.Clear();
             if (Active == this)
+            {
                 Active = null;
+                ApplicationActivated?.Invoke(this, new Events.ApplicationActivatedEventArgs(null));
+            }
         }
     }
 }

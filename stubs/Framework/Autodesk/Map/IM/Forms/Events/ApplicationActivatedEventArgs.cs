@@ -1,4 +1,4 @@
-// Stand-in for the framework's application-activated event data: the application that is now active, or null.
+// Stand-in for the framework's application-activated event data: the now active application, null when none is.
 using System;
 
 namespace Autodesk.Map.IM.Forms.Events

@@ -1,4 +1,4 @@
-// Stand-in for the framework's handler of the application-activated event.
+// Stand-in for the framework's application-activated handler type.
 namespace Autodesk.Map.IM.Forms.Events
 {
     public delegate void ApplicationActivatedHandler(object sender, ApplicationActivatedEventArgs e);
