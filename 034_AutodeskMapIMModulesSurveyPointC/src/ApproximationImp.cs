@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Autodesk.Map.IM.Collections.Generic;
 using Autodesk.Map.IM.Modules.Survey.PointCalculation.Exceptions;
 using Autodesk.Map.IM.Modules.Survey.PointCalculation.ReductionModule;
 
@@ -1752,7 +1751,7 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
                     if ( !dictionary.ContainsKey(coordinate.ID))
                         dictionary.Add(coordinate.ID,coordinate);
                 }
-                project.ApproximatedCoordinates = dictionary.Values;
+                project.ApproximatedCoordinates = new List<DatCoordinate>(dictionary.Values);
             }
             else
                 project.ApproximatedCoordinates = altiCompensation.UnknownCoordinates;

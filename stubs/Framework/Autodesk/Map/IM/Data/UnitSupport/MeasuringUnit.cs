@@ -25,6 +25,11 @@ namespace Autodesk.Map.IM.Data.UnitSupport
         GonAngleGon = 16,
         GonAngleDegree = 17,
 
+        Second = 20,
+
+        /// <summary>Accuracy of an angle, in radians.</summary>
+        Radian_Accuracy = 30,
+
         /// <summary>The survey importers' pressure unit: readings in pascal divided by 1000.</summary>
         MeiosPascal = 9001
     }
