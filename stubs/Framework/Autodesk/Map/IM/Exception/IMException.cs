@@ -1,4 +1,4 @@
-// Stand-in for the framework's data-layer exception: raised when the database refuses a statement.
+// Stand-in for the framework's data-layer exception: raised when the database refuses a statement, with the statement's SQL text.
 namespace Autodesk.Map.IM.Exception
 {
     public class IMException : IndustryModelException
@@ -10,5 +10,13 @@ namespace Autodesk.Map.IM.Exception
         public IMException(string message, System.Exception innerException) : base(message, innerException)
         {
         }
+
+        public IMException(string message, string commandText) : base(message)
+        {
+            CommandText = commandText;
+        }
+
+        /// <summary>The SQL statement that failed.</summary>
+        public string CommandText { get; }
     }
 }

@@ -17,8 +17,19 @@ namespace Autodesk.Map.IM.Forms
             this.application = application;
         }
 
-        /// <summary>The document opened last and not closed since.</summary>
-        public Document Active { get; private set; }
+        private Document active;
+
+        /// <summary>The document opened last and not closed since; a newly active document raises its Activated event.</summary>
+        public Document Active
+        {
+            get { return active; }
+            private set
+            {
+                if (ReferenceEquals(active, value)) return;
+                active = value;
+                value?.RaiseActivated();
+            }
+        }
 
         public int Count
         {
@@ -34,6 +45,24 @@ namespace Autodesk.Map.IM.Forms
             Document document = Find(name) ?? new Document(application, sysDocument);
             if (!documents.Contains(document))
                 documents.Add(document);
+            if (!application.Connection.WorkspaceDocumentList.Contains(new Guid(sysDocument.Id)))
+                application.Connection.WorkspaceDocumentList.Add(new Guid(sysDocument.Id));
+            return document;
+        }
+
+        /// <summary>Checks the document in, reporting on <paramref name="status"/>.</summary>
+        public Document CheckIn(string name, Data.Util.IStatusDisplay status)
+        {
+            Document document = CheckIn(name);
+            if (status != null) status.Value = status.Maximum;
+            return document;
+        }
+
+        /// <summary>Opens the document, reporting on <paramref name="status"/>.</summary>
+        public Document Open(string name, Data.Util.IStatusDisplay status)
+        {
+            Document document = Open(name);
+            if (status != null) status.Value = status.Maximum;
             return document;
         }
 
@@ -60,6 +89,7 @@ namespace Autodesk.Map.IM.Forms
             Application.RunStep(plugIns, p => p.OnInitComplete(document, EventArgs.Empty));
             foreach (DocumentPlugIn plugIn in plugIns)
                 document.PlugIns.Add(plugIn);
+            application.RaiseWorkspaceOpened();
             return document;
         }
 

@@ -30,5 +30,7 @@ namespace Autodesk.Map.IM.Graphic
             MaxX = Math.Max(MaxX, other.MaxX);
             MaxY = Math.Max(MaxY, other.MaxY);
         }
+
+        public Point CenterPoint => new Point((MinX + MaxX) / 2, (MinY + MaxY) / 2);
     }
 }

@@ -5,5 +5,10 @@ namespace Autodesk.Map.IM.Collections.Generic
 {
     public class HashMap<TKey, TValue> : Dictionary<TKey, TValue>
     {
+        /// <summary>Sets the value of the key, replacing one it had.</summary>
+        public void Put(TKey key, TValue value)
+        {
+            this[key] = value;
+        }
     }
 }
