@@ -1,17 +1,26 @@
-// Stand-in for a provider's connection (no provider is here): properties and state; the SQL run is kept per data source.
+// Stand-in for a provider's connection (no provider is here): properties and state; the SQL run and the schemas applied are kept per data source, and a configuration document renames and picks what a describe shows.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Xml;
 using OSGeo.FDO.Commands;
 using OSGeo.FDO.Commands.SQL;
+using OSGeo.FDO.Commands.Schema;
+using OSGeo.FDO.Common.Io;
 using OSGeo.FDO.Connections;
 using OSGeo.FDO.Connections.Capabilities;
+using OSGeo.FDO.Expression;
+using OSGeo.FDO.Filter;
+using OSGeo.FDO.Schema;
 
 namespace OSGeo.FDO.ClientServices
 {
-    public class ProviderConnection : IConnection, ICommandCapabilities
+    public class ProviderConnection : IConnection, ICommandCapabilities, IExpressionCapabilities, IFilterCapabilities
     {
         private static readonly Dictionary<string, List<string>> statementsBySource = new Dictionary<string, List<string>>();
+        private static readonly Dictionary<string, FeatureSchemaCollection> schemasBySource = new Dictionary<string, FeatureSchemaCollection>();
         private readonly Info info;
+        private XmlDocument configuration;
 
         public ProviderConnection(string providerName)
         {
@@ -22,20 +31,20 @@ namespace OSGeo.FDO.ClientServices
         /// The SQL statements run, in order, on any connection to the same data source (same provider
         /// and properties).
         /// </summary>
-        public IList<string> ExecutedStatements
+        public IList<string> ExecutedStatements => OfSource(statementsBySource);
+
+        /// <summary>The schemas applied to the data source (same provider and properties).</summary>
+        private FeatureSchemaCollection StoredSchemas => OfSource(schemasBySource);
+
+        private T OfSource<T>(Dictionary<string, T> bySource) where T : new()
         {
-            get
+            string source = info.ProviderName + ";" + ConnectionString;
+            lock (bySource)
             {
-                string source = info.ProviderName;
-                foreach (string name in info.PropertyNames)
-                    source += ";" + name + "=" + info.GetProperty(name);
-                lock (statementsBySource)
-                {
-                    List<string> statements;
-                    if (!statementsBySource.TryGetValue(source, out statements))
-                        statementsBySource.Add(source, statements = new List<string>());
-                    return statements;
-                }
+                T value;
+                if (!bySource.TryGetValue(source, out value))
+                    bySource.Add(source, value = new T());
+                return value;
             }
         }
 
@@ -43,7 +52,49 @@ namespace OSGeo.FDO.ClientServices
 
         public ICommandCapabilities CommandCapabilities => this;
 
-        public int[] Commands => new[] { (int)CommandType.SQLCommand };
+        public IExpressionCapabilities ExpressionCapabilities => this;
+
+        public IFilterCapabilities FilterCapabilities => this;
+
+        public int[] Commands => new[] { (int)CommandType.SQLCommand, (int)CommandType.CommandType_DescribeSchema, (int)CommandType.CommandType_ApplySchema };
+
+        /// <summary>Plain values only: the parse checks quotes and parentheses, and no function is known.</summary>
+        public ExpressionType[] ExpressionTypes => new[] { ExpressionType.ExpressionType_Basic };
+
+        public FunctionDefinitionCollection Functions { get; } = new FunctionDefinitionCollection();
+
+        public ConditionType[] ConditionTypes => new[] { ConditionType.ConditionType_Comparison, ConditionType.ConditionType_Like, ConditionType.ConditionType_In, ConditionType.ConditionType_Null };
+
+        public DistanceOperations[] DistanceOperations => new DistanceOperations[0];
+
+        public SpatialOperations[] SpatialOperations => new SpatialOperations[0];
+
+        public string ConnectionString
+        {
+            get { return string.Join(";", Array.ConvertAll(info.PropertyNames, name => name + "=" + info.GetProperty(name))); }
+            set
+            {
+                foreach (string pair in value.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    int equals = pair.IndexOf('=');
+                    info.SetProperty(pair.Substring(0, equals).Trim(), pair.Substring(equals + 1));
+                }
+            }
+        }
+
+        /// <summary>
+        /// A document &lt;SchemaMapping&gt; of &lt;Schema Name NewName&gt; elements, each holding &lt;Class Name NewName&gt;
+        /// elements that hold &lt;Property Name NewName&gt; elements: a describe then shows only the listed schemas, classes
+        /// and properties, under their new names (or their stored names where NewName is missing).
+        /// </summary>
+        public IoStream Configuration
+        {
+            set
+            {
+                configuration = new XmlDocument();
+                configuration.Load(new StreamReader(value.Stream));
+            }
+        }
 
         public ConnectionState ConnectionState { get; private set; } = ConnectionState.ConnectionState_Closed;
 
@@ -60,9 +111,77 @@ namespace OSGeo.FDO.ClientServices
 
         public ICommand CreateCommand(CommandType commandType)
         {
+            if (commandType == CommandType.CommandType_DescribeSchema || commandType == CommandType.CommandType_ApplySchema)
+                return new SchemaCommand(this);
             if (commandType != CommandType.SQLCommand)
                 throw new NotSupportedException("Command " + commandType + " is not supported by " + info.ProviderName);
             return new SqlCommand(this);
+        }
+
+        /// <summary>The stored schemas, or, with a configuration, the listed parts of them under their new names.</summary>
+        private FeatureSchemaCollection DescribeSchema()
+        {
+            if (ConnectionState != ConnectionState.ConnectionState_Open)
+                throw new InvalidOperationException("Connection is not open");
+            FeatureSchemaCollection stored = StoredSchemas;
+            if (configuration == null)
+                return stored;
+            var schemas = new FeatureSchemaCollection();
+            foreach (XmlElement schemaMapping in configuration.DocumentElement.SelectNodes("Schema"))
+            {
+                FeatureSchema storedSchema = Find(stored, schemaMapping);
+                if (storedSchema == null) continue;
+                var schema = new FeatureSchema(NewName(schemaMapping), storedSchema.Description);
+                foreach (XmlElement classMapping in schemaMapping.SelectNodes("Class"))
+                {
+                    ClassDefinition storedClass = Find(storedSchema.Classes, classMapping);
+                    if (storedClass == null) continue;
+                    var featureClass = new FeatureClass(NewName(classMapping), storedClass.Description);
+                    foreach (XmlElement propertyMapping in classMapping.SelectNodes("Property"))
+                    {
+                        PropertyDefinition storedProperty = Find(storedClass.Properties, propertyMapping);
+                        if (storedProperty == null) continue;
+                        PropertyDefinition property = storedProperty.CopyAs<PropertyDefinition>(NewName(propertyMapping));
+                        featureClass.Properties.Add(property);
+                        if (storedClass.IdentityProperties.Contains(storedProperty as DataPropertyDefinition))
+                            featureClass.IdentityProperties.Add((DataPropertyDefinition)property);
+                    }
+                    schema.Classes.Add(featureClass);
+                }
+                schemas.Add(schema);
+            }
+            return schemas;
+        }
+
+        private static T Find<T>(IEnumerable<T> elements, XmlElement mapping) where T : SchemaElement
+        {
+            foreach (T element in elements)
+                if (element.Name == mapping.GetAttribute("Name"))
+                    return element;
+            return null;
+        }
+
+        private static string NewName(XmlElement mapping)
+        {
+            return mapping.HasAttribute("NewName") ? mapping.GetAttribute("NewName") : mapping.GetAttribute("Name");
+        }
+
+        /// <summary>Puts the schema in the store in place of the one of the same name.</summary>
+        private void ApplySchema(FeatureSchema schema)
+        {
+            FeatureSchemaCollection stored = StoredSchemas;
+            FeatureSchema old = Find(stored, schema.Name);
+            if (old != null)
+                stored.Remove(old);
+            stored.Add(schema);
+        }
+
+        private static FeatureSchema Find(FeatureSchemaCollection schemas, string name)
+        {
+            foreach (FeatureSchema schema in schemas)
+                if (schema.Name == name)
+                    return schema;
+            return null;
         }
 
         public void Dispose()
@@ -95,6 +214,26 @@ namespace OSGeo.FDO.ClientServices
                 string value;
                 return properties.TryGetValue(name, out value) ? value : null;
             }
+
+            public void Dispose()
+            {
+            }
+        }
+
+        private class SchemaCommand : IDescribeSchema, IApplySchema
+        {
+            private readonly ProviderConnection connection;
+
+            public SchemaCommand(ProviderConnection connection)
+            {
+                this.connection = connection;
+            }
+
+            public FeatureSchema FeatureSchema { get; set; }
+
+            public FeatureSchemaCollection Execute() => connection.DescribeSchema();
+
+            void IApplySchema.Execute() => connection.ApplySchema(FeatureSchema);
 
             public void Dispose()
             {

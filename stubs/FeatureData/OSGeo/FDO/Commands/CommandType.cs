@@ -4,7 +4,9 @@ namespace OSGeo.FDO.Commands
     public enum CommandType
     {
         CommandType_Select = 0,
+        CommandType_SelectAggregates = 5,
         CommandType_DescribeSchema = 10,
+        CommandType_ApplySchema = 11,
         CommandType_SQLCommand = 15,
         Select = CommandType_Select,
         DescribeSchema = CommandType_DescribeSchema,

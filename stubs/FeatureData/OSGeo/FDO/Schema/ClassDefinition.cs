@@ -8,5 +8,8 @@ namespace OSGeo.FDO.Schema
         }
 
         public PropertyDefinitionCollection Properties { get; } = new PropertyDefinitionCollection();
+
+        /// <summary>The properties whose values identify an object of the class.</summary>
+        public DataPropertyDefinitionCollection IdentityProperties { get; } = new DataPropertyDefinitionCollection();
     }
 }

@@ -12,5 +12,13 @@ namespace OSGeo.FDO.Schema
         public string Name { get; set; }
 
         public string Description { get; set; }
+
+        /// <summary>A copy of this element under another name.</summary>
+        internal T CopyAs<T>(string name) where T : SchemaElement
+        {
+            var copy = (T)MemberwiseClone();
+            copy.Name = name;
+            return copy;
+        }
     }
 }

@@ -1,0 +1,10 @@
+// Stand-in for the feature data objects expression types.
+namespace OSGeo.FDO.Expression
+{
+    public enum ExpressionType
+    {
+        ExpressionType_Basic,
+        ExpressionType_Function,
+        ExpressionType_Parameter
+    }
+}

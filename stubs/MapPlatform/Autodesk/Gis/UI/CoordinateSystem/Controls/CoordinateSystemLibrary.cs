@@ -1,0 +1,46 @@
+// Stand-in for the map platform's coordinate system library: its options, and a dialog that takes a coordinate system's code and well known text.
+using System.Windows.Forms;
+using Autodesk.Gis.UI.CoordinateSystem.ViewModel;
+
+namespace Autodesk.Gis.UI.CoordinateSystem.Controls
+{
+    public class CoordinateSystemLibrary
+    {
+        public CoordinateSystemLibrary(int version)
+        {
+            Version = version;
+        }
+
+        public int Version { get; }
+
+        public bool AllowChangeScope { get; set; }
+
+        public DefinitionType InitialScope { get; set; }
+
+        public CodeType InitialCodeTypeFilter { get; set; }
+
+        public bool CodeTypeFilterEnabled { get; set; }
+
+        public static LibraryForm CreateDefaultWinForm(CoordinateSystemLibrary library)
+        {
+            return new LibraryForm();
+        }
+
+        /// <summary>The dialog: OK makes the coordinate system from the code and text entered.</summary>
+        public class LibraryForm : Form
+        {
+            private readonly TextBox codeBox = new TextBox { Dock = DockStyle.Top };
+            private readonly TextBox wktBox = new TextBox { Dock = DockStyle.Top, Multiline = true, Height = 80 };
+
+            public LibraryForm()
+            {
+                var okButton = new Button { Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
+                okButton.Click += (sender, e) => SelectedDefinition = new OSGeo.MapGuide.MgCoordinateSystem(codeBox.Text, wktBox.Text);
+                Controls.AddRange(new Control[] { wktBox, codeBox, okButton });
+                AcceptButton = okButton;
+            }
+
+            public object SelectedDefinition { get; private set; }
+        }
+    }
+}

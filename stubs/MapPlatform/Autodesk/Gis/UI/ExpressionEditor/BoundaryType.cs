@@ -1,0 +1,9 @@
+// Stand-in for the map platform's expression editor boundary kinds.
+namespace Autodesk.Gis.UI.ExpressionEditor
+{
+    public enum BoundaryType
+    {
+        Polygon,
+        Window
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the map platform's expression editor check states.
+namespace Autodesk.Gis.UI.ExpressionEditor
+{
+    public enum ValidateReturnType
+    {
+        ReturnType_NoError,
+        ReturnType_Error
+    }
+}
