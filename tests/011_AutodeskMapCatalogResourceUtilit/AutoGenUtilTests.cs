@@ -145,6 +145,14 @@ namespace Tests.CatalogResourceUtility
 
             public OSGeo.FDO.Connections.Capabilities.ICommandCapabilities CommandCapabilities { get { return null; } }
 
+            public OSGeo.FDO.Connections.Capabilities.IExpressionCapabilities ExpressionCapabilities { get { return null; } }
+
+            public OSGeo.FDO.Connections.Capabilities.IFilterCapabilities FilterCapabilities { get { return null; } }
+
+            public string ConnectionString { get; set; }
+
+            public OSGeo.FDO.Common.Io.IoStream Configuration { set { } }
+
             public ConnectionState ConnectionState { get { return ConnectionState.ConnectionState_Open; } }
 
             public ConnectionState Open() { return ConnectionState; }
