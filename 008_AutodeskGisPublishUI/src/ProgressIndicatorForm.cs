@@ -20,16 +20,6 @@ namespace Autodesk.Gis.Publish.UI
             Height = 120;
         }
 
-        public int Progress
-        {
-            get { return progressBar.Value; }
-        }
-
-        public string Label
-        {
-            get { return progressLabel.Text; }
-        }
-
         /// <summary>
         /// Shows the percentage and the label; a caption, when given, becomes the window's title.
         /// </summary>
