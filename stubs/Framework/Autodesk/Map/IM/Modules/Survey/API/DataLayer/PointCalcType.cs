@@ -3,6 +3,7 @@ namespace Autodesk.Map.IM.Modules.Survey.API.DataLayer
 {
     public enum PointCalcType : long
     {
-        NewPoint = 1
+        NewPoint = 1,
+        FixPoint = 2
     }
 }

@@ -56,7 +56,8 @@ namespace Autodesk.Map.IM.Modules.Survey.API.DataLayer
 
         public long FID { get; private set; }
 
-        protected TBConnection Connection { get; private set; }
+        /// <summary>The document connection the row belongs to.</summary>
+        public TBConnection Connection { get; private set; }
 
         /// <summary>Writes the row; a row saved again replaces its earlier values.</summary>
         public virtual void Save()

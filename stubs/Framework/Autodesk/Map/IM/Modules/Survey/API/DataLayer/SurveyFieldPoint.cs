@@ -48,6 +48,25 @@ namespace Autodesk.Map.IM.Modules.Survey.API.DataLayer
             set { Set("AltiType", value); }
         }
 
+        /// <summary>Easting: given for a fix point, calculated for a new point; double.MinValue when unknown.</summary>
+        public double E
+        {
+            get { return Get("E", double.MinValue); }
+            set { Set("E", value); }
+        }
+
+        public double N
+        {
+            get { return Get("N", double.MinValue); }
+            set { Set("N", value); }
+        }
+
+        public double H
+        {
+            get { return Get("H", double.MinValue); }
+            set { Set("H", value); }
+        }
+
         public override string Error
         {
             get { return string.IsNullOrEmpty(Identifier) ? "The field point has no identifier." : null; }

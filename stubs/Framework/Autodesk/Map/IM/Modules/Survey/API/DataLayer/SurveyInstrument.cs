@@ -61,6 +61,41 @@ namespace Autodesk.Map.IM.Modules.Survey.API.DataLayer
             set { Set("StdHeight", value); }
         }
 
+        /// <summary>A priori accuracy of a horizontal direction, in the instrument's angle unit.</summary>
+        public double StdHzAngle
+        {
+            get { return Get("StdHzAngle", 0.0); }
+            set { Set("StdHzAngle", value); }
+        }
+
+        /// <summary>A priori accuracy of a vertical angle, in the instrument's angle unit.</summary>
+        public double StdVAngle
+        {
+            get { return Get("StdVAngle", 0.0); }
+            set { Set("StdVAngle", value); }
+        }
+
+        /// <summary>A priori accuracy of a height difference, in the instrument's distance unit.</summary>
+        public double StdHeightDifference
+        {
+            get { return Get("StdHeightDifference", 0.0); }
+            set { Set("StdHeightDifference", value); }
+        }
+
+        /// <summary>Constant part of a distance's a priori accuracy, in the instrument's distance unit.</summary>
+        public double ParamA
+        {
+            get { return Get("ParamA", 0.0); }
+            set { Set("ParamA", value); }
+        }
+
+        /// <summary>Part of a distance's a priori accuracy that grows with the distance, in ppm.</summary>
+        public double ParamC
+        {
+            get { return Get("ParamC", 0.0); }
+            set { Set("ParamC", value); }
+        }
+
         public override string Error
         {
             get
