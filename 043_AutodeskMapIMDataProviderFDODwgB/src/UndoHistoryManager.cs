@@ -48,7 +48,7 @@ namespace Autodesk.Map.IM.Data.Provider.FDO.DwgBoundFeatureSourceCache //CNBR-25
         /// <param name="undoRecording">If the controller refuses recording, it will clear the history and exit undo mode.</param>
         public void Record(MgResourceIdentifier fsId, bool undoRecording)
         {
-            if (GlobalFsIdPrefix.StartsWith(fsId.ToString())) //NOTE, don't use StartWith on the FS id here, because we may not have a fully qualified fs id.
+            if (fsId.ToString().StartsWith(GlobalFsIdPrefix) || GlobalFsIdPrefix.StartsWith(fsId.ToString())) //NOTE, the fs id may also be a beginning of the prefix, because we may not have a fully qualified fs id.
                 return; //simply skip this recording, as it's an internal feature source
 
             if (undoRecording)

@@ -20,6 +20,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public event DocumentCollectionEventHandler DocumentActivated;
 
+        /// <summary>Raised for the active drawing, while still open, before another one (or none) becomes active.</summary>
+        public event DocumentCollectionEventHandler DocumentToBeDeactivated;
+
         public int Count => documents.Count;
 
         public Document MdiActiveDocument
@@ -28,6 +31,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
             set
             {
                 if (ReferenceEquals(active, value)) return;
+                if (active != null && documents.Contains(active)) DocumentToBeDeactivated?.Invoke(this, new DocumentCollectionEventArgs(active));
                 active = value;
                 if (value != null) DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value));
             }
