@@ -10,6 +10,8 @@ namespace Autodesk.Map.IM.Modules.Survey.ImportAPI
         Horizontal = 4,
         WithNoReduction = 13,
         ObliqueDistance = Slope,
-        HorizontalDistance = Horizontal
+        HorizontalDistance = Horizontal,
+        None = Null,
+        Sloped = Slope
     }
 }

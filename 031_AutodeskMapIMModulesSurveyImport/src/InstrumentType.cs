@@ -18,6 +18,12 @@ namespace Autodesk.Map.IM.Modules.Survey.ImportAPI
         DistanceMeasuring = Tape,
         TapeMeasure = Tape,
         TacheometerWithSD = Levelling,
-        LeicaSurveyMonument = 6
+        LeicaSurveyMonument = 6,
+
+        // Names the RO plug-in gives the same kinds.
+        TACHYMETER = Tachymeter,
+        Tacheometer = Tachymeter,
+        Nivellement = Levelling,
+        LandSurveying = Transformation
     }
 }

@@ -12,6 +12,10 @@ namespace Autodesk.Map.IM.Modules.Survey.ImportAPI
         SecondFaceMeasurement = 5,
         FirstFaceMeasurement = 6,
         ObservationsToCoordinateDerivation = 7,
-        Coordinates = 8
+        Coordinates = 8,
+
+        // The RO plug-in's names of the first and second face.
+        Backsight = FirstFaceMeasurement,
+        Foresight = SecondFaceMeasurement
     };
 }

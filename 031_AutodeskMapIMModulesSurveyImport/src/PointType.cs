@@ -8,6 +8,9 @@ namespace Autodesk.Map.IM.Modules.Survey.ImportAPI
         Base = 1,
         Detail = 2,
         ControlPoint = Base,
-        DetailPoint = Detail
+        DetailPoint = Detail,
+        BasePoint = Base,
+        NewPoint = Detail,
+        Point = Detail
     }
 }

@@ -10,6 +10,7 @@ namespace Autodesk.Map.IM.Modules.Survey.ImportAPI
         Nadir = 15,
         Vertical = 5,
         Unknown = Null,
-        Height = Vertical
+        Height = Vertical,
+        None = Null
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Autodesk.Map.IM.Modules.Survey.Import.RO.Exceptions;
 using Autodesk.Map.IM.Modules.Survey.Import.RO.Properties;
 using Autodesk.Map.IM.Modules.Survey.ImportAPI;
-using Autodesk.Map.IM.Modules.Survey.ImportAPI.Matching;
 
 namespace Autodesk.Map.IM.Modules.Survey.Import.RO
 {

@@ -4,7 +4,6 @@ using Autodesk.Map.IM.Data;
 using Autodesk.Map.IM.Modules.Survey.Import.RO.Exceptions;
 using Autodesk.Map.IM.Modules.Survey.Import.RO.Properties;
 using Autodesk.Map.IM.Modules.Survey.ImportAPI;
-using Autodesk.Map.IM.Modules.Survey.ImportAPI.Matching;
 
 namespace Autodesk.Map.IM.Modules.Survey.Import.RO
 {
@@ -14,8 +13,8 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.RO
 	public class ROImportPlugIn : FileFormatPlugIn
 	{
 		/// <summary>
-		/// Counts every message inserted through InsertMessage over the plug-in's lifetime; it is
-		/// never reset, so the threshold applies across the whole import.
+		/// Counts every message inserted through InsertMessage; StartImport resets it, so the
+		/// threshold applies to each import of the plug-in on its own.
 		/// </summary>
 		private long messageNum;
 		/// <summary>
@@ -60,6 +59,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.RO
 		/// </remarks>
 		public override string StartImport()
 		{
+			messageNum = 0;
 			// Only RO and survey import exceptions are turned into collected messages; any other
 			// exception leaves StartImport unhandled.
 			try
@@ -134,12 +134,12 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.RO
 		}
 
 		/// <param name="dataException">Exception to be added to error message list.</param>
-		private void AddErrorDataException(Exception dataException)
+		private void AddErrorDataException(System.Exception dataException)
 		{
 			System.Collections.Generic.List<string> exceptionMessages = new System.Collections.Generic.List<string>();
 			// Walks the whole InnerException chain, outermost first, and joins the texts with
 			// newlines into one entry, e.g. "A\nB".
-			for (Exception currentException = dataException; currentException != null; currentException = currentException.InnerException)
+			for (System.Exception currentException = dataException; currentException != null; currentException = currentException.InnerException)
 			{
 				exceptionMessages.Add(currentException.Message);
 			}

@@ -128,11 +128,11 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.RO
                     }
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
-                // Only the inner exception is passed on, so an exception without an inner one
-                // loses its cause here.
-                throw new ROLineException(Resources.ExceptionROLineIsParsedByRegex0, lineNumber, e.InnerException);
+                // The caught exception is kept as the cause, so a message-threshold stop is still
+                // shown with its own text.
+                throw new ROLineException(Resources.ExceptionROLineIsParsedByRegex0, lineNumber, e);
             }
             return newLine.ToString();
         }

@@ -393,6 +393,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.RO
             if (File.ControlCharsTable[ROControlStrings.verticalInfoType] == "2")
             {
                 verticalInfoType = Modules.Survey.Import.RO.VerticalInfoType.Zenith;
+                verticalAngleType = VAngleType.Zenith;
             }
             else if (File.ControlCharsTable[ROControlStrings.verticalInfoType] == "5")
             {
