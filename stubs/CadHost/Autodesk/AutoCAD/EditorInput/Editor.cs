@@ -1,17 +1,84 @@
-// Stand-in for the CAD host's command line editor of a document: messages go to the host's output, prompts read the next input lines.
+// Stand-in for the CAD host's command line editor of a document: messages go to the host's output, prompts read the next input lines; the pick-first set.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
 
 namespace Autodesk.AutoCAD.EditorInput
 {
     public class Editor
     {
+        private SelectionSet impliedSelection;
+
         internal Editor(Document document)
         {
             Document = document;
         }
 
         public Document Document { get; }
+
+        /// <summary>True while no command runs.</summary>
+        public bool IsQuiescent => string.IsNullOrEmpty(Document.CommandInProgress);
+
+        /// <summary>Not raised: the console host has no pointing device.</summary>
+        public event PointMonitorEventHandler PointMonitor;
+
+        /// <summary>The console host draws nothing, so there is nothing to regenerate.</summary>
+        public void Regen()
+        {
+        }
+
+        /// <summary>The pick-first set: Error with no value when nothing is selected.</summary>
+        public PromptSelectionResult SelectImplied()
+        {
+            return impliedSelection == null || impliedSelection.Count == 0
+                ? new PromptSelectionResult(PromptStatus.Error, null)
+                : new PromptSelectionResult(PromptStatus.OK, impliedSelection);
+        }
+
+        public void SetImpliedSelection(ObjectId[] selectedObjects)
+        {
+            List<SelectedObject> objects = new List<SelectedObject>();
+            foreach (ObjectId id in selectedObjects)
+                objects.Add(new SelectedObject(id, null));
+            impliedSelection = new SelectionSet(objects);
+            Document.OnImpliedSelectionChanged();
+        }
+
+        public PromptSelectionResult GetSelection(PromptSelectionOptions options)
+        {
+            return GetSelection(options, null);
+        }
+
+        /// <summary>
+        /// Reads one line of entity handles (hexadecimal, separated by blanks or commas). End of input
+        /// cancels; a line naming no object of this drawing gives Error with no value. The filter is
+        /// not applied: the stand-in's entities carry no DXF class names.
+        /// </summary>
+        public PromptSelectionResult GetSelection(PromptSelectionOptions options, SelectionFilter filter)
+        {
+            string line = global::CadHost.Host.Prompt(options == null || string.IsNullOrEmpty(options.MessageForAdding) ? "Select objects:" : options.MessageForAdding);
+            if (line == null)
+                return new PromptSelectionResult(PromptStatus.Cancel, null);
+
+            List<SelectedObject> objects = new List<SelectedObject>();
+            foreach (string token in line.Split(new[] { ' ', ',', '\t' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                long handle;
+                if (!long.TryParse(token, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out handle))
+                    continue;
+                ObjectId id = Document.Database.GetObjectId(false, new Handle(handle), 0);
+                if (id.IsNull)
+                    continue;
+                objects.Add(new SelectedObject(id, null));
+                if (options != null && options.SingleOnly)
+                    break;
+            }
+            if (objects.Count == 0)
+                return new PromptSelectionResult(PromptStatus.Error, null);
+            return new PromptSelectionResult(PromptStatus.OK, new SelectionSet(objects));
+        }
 
         public void WriteMessage(string message, params object[] parameter)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the framework's data-layer connection: an ADO.NET connection to the database its identifier names (SQLite through Mono.Data.Sqlite).
+// Stand-in for the framework's data-layer connection: an ADO.NET connection to the database its identifier names (SQLite through Mono.Data.Sqlite), and the map feature source that shows it.
 using System;
 using System.Data;
 using Mono.Data.Sqlite;
@@ -10,12 +10,15 @@ namespace Autodesk.Map.IM.Data.Provider
     {
         private IDbConnection dbConnection;
 
-        public Connection(ConnectionIdentifier.ConnectionIdentifier identifier)
+        public Connection(ConnectionIdentifier identifier)
         {
             Identifier = identifier ?? throw new ArgumentNullException(nameof(identifier));
         }
 
-        public ConnectionIdentifier.ConnectionIdentifier Identifier { get; }
+        public ConnectionIdentifier Identifier { get; }
+
+        /// <summary>The resource id of the feature source the map reads this database through.</summary>
+        public string FeatureSource { get; set; }
 
         public bool IsOpen
         {
@@ -43,7 +46,7 @@ namespace Autodesk.Map.IM.Data.Provider
         public IDbCommand CreateCommand()
         {
             if (!IsOpen) throw new InvalidOperationException("The connection is not open.");
-            return dbConnection.CreateCommand();
+            return new SqlDialectCommand(dbConnection.CreateCommand());
         }
 
         public void Dispose()

@@ -7,18 +7,26 @@ namespace Autodesk.Map.IM.Data.Sys
     {
         private TBConnection connection;
 
-        public Document(string name, Provider.ConnectionIdentifier.ConnectionIdentifier identifier)
+        public Document(string name, Provider.ConnectionIdentifier identifier)
         {
             Name = name;
             ConnectionIdentifier = identifier;
             Id = Guid.NewGuid().ToString();
         }
 
-        public string Name { get; }
+        public string Name { get; set; }
+
+        internal DocumentCollection Owner { get; set; }
+
+        /// <summary>Stores a changed name in the registry of the system connection.</summary>
+        public void Update()
+        {
+            Owner?.Rename(this);
+        }
 
         public string Id { get; }
 
-        public Provider.ConnectionIdentifier.ConnectionIdentifier ConnectionIdentifier { get; }
+        public Provider.ConnectionIdentifier ConnectionIdentifier { get; }
 
         /// <summary>The connection to the document's database, made on first use.</summary>
         public TBConnection TBConnection

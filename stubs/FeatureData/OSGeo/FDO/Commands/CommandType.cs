@@ -1,0 +1,13 @@
+// Stand-in for the feature data objects command types (callers use both the prefixed and the short names).
+namespace OSGeo.FDO.Commands
+{
+    public enum CommandType
+    {
+        CommandType_Select = 0,
+        CommandType_DescribeSchema = 10,
+        CommandType_SQLCommand = 15,
+        Select = CommandType_Select,
+        DescribeSchema = CommandType_DescribeSchema,
+        SQLCommand = CommandType_SQLCommand
+    }
+}
