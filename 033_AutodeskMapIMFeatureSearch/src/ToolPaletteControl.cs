@@ -38,6 +38,8 @@ namespace Autodesk.Map.IM.FeatureSearch
                 document = value;
                 // Setting a null document also clears the search control's connection.
                 pfControl.Connection = value != null ? value.Connection : null;
+                // Plug-in searches load their assemblies from the application's folder.
+                pfControl.WorkingDirectory = value != null ? value.Application.BinDirectory : "";
             }
         }
 
@@ -83,7 +85,7 @@ namespace Autodesk.Map.IM.FeatureSearch
                     }
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 // Any failure is shown in the exception dialog instead of propagating back into
                 // the search control's event.

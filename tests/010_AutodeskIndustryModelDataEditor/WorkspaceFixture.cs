@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using Autodesk.Map.IM.Data;
-using Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
+using static Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
 using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Forms.Events;
 using Autodesk.Map.IM.Sys;

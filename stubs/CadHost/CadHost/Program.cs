@@ -1,4 +1,4 @@
-// Stand-in for the CAD host's program start: opens a first drawing, loads the assemblies named in CadHost.settings and reads commands from standard input.
+// Stand-in for the CAD host's program start: opens a first drawing, loads the assemblies named in its configuration file and reads commands from standard input.
 using System;
 using System.IO;
 using System.Reflection;
@@ -9,13 +9,10 @@ namespace CadHost
 {
     public static class Program
     {
-        /// <summary>Arguments: optionally the settings file; by default CadHost.settings beside the program.</summary>
-        public static int Main(string[] args)
+        public static int Main()
         {
-            string settingsFile = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CadHost.settings");
-            if (File.Exists(settingsFile)) Host.ReadSettings(settingsFile);
             // MENUNAME: the main customization file without its .cuix; its default workspace is the current one.
-            string menu = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Host.Setting("menuName", "CadHost"));
+            string menu = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Host.Setting("MenuName", "CadHost"));
             CoreApplication.SetSystemVariable("MENUNAME", menu);
             CoreApplication.SetSystemVariable("WSCURRENT", File.Exists(menu + ".cuix")
                 ? new CustomizationSection(menu + ".cuix").Workspaces.Find(w => w.DefaultWorkspace)?.Name ?? string.Empty : string.Empty);

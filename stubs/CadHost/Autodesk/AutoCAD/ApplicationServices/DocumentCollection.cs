@@ -20,6 +20,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public event DocumentCollectionEventHandler DocumentActivated;
 
+        /// <summary>Raised for the active drawing, while still open, before another one (or none) becomes active.</summary>
+        public event DocumentCollectionEventHandler DocumentToBeDeactivated;
+
         public int Count => documents.Count;
 
         public Document MdiActiveDocument
@@ -28,12 +31,16 @@ namespace Autodesk.AutoCAD.ApplicationServices
             set
             {
                 if (ReferenceEquals(active, value)) return;
+                if (active != null && documents.Contains(active)) DocumentToBeDeactivated?.Invoke(this, new DocumentCollectionEventArgs(active));
                 active = value;
                 if (value != null) DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value));
             }
         }
 
         public IEnumerator GetEnumerator() => documents.ToArray().GetEnumerator();
+
+        /// <summary>The open drawing of the database; null when none holds it.</summary>
+        public Document GetDocument(DatabaseServices.Database database) => documents.Find(d => d.Database == database);
 
         /// <summary>Creates a new drawing named DrawingN.dwg and makes it active.</summary>
         public Document Add(string templateFileName)

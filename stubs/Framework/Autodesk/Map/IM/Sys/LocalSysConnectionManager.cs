@@ -1,6 +1,6 @@
 // Stand-in for the framework's local system connection manager: owns the process's local system connection.
 using System;
-using Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
+using static Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
 using Autodesk.Map.IM.Data.Sys;
 
 namespace Autodesk.Map.IM.Sys

@@ -6,5 +6,11 @@ namespace Autodesk.Map.IM.Collections.Generic
         public HashSet()
         {
         }
+
+        /// <summary>Adds the value unless the set holds it already.</summary>
+        public void Put(T value)
+        {
+            Add(value);
+        }
     }
 }

@@ -8,5 +8,11 @@ namespace Autodesk.Map.IM.Data.Util
         int Value { get; set; }
 
         bool CancelRequested { get; }
+
+        int Minimum { get; set; }
+
+        int Maximum { get; set; }
+
+        int UpdateInterval { get; set; }
     }
 }
