@@ -1,16 +1,7 @@
-// Stand-in for the feature data objects function definition: a function's name and description.
+// Stand-in for the feature data objects function definition: one function a provider knows (the stand-in provider knows none).
 namespace OSGeo.FDO.Connections.Capabilities
 {
     public class FunctionDefinition
     {
-        public FunctionDefinition(string name, string description)
-        {
-            Name = name;
-            Description = description;
-        }
-
-        public string Name { get; }
-
-        public string Description { get; }
     }
 }

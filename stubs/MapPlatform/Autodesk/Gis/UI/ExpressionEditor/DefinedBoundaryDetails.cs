@@ -1,8 +1,7 @@
-// Stand-in for the map platform's expression editor boundary: the geometry text a caller defines.
+// Stand-in for the map platform's expression editor boundary that a caller defines.
 namespace Autodesk.Gis.UI.ExpressionEditor
 {
     public class DefinedBoundaryDetails
     {
-        public string Geometry { get; set; }
     }
 }
