@@ -22,6 +22,8 @@ namespace Autodesk.Map.IM.Loader
     using System.Runtime.InteropServices;
     using AcWorkspaceSelector;
     using Application = Autodesk.Map.IM.Forms.Application;
+    using Dialog = Autodesk.Map.IM.ExceptionDialog.Dialog;
+    using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 
     /// <summary>
     /// This class manage TopobaseExtension

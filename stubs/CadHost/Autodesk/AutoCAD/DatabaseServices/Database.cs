@@ -3,6 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
+// The map platform's embedded-file stand-ins keep their data in the drawing's records.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Stubs.MapPlatform")]
+
 namespace Autodesk.AutoCAD.DatabaseServices
 {
     public class Database

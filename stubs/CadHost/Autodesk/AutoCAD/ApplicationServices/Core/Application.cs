@@ -17,6 +17,9 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static UserConfigurationManager UserConfigurationManager { get; } = new UserConfigurationManager();
 
+        /// <summary>The automation preferences object (an <see cref="Interop.AcadPreferences"/>).</summary>
+        public static object Preferences { get; } = new global::CadHost.Preferences();
+
         /// <summary>Raised each time the host waits for the next command.</summary>
         public static event EventHandler Idle;
 

@@ -21,6 +21,12 @@ namespace Autodesk.Map.IM.Data
         }
 
         /// <summary>The unit the document uses for a kind of value; a kind without a setting gives no unit (0).</summary>
+        public event System.EventHandler<Events.FeatureEventArgs> FeatureInserted;
+
+        public event System.EventHandler<Events.FeatureEventArgs> FeatureUpdated;
+
+        public event System.EventHandler<Events.FidEventArgs> FeatureDeleted;
+
         public MeasuringUnit GetUnit(MeasuringUnitType type)
         {
             MeasuringUnit unit;

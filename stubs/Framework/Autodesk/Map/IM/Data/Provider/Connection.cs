@@ -40,6 +40,9 @@ namespace Autodesk.Map.IM.Data.Provider
             dbConnection = null;
         }
 
+        /// <summary>Raised before a command that changes data runs on the connection.</summary>
+        public event EventHandler<Events.CommandExecuteEventArgs> ExecutingNonQuery;
+
         public IDbCommand CreateCommand()
         {
             if (!IsOpen) throw new InvalidOperationException("The connection is not open.");
