@@ -20,6 +20,8 @@ namespace Autodesk.Map.IM.Data.UnitSupport
             { MeasuringUnit.GonAngleGon, Unit(MeasuringUnitType.Angle, Math.PI / 200.0) },
             { MeasuringUnit.GonAngleDegree, Unit(MeasuringUnitType.Angle, Math.PI / 180.0) },
             { MeasuringUnit.MeiosPascal, Unit(MeasuringUnitType.Pressure, 1000.0) },
+            { MeasuringUnit.Second, Unit(MeasuringUnitType.Time, 1.0) },
+            { MeasuringUnit.Radian_Accuracy, Unit(MeasuringUnitType.Angular_Accuracy, 1.0) },
         };
 
         public static double FromUnitToUnit(double value, MeasuringUnit fromUnit, MeasuringUnit toUnit)
@@ -37,6 +39,17 @@ namespace Autodesk.Map.IM.Data.UnitSupport
             }
 
             return value * from.Value / to.Value;
+        }
+
+        public static double FromUnitToUnit(double value, UnitDefinition fromUnit, UnitDefinition toUnit)
+        {
+            return FromUnitToUnit(value, fromUnit.Unit, toUnit.Unit);
+        }
+
+        /// <summary>The kind of value a unit measures.</summary>
+        internal static MeasuringUnitType KindOf(MeasuringUnit unit)
+        {
+            return Lookup(unit).Key;
         }
 
         private static KeyValuePair<MeasuringUnitType, double> Lookup(MeasuringUnit unit)
