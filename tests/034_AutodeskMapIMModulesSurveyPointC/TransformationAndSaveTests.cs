@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using Autodesk.Map.IM.Data;
-using Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
+using static Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
 using Autodesk.Map.IM.Modules.Survey.PointCalculation;
 using Autodesk.Map.IM.Modules.Survey.PointCalculation.Exceptions;
 using Xunit;

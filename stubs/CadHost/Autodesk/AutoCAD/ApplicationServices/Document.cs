@@ -1,5 +1,6 @@
-// Stand-in for the CAD host's drawing document: its database, command line editor, running command and queued input.
+// Stand-in for the CAD host's drawing document: its database, command line editor, running command, queued input, user data and pick-first set.
 using System;
+using System.Collections;
 using System.IO;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
@@ -25,12 +26,18 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public Window Window { get; }
 
+        /// <summary>Data applications keep with the drawing while it is open, by key.</summary>
+        public Hashtable UserData { get; } = new Hashtable();
+
         /// <summary>Global name of the command that runs, empty between commands.</summary>
         public string CommandInProgress { get; internal set; } = string.Empty;
 
         public bool IsDisposed { get; private set; }
 
         public event DocumentBeginCloseEventHandler BeginDocumentClose;
+
+        /// <summary>Raised when the pick-first set changes.</summary>
+        public event EventHandler ImpliedSelectionChanged;
 
         /// <summary>Queues the text as typed input, run when the current command has ended.</summary>
         public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand)
@@ -43,6 +50,11 @@ namespace Autodesk.AutoCAD.ApplicationServices
             var args = new DocumentBeginCloseEventArgs();
             BeginDocumentClose?.Invoke(this, args);
             return !args.IsVetoed;
+        }
+
+        internal void OnImpliedSelectionChanged()
+        {
+            ImpliedSelectionChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public void Dispose() => IsDisposed = true;

@@ -35,6 +35,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public IEnumerator GetEnumerator() => documents.ToArray().GetEnumerator();
 
+        /// <summary>The open drawing of the database; null when none holds it.</summary>
+        public Document GetDocument(DatabaseServices.Database database) => documents.Find(d => d.Database == database);
+
         /// <summary>Creates a new drawing named DrawingN.dwg and makes it active.</summary>
         public Document Add(string templateFileName)
         {

@@ -72,11 +72,25 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>The application started last and not yet disposed.</summary>
         public static Application Active { get; private set; }
 
+        /// <summary>Raised when a document of the workspace has been opened.</summary>
+        public event EventHandler WorkspaceOpened;
+
+        public event EventHandler WorkspaceRefreshed;
+
+        /// <summary>Raised before the workspace's documents are closed.</summary>
+        public event EventHandler WorkspaceClose;
+
         public ServiceRegistry Services { get; }
 
         public DocumentCollection Documents { get; }
 
         public SysConnection Connection { get; }
+
+        /// <summary>The folder of the program's assemblies.</summary>
+        public string BinDirectory
+        {
+            get { return InstallationInfo.RootDirectory.FullName; }
+        }
 
         /// <summary>The open workspace, null before one is opened.</summary>
         public Workspace Workspace { get; protected set; }
@@ -141,6 +155,11 @@ namespace Autodesk.Map.IM.Forms
             }
         }
 
+        internal void RaiseWorkspaceOpened()
+        {
+            WorkspaceOpened?.Invoke(this, EventArgs.Empty);
+        }
+
         private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)
         {
             try
@@ -156,6 +175,8 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>Closes every document, unloads the application plug-ins (last loaded first) and disposes the services.</summary>
         public virtual void Dispose()
         {
+            if (Documents.Count > 0)
+                WorkspaceClose?.Invoke(this, EventArgs.Empty);
             Unload?.Invoke(this, EventArgs.Empty);
             foreach (Document document in Documents.ToList())
                 Documents.CheckOut(document.Name);

@@ -1,6 +1,6 @@
 // Stand-in for the framework's application of a drawing's embedded databases: its own system connection and one workspace named after the drawing.
 using System.Linq;
-using Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
+using static Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
 using Autodesk.Map.IM.Data.Sys;
 
 namespace Autodesk.Map.IM.Forms

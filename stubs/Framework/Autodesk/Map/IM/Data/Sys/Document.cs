@@ -7,7 +7,7 @@ namespace Autodesk.Map.IM.Data.Sys
     {
         private TBConnection connection;
 
-        public Document(string name, Provider.ConnectionIdentifier.ConnectionIdentifier identifier)
+        public Document(string name, Provider.ConnectionIdentifier identifier)
         {
             Name = name;
             ConnectionIdentifier = identifier;
@@ -26,7 +26,7 @@ namespace Autodesk.Map.IM.Data.Sys
 
         public string Id { get; }
 
-        public Provider.ConnectionIdentifier.ConnectionIdentifier ConnectionIdentifier { get; }
+        public Provider.ConnectionIdentifier ConnectionIdentifier { get; }
 
         /// <summary>The connection to the document's database, made on first use.</summary>
         public TBConnection TBConnection

@@ -22,7 +22,7 @@ namespace Autodesk.Map.IM.Data.Sys
             return documents.ContainsKey(name);
         }
 
-        public Document Add(string name, Provider.ConnectionIdentifier.ConnectionIdentifier identifier)
+        public Document Add(string name, Provider.ConnectionIdentifier identifier)
         {
             if (documents.ContainsKey(name))
                 throw new ArgumentException("A document named '" + name + "' is already registered.", nameof(name));

@@ -7,7 +7,7 @@ namespace Autodesk.Map.IM.Data.Sys
 {
     public class SysConnection : Connection
     {
-        public SysConnection(Provider.ConnectionIdentifier.ConnectionIdentifier identifier)
+        public SysConnection(Provider.ConnectionIdentifier identifier)
             : base(identifier)
         {
             Workspaces = new WorkspaceCollection(this);

@@ -7,7 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Autodesk.Map.IM.CommandRegistry.API;
 using Autodesk.Map.IM.Config;
-using Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
+using static Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
 
 namespace Autodesk.Map.IM.Forms.Init
 {
