@@ -15,7 +15,7 @@ using Autodesk.Map.IM.Collections.Generic;
 using Autodesk.Map.IM.Config;
 using Autodesk.Map.IM.CoordinateSystem.API;
 using Autodesk.Map.IM.Data.Provider;
-using Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
+using static Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
 using Autodesk.Map.IM.Data.Sys;
 using Autodesk.Map.IM.Data.Util;
 using Autodesk.Map.IM.Display.DisplayModelManagement;

@@ -4,7 +4,6 @@ using System.Linq;
 
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Interop;
-using Autodesk.AutoCAD.PlatformServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.IDM.AutoCADEmbedded;
 using Autodesk.Map.IM.Collections.Generic;
@@ -13,7 +12,6 @@ using Autodesk.Map.IM.Data.Sys;
 
 using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Loader.Properties;
-using IMConstants = Autodesk.Map.IM.ImageResources.Constants;
 using JetBrains.Annotations;
 using Autodesk.Map.IM.Display.GraphicsGeneration;
 using Document = Autodesk.AutoCAD.ApplicationServices.Document;

@@ -8,6 +8,7 @@ using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Forms.Events;
 using JetBrains.Annotations;
 using Application = Autodesk.Map.IM.Forms.Application;
+using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 
 namespace Autodesk.Map.IM.Loader.Enterprise
 {

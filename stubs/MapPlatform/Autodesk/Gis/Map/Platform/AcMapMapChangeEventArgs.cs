@@ -1,0 +1,15 @@
+// Stand-in for the map platform's event data of a change of the current map: the map now current.
+using System;
+
+namespace Autodesk.Gis.Map.Platform
+{
+    public class AcMapMapChangeEventArgs : EventArgs
+    {
+        public AcMapMapChangeEventArgs(AcMapMap map)
+        {
+            Map = map;
+        }
+
+        public AcMapMap Map { get; }
+    }
+}
