@@ -615,7 +615,7 @@ namespace Autodesk.Map.IM.Loader
             // Keeps the feature sources whose provider name starts with the SQLite provider name
             // and whose File parameter matches this file, ignoring case.
             HashMap<string, string> expectedFeatureSources = new HashMap<string, string>();
-            MgResourceService resourceService = Util.ResourceService;
+            MgResourceService resourceService = Autodesk.Gis.Map.Platform.Utils.Util.ResourceService;
             // We check every feature source, to check if they reference our connection
             Dictionary<string, string> items = resourceService.GetAllResources("FeatureSource");
             foreach (string fs in items.Keys)

@@ -135,7 +135,7 @@ namespace Autodesk.Map.IM.Loader
             {
                 idmDocument = new IDMDocument(application, document) { IsInitializing = true };
 
-                IList<Sys.Document> loadedDocuments;
+                IList<Data.Sys.Document> loadedDocuments;
                 try
                 {
                     // Registered before LoadDocuments so that the drawing is already known to this
@@ -406,7 +406,7 @@ namespace Autodesk.Map.IM.Loader
                         //there are more than one documents in the workspace. So don't make changes to drawing
                         return;
 
-                    Sys.Document theDocument = workspace.Documents[0];
+                    Data.Sys.Document theDocument = workspace.Documents[0];
                     theDocument.Name = newName;
                     theDocument.Update();
                 }

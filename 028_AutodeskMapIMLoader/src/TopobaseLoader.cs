@@ -1,13 +1,21 @@
 using System;
+using System.IO;
 using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Runtime;
 using Autodesk.IDM.Embedded;
+using Autodesk.Map.IM.CommandRegistry.API;
 using Autodesk.Map.IM.Forms;
+using Autodesk.Map.IM.Forms.Init;
 using Autodesk.Map.IM.Loader.Enterprise;
 using Autodesk.Map.IM.Loader.Initialization;
 using Autodesk.Map.IM.Services;
 using log4net;
 using AcadApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+using Application = Autodesk.Map.IM.Forms.Application;
+using DocumentCollection = Autodesk.AutoCAD.ApplicationServices.DocumentCollection;
 using Document = Autodesk.AutoCAD.ApplicationServices.Document;
+using SQLite = Autodesk.Map.IM.Data.Provider.ConnectionIdentifier.SQLite;
 
 namespace Autodesk.Map.IM.Loader
 {
@@ -27,13 +35,17 @@ namespace Autodesk.Map.IM.Loader
 
         /// <summary>
         /// Starts the framework in the host: registers the registry service (the active service registry follows the
-        /// active application), sets up the glue, creates the document manager and loads the databases of the drawings
-        /// open now and opened later.
+        /// active application) and the command line's default adapter, sets up the glue, creates the document manager
+        /// and loads the databases of the drawings open now and opened later.
         /// </summary>
         public static void Initialize()
         {
             registryService = new RegistryService();
             ServiceRegistry.GlobalServices.RegisterService(registryService);
+            if (ReferenceEquals(null, ServiceRegistry.GlobalServices.GetService<ICommandAdapter>()))
+            {
+                ServiceRegistry.GlobalServices.RegisterService(new DefaultCommandAdapter());
+            }
             GwsIntegration.Setup();
             FeatureServiceIntegration.Setup();
 
@@ -66,11 +78,78 @@ namespace Autodesk.Map.IM.Loader
             {
                 CloseDrawing(document.AutoCADDocument);
             }
+            MapDbDisconnect();
             DocumentManager.Dispose();
             DocumentManager = null;
             ServiceRegistry.GlobalServices.DeregisterService(registryService);
             registryService.Dispose();
             EmbeddedConstants.TryDeleteSessionTempPath();
+        }
+
+        /// <summary>
+        /// The MAPDBCONNECT command: connects the active drawing to the enterprise application, asking for its workspace
+        /// database.
+        /// </summary>
+        [CommandMethod(Constants.MAPDBCONNECTCOMMAND)]
+        public static void MapDbConnect()
+        {
+            MapDbConnectInternal(false);
+        }
+
+        /// <summary>
+        /// The MAPDBDISCONNECT command: closes the enterprise application; its drawings are released.
+        /// </summary>
+        [CommandMethod(Constants.MAPDBDISCONNECTCOMMAND)]
+        public static void MapDbDisconnect()
+        {
+            EnterpriseApplication application = DocumentManager.EnterpriseApplication as EnterpriseApplication;
+            if (!ReferenceEquals(null, application))
+            {
+                application.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Connects the active drawing to the enterprise application and makes it the active one. The application is
+        /// started when there is none, on the workspace database of the settings; unless <paramref name="silent"/>, the
+        /// user may name another database first.
+        /// </summary>
+        internal static void MapDbConnectInternal(bool silent)
+        {
+            Document drawing = AcadApplication.DocumentManager.MdiActiveDocument;
+            EnterpriseApplication application = DocumentManager.EnterpriseApplication as EnterpriseApplication;
+            if (ReferenceEquals(null, application))
+            {
+                string file = StartSettings.DatabaseFile;
+                if (!silent && !ReferenceEquals(null, drawing))
+                {
+                    PromptResult answer = drawing.Editor.GetString("Workspace database <" + file + ">:");
+                    if (answer.Status != PromptStatus.OK)
+                    {
+                        return;
+                    }
+                    file = string.IsNullOrEmpty(answer.StringResult) ? file : answer.StringResult;
+                }
+                if (string.IsNullOrEmpty(file))
+                {
+                    throw new InvalidOperationException("No workspace database is named.");
+                }
+                file = StartSettings.ResolvePath(file);
+                string name = Path.GetFileNameWithoutExtension(file);
+                application = new EnterpriseApplication();
+                application.OpenWorkspace(name);
+                if (!application.Connection.Documents.Contains(name))
+                {
+                    application.Connection.Documents.Add(name, new SQLite { FileName = file });
+                }
+                application.Documents.CheckIn(name);
+                application.Documents.Open(name);
+            }
+            application.Activate();
+            if (!ReferenceEquals(null, drawing) && !DocumentManager.Contains(drawing))
+            {
+                DocumentManager.AddEnterpriseDocument(application, drawing);
+            }
         }
 
         /// <summary>

@@ -169,7 +169,7 @@ namespace Autodesk.Map.IM.CommandRegistry.AutoCAD
                 WriteMessage(Resources.InvalidLocalKeyword);
                 return null;
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 logger.Warn(String.Format("There is an unexpected error occured in PromptKeywordOptions with arguments '{0}' / '{1}'.", messageAndKeywords, globalKeywords), e);
                 WriteMessage(Resources.InvalidLocalKeyword);
@@ -373,7 +373,7 @@ namespace Autodesk.Map.IM.CommandRegistry.AutoCAD
                 // This early return has no effect because nothing follows the try block.
                 if (commandsSent == 0) return;
             }
-            catch (Exception e) // cleanup in case of an exception
+            catch (System.Exception e) // cleanup in case of an exception
             {
                 logger.Error(@"Failed to register commands", e);
 

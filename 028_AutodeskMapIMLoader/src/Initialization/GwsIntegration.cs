@@ -7,6 +7,7 @@ using Autodesk.Map.IM.GwsInterface;
 using Autodesk.Map.IM.Loader.Properties;
 using JetBrains.Annotations;
 using Application=Autodesk.Map.IM.Forms.Application;
+using Dialog = Autodesk.Map.IM.ExceptionDialog.Dialog;
 using Document=Autodesk.AutoCAD.ApplicationServices.Document;
 
 namespace Autodesk.Map.IM.Loader.Initialization

@@ -20,7 +20,7 @@ namespace Autodesk.Map.IM.Loader.Properties
         internal static string EditSetAndOfflineEditingDisconnectedFromIndustryModel => ResourceManager.GetString("EditSetAndOfflineEditingDisconnectedFromIndustryModel", Culture);
         /// <summary>Looks up a localized string similar to Override the data integrity check.</summary>
         internal static string EditSetAndOfflineEditingOverrideDataIntegrity => ResourceManager.GetString("EditSetAndOfflineEditingOverrideDataIntegrity", Culture);
-        /// <summary>Looks up a localized string similar to Refresh the layer when it is modified.</summary>
+        /// <summary>Looks up a localized string similar to The layer cannot be refreshed while it holds modified features..</summary>
         internal static string EditSetRefreshLayerWhenMod => ResourceManager.GetString("EditSetRefreshLayerWhenMod", Culture);
         /// <summary>Looks up a localized string similar to Layers based on an industry model cannot be taken offline..</summary>
         internal static string ErrorStack_Warning_IndustriesModelBasedLayersCannotBeTakenOffline => ResourceManager.GetString("ErrorStack_Warning_IndustriesModelBasedLayersCannotBeTakenOffline", Culture);

@@ -48,7 +48,23 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             return value;
         }
 
-        internal static void RaiseIdle() => Idle?.Invoke(null, EventArgs.Empty);
+        /// <summary>
+        /// Calls each Idle handler; one that fails is reported, and one that cannot run here (it needs an assembly this
+        /// machine lacks, such as the WPF ones) is dropped.
+        /// </summary>
+        internal static void RaiseIdle()
+        {
+            foreach (EventHandler handler in Idle?.GetInvocationList() ?? new Delegate[0])
+            {
+                try { handler(null, EventArgs.Empty); }
+                catch (System.IO.FileNotFoundException ex)
+                {
+                    Idle -= handler;
+                    global::CadHost.Host.Out.Write("\n" + handler.Method.DeclaringType?.Name + "." + handler.Method.Name + " cannot run here: " + ex.Message);
+                }
+                catch (System.Exception ex) { global::CadHost.Host.Out.Write("\n" + ex.GetType().Name + ": " + ex.Message); }
+            }
+        }
 
         internal static void RaiseQuit()
         {

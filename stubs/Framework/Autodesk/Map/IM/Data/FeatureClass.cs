@@ -15,6 +15,8 @@ namespace Autodesk.Map.IM.Data
 
         public string Name { get; }
 
+        public FeatureClassType Type { get; set; }
+
         /// <summary>The kind named by the text (any case); Attribute when the text names none.</summary>
         public static FeatureClassType GetFeatureClassType(string featureClassType)
         {

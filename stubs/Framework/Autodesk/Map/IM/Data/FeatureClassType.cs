@@ -9,6 +9,7 @@ namespace Autodesk.Map.IM.Data
         Area,
         Centroid,
         Label,
-        Text
+        Text,
+        UtilityNetwork
     }
 }

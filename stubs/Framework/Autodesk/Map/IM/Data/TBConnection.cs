@@ -107,6 +107,8 @@ namespace Autodesk.Map.IM.Data
         }
 
         /// <summary>The unit the document uses for a kind of value; a kind without a setting gives no unit (0).</summary>
+        public FeatureClassCollection FeatureClasses { get; } = new FeatureClassCollection();
+
         public event System.EventHandler<Events.FeatureEventArgs> FeatureInserted;
 
         public event System.EventHandler<Events.FeatureEventArgs> FeatureUpdated;

@@ -46,9 +46,18 @@ namespace Autodesk.Map.IM.Forms
             RunStep(plugIns, p => p.OnPreLoad(this, EventArgs.Empty));
             RunStep(plugIns, p => p.OnLoad(this, EventArgs.Empty));
             RunStep(plugIns, p => p.OnInitComplete(this, EventArgs.Empty));
-            if (Active == this)
-                ApplicationActivated?.Invoke(this, new Events.ApplicationActivatedEventArgs(this));
-            ApplicationInitialized?.Invoke(this, new Events.ApplicationInitializedEventArgs(this));
+            // A listener that fails is logged; it does not undo the start.
+            foreach (Events.ApplicationInitializedHandler handler in ApplicationInitialized?.GetInvocationList() ?? new Delegate[0])
+            {
+                try
+                {
+                    handler(this, new Events.ApplicationInitializedEventArgs(this));
+                }
+                catch (System.Exception ex)
+                {
+                    log.Error("A listener of the application's start failed.", ex);
+                }
+            }
         }
 
         /// <summary>Raised when an application has started (after its plug-ins' InitComplete).</summary>
@@ -60,11 +69,9 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>Raised when the application is disposed, before its plug-ins unload.</summary>
         public event EventHandler Unload;
 
-        /// <summary>Makes this the active application.</summary>
+        /// <summary>Makes this the active application and tells the listeners (also when it was active already).</summary>
         public void Activate()
         {
-            if (Active == this)
-                return;
             Active = this;
             ApplicationActivated?.Invoke(this, new Events.ApplicationActivatedEventArgs(this));
         }

@@ -5,7 +5,7 @@ using Autodesk.Map.IM.Data;
 
 namespace Autodesk.Map.IM.Forms
 {
-    public class Document
+    public class Document : System.IDisposable
     {
         private readonly Data.Sys.Document sysDocument;
 
@@ -51,6 +51,12 @@ namespace Autodesk.Map.IM.Forms
         }
 
         public Desktop.DocumentDesktop Desktop { get; } = new Desktop.DocumentDesktop();
+
+        /// <summary>Releases the document's database connection.</summary>
+        public void Dispose()
+        {
+            Connection.Dispose();
+        }
 
         public Menus Menus { get; } = new Menus();
 

@@ -8,6 +8,11 @@ namespace Autodesk.Map.IM.Forms
 {
     public class EnterpriseApplication : Application
     {
+        /// <summary>Starts an enterprise application on the local system connection with the plug-ins of the settings.</summary>
+        public EnterpriseApplication()
+        {
+        }
+
         public EnterpriseApplication(SysConnection connection, IEnumerable<Assembly> plugInAssemblies)
             : base(connection, plugInAssemblies)
         {

@@ -9,6 +9,9 @@ namespace Autodesk.Map.IM.Data.Provider
         /// <summary>The kind of database, e.g. "SQLite" or "Oracle".</summary>
         public abstract string DatabaseType { get; }
 
+        /// <summary>The feature data provider that reads this kind of database, e.g. "OSGeo.SQLite".</summary>
+        public virtual string FdoProviderName => "OSGeo." + DatabaseType;
+
         public static T Create<T>() where T : ConnectionIdentifier, new()
         {
             return new T();
