@@ -46,6 +46,8 @@ namespace Autodesk.Map.IM.Forms
             RunStep(plugIns, p => p.OnPreLoad(this, EventArgs.Empty));
             RunStep(plugIns, p => p.OnLoad(this, EventArgs.Empty));
             RunStep(plugIns, p => p.OnInitComplete(this, EventArgs.Empty));
+            if (Active == this)
+                ApplicationActivated?.Invoke(this, new Events.ApplicationActivatedEventArgs(this));
             // A listener that fails is logged; it does not undo the start.
             foreach (Events.ApplicationInitializedHandler handler in ApplicationInitialized?.GetInvocationList() ?? new Delegate[0])
             {
@@ -69,9 +71,11 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>Raised when the application is disposed, before its plug-ins unload.</summary>
         public event EventHandler Unload;
 
-        /// <summary>Makes this the active application and tells the listeners (also when it was active already).</summary>
+        /// <summary>Makes this the active application.</summary>
         public void Activate()
         {
+            if (Active == this)
+                return;
             Active = this;
             ApplicationActivated?.Invoke(this, new Events.ApplicationActivatedEventArgs(this));
         }
