@@ -163,8 +163,9 @@ namespace CadHost
                 // A system variable's name asks for its new value; an empty line keeps it.
                 string value = Prompt("Enter new value for " + name.ToUpperInvariant() + " <" + variable + ">:");
                 int number = 0;
+                if (string.IsNullOrEmpty(value)) return;
                 if (variable is int && !int.TryParse(value, out number)) Out.Write("\nRequires an integer value.");
-                else if (!string.IsNullOrEmpty(value)) CoreApplication.SetSystemVariable(name, variable is int ? (object)number : value);
+                else CoreApplication.SetSystemVariable(name, variable is int ? (object)number : value);
                 return;
             }
             if (action == null)
