@@ -12,10 +12,8 @@ using Autodesk.Gis.Map.DataConnect;
 using OSGeo.FDO;
 using OSGeo.FDO.ClientServices;
 using OSGeo.FDO.Connections;
-using OSGeo.FDO.Expressions;
 using OSGeo.FDO.Commands;
 using OSGeo.FDO.Commands.DataStore;
-using OSGeo.FDO.Commands.Schema.QueryOptions;
 using OSGeo.FDO.Schema;
 
 using Autodesk.Map.IM.Map.GWS.DataConnect.Properties;

@@ -9,9 +9,55 @@ namespace OSGeo.FDO.ClientServices
 
         public static IConnectionManager GetConnectionManager() => connectionManager;
 
+        private static Registry providerRegistry;
+
+        /// <summary>The installed providers: read from providers.xml beside this assembly, then kept in memory.</summary>
+        public static IProviderRegistry GetProviderRegistry() => providerRegistry ?? (providerRegistry = new Registry());
+
+        private class Registry : IProviderRegistry
+        {
+            private readonly System.Collections.Generic.List<Provider> providers = new System.Collections.Generic.List<Provider>();
+
+            /// <summary>The providers marked Licensed="true": they need a licence of their own to connect.</summary>
+            internal readonly System.Collections.Generic.List<string> Licensed = new System.Collections.Generic.List<string>();
+
+            public Registry()
+            {
+                string file = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(Registry).Assembly.Location), "providers.xml");
+                if (!System.IO.File.Exists(file)) return;
+                foreach (System.Xml.Linq.XElement provider in System.Xml.Linq.XDocument.Load(file).Root.Elements("FeatureProvider"))
+                {
+                    providers.Add(new Provider((string)provider.Element("Name"), (string)provider.Element("DisplayName"), (string)provider.Element("Description")));
+                    if ((bool?)provider.Attribute("Licensed") == true) Licensed.Add((string)provider.Element("Name"));
+                }
+            }
+
+            public ProviderCollection GetProviders() => new ProviderCollection(new System.Collections.Generic.List<Provider>(providers));
+
+            public void RegisterProvider(string name, string displayName, string description, string version, string fdoVersion, string libraryPath, bool isManaged)
+            {
+                providers.RemoveAll(p => p.Name == name);
+                providers.Add(new Provider(name, displayName, description));
+            }
+        }
+
         private class Manager : IConnectionManager
         {
-            public IConnection CreateConnection(string providerName) => new ProviderConnection(providerName);
+            /// <summary>
+            /// A provider that needs a licence of its own asks the licence server for one when a connection is
+            /// made; no such server is here, so that is always refused.
+            /// </summary>
+            public IConnection CreateConnection(string providerName)
+            {
+                if (((Registry)GetProviderRegistry()).Licensed.Contains(providerName))
+                    throw new Common.Exception("No licence is available for the provider " + providerName + ".");
+                return new ProviderConnection(providerName);
+            }
+
+            /// <summary>The one manager stays in use after a caller disposes it.</summary>
+            public void Dispose()
+            {
+            }
         }
     }
 }

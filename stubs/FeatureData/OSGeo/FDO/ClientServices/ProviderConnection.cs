@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using OSGeo.FDO.Commands;
+using OSGeo.FDO.Commands.DataStore;
 using OSGeo.FDO.Commands.SQL;
 using OSGeo.FDO.Commands.Schema;
 using OSGeo.FDO.Common.Io;
@@ -98,8 +99,47 @@ namespace OSGeo.FDO.ClientServices
 
         public ConnectionState ConnectionState { get; private set; } = ConnectionState.ConnectionState_Closed;
 
+        /// <summary>
+        /// The data stores created through a connection, per provider: each one's properties (its DataStore, the
+        /// Service it is on, the Username and Password that created it).
+        /// </summary>
+        private static readonly Dictionary<string, List<Dictionary<string, string>>> dataStoresByProvider = new Dictionary<string, List<Dictionary<string, string>>>();
+
+        private static List<Dictionary<string, string>> DataStoresOn(string providerName, string service)
+        {
+            lock (dataStoresByProvider)
+            {
+                List<Dictionary<string, string>> stores;
+                if (!dataStoresByProvider.TryGetValue(providerName, out stores))
+                    return new List<Dictionary<string, string>>();
+                return stores.FindAll(store => ValueOf(store, "Service") == service);
+            }
+        }
+
+        private static string ValueOf(Dictionary<string, string> properties, string name)
+        {
+            string value;
+            return properties.TryGetValue(name, out value) ? value : null;
+        }
+
+        /// <summary>
+        /// Opens. A provider with created data stores plays their database server, which answers in Oracle's codes: a
+        /// Service that holds none of them is not resolved, and an account that created none there is refused.
+        /// </summary>
         public ConnectionState Open()
         {
+            string service = info.GetProperty("Service");
+            bool isServer;
+            lock (dataStoresByProvider)
+                isServer = dataStoresByProvider.ContainsKey(info.ProviderName);
+            if (isServer && service != null)
+            {
+                List<Dictionary<string, string>> stores = DataStoresOn(info.ProviderName, service);
+                if (stores.Count == 0)
+                    throw new Common.Exception("ORA-12154: the service '" + service + "' cannot be resolved");
+                if (!stores.Exists(store => ValueOf(store, "Username") == info.GetProperty("Username") && ValueOf(store, "Password") == info.GetProperty("Password")))
+                    throw new Common.Exception("ORA-01017: the user name or password is not valid");
+            }
             ConnectionState = ConnectionState.ConnectionState_Open;
             return ConnectionState;
         }
@@ -113,6 +153,8 @@ namespace OSGeo.FDO.ClientServices
         {
             if (commandType == CommandType.CommandType_DescribeSchema || commandType == CommandType.CommandType_ApplySchema)
                 return new SchemaCommand(this);
+            if (commandType == CommandType.CommandType_CreateDataStore)
+                return new CreateDataStoreCommand(this);
             if (commandType != CommandType.SQLCommand)
                 throw new NotSupportedException("Command " + commandType + " is not supported by " + info.ProviderName);
             return new SqlCommand(this);
@@ -213,6 +255,59 @@ namespace OSGeo.FDO.ClientServices
             {
                 string value;
                 return properties.TryGetValue(name, out value) ? value : null;
+            }
+
+            /// <summary>No provider's property definitions are here, so a property has no default value.</summary>
+            public string GetPropertyDefault(string name) => string.Empty;
+
+            /// <summary>
+            /// The choices of a property: its values among the data stores created on this provider and Service, else
+            /// its value, once set.
+            /// </summary>
+            public string[] EnumeratePropertyValues(string name)
+            {
+                var values = new List<string>();
+                foreach (Dictionary<string, string> store in DataStoresOn(ProviderName, GetProperty("Service")))
+                {
+                    string value = ValueOf(store, name);
+                    if (value != null && !values.Contains(value))
+                        values.Add(value);
+                }
+                if (values.Count == 0 && !string.IsNullOrEmpty(GetProperty(name)))
+                    values.Add(GetProperty(name));
+                return values.ToArray();
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+
+        /// <summary>Creates a data store: the connection's properties with the data store's own (its DataStore name).</summary>
+        private class CreateDataStoreCommand : ICreateDataStore
+        {
+            private readonly ProviderConnection connection;
+
+            public CreateDataStoreCommand(ProviderConnection connection)
+            {
+                this.connection = connection;
+            }
+
+            public IConnectionPropertyDictionary DataStoreProperties { get; } = new Info(null);
+
+            public void Execute()
+            {
+                var store = new Dictionary<string, string>();
+                foreach (IConnectionPropertyDictionary properties in new[] { connection.info, DataStoreProperties })
+                    foreach (string name in properties.PropertyNames)
+                        store[name] = properties.GetProperty(name);
+                lock (dataStoresByProvider)
+                {
+                    List<Dictionary<string, string>> stores;
+                    if (!dataStoresByProvider.TryGetValue(connection.info.ProviderName, out stores))
+                        dataStoresByProvider.Add(connection.info.ProviderName, stores = new List<Dictionary<string, string>>());
+                    stores.Add(store);
+                }
             }
 
             public void Dispose()

@@ -8,6 +8,7 @@ namespace OSGeo.FDO.Commands
         CommandType_DescribeSchema = 10,
         CommandType_ApplySchema = 11,
         CommandType_SQLCommand = 15,
+        CommandType_CreateDataStore = 16,
         Select = CommandType_Select,
         DescribeSchema = CommandType_DescribeSchema,
         SQLCommand = CommandType_SQLCommand
