@@ -23,7 +23,8 @@ namespace OSGeo.FDO.ClientServices
 
             public Registry()
             {
-                string file = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(Registry).Assembly.Location), "providers.xml");
+                // Beside the assembly's own file (its code base), also where a test runner runs a shadow copy of it.
+                string file = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(new System.Uri(typeof(Registry).Assembly.CodeBase).LocalPath), "providers.xml");
                 if (!System.IO.File.Exists(file)) return;
                 foreach (System.Xml.Linq.XElement provider in System.Xml.Linq.XDocument.Load(file).Root.Elements("FeatureProvider"))
                 {

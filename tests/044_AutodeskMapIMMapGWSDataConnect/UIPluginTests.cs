@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.Gis.Map.DataConnect.Plugins;
+using Autodesk.Map.IM.Map.GWS.DataConnect;
+using OSGeo.FDO.ClientServices;
+using OSGeo.FDO.Commands;
+using OSGeo.FDO.Commands.DataStore;
+using OSGeo.FDO.Connections;
+using Tests.ArcGISDataConnect;
+using Xunit;
+
+namespace Tests.MapGwsDataConnect
+{
+    public class UIPluginTests
+    {
+        private const string Topobase = "Autodesk.Topobase.3.2";
+
+        private class Host : IDataConnectPluginHost
+        {
+            public object HostApplication => this;
+
+            public void ParameterValueChanged(object objSrc)
+            {
+            }
+        }
+
+        private readonly List<string> changed = new List<string>();
+
+        /// <summary>A new Oracle service holding the documents, made by the system user TBSYS (password "tb").</summary>
+        private static string ServiceWith(params string[] documents)
+        {
+            string service = "ORCL" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (IConnection connection = FeatureAccessManager.GetConnectionManager().CreateConnection(Topobase))
+            {
+                connection.ConnectionString = "Service=" + service + ";Username=TBSYS;Password=tb";
+                foreach (string document in documents)
+                {
+                    var create = (ICreateDataStore)connection.CreateCommand(CommandType.CommandType_CreateDataStore);
+                    create.DataStoreProperties.SetProperty("DataStore", document);
+                    create.Execute();
+                }
+            }
+            return service;
+        }
+
+        /// <summary>The plug-in as the data connect palette sets it up: made, attached, initialized for its provider.</summary>
+        private UIPlugin Start()
+        {
+            var plugin = new UIPlugin();
+            plugin.Attach(new Host());
+            plugin.Initialize(Topobase);
+            plugin.ParameterValueChangedEvent += (s, e) => changed.Add(e.ParameterName);
+            return plugin;
+        }
+
+        private static T Find<T>(Control plugin, string name) where T : Control => (T)plugin.Controls.Find(name, true).Single();
+
+        private static List<string> DropDown(UIPlugin plugin, string service, string user, string password)
+        {
+            Find<TextBox>(plugin, "textBoxSeviceName").Text = service;
+            Find<TextBox>(plugin, "textBoxTbSysName").Text = user;
+            Find<TextBox>(plugin, "textBoxTbSysPassword").Text = password;
+            return MessageBoxes.During(() => MessageBoxes.Raise(plugin, "comboBoxWorkspace_DropDown"));
+        }
+
+        /// <summary>The error mark that the plug-in's error provider shows beside the label.</summary>
+        private static string Mark(UIPlugin plugin, string label)
+        {
+            var errors = (ErrorProvider)typeof(UIPlugin).GetField("defaultErrorProvider", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(plugin);
+            return errors.GetError(Find<Label>(plugin, label));
+        }
+
+        [Fact]
+        public void DropDownListsTheServiceDocumentsAndTheChosenOneIsTheDataStore()
+        {
+            string service = ServiceWith("WATER", "GAS");
+            UIPlugin plugin = Start();
+            Assert.Equal(new[] { "DataStore", "Username", "Password", "Service" }, plugin.ConnectionParameterNames);
+
+            Assert.Empty(DropDown(plugin, service, "TBSYS", "tb"));
+            ComboBox documents = Find<ComboBox>(plugin, "comboBoxDocument");
+            Assert.Equal(new[] { "WATER", "GAS" }, documents.Items.Cast<string>());
+            Assert.False(plugin.ConnectionParametersValid);
+
+            changed.Clear();
+            documents.SelectedIndex = 1;
+
+            Assert.Contains("DataStore", changed);
+            Assert.True(plugin.ConnectionParametersValid);
+            Assert.Equal("GAS", plugin.GetConnectionParameter("DataStore"));
+            Assert.Equal(service, plugin.GetConnectionParameter("Service"));
+        }
+
+        [Fact]
+        public void OracleCodesBecomeMessagesAndMarks()
+        {
+            string service = ServiceWith("WATER");
+            UIPlugin plugin = Start();
+
+            Assert.Equal(new[] { "The user name or password is not valid." }, DropDown(plugin, service, "TBSYS", "wrong"));
+            Assert.Equal("Enter a password.", Mark(plugin, "labelTbSysPassword"));
+            Assert.Empty(Find<ComboBox>(plugin, "comboBoxDocument").Items);
+            Assert.False(plugin.ConnectionParametersValid);
+
+            Assert.Equal(new[] { "The service name cannot be resolved." }, DropDown(plugin, "NOSERVICE", "TBSYS", "tb"));
+            Assert.Equal("Enter a service name.", Mark(plugin, "labelSeviceName"));
+        }
+
+        [Fact]
+        public void EmptyFieldIsMarkedAndNoConnectionIsTried()
+        {
+            string service = ServiceWith("WATER");
+            UIPlugin plugin = Start();
+
+            Assert.Empty(DropDown(plugin, service, "", "tb"));
+
+            Assert.Equal("Enter a user name.", Mark(plugin, "labelTbSysName"));
+            Assert.Equal("", Mark(plugin, "labelSeviceName"));
+            Assert.Empty(Find<ComboBox>(plugin, "comboBoxDocument").Items);
+            Assert.False(plugin.ConnectionParametersValid);
+        }
+    }
+}
