@@ -27,7 +27,7 @@ namespace Autodesk.Map.IM.Reports.SurfaceDefinition
             this.cmbJob = new System.Windows.Forms.ComboBox();
             this.btnSelectSurface = new System.Windows.Forms.Button();
             this.chbReversePoints = new System.Windows.Forms.CheckBox();
-            this.ggPFCSurface = new Autodesk.Map.IM.FeatureSearch.FeatureSearchControl(false);
+            this.ggPFCSurface = new Autodesk.Map.IM.FeatureSearch.FeatureSearchControl();
             this.label3 = new System.Windows.Forms.Label();
             this.cmbReport = new System.Windows.Forms.ComboBox();
             this.label4 = new System.Windows.Forms.Label();

@@ -9,6 +9,8 @@ namespace Autodesk.Map.IM.Data
         Area,
         Centroid,
         Label,
-        Text
+        Text,
+        LineStringLayer,
+        PolygonLayer
     }
 }

@@ -4,8 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Text.RegularExpressions;
-using Autodesk.Map.IM.Exception;
 using Autodesk.Map.IM.Graphic;
 
 namespace Autodesk.Map.IM.Data
@@ -194,34 +192,7 @@ namespace Autodesk.Map.IM.Data
         {
             string[] columns;
             List<object[]> rows = connection.Query(sql, out columns, parameters);
-            return rows.Count == 0 || rows[0][0] is DBNull ? null : ReadWkt(Convert.ToString(rows[0][0], CultureInfo.InvariantCulture));
-        }
-
-        /// <summary>Reads POINT, LINESTRING and POLYGON (outer ring, then holes) from WKT text.</summary>
-        private static Geometry ReadWkt(string text)
-        {
-            int open = text.IndexOf('(');
-            string kind = open < 0 ? text : text.Substring(0, open).Trim().ToUpperInvariant();
-            List<List<LinePoint>> rings = Regex.Matches(text, @"\(([^()]*)\)").Cast<Match>()
-                .Select(m => m.Groups[1].Value.Split(',').Select(ReadPoint).ToList()).ToList();
-            if (rings.Count > 0 && kind == "POINT")
-                return new Point(rings[0][0].X, rings[0][0].Y);
-            if (rings.Count > 0 && kind == "LINESTRING")
-                return new LineString(rings[0]);
-            if (rings.Count > 0 && kind == "POLYGON")
-            {
-                var polygon = new Polygon(rings[0]);
-                foreach (List<LinePoint> hole in rings.Skip(1))
-                    polygon.AddHoleUnsafe(new Polygon(hole));
-                return polygon;
-            }
-            throw new IndustryModelException("Not a point, line or polygon: " + text);
-        }
-
-        private static LinePoint ReadPoint(string text)
-        {
-            string[] parts = text.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            return new LinePoint(double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture));
+            return rows.Count == 0 || rows[0][0] is DBNull ? null : Geometry.FromWkt(Convert.ToString(rows[0][0], CultureInfo.InvariantCulture));
         }
 
         /// <summary>A row of a sequential step: the key the next steps receive and the value shown.</summary>

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Linq;
 using Autodesk.Map.IM.Data.Provider;
 using Autodesk.Map.IM.Data.UnitSupport;
 using Autodesk.Map.IM.Exception;
@@ -27,6 +28,20 @@ namespace Autodesk.Map.IM.Data
         public TBConnection(Provider.ConnectionIdentifier identifier)
             : base(identifier)
         {
+            FeatureClasses = new FeatureClasses(this);
+            Jobs = new Jobs3.Jobs(this);
+        }
+
+        /// <summary>The feature classes the database's dictionary describes.</summary>
+        public FeatureClasses FeatureClasses { get; }
+
+        /// <summary>The database's jobs.</summary>
+        public Jobs3.Jobs Jobs { get; }
+
+        /// <summary>Whether the database keeps jobs (has the job table).</summary>
+        public bool SupportsJobs
+        {
+            get { return new DBTable(this, Jobs3.Jobs.JobTable).Exists(); }
         }
 
         /// <summary>The name of the document this connection belongs to.</summary>
@@ -57,14 +72,8 @@ namespace Autodesk.Map.IM.Data
             positionFinder.Clear();
             if (new DBTable(this, PositionFinderTable).Exists())
             {
-                string[] columns;
-                foreach (object[] row in Query("SELECT * FROM " + PositionFinderTable + " ORDER BY ID", out columns))
-                {
-                    var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-                    for (int i = 0; i < columns.Length; i++)
-                        values[columns[i]] = row[i] is DBNull ? null : row[i];
+                foreach (Dictionary<string, object> values in QueryRows("SELECT * FROM " + PositionFinderTable + " ORDER BY ID"))
                     positionFinder.Add(new PositionFinderEntry(this, values));
-                }
             }
             MetaTablesLoaded?.Invoke(this, EventArgs.Empty);
         }
@@ -104,6 +113,14 @@ namespace Autodesk.Map.IM.Data
                 throw new IMException(ex.Message, sql);
             }
             return rows;
+        }
+
+        /// <summary>Runs a query as <see cref="Query"/> does; each row maps its column names (any case) to its values, null for NULL.</summary>
+        internal List<Dictionary<string, object>> QueryRows(string sql, params object[] values)
+        {
+            string[] columns;
+            return Query(sql, out columns, values).Select(row => Enumerable.Range(0, columns.Length)
+                .ToDictionary(i => columns[i], i => row[i] is DBNull ? null : row[i], StringComparer.OrdinalIgnoreCase)).ToList();
         }
 
         /// <summary>The unit the document uses for a kind of value; a kind without a setting gives no unit (0).</summary>

@@ -39,6 +39,7 @@ namespace Autodesk.Map.IM.Forms
             Active = this;
             Services.RegisterService(new DefaultCommandRegistry(this));
             Services.RegisterService(new UndoService());
+            Services.RegisterService(new Data.SpatialQueryService.DefaultSpatialQueryService());
             plugInTypes = plugInAssemblies.SelectMany(GetLoadableTypes)
                 .Where(t => typeof(PlugIn).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                 .ToList();
@@ -80,6 +81,12 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>Raised before the workspace's documents are closed.</summary>
         public event EventHandler WorkspaceClose;
 
+        /// <summary>Raised after the workspace's documents were closed.</summary>
+        public event EventHandler WorkspaceClosed;
+
+        /// <summary>Raised when the application switches between editing and viewing.</summary>
+        public event EventHandler EditModeChanged;
+
         public ServiceRegistry Services { get; }
 
         public DocumentCollection Documents { get; }
@@ -113,6 +120,11 @@ namespace Autodesk.Map.IM.Forms
         public void MessageBox(string text, string title, System.Windows.Forms.MessageBoxIcon icon)
         {
             System.Windows.Forms.MessageBox.Show(text, title, System.Windows.Forms.MessageBoxButtons.OK, icon);
+        }
+
+        public void ShowHelp(string topic)
+        {
+            Util.Help.HelpUtility.ShowDesktopHelp(null, topic);
         }
 
         /// <summary>Makes one plug-in of each found class of kind T whose licence is available.</summary>
@@ -175,11 +187,14 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>Closes every document, unloads the application plug-ins (last loaded first) and disposes the services.</summary>
         public virtual void Dispose()
         {
-            if (Documents.Count > 0)
+            bool workspaceOpen = Documents.Count > 0;
+            if (workspaceOpen)
                 WorkspaceClose?.Invoke(this, EventArgs.Empty);
             Unload?.Invoke(this, EventArgs.Empty);
             foreach (Document document in Documents.ToList())
                 Documents.CheckOut(document.Name);
+            if (workspaceOpen)
+                WorkspaceClosed?.Invoke(this, EventArgs.Empty);
             var reversed = Enumerable.Reverse(plugIns).ToList();
             RunStep(reversed, p => p.OnUnload(this, EventArgs.Empty));
             plugIns.Clear();

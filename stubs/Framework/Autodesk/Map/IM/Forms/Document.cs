@@ -14,6 +14,7 @@ namespace Autodesk.Map.IM.Forms
             Application = application;
             this.sysDocument = sysDocument;
             sysDocument.TBConnection.Document = this;
+            ReportEngine = new Report.ReportEngine(sysDocument.TBConnection);
         }
 
         /// <summary>Raised when the document becomes the application's active document.</summary>
@@ -28,6 +29,13 @@ namespace Autodesk.Map.IM.Forms
         }
 
         public Application Application { get; }
+
+        public Application ApplicationObject
+        {
+            get { return Application; }
+        }
+
+        public Report.ReportEngine ReportEngine { get; }
 
         public string Name
         {

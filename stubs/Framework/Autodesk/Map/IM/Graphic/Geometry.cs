@@ -1,5 +1,11 @@
-// Stand-in for the framework's geometry base class; its bounds are the box around its points.
+// Stand-in for the framework's geometry base class; its bounds are the box around its points; read from the WKT text the SQLite stand-in stores.
+using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Autodesk.Map.IM.Exception;
 
 namespace Autodesk.Map.IM.Graphic
 {
@@ -14,6 +20,33 @@ namespace Autodesk.Map.IM.Graphic
                 Grow(this, ref bounds);
                 return bounds;
             }
+        }
+
+        /// <summary>Reads POINT, LINESTRING and POLYGON (outer ring, then holes) from WKT text.</summary>
+        internal static Geometry FromWkt(string text)
+        {
+            int open = text.IndexOf('(');
+            string kind = open < 0 ? text : text.Substring(0, open).Trim().ToUpperInvariant();
+            List<List<LinePoint>> rings = Regex.Matches(text, @"\(([^()]*)\)").Cast<Match>()
+                .Select(m => m.Groups[1].Value.Split(',').Select(ReadPoint).ToList()).ToList();
+            if (rings.Count > 0 && kind == "POINT")
+                return new Point(rings[0][0].X, rings[0][0].Y);
+            if (rings.Count > 0 && kind == "LINESTRING")
+                return new LineString(rings[0]);
+            if (rings.Count > 0 && kind == "POLYGON")
+            {
+                var polygon = new Polygon(rings[0]);
+                foreach (List<LinePoint> hole in rings.Skip(1))
+                    polygon.AddHoleUnsafe(new Polygon(hole));
+                return polygon;
+            }
+            throw new IndustryModelException("Not a point, line or polygon: " + text);
+        }
+
+        private static LinePoint ReadPoint(string text)
+        {
+            string[] parts = text.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            return new LinePoint(double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture));
         }
 
         private static void Grow(Geometry geometry, ref BoundingCube bounds)

@@ -1,0 +1,21 @@
+// Stand-in for the framework's query table: a table (or a feature class's table) under an alias.
+namespace Autodesk.Map.IM.Data.DAL.Queries
+{
+    public class QTable
+    {
+        public QTable(FeatureClass featureClass, string alias)
+            : this(featureClass.Name, alias)
+        {
+        }
+
+        public QTable(string name, string alias)
+        {
+            Name = name;
+            Alias = alias;
+        }
+
+        public string Name { get; }
+
+        public string Alias { get; }
+    }
+}

@@ -1,0 +1,39 @@
+// Stand-in for the framework's report engine of a document: the reports of the TB_REPORT table (NAME, CAPTION, CATEGORY); the report viewer is not rebuilt, a preview is kept with its parameters.
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Autodesk.Map.IM.Data;
+
+namespace Autodesk.Map.IM.Forms.Report
+{
+    public class ReportEngine
+    {
+        internal const string ReportTable = "TB_REPORT";
+
+        private readonly TBConnection connection;
+
+        internal ReportEngine(TBConnection connection)
+        {
+            this.connection = connection;
+        }
+
+        /// <summary>The previews asked for so far: each the report's name, then parameter names and values in turn.</summary>
+        public IList<string[]> Previews { get; } = new List<string[]>();
+
+        /// <summary>The reports of the category, in table order.</summary>
+        public Reports Reports(string category)
+        {
+            var reports = new List<Report>();
+            if (new DBTable(connection, ReportTable).Exists())
+                reports.AddRange(connection.QueryRows("SELECT NAME, CAPTION FROM " + ReportTable + " WHERE CATEGORY = @P1", category)
+                    .Select(row => new Report(System.Convert.ToString(row["NAME"], CultureInfo.InvariantCulture), System.Convert.ToString(row["CAPTION"], CultureInfo.InvariantCulture))));
+            return new Reports(reports);
+        }
+
+        /// <summary>Previews the report with the given parameter names and values.</summary>
+        public void PreView(string reportName, params string[] parameterNamesAndValues)
+        {
+            Previews.Add(new[] { reportName }.Concat(parameterNamesAndValues).ToArray());
+        }
+    }
+}
