@@ -197,7 +197,7 @@ INSERT INTO TB_REPORT VALUES ('Other', 'Zone list', 'OTHER'), ('ParcelList', 'Pa
             WithDialog((document, dialog, user) =>
             {
                 document.Map.Connected = true;
-                document.Map.Selection.AddRange(document.Connection.FeatureClasses[1].GetFeatures(new Autodesk.Map.IM.Data.DAL.Queries.QField("FID") == 10));
+                document.Map.Selection.AddRange(document.Connection.FeatureClasses[1L].GetFeatures(new Autodesk.Map.IM.Data.DAL.Queries.QField("FID") == 10));
                 user.Choose("cmbLines", "Boundaries");
                 user.Click("btnSelectSurface");
                 Assert.Equal(new[] { "100:0 0", "101:10 0" }, Vertices(document, 20));

@@ -4,6 +4,9 @@ using System.Collections.Generic;
 using System.IO;
 using Autodesk.AutoCAD.Runtime;
 
+// The map platform's embedded-file stand-ins keep their data in the drawing's records.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Stubs.MapPlatform")]
+
 namespace Autodesk.AutoCAD.DatabaseServices
 {
     public class Database : DisposableWrapper

@@ -28,12 +28,12 @@ namespace Autodesk.Map.IM.Data
         public TBConnection(Provider.ConnectionIdentifier identifier)
             : base(identifier)
         {
-            FeatureClasses = new FeatureClasses(this);
+            FeatureClasses = new FeatureClassCollection(this);
             Jobs = new Jobs3.Jobs(this);
         }
 
         /// <summary>The feature classes the database's dictionary describes.</summary>
-        public FeatureClasses FeatureClasses { get; }
+        public FeatureClassCollection FeatureClasses { get; }
 
         /// <summary>The database's jobs.</summary>
         public Jobs3.Jobs Jobs { get; }
@@ -122,6 +122,12 @@ namespace Autodesk.Map.IM.Data
             return Query(sql, out columns, values).Select(row => Enumerable.Range(0, columns.Length)
                 .ToDictionary(i => columns[i], i => row[i] is DBNull ? null : row[i], StringComparer.OrdinalIgnoreCase)).ToList();
         }
+
+        public event System.EventHandler<Events.FeatureEventArgs> FeatureInserted;
+
+        public event System.EventHandler<Events.FeatureEventArgs> FeatureUpdated;
+
+        public event System.EventHandler<Events.FidEventArgs> FeatureDeleted;
 
         /// <summary>The unit the document uses for a kind of value; a kind without a setting gives no unit (0).</summary>
         public MeasuringUnit GetUnit(MeasuringUnitType type)

@@ -1,0 +1,65 @@
+// Stand-in for the framework's feature classes of a connection: those the TB_DICTIONARY meta table describes (read once the database is open) and those added in memory, found by name or id.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Map.IM.Data
+{
+    public class FeatureClassCollection : IEnumerable<FeatureClass>
+    {
+        internal const string DictionaryTable = "TB_DICTIONARY";
+
+        private readonly TBConnection connection;
+        private readonly Dictionary<string, FeatureClass> classes = new Dictionary<string, FeatureClass>(StringComparer.OrdinalIgnoreCase);
+        private bool dictionaryRead;
+
+        internal FeatureClassCollection(TBConnection connection)
+        {
+            this.connection = connection;
+        }
+
+        /// <summary>The feature class of that name, or null.</summary>
+        public FeatureClass this[string name]
+        {
+            get
+            {
+                FeatureClass featureClass;
+                return name != null && Classes.TryGetValue(name, out featureClass) ? featureClass : null;
+            }
+        }
+
+        /// <summary>The feature class of that id, or null.</summary>
+        public FeatureClass this[long id]
+        {
+            get { return Classes.Values.FirstOrDefault(c => c.ID == id); }
+        }
+
+        public bool Contains(string name) => this[name] != null;
+
+        public void Add(FeatureClass featureClass) => Classes[featureClass.Name] = featureClass;
+
+        public IEnumerator<FeatureClass> GetEnumerator() => Classes.Values.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        private Dictionary<string, FeatureClass> Classes
+        {
+            get
+            {
+                if (!dictionaryRead && connection.IsOpen)
+                {
+                    dictionaryRead = true;
+                    if (new DBTable(connection, DictionaryTable).Exists())
+                        foreach (Dictionary<string, object> row in connection.QueryRows("SELECT * FROM " + DictionaryTable + " ORDER BY ID"))
+                        {
+                            var featureClass = new FeatureClass(connection, row);
+                            if (!classes.ContainsKey(featureClass.Name))
+                                classes.Add(featureClass.Name, featureClass);
+                        }
+                }
+                return classes;
+            }
+        }
+    }
+}
