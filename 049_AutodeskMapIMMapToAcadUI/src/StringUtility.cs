@@ -15,9 +15,9 @@ namespace Autodesk.Map.IM.MapToAcad.UI
 
             if (value.Length > maxLength)
             {
-                // For maxLength 10, this keeps the first 3 characters, "...", and the last 7
-                // characters, giving 13 characters. The result can be longer than maxLength.
-                value = value.Substring(0, maxLength / 2 - 2) + "..." + value.Substring(value.Length - maxLength / 2 - 2);
+                // For maxLength 10, this keeps the first 3 characters, "...", and the last 3
+                // characters, giving 9 characters.
+                value = value.Substring(0, maxLength / 2 - 2) + "..." + value.Substring(value.Length - (maxLength / 2 - 2));
             }
             return value;
         }

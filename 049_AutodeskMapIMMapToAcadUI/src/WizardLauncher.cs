@@ -69,7 +69,7 @@ namespace Autodesk.Map.IM.MapToAcad.UI
                 // opens.
                 dataObject = new TBExporterDataObject();
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 var taskDialog = TaskDialog.CreateFromFile(new Uri("/Autodesk.Map.IM.Forms.WpfControls;component/TaskDialogs/TaskDialogs.xaml", UriKind.RelativeOrAbsolute), "MapToAcadUI.DwgExportStartupErrorTaskDialog", null);
                 taskDialog.MainInstruction = ex.Message;
@@ -132,7 +132,7 @@ namespace Autodesk.Map.IM.MapToAcad.UI
                 };
                 window.KeyDown += (sender, e) => wizardController.OnKeyDown(sender, e);
             }
-            catch (Exception)
+            catch (System.Exception)
             {
                 // If setup fails, the slot is released, but only when this window was the one that
                 // claimed it.

@@ -5,6 +5,7 @@ using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Runtime;
 using CoreApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
@@ -13,7 +14,8 @@ namespace CadHost
 {
     /// <summary>
     /// The console host: a line of input is a command name, prompts of a running command read the following lines,
-    /// text sent for execution runs after the current command, and the end of input ends the session.
+    /// text sent for execution runs after the current command, and the end of input ends the session. A space ends
+    /// a command name or a word answer as the end of a line does.
     /// </summary>
     public static class Host
     {
@@ -25,6 +27,7 @@ namespace CadHost
         static readonly Queue<string> input = new Queue<string>();
         static readonly List<string> sent = new List<string>();
         static TextReader reader = TextReader.Null;
+        static string rest;
 
         static Host()
         {
@@ -143,19 +146,41 @@ namespace CadHost
         }
 
         /// <summary>Writes the prompt and returns the next input line, or null at the end of input.</summary>
-        public static string Prompt(string message)
+        public static string Prompt(string message) => Prompt(message, false);
+
+        /// <summary>
+        /// Writes the prompt and returns the next answer, or null at the end of input. A word answer ends at a space as
+        /// at the line's end, except within double quotes, which are dropped; the rest of the line answers next.
+        /// </summary>
+        public static string Prompt(string message, bool word)
         {
             Out.Write(message.StartsWith("\n") ? message : "\n" + message);
             Out.Write(message.EndsWith(" ") ? string.Empty : " ");
             string line = NextLine();
+            if (word && line != null) line = TakeWord(line);
             Out.Write(line ?? "*Cancel*");
             return line;
+        }
+
+        static string TakeWord(string line)
+        {
+            var word = new StringBuilder();
+            bool quoted = false;
+            int i = 0;
+            for (; i < line.Length && (quoted || line[i] != ' '); i++)
+            {
+                if (line[i] == '"') quoted = !quoted;
+                else word.Append(line[i]);
+            }
+            if (i < line.Length) rest = line.Substring(i + 1);
+            return word.ToString();
         }
 
         static void Execute(string line)
         {
             Out.Write("\nCommand: " + line);
-            string name = line.TrimStart('_', '.');
+            // The command name is the first word; the rest of the line answers its prompts.
+            string name = TakeWord(line).TrimStart('_', '.');
             Action action;
             object variable;
             if (!commands.TryGetValue(name, out action) && CoreApplication.TryGetSystemVariable(name, out variable))
@@ -181,6 +206,12 @@ namespace CadHost
 
         static string NextLine()
         {
+            if (rest != null)
+            {
+                string line = rest;
+                rest = null;
+                return line;
+            }
             if (input.Count > 0) return input.Dequeue();
             if (sent.Count > 0)
             {

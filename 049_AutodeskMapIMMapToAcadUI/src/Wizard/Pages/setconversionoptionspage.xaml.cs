@@ -8,6 +8,7 @@ using Autodesk.Gis.Map.Platform.Interop;
 using Autodesk.Gis.Map.Platform.Internal;
 using Autodesk.Gis.Map.Platform.Utils;
 using Autodesk.Map.IM.Forms;
+using Autodesk.Map.IM.Forms.Desktop;
 using Autodesk.Map.IM.ImageResources.Desktop;
 using Autodesk.Map.IM.MapToAcad.UI.Properties;
 using Autodesk.AutoCAD.Geometry;
@@ -69,7 +70,7 @@ namespace Autodesk.Map.IM.MapToAcad.UI.Wizard.Pages
 			base.InitUI();
 
             imgPreviewScale.Source = WPFIcons.ZoomInSelected16;
-            btnPreviewScale.ToolTip = Resources.ZoomToScaleToolTip;
+            btnPreviewScale.ToolTip = Properties.Resources.ZoomToScaleToolTip;
 			// Selection always starts off each time the page is initialised, whatever was chosen
 			// before, so the area controls begin disabled.
 			DataObject.ExportWithSelection = false; 
@@ -127,7 +128,7 @@ namespace Autodesk.Map.IM.MapToAcad.UI.Wizard.Pages
                 // The wizard is hidden so the user can pick in the drawing, and it is always shown
                 // again in finally, even when digitizing fails.
                 parent.Hide();
-                MgGeometry geometry = DigitizeGeometry(Resources.DefinePointSelectionPrompt, 
+                MgGeometry geometry = DigitizeGeometry(Properties.Resources.DefinePointSelectionPrompt, 
                                 AcMapEditingService.MapActionTypes.Point);
                 // A cancelled or failed digitize gives a null geometry, which sets the envelope to
                 // null.
@@ -149,7 +150,7 @@ namespace Autodesk.Map.IM.MapToAcad.UI.Wizard.Pages
             {
                 parent = GetParentWindow(this);
                 parent.Hide();
-                MgGeometry geometry = DigitizeGeometry(Resources.DefinePolygonSelectionPrompt, 
+                MgGeometry geometry = DigitizeGeometry(Properties.Resources.DefinePolygonSelectionPrompt, 
                         AcMapEditingService.MapActionTypes.Polygon);
                 DataObject.ExportedEnvelope = GetEnvelope(geometry);
             }
@@ -172,16 +173,16 @@ namespace Autodesk.Map.IM.MapToAcad.UI.Wizard.Pages
                 parent = GetParentWindow(this);
                 // The editor interaction scope is opened before the window is hidden, so disposing
                 // it runs before finally shows the window again.
-                using (Util.AcadEditor.StartUserInteraction(parent))
+                using (Autodesk.Gis.Map.Platform.Utils.Util.AcadEditor.StartUserInteraction(parent))
                 {
                     parent.Hide();
                     PromptSelectionOptions pso = new PromptSelectionOptions();
-                    pso.MessageForAdding = Resources.DefineGeometrySelectionPrompt;
+                    pso.MessageForAdding = Properties.Resources.DefineGeometrySelectionPrompt;
                     // Only one object can be picked, so the envelope comes from that single
                     // entity.
                     pso.SingleOnly = true;
                     pso.PrepareOptionalDetails = false;
-                    PromptSelectionResult psr = Util.AcadEditor.GetSelection(pso);
+                    PromptSelectionResult psr = Autodesk.Gis.Map.Platform.Utils.Util.AcadEditor.GetSelection(pso);
                     if (psr.Status == PromptStatus.OK)
                     {
                         SelectionSet entities = psr.Value;
@@ -240,25 +241,25 @@ namespace Autodesk.Map.IM.MapToAcad.UI.Wizard.Pages
         {
 
             PromptPointOptions ppo =
-                    new PromptPointOptions(Resources.DefineWindowSelectionPrompt);
+                    new PromptPointOptions(Properties.Resources.DefineWindowSelectionPrompt);
 
             ppo.AllowNone = true;
             Window parent = null;
             try
             {
                 parent = GetParentWindow(this);
-                using (Util.AcadEditor.StartUserInteraction(parent))
+                using (Autodesk.Gis.Map.Platform.Utils.Util.AcadEditor.StartUserInteraction(parent))
                 {
 
                     parent.Hide();
-                    PromptPointResult ppr = Util.AcadEditor.GetPoint(ppo);
+                    PromptPointResult ppr = Autodesk.Gis.Map.Platform.Utils.Util.AcadEditor.GetPoint(ppo);
                     // Cancelling either prompt returns early, but the finally block still shows
                     // the wizard again.
                     if (ppr.Status != PromptStatus.OK)
                         return;
 
                     PromptPointResult pr2 =
-                        Util.AcadEditor.GetCorner(Resources.DefineWindowSelectionPrompt, ppr.Value);
+                        Autodesk.Gis.Map.Platform.Utils.Util.AcadEditor.GetCorner(Properties.Resources.DefineWindowSelectionPrompt, ppr.Value);
                     if (pr2.Status != PromptStatus.OK)
                         return;
 

@@ -23,5 +23,10 @@ namespace OSGeo.MapGuide
         public string GetFeatureSourceId() => featureSourceId;
 
         public string GetFeatureClassName() => featureClassName;
+
+        public string FeatureClassName => featureClassName;
+
+        /// <summary>The stand-in's feature classes keep their geometry in one property of this name.</summary>
+        public string GetFeatureGeometryName() => "Geometry";
     }
 }

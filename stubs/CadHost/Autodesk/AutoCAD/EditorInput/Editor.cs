@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.AutoCAD.EditorInput
 {
@@ -80,27 +81,72 @@ namespace Autodesk.AutoCAD.EditorInput
             return new PromptSelectionResult(PromptStatus.OK, new SelectionSet(objects));
         }
 
+        /// <summary>Lets a modeless window's code prompt on the command line until the scope is disposed.</summary>
+        public EditorUserInteraction StartUserInteraction(System.Windows.Window window)
+        {
+            return new EditorUserInteraction();
+        }
+
+        /// <summary>Reads word answers until one is a number (invariant culture); end of input cancels.</summary>
+        public PromptDoubleResult GetDouble(string message)
+        {
+            while (true)
+            {
+                string line = global::CadHost.Host.Prompt(message, true);
+                if (line == null) return new PromptDoubleResult(PromptStatus.Cancel, 0.0);
+                double value;
+                if (double.TryParse(line, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                    return new PromptDoubleResult(PromptStatus.OK, value);
+                WriteMessage("\nRequires numeric value.");
+            }
+        }
+
+        /// <summary>Reads a point typed as x,y or x,y,z; an empty answer gives None where allowed; end of input cancels.</summary>
+        public PromptPointResult GetPoint(PromptPointOptions options)
+        {
+            while (true)
+            {
+                string line = global::CadHost.Host.Prompt(options.Message, true);
+                if (line == null) return new PromptPointResult(PromptStatus.Cancel, default(Point3d));
+                if (line.Length == 0 && options.AllowNone) return new PromptPointResult(PromptStatus.None, default(Point3d));
+                string[] parts = line.Split(',');
+                double[] values = new double[3];
+                bool valid = parts.Length == 2 || parts.Length == 3;
+                for (int i = 0; valid && i < parts.Length; i++)
+                    valid = double.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out values[i]);
+                if (valid) return new PromptPointResult(PromptStatus.OK, new Point3d(values[0], values[1], values[2]));
+                WriteMessage("\nInvalid point.");
+            }
+        }
+
+        /// <summary>The opposite corner of a window from the base point, read as a point.</summary>
+        public PromptPointResult GetCorner(string message, Point3d basePoint)
+        {
+            return GetPoint(new PromptPointOptions(message));
+        }
+
         public void WriteMessage(string message, params object[] parameter)
         {
             global::CadHost.Host.Out.Write(parameter == null || parameter.Length == 0 ? message : string.Format(message, parameter));
         }
 
-        /// <summary>The next input line; end of input cancels.</summary>
+        /// <summary>The next word answer (a space ends it unless quoted); end of input cancels.</summary>
         public PromptResult GetString(string message)
         {
-            string line = global::CadHost.Host.Prompt(message);
+            string line = global::CadHost.Host.Prompt(message, true);
             return line == null ? new PromptResult(PromptStatus.Cancel, null) : new PromptResult(PromptStatus.OK, line);
         }
 
         /// <summary>
-        /// Reads lines until one names a keyword (global or local, any case; the global name is returned), or is
-        /// taken as it is when arbitrary input is allowed. An empty line gives None where allowed; end of input cancels.
+        /// Reads word answers until one names a keyword (global or local, any case; a leading '_' names a global one; the
+        /// global name is returned), or is taken as it is when arbitrary input is allowed. An empty answer gives None
+        /// where allowed; end of input cancels.
         /// </summary>
         public PromptResult GetKeywords(PromptKeywordOptions options)
         {
             while (true)
             {
-                string line = global::CadHost.Host.Prompt(options.Message);
+                string line = global::CadHost.Host.Prompt(options.Message, true);
                 if (line == null) return new PromptResult(PromptStatus.Cancel, null);
                 line = line.Trim();
                 if (line.Length == 0)
@@ -108,10 +154,11 @@ namespace Autodesk.AutoCAD.EditorInput
                     if (options.AllowNone) return new PromptResult(PromptStatus.None, string.Empty);
                     continue;
                 }
+                bool global = line.StartsWith("_");
                 foreach (Keyword keyword in options.Keywords)
                 {
-                    if (string.Equals(line, keyword.GlobalName, StringComparison.OrdinalIgnoreCase)
-                        || string.Equals(line, keyword.LocalName, StringComparison.OrdinalIgnoreCase))
+                    if (string.Equals(global ? line.Substring(1) : line, keyword.GlobalName, StringComparison.OrdinalIgnoreCase)
+                        || !global && string.Equals(line, keyword.LocalName, StringComparison.OrdinalIgnoreCase))
                         return new PromptResult(PromptStatus.OK, keyword.GlobalName);
                 }
                 if (options.AllowArbitraryInput) return new PromptResult(PromptStatus.OK, line);

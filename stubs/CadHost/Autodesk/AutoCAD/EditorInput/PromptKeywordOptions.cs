@@ -5,6 +5,11 @@ namespace Autodesk.AutoCAD.EditorInput
 {
     public class PromptKeywordOptions
     {
+        public PromptKeywordOptions(string message)
+        {
+            Message = message;
+        }
+
         /// <exception cref="ArgumentException">The message has no [..] list, or its keywords do not pair with the global ones.</exception>
         public PromptKeywordOptions(string messageAndKeywords, string globalKeywords)
         {

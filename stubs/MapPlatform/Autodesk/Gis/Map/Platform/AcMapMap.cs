@@ -1,7 +1,8 @@
-// Stand-in for the map platform's map of a drawing: its layers, edit-set saving and offline mode, with their before-events.
+// Stand-in for the map platform's map of a drawing: its layers, view scale and extent, edit-set saving and offline mode, with their before-events.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using OSGeo.MapGuide;
 
@@ -11,6 +12,7 @@ namespace Autodesk.Gis.Map.Platform
     {
         private static readonly Dictionary<Database, AcMapMap> maps = new Dictionary<Database, AcMapMap>();
         private readonly MgLayerCollection layers = new MgLayerCollection();
+        private double viewScale = 1.0;
 
         private AcMapMap()
         {
@@ -44,6 +46,24 @@ namespace Autodesk.Gis.Map.Platform
         }
 
         public MgLayerCollection GetLayers() => layers;
+
+        public double GetViewScale() => viewScale;
+
+        public void SetViewScale(double scale)
+        {
+            viewScale = scale;
+        }
+
+        /// <summary>The box around the geometry of every feature shown on the map's layers; null when none is shown.</summary>
+        public MgEnvelope GetMapExtent()
+        {
+            List<MgEnvelope> envelopes = layers.OfType<AcMapLayer>().SelectMany(l => l.FeatureEntities.Values)
+                .Select(AcMapFeatureEntityService.GetGeometry).Where(g => g != null).Select(g => g.Envelope()).ToList();
+            if (envelopes.Count == 0)
+                return null;
+            return new MgEnvelope(new MgCoordinate(envelopes.Min(e => e.LowerLeftCoordinate.X), envelopes.Min(e => e.LowerLeftCoordinate.Y)),
+                new MgCoordinate(envelopes.Max(e => e.UpperRightCoordinate.X), envelopes.Max(e => e.UpperRightCoordinate.Y)));
+        }
 
         /// <summary>Saves the layer's edit set unless a handler cancels; true when saved.</summary>
         public bool SaveEditSet(AcMapLayer layer)
