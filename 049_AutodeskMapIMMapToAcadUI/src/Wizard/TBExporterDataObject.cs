@@ -478,6 +478,10 @@ namespace Autodesk.Map.IM.MapToAcad.UI.Wizard
             {
                 // We don't care about this exception. It just means the file doesn't exist yet which is fine in our task.
             }
+            catch (PlatformNotSupportedException)
+            {
+                // Mono keeps no access control lists; the write probe above has checked an existing file.
+            }
             catch (System.Exception ex)
             {
                 validationErrors = new List<string>
