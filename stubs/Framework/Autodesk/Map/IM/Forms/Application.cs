@@ -48,7 +48,18 @@ namespace Autodesk.Map.IM.Forms
             RunStep(plugIns, p => p.OnInitComplete(this, EventArgs.Empty));
             if (Active == this)
                 ApplicationActivated?.Invoke(this, new Events.ApplicationActivatedEventArgs(this));
-            ApplicationInitialized?.Invoke(this, new Events.ApplicationInitializedEventArgs(this));
+            // A listener that fails is logged; it does not undo the start.
+            foreach (Events.ApplicationInitializedHandler handler in ApplicationInitialized?.GetInvocationList() ?? new Delegate[0])
+            {
+                try
+                {
+                    handler(this, new Events.ApplicationInitializedEventArgs(this));
+                }
+                catch (System.Exception ex)
+                {
+                    log.Error("A listener of the application's start failed.", ex);
+                }
+            }
         }
 
         /// <summary>Raised when an application has started (after its plug-ins' InitComplete).</summary>
