@@ -7,7 +7,13 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 {
     public class Application
     {
-        static readonly Dictionary<string, object> systemVariables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        static readonly Dictionary<string, object> systemVariables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
+        {
+            // The console host's one view: centred on the origin, 100 drawing units high, on a 1000 x 750 pixel screen.
+            { "VIEWCTR", new Geometry.Point3d(0, 0, 0) },
+            { "VIEWSIZE", 100.0 },
+            { "SCREENSIZE", new Geometry.Point2d(1000, 750) },
+        };
 
         protected Application() { }
 

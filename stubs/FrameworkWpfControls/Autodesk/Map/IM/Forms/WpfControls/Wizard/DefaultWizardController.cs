@@ -74,8 +74,12 @@ namespace Autodesk.Map.IM.Forms.WpfControls.Wizard
             NavigateToNextPage();
         }
 
+        /// <summary>Moves on unless the current page reports errors.</summary>
         public virtual void NavigateToNextPage()
         {
+            var page = WizardControl.ContentFrame.Content as BasePage;
+            if (page != null && !page.Validate())
+                return;
             NavigationPanel panel = WizardControl.NavigationPanel;
             panel.NavigateTo(panel.NextNavigationLink);
         }
@@ -126,6 +130,8 @@ namespace Autodesk.Map.IM.Forms.WpfControls.Wizard
             if (link.PageType == null)
                 return;
             var page = (BasePage)Activator.CreateInstance(link.PageType, true);
+            // A page declared in XAML without a constructor of its own is built here (a second call does nothing).
+            (page as System.Windows.Markup.IComponentConnector)?.InitializeComponent();
             page.Controller = this;
             page.DataContext = DataObject;
             (WizardControl.ContentFrame.Content as BasePage)?.CleanUpUI();

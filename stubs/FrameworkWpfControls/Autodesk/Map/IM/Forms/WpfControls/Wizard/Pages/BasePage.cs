@@ -1,5 +1,6 @@
 // Stand-in for the framework's wizard page: a page with one task, run by its task button.
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -39,6 +40,17 @@ namespace Autodesk.Map.IM.Forms.WpfControls.Wizard.Pages
             IList<string> warnings = new List<string>();
             OnValidateSemanticalErrorsAndWarnings(ref errors, ref warnings);
             e.CanExecute = CanExecute() && (errors == null || errors.Count == 0);
+        }
+
+        /// <summary>Shows the page's errors and warnings; false when there are errors and the wizard stays on the page.</summary>
+        internal bool Validate()
+        {
+            IList<string> errors = new List<string>();
+            IList<string> warnings = new List<string>();
+            OnValidateSemanticalErrorsAndWarnings(ref errors, ref warnings);
+            if (errors.Count + warnings.Count > 0)
+                MessageBox.Show(Window.GetWindow(this), string.Join("\n", errors.Concat(warnings)));
+            return errors.Count == 0;
         }
 
         /// <summary>Called when the page is shown.</summary>
