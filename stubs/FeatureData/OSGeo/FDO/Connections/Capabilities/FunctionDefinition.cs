@@ -1,0 +1,7 @@
+// Stand-in for the feature data objects function definition: one function a provider knows (the stand-in provider knows none).
+namespace OSGeo.FDO.Connections.Capabilities
+{
+    public class FunctionDefinition
+    {
+    }
+}
