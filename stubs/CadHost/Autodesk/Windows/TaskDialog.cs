@@ -9,6 +9,12 @@ namespace Autodesk.Windows
     {
         public static HideableDialogSettingsDictionary HideableDialogSettingsDictionary { get; } = new HideableDialogSettingsDictionary();
 
+        /// <summary>The dialog of that id in the definition file; the console host keeps no layout of it.</summary>
+        public static TaskDialog CreateFromFile(Uri fileUri, string id, object dataContext)
+        {
+            return new TaskDialog();
+        }
+
         public string WindowTitle { get; set; }
 
         public string MainInstruction { get; set; }
@@ -23,6 +29,8 @@ namespace Autodesk.Windows
         /// Writes the dialog's texts and returns the button chosen, as the dialog-result number (OK 1, Cancel 2, Yes 6,
         /// No 7, Close 8): the only button, or the one typed at the prompt; end of input cancels.
         /// </summary>
+        public int Show() => Show(IntPtr.Zero);
+
         public int Show(IntPtr owner)
         {
             global::CadHost.Host.Out.Write("\n" + WindowTitle + ": " + MainInstruction + (string.IsNullOrEmpty(ContentText) ? string.Empty : "\n" + ContentText));
