@@ -31,7 +31,21 @@ namespace Autodesk.Map.IM.Display.ResourceManager
       /// <returns></returns>
       public static bool IsAbsolutePath(string path)
       {
-           return m_absolutePathRegex.IsMatch(path);
+           return m_absolutePathRegex.IsMatch(path) || IsRootedFileSystemPath(path);
+      }
+
+      /// <summary>
+      /// On a file system rooted at "/" a file name starts with "/" as a resource id does: it counts
+      /// as absolute when its first folder exists at the root ("/tmp/a.tbdm", not "/Models/a.tbdm").
+      /// </summary>
+      private static bool IsRootedFileSystemPath(string path)
+      {
+           if (Path.DirectorySeparatorChar != '/' || !path.StartsWith("/"))
+           {
+              return false;
+           }
+           int end = path.IndexOf('/', 1);
+           return end > 1 && Directory.Exists(path.Substring(0, end));
       }
 
       public static string GetResourceIdForDisplayModelFileName(string displayModelFileName, string repositoryPath)

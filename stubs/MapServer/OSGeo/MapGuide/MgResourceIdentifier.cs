@@ -5,25 +5,44 @@ namespace OSGeo.MapGuide
 {
     public class MgResourceIdentifier : IDisposable
     {
-        private readonly string resource;
+        private readonly string repository;
+        private string path;
+        private string name;
+        private readonly string type;
 
         public MgResourceIdentifier(string resource)
         {
-            this.resource = resource;
+            int start = resource.IndexOf("//", StringComparison.Ordinal);
+            start = start < 0 ? 0 : start + 2;
+            repository = resource.Substring(0, start);
+            int slash = resource.LastIndexOf('/');
+            path = slash < start ? string.Empty : resource.Substring(start, slash - start);
+            name = resource.Substring(Math.Max(slash + 1, start));
+            int dot = name.LastIndexOf('.');
+            type = dot < 0 ? string.Empty : name.Substring(dot + 1);
+            name = dot < 0 ? name : name.Substring(0, dot);
         }
 
-        /// <summary>The part between the last '/' and the type's '.'.</summary>
-        public string Name
+        /// <summary>The part between the last '/' and the type's '.', or the name that was set.</summary>
+        public string Name => name;
+
+        /// <summary>The folders between the repository and the name, or the path that was set.</summary>
+        public string Path => path;
+
+        public void SetPath(string value)
         {
-            get
-            {
-                string name = resource.Substring(resource.LastIndexOf('/') + 1);
-                int dot = name.LastIndexOf('.');
-                return dot < 0 ? name : name.Substring(0, dot);
-            }
+            path = value ?? string.Empty;
         }
 
-        public override string ToString() => resource;
+        public void SetName(string value)
+        {
+            name = value ?? string.Empty;
+        }
+
+        public override string ToString()
+        {
+            return repository + (path.Length == 0 ? string.Empty : path + "/") + name + (type.Length == 0 ? string.Empty : "." + type);
+        }
 
         public void Dispose()
         {

@@ -81,6 +81,17 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return database;
         }
 
+        /// <summary>Reads the rest of the drawing file in; a drawing here is read whole on opening, so nothing is left to read.</summary>
+        public void CloseInput(bool closeFile)
+        {
+        }
+
+        /// <summary>Writes the drawing to the file (one format here, whatever the version).</summary>
+        public void SaveAs(string fileName, DwgVersion version)
+        {
+            Save(fileName);
+        }
+
         /// <summary>Raises BeginSave, writes the records to the file and raises SaveComplete; a failure raises AbortSave.</summary>
         internal void Save(string fileName)
         {

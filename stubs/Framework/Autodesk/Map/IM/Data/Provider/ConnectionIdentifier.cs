@@ -1,5 +1,6 @@
 // Stand-in for the framework's connection identifier: names the kind and place of a database (nested: one class per kind).
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace Autodesk.Map.IM.Data.Provider
@@ -9,9 +10,18 @@ namespace Autodesk.Map.IM.Data.Provider
         /// <summary>The kind of database, e.g. "SQLite" or "Oracle".</summary>
         public abstract string DatabaseType { get; }
 
+        /// <summary>The feature data provider that shows databases of this kind.</summary>
+        public virtual string FdoProviderName => "OSGeo." + DatabaseType;
+
         public static T Create<T>() where T : ConnectionIdentifier, new()
         {
             return new T();
+        }
+
+        /// <summary>One identifier of each kind of database the framework connects to.</summary>
+        public static IList<ConnectionIdentifier> CreateConnectionIdentifiers()
+        {
+            return new List<ConnectionIdentifier> { new SQLite(), new Oracle() };
         }
 
         /// <summary>True when both identifiers name the same database.</summary>

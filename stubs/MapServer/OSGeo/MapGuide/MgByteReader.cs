@@ -1,0 +1,66 @@
+// Stand-in for the map server's byte reader: the bytes of a text or of a file, held in memory.
+using System;
+using System.IO;
+using System.Text;
+
+namespace OSGeo.MapGuide
+{
+    public class MgByteReader : IDisposable
+    {
+        private readonly byte[] bytes;
+
+        /// <summary>Reads the text as UTF-8 bytes.</summary>
+        public MgByteReader(string contents, string mimeType)
+        {
+            bytes = Encoding.UTF8.GetBytes(contents ?? string.Empty);
+            MimeType = mimeType;
+        }
+
+        /// <summary>Reads the bytes of the file; deletes it afterwards when asked.</summary>
+        public MgByteReader(string fileName, string mimeType, bool removeFile)
+        {
+            if (!File.Exists(fileName))
+                throw new MgFileNotFoundException(fileName);
+            try
+            {
+                bytes = File.ReadAllBytes(fileName);
+                if (removeFile)
+                    File.Delete(fileName);
+            }
+            catch (IOException ex)
+            {
+                throw new MgFileIoException(fileName + ": " + ex.Message);
+            }
+            MimeType = mimeType;
+        }
+
+        public string MimeType { get; }
+
+        /// <summary>Writes the bytes to the file.</summary>
+        public void ToFile(string fileName)
+        {
+            try
+            {
+                File.WriteAllBytes(fileName, bytes);
+            }
+            catch (IOException ex)
+            {
+                throw new MgFileIoException(fileName + ": " + ex.Message);
+            }
+            catch (UnauthorizedAccessException ex)
+            {
+                throw new MgFileIoException(fileName + ": " + ex.Message);
+            }
+        }
+
+        /// <summary>The bytes as UTF-8 text.</summary>
+        public override string ToString()
+        {
+            return Encoding.UTF8.GetString(bytes);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
