@@ -10,6 +10,7 @@ using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Data;
 using System.Collections.Generic;
 using JetBrains.Annotations;
+using Document = Autodesk.Map.IM.Data.Sys.Document;
 
 namespace Autodesk.Map.IM.Display.DisplayModelManagement
 {

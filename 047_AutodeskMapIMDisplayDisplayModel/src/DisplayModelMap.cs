@@ -129,7 +129,7 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
 			{
 				throw new DisplayModelException(this.Definition.Name, Autodesk.Map.IM.Display.DisplayModelManagement.Properties.Resources.ExceptionCantCreateDefaultStylization);
 			}
-			return this.AddLayer(featureClass.Name, xmlLayerDef, (featureClass.ParentTopic != null) ? featureClass.ParentTopic.Name : null, true, true, false);
+			return this.AddLayer(featureClass.Name, xmlLayerDef, (featureClass.ParentTopic != null) ? featureClass.ParentTopic.Caption : null, true, true, false);
 		}
 		/// <summary>
 		/// A layer that is already present is ignored. The layer's existing
@@ -608,7 +608,7 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
 				{
 					// A deep delete removes only the layer files under the same root path as this
 					// map. A read-only layer file just produces a warning.
-					if (repository.ValidAndEqualRootPaths(displayModelMapLayer.FileName, this.FileName, "\\"))
+					if (repository.ValidAndEqualRootPaths(displayModelMapLayer.FileName, this.FileName, System.IO.Path.DirectorySeparatorChar.ToString()))
 					{
 						try
 						{

@@ -273,9 +273,7 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
 
         public string GetResourceIdForDisplayModelFileName(string displayModelFileName)
         {
-            // Uses DirectoryInfo.ToString rather than FullName, which can give a different root
-            // string from Load's conversion when the directory was built from a relative path.
-            var resId = ResourceManager.ResourceService.GetResourceIdForDisplayModelFileName(displayModelFileName, RepositoryDirectory.ToString());
+            var resId = ResourceManager.ResourceService.GetResourceIdForDisplayModelFileName(displayModelFileName, RepositoryDirectory.FullName);
             return resId;
         }
 

@@ -19,7 +19,7 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
 		/// <summary>
 		/// The default geometry column name.
 		/// </summary>
-		private const string DefaultGeometryColumnName = "GEOM";
+		protected const string DefaultGeometryColumnName = "GEOM";
 
 		/// <summary>
 		/// Exactly one of these three targets is set, by the constructor used; every loop below
@@ -32,7 +32,7 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
 		/// <summary>
 		/// Specifies the way that the filter or viewport will be or is applied.
 		/// </summary>
-		private enum CombineType
+		protected enum CombineType
 		{
 			/// <summary>
 			/// Applies the filter to the <see cref="IDisplayModelMapLayer.Filter"/>.
@@ -290,7 +290,7 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
 		/// <param name="geometryColumnName">Name of the geometry column.</param>
 		/// <param name="spatialOperation">The spatial operation.</param>
 		/// <param name="combineType">Type of the combine.</param>
-		private void ApplyViewport(Polygon polygon, string geometryColumnName, SpatialOperations spatialOperation, CombineType combineType)
+		protected void ApplyViewport(Polygon polygon, string geometryColumnName, SpatialOperations spatialOperation, CombineType combineType)
 		{
 			if (polygon == null)
 				throw new ArgumentNullException("polygon");

@@ -1,4 +1,3 @@
-using Autodesk.Map.IM.DisplayModelManagement.Implementation;
 using OSGeo.FDO.Filter;
 using Polygon = Autodesk.Map.IM.Graphic.Polygon;
 

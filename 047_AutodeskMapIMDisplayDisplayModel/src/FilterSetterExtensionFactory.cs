@@ -1,5 +1,3 @@
-using Autodesk.Map.IM.DisplayModelManagement.Implementation;
-
 namespace Autodesk.Map.IM.Display.DisplayModelManagement
 {
     /// <summary>

@@ -1,7 +1,9 @@
-// Stand-in for the CAD host's drawing database: its objects in memory under ids and handles, and named binary records written to and read from a plain file on save and open.
+// Stand-in for the CAD host's drawing database: its objects in memory under ids and handles, its block table, and named binary records (with the block names) written to and read from a plain file on save and open.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text;
 using Autodesk.AutoCAD.Runtime;
 
 namespace Autodesk.AutoCAD.DatabaseServices
@@ -14,6 +16,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>Data other stand-ins keep in the drawing (the map platform's embedded files), by key.</summary>
         internal readonly SortedDictionary<string, byte[]> Records = new SortedDictionary<string, byte[]>(StringComparer.Ordinal);
 
+        /// <summary>The record that keeps the names of the drawing's blocks in its file.</summary>
+        private const string BlockNamesRecord = "CadHost.BlockTable";
+
+        private ObjectId blockTableId;
+
         public Database()
         {
         }
@@ -23,6 +30,50 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         public string Filename { get; private set; } = string.Empty;
+
+        /// <summary>The file the drawing was read from, or empty.</summary>
+        public string OriginalFileName { get; private set; } = string.Empty;
+
+        public TransactionManager TransactionManager { get; } = new TransactionManager();
+
+        /// <summary>The drawing's block table, made when first asked for.</summary>
+        public ObjectId BlockTableId
+        {
+            get
+            {
+                if (blockTableId.IsNull)
+                    blockTableId = AddDBObject(new BlockTable());
+                return blockTableId;
+            }
+        }
+
+        /// <summary>
+        /// Copies the block definitions into the block table of another drawing (the owner); a block of
+        /// the same name there is replaced or kept as the cloning says.
+        /// </summary>
+        public void WblockCloneObjects(ObjectIdCollection identifiers, ObjectId id, IdMapping mapping, DuplicateRecordCloning cloning, bool deferTranslation)
+        {
+            BlockTable target = (BlockTable)id.GetObject(OpenMode.ForWrite);
+            foreach (ObjectId source in identifiers)
+            {
+                BlockTableRecord record = (BlockTableRecord)source.GetObject(OpenMode.ForRead);
+                if (target.Has(record.Name))
+                {
+                    if (cloning != DuplicateRecordCloning.Replace)
+                        continue;
+                    target.Remove(target[record.Name]);
+                }
+                mapping.Clones[source] = target.Add(new BlockTableRecord { Name = record.Name });
+            }
+        }
+
+        /// <summary>Reads the drawing file into this database.</summary>
+        public void ReadDwgFile(string fileName, FileShare fileSharing, bool allowCPConversion, string password)
+        {
+            if (!File.Exists(fileName))
+                throw new Runtime.Exception(Runtime.ErrorStatus.FileNotFound, "eFileNotFound");
+            Load(fileName);
+        }
 
         /// <summary>The drawing's DBMOD flags: bit 1 marks changes not saved yet.</summary>
         public int Dbmod { get; set; }
@@ -69,16 +120,29 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         internal static Database Read(string fileName)
         {
-            var database = new Database { Filename = fileName };
+            var database = new Database();
+            database.Load(fileName);
+            return database;
+        }
+
+        private void Load(string fileName)
+        {
+            Filename = OriginalFileName = fileName;
             using (var reader = new BinaryReader(File.OpenRead(fileName)))
             {
                 for (int count = reader.ReadInt32(); count > 0; count--)
                 {
                     string key = reader.ReadString();
-                    database.Records[key] = reader.ReadBytes(reader.ReadInt32());
+                    Records[key] = reader.ReadBytes(reader.ReadInt32());
                 }
             }
-            return database;
+            byte[] blockNames;
+            if (Records.TryGetValue(BlockNamesRecord, out blockNames))
+            {
+                BlockTable blockTable = (BlockTable)BlockTableId.GetObject(OpenMode.ForWrite);
+                foreach (string name in Encoding.UTF8.GetString(blockNames).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
+                    blockTable.Add(new BlockTableRecord { Name = name });
+            }
         }
 
         /// <summary>Reads the rest of the drawing file in; a drawing here is read whole on opening, so nothing is left to read.</summary>
@@ -98,6 +162,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
             try
             {
                 BeginSave?.Invoke(this, new DatabaseIOEventArgs(fileName));
+                if (!blockTableId.IsNull)
+                {
+                    var names = ((BlockTable)blockTableId.GetObject(OpenMode.ForRead)).Select(b => ((BlockTableRecord)b.GetObject(OpenMode.ForRead)).Name);
+                    Records[BlockNamesRecord] = Encoding.UTF8.GetBytes(string.Join("\n", names));
+                }
                 using (var writer = new BinaryWriter(File.Create(fileName)))
                 {
                     writer.Write(Records.Count);

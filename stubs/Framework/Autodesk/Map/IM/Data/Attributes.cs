@@ -18,6 +18,17 @@ namespace Autodesk.Map.IM.Data
         /// <summary>The key column, or null for a table without a single-column key.</summary>
         public Attribute PrimaryKey { get; }
 
+        /// <summary>The first geometry attribute, or null.</summary>
+        public Attribute Geometry
+        {
+            get { return items.FirstOrDefault(a => a.Type == DataType.Geometry); }
+        }
+
+        public bool Contains(string name)
+        {
+            return this[name] != null;
+        }
+
         /// <summary>The attribute of that name, or null.</summary>
         public Attribute this[string name]
         {

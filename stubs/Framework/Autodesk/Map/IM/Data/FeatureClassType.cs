@@ -9,6 +9,12 @@ namespace Autodesk.Map.IM.Data
         Area,
         Centroid,
         Label,
-        Text
+        Text,
+        Node,
+        AreaBoundary,
+        Annotation,
+        Compound,
+        COGO,
+        AreaCOGO
     }
 }

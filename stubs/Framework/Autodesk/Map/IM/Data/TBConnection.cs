@@ -1,9 +1,10 @@
-// Stand-in for the framework's document connection: the data-layer connection of one document's database, with its unit settings and the meta tables it reads on opening.
+// Stand-in for the framework's document connection: the data-layer connection of one document's database, with its unit settings, its feature classes and the meta tables it reads on opening.
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using Autodesk.Map.IM.Data.Provider;
+using Autodesk.Map.IM.Data.Doc.Topologies;
 using Autodesk.Map.IM.Data.UnitSupport;
 using Autodesk.Map.IM.Exception;
 
@@ -15,6 +16,7 @@ namespace Autodesk.Map.IM.Data
         internal const string PositionFinderTable = "TB_POSITION_FINDER";
 
         private readonly List<PositionFinderEntry> positionFinder = new List<PositionFinderEntry>();
+        private FeatureClassCollection featureClasses;
 
         /// <summary>The document's unit settings; a new document starts in meters, gon and the survey pressure unit.</summary>
         private readonly Dictionary<MeasuringUnitType, MeasuringUnit> units = new Dictionary<MeasuringUnitType, MeasuringUnit>
@@ -43,6 +45,46 @@ namespace Autodesk.Map.IM.Data
 
         internal Forms.Document Document { get; set; }
 
+        /// <summary>The document's feature classes, read from its meta table when first asked for after opening.</summary>
+        public FeatureClassCollection FeatureClasses
+        {
+            get { return featureClasses ?? (featureClasses = new FeatureClassCollection(this)); }
+        }
+
+        /// <summary>The document's topologies and intersections, held in memory.</summary>
+        public IList<Topology> Topologies { get; } = new List<Topology>();
+
+        public IList<Intersection> Intersections { get; } = new List<Intersection>();
+
+        /// <summary>Whether the document's data is edited in jobs; only a database with job support can be.</summary>
+        public bool IsJobEnabled { get; set; }
+
+        /// <summary>A single-file (SQLite) database has no job support.</summary>
+        public bool SupportsJobs
+        {
+            get { return !(Identifier is ConnectionIdentifier.SQLite); }
+        }
+
+        /// <summary>The parameters a feature data connection to the document's database takes.</summary>
+        public IDictionary<string, string> FdoConnectionParameters
+        {
+            get
+            {
+                var sqlite = Identifier as ConnectionIdentifier.SQLite;
+                var oracle = Identifier as ConnectionIdentifier.Oracle;
+                var parameters = new Dictionary<string, string>();
+                if (sqlite != null)
+                    parameters.Add("File", sqlite.FileName);
+                if (oracle != null)
+                {
+                    parameters.Add("Username", oracle.UserName);
+                    parameters.Add("Password", oracle.Password);
+                    parameters.Add("Service", oracle.ServiceName);
+                }
+                return parameters;
+            }
+        }
+
         /// <summary>The open document this connection belongs to, or null.</summary>
         public Forms.Document GetDocument()
         {
@@ -55,6 +97,7 @@ namespace Autodesk.Map.IM.Data
             if (IsOpen) return;
             base.Open();
             positionFinder.Clear();
+            featureClasses = null;
             if (new DBTable(this, PositionFinderTable).Exists())
             {
                 string[] columns;

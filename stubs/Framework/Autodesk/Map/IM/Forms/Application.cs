@@ -27,7 +27,7 @@ namespace Autodesk.Map.IM.Forms
         }
 
         /// <summary>
-        /// Starts an application: registers the default command registry and the undo service, finds
+        /// Starts an application: registers the default command registry, the undo service and the display settings, finds
         /// the plug-in classes of the given assemblies, and loads the application plug-ins
         /// (PreLoad, Load, InitComplete, each step for all plug-ins before the next).
         /// </summary>
@@ -39,6 +39,7 @@ namespace Autodesk.Map.IM.Forms
             Active = this;
             Services.RegisterService(new DefaultCommandRegistry(this));
             Services.RegisterService(new UndoService());
+            Services.RegisterService(new Display.Settings.DisplaySettings());
             plugInTypes = plugInAssemblies.SelectMany(GetLoadableTypes)
                 .Where(t => typeof(PlugIn).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                 .ToList();

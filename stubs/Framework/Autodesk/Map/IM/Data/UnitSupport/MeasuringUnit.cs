@@ -30,6 +30,14 @@ namespace Autodesk.Map.IM.Data.UnitSupport
         /// <summary>Accuracy of an angle, in radians.</summary>
         Radian_Accuracy = 30,
 
+        /// <summary>How a document stores orientations: the direction zero points to and the turning sense.</summary>
+        GradiansCounterclockwiseFromEast = 40,
+        GradiansCounterclockwiseFromNorth = 41,
+        GradiansCounterclockwiseFromSouth = 42,
+        GradiansClockwiseFromEast = 43,
+        GradiansClockwiseFromNorth = 44,
+        GradiansClockwiseFromSouth = 45,
+
         /// <summary>The survey importers' pressure unit: readings in pascal divided by 1000.</summary>
         MeiosPascal = 9001
     }

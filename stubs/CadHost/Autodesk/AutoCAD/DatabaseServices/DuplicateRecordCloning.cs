@@ -1,0 +1,10 @@
+// Stand-in for the CAD host's handling of a cloned record whose name the target table holds already.
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public enum DuplicateRecordCloning
+    {
+        NotApplicable,
+        Ignore,
+        Replace
+    }
+}

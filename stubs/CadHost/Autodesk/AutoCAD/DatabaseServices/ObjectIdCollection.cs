@@ -1,0 +1,9 @@
+// Stand-in for the CAD host's list of object ids.
+using System.Collections.ObjectModel;
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public class ObjectIdCollection : Collection<ObjectId>
+    {
+    }
+}
