@@ -26,6 +26,7 @@ namespace Autodesk.Map.IM.GeometryConverter.Factory
             { ConverterType.ACAD, AcadConverter },
             { ConverterType.MgConverter, AcadConverter },
             { ConverterType.Geometry, AcadConverter },
+            { ConverterType.Fgf, "Autodesk.Map.IM.GeometryConverter.Fgf.FgfConverter, Stubs.Framework" },
         };
 
         public static GeometryConverterFactory Instance { get; } = new GeometryConverterFactory();
