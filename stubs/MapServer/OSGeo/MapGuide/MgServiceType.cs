@@ -1,7 +1,7 @@
-// Stand-in for the map server's service kinds, as the numbers the service factories take.
+// Stand-in for the map server's service kinds: the numbers a service factory is asked with.
 namespace OSGeo.MapGuide
 {
-    public static class MgServiceType
+    public class MgServiceType
     {
         public const int ResourceService = 0;
         public const int FeatureService = 2;

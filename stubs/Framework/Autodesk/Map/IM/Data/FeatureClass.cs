@@ -18,7 +18,7 @@ namespace Autodesk.Map.IM.Data
 
         public long ID { get; internal set; }
 
-        public FeatureClassType Type { get; internal set; }
+        public FeatureClassType Type { get; set; }
 
         /// <summary>The topic the class is grouped under, or null.</summary>
         public Topic ParentTopic { get; internal set; }

@@ -1,4 +1,4 @@
-// Stand-in for the framework's feature classes of a document: read from its meta table TB_DICTIONARY (ID, NAME, F_CLASS_TYPE, TOPIC_NAME, TOPIC_CAPTION), found by name (any case).
+// Stand-in for the framework's feature classes of a connection, held in memory in the order added and found by name (any case); a document's are read from its meta table TB_DICTIONARY (ID, NAME, F_CLASS_TYPE, TOPIC_NAME, TOPIC_CAPTION) when it opens.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,9 +10,30 @@ namespace Autodesk.Map.IM.Data
     {
         internal const string DictionaryTable = "TB_DICTIONARY";
 
-        private readonly List<FeatureClass> featureClasses = new List<FeatureClass>();
+        private readonly List<FeatureClass> classes = new List<FeatureClass>();
 
-        internal FeatureClassCollection(TBConnection connection)
+        /// <summary>The feature class of that name, or null.</summary>
+        public FeatureClass this[string name]
+        {
+            get { return classes.FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase)); }
+        }
+
+        public int Count => classes.Count;
+
+        public bool Contains(string name) => this[name] != null;
+
+        /// <summary>Adds the class, in place of one of the same name.</summary>
+        public void Add(FeatureClass featureClass)
+        {
+            int index = classes.FindIndex(f => string.Equals(f.Name, featureClass.Name, StringComparison.OrdinalIgnoreCase));
+            if (index < 0)
+                classes.Add(featureClass);
+            else
+                classes[index] = featureClass;
+        }
+
+        /// <summary>Adds the classes the connection's meta table lists, with their kinds and topics.</summary>
+        internal void Read(TBConnection connection)
         {
             if (!new DBTable(connection, DictionaryTable).Exists())
                 return;
@@ -33,21 +54,11 @@ namespace Autodesk.Map.IM.Data
                         topics.Add(topicName, topic = new Topic(topicName, row[4] as string ?? topicName));
                     featureClass.ParentTopic = topic;
                 }
-                featureClasses.Add(featureClass);
+                Add(featureClass);
             }
         }
 
-        /// <summary>The class of that name, or null.</summary>
-        public FeatureClass this[string name]
-        {
-            get { return featureClasses.FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase)); }
-        }
-
-        public int Count => featureClasses.Count;
-
-        public bool Contains(string name) => this[name] != null;
-
-        public IEnumerator<FeatureClass> GetEnumerator() => featureClasses.GetEnumerator();
+        public IEnumerator<FeatureClass> GetEnumerator() => classes.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

@@ -15,6 +15,7 @@ namespace Autodesk.Map.IM.Data
         Annotation,
         Compound,
         COGO,
-        AreaCOGO
+        AreaCOGO,
+        UtilityNetwork
     }
 }

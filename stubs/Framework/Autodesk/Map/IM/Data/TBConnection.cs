@@ -16,7 +16,6 @@ namespace Autodesk.Map.IM.Data
         internal const string PositionFinderTable = "TB_POSITION_FINDER";
 
         private readonly List<PositionFinderEntry> positionFinder = new List<PositionFinderEntry>();
-        private FeatureClassCollection featureClasses;
 
         /// <summary>The document's unit settings; a new document starts in meters, gon and the survey pressure unit.</summary>
         private readonly Dictionary<MeasuringUnitType, MeasuringUnit> units = new Dictionary<MeasuringUnitType, MeasuringUnit>
@@ -44,12 +43,6 @@ namespace Autodesk.Map.IM.Data
         }
 
         internal Forms.Document Document { get; set; }
-
-        /// <summary>The document's feature classes, read from its meta table when first asked for after opening.</summary>
-        public FeatureClassCollection FeatureClasses
-        {
-            get { return featureClasses ?? (featureClasses = new FeatureClassCollection(this)); }
-        }
 
         /// <summary>The document's topologies and intersections, held in memory.</summary>
         public IList<Topology> Topologies { get; } = new List<Topology>();
@@ -97,7 +90,7 @@ namespace Autodesk.Map.IM.Data
             if (IsOpen) return;
             base.Open();
             positionFinder.Clear();
-            featureClasses = null;
+            FeatureClasses.Read(this);
             if (new DBTable(this, PositionFinderTable).Exists())
             {
                 string[] columns;
@@ -148,6 +141,15 @@ namespace Autodesk.Map.IM.Data
             }
             return rows;
         }
+
+        /// <summary>The connection's feature classes; a document's meta table adds its own when it opens.</summary>
+        public FeatureClassCollection FeatureClasses { get; } = new FeatureClassCollection();
+
+        public event System.EventHandler<Events.FeatureEventArgs> FeatureInserted;
+
+        public event System.EventHandler<Events.FeatureEventArgs> FeatureUpdated;
+
+        public event System.EventHandler<Events.FidEventArgs> FeatureDeleted;
 
         /// <summary>The unit the document uses for a kind of value; a kind without a setting gives no unit (0).</summary>
         public MeasuringUnit GetUnit(MeasuringUnitType type)

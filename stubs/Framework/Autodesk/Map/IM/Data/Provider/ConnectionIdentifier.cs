@@ -10,7 +10,7 @@ namespace Autodesk.Map.IM.Data.Provider
         /// <summary>The kind of database, e.g. "SQLite" or "Oracle".</summary>
         public abstract string DatabaseType { get; }
 
-        /// <summary>The feature data provider that shows databases of this kind.</summary>
+        /// <summary>The feature data provider that reads this kind of database, e.g. "OSGeo.SQLite".</summary>
         public virtual string FdoProviderName => "OSGeo." + DatabaseType;
 
         public static T Create<T>() where T : ConnectionIdentifier, new()
