@@ -354,11 +354,22 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
         }
 
         /// <summary>
-        /// Writes the layer file. The file's id is recorded only when writing succeeds.
+        /// Writes the layer file, and the block definition drawing beside it (named after the
+        /// feature class when it has no file yet). The file's id is recorded only when writing succeeds.
         /// </summary>
         public override void SaveAs(IDisplayModelRepository repository, string fileResourceId, bool overwrite)
         {
             this.Validate();
+            if (this.blockDefinitionDwg != null)
+            {
+                string blockResourceId = this.blockDefinitionDwg.ResourceId;
+                if (string.IsNullOrEmpty(blockResourceId))
+                {
+                    DMResourceId layerId = new DMResourceId(repository.RepositoryDirectory.FullName, fileResourceId);
+                    blockResourceId = MakeUniqueResourceName(repository, layerId.Directory + "/" + this.FeatureClassName, ".dwg");
+                }
+                this.blockDefinitionDwg.SaveAs(repository, blockResourceId, overwrite);
+            }
             this.SerializeXMLWrapper(repository, fileResourceId, overwrite);
         }
 
