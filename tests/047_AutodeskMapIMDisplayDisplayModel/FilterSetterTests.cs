@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Autodesk.Map.IM.Display.DisplayModelManagement;
 using Autodesk.Map.IM.Graphic;
@@ -45,7 +44,7 @@ namespace Tests.DisplayModelManagement
                 IFilterSetter setter = FilterSetterFactory.Create(model.Maps[0]);
                 setter.ApplyFilter("FID > 1");
 
-                Assert.Throws<FormatException>(() => setter.CombineFilter("NAME ="));
+                Assert.Throws<OSGeo.FDO.Common.Exception>(() => setter.CombineFilter("NAME ="));
                 setter.ApplyViewport(Square(5), SpatialOperations.SpatialOperations_Intersects);
 
                 Assert.Equal("SHAPE INTERSECTS GeomFromText('POLYGON ((0 0, 5 0, 5 5, 0 0))')", road.Filter);

@@ -33,7 +33,7 @@ namespace OSGeo.FDO.Expression
                 int position = 0;
                 ReadGeometry(tokens, ref position, writer);
                 if (position != tokens.Count)
-                    throw new FormatException("Unexpected text after the geometry: " + text);
+                    throw new OSGeo.FDO.Common.Exception("Unexpected text after the geometry: " + text);
             }
             return stream.ToArray();
         }
@@ -42,7 +42,7 @@ namespace OSGeo.FDO.Expression
         {
             int type = reader.ReadInt32();
             if (type < 1 || type >= names.Length)
-                throw new FormatException("Geometry type " + type + " is not supported.");
+                throw new OSGeo.FDO.Common.Exception("Geometry type " + type + " is not supported.");
             text.Append(names[type]).Append(' ');
             if (type >= 4)
             {
@@ -84,7 +84,7 @@ namespace OSGeo.FDO.Expression
             string typeToken = Token(tokens, position);
             int type = Array.FindIndex(names, n => string.Equals(n, typeToken, StringComparison.OrdinalIgnoreCase));
             if (type < 1)
-                throw new FormatException("Unknown geometry " + typeToken);
+                throw new OSGeo.FDO.Common.Exception("Unknown geometry " + typeToken);
             position++;
             string dimensionToken = Token(tokens, position);
             int dimension = Math.Max(0, Array.FindIndex(dimensions, d => d.Length > 0 && string.Equals(d.Trim(), dimensionToken, StringComparison.OrdinalIgnoreCase)));
@@ -103,7 +103,7 @@ namespace OSGeo.FDO.Expression
                     do
                     {
                         string token = Token(tokens, position++);
-                        if (token == null) throw new FormatException("Unclosed geometry part.");
+                        if (token == null) throw new OSGeo.FDO.Common.Exception("Unclosed geometry part.");
                         depth += token == "(" ? 1 : token == ")" ? -1 : 0;
                         part.Add(token);
                     }
@@ -164,7 +164,7 @@ namespace OSGeo.FDO.Expression
         private static void Expect(List<string> tokens, ref int position, string token)
         {
             if (!Accept(tokens, ref position, token))
-                throw new FormatException("Expected '" + token + "' in geometry text.");
+                throw new OSGeo.FDO.Common.Exception("Expected '" + token + "' in geometry text.");
         }
     }
 }

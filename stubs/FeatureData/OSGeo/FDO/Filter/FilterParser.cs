@@ -32,7 +32,7 @@ namespace OSGeo.FDO.Filter
                     {
                     }
                     if (i >= text.Length)
-                        throw new FormatException("Unclosed quote in filter: " + text);
+                        throw new OSGeo.FDO.Common.Exception("Unclosed quote in filter: " + text);
                     i++;
                 }
                 else if (char.IsLetterOrDigit(c) || c == '_' || c == '.' || c == ':')
@@ -50,7 +50,7 @@ namespace OSGeo.FDO.Filter
                 }
                 else
                 {
-                    throw new FormatException("Unexpected '" + c + "' in filter: " + text);
+                    throw new OSGeo.FDO.Common.Exception("Unexpected '" + c + "' in filter: " + text);
                 }
                 tokens.Add(text.Substring(start, i - start));
             }
@@ -85,13 +85,13 @@ namespace OSGeo.FDO.Filter
         private void Expect(string token)
         {
             if (!Accept(token))
-                throw new FormatException("Expected " + token + " but found " + (Peek ?? "the end") + " in filter.");
+                throw new OSGeo.FDO.Common.Exception("Expected " + token + " but found " + (Peek ?? "the end") + " in filter.");
         }
 
         private void ExpectEnd()
         {
             if (Peek != null)
-                throw new FormatException("Unexpected " + Peek + " in filter.");
+                throw new OSGeo.FDO.Common.Exception("Unexpected " + Peek + " in filter.");
         }
 
         private Filter ParseOr()
@@ -125,7 +125,7 @@ namespace OSGeo.FDO.Filter
                     Expect(")");
                     return inner;
                 }
-                catch (FormatException)
+                catch (Common.Exception)
                 {
                     position = start;
                 }
@@ -151,7 +151,7 @@ namespace OSGeo.FDO.Filter
             if (Accept("NULL"))
                 return Negate(new NullCondition(AsIdentifier(left)), not);
             if (not)
-                throw new FormatException("Expected LIKE, IN or NULL after NOT in filter.");
+                throw new OSGeo.FDO.Common.Exception("Expected LIKE, IN or NULL after NOT in filter.");
             int spatial = Array.FindIndex(SpatialCondition.Keywords, k => IsKeyword(k));
             if (spatial >= 0)
             {
@@ -163,7 +163,7 @@ namespace OSGeo.FDO.Filter
                 if (Accept(ComparisonCondition.Symbol((ComparisonOperations)i)))
                     return new ComparisonCondition(left, (ComparisonOperations)i, ParseSum());
             }
-            throw new FormatException("Expected a condition but found " + (Peek ?? "the end") + " in filter.");
+            throw new OSGeo.FDO.Common.Exception("Expected a condition but found " + (Peek ?? "the end") + " in filter.");
         }
 
         private static Filter Negate(Filter filter, bool not) => not ? new UnaryLogicalOperator(filter) : filter;
@@ -172,7 +172,7 @@ namespace OSGeo.FDO.Filter
         {
             Identifier identifier = expression as Identifier;
             if (identifier == null)
-                throw new FormatException("Expected a property name but found " + expression + " in filter.");
+                throw new OSGeo.FDO.Common.Exception("Expected a property name but found " + expression + " in filter.");
             return identifier;
         }
 
@@ -202,7 +202,7 @@ namespace OSGeo.FDO.Filter
         {
             string token = Peek;
             if (token == null)
-                throw new FormatException("Unexpected end of filter.");
+                throw new OSGeo.FDO.Common.Exception("Unexpected end of filter.");
             position++;
             if (token == "-")
                 return new UnaryExpression(ParseFactor());
@@ -220,11 +220,11 @@ namespace OSGeo.FDO.Filter
             if (char.IsDigit(token[0]) || token[0] == '.')
             {
                 if (!double.TryParse(token, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
-                    throw new FormatException("Bad number " + token + " in filter.");
+                    throw new OSGeo.FDO.Common.Exception("Bad number " + token + " in filter.");
                 return new DoubleValue(number);
             }
             if (")=<>,+*/".IndexOf(token[0]) >= 0)
-                throw new FormatException("Unexpected " + token + " in filter.");
+                throw new OSGeo.FDO.Common.Exception("Unexpected " + token + " in filter.");
             if (Peek != "(")
                 return new Identifier(token);
             position++;

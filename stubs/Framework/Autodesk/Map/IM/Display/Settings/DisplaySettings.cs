@@ -1,5 +1,6 @@
-// Stand-in for the framework's display settings (real start code): read from the program's config file ("DisplayModelRepository", relative to the program folder), kept in memory.
+// Stand-in for the framework's display settings (real start code): read from the program's config file ("DisplayModelRepository", relative to the program folder; made when missing), kept in memory.
 using System.Configuration;
+using System.IO;
 using Autodesk.Map.IM.Forms.Init;
 using Autodesk.Map.IM.Services;
 
@@ -7,7 +8,7 @@ namespace Autodesk.Map.IM.Display.Settings
 {
     public class DisplaySettings : ISettings
     {
-        public string RepositoryPath { get; set; } = StartSettings.ResolvePath(ConfigurationManager.AppSettings["DisplayModelRepository"] ?? "DisplayModels");
+        public string RepositoryPath { get; set; } = Directory.CreateDirectory(StartSettings.ResolvePath(ConfigurationManager.AppSettings["DisplayModelRepository"] ?? "DisplayModels")).FullName;
 
         public string PathPointTemplate { get; set; } = string.Empty;
 
