@@ -1,4 +1,4 @@
-// Stand-in for the framework's feature classes of a connection, held in memory in the order added and found by name (any case); a document's are read from its meta table TB_DICTIONARY (ID, NAME, F_CLASS_TYPE, TOPIC_NAME, TOPIC_CAPTION) when it opens.
+// Stand-in for the framework's feature classes of a connection: those the TB_DICTIONARY meta table describes (read once the database is open) and those added in memory, found by name or id.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,56 +10,56 @@ namespace Autodesk.Map.IM.Data
     {
         internal const string DictionaryTable = "TB_DICTIONARY";
 
-        private readonly List<FeatureClass> classes = new List<FeatureClass>();
+        private readonly TBConnection connection;
+        private readonly Dictionary<string, FeatureClass> classes = new Dictionary<string, FeatureClass>(StringComparer.OrdinalIgnoreCase);
+        private bool dictionaryRead;
+
+        internal FeatureClassCollection(TBConnection connection)
+        {
+            this.connection = connection;
+        }
 
         /// <summary>The feature class of that name, or null.</summary>
         public FeatureClass this[string name]
         {
-            get { return classes.FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase)); }
-        }
-
-        public int Count => classes.Count;
-
-        public bool Contains(string name) => this[name] != null;
-
-        /// <summary>Adds the class, in place of one of the same name.</summary>
-        public void Add(FeatureClass featureClass)
-        {
-            int index = classes.FindIndex(f => string.Equals(f.Name, featureClass.Name, StringComparison.OrdinalIgnoreCase));
-            if (index < 0)
-                classes.Add(featureClass);
-            else
-                classes[index] = featureClass;
-        }
-
-        /// <summary>Adds the classes the connection's meta table lists, with their kinds and topics.</summary>
-        internal void Read(TBConnection connection)
-        {
-            if (!new DBTable(connection, DictionaryTable).Exists())
-                return;
-            var topics = new Dictionary<string, Topic>();
-            string[] columns;
-            foreach (object[] row in connection.Query("SELECT ID, NAME, F_CLASS_TYPE, TOPIC_NAME, TOPIC_CAPTION FROM " + DictionaryTable + " ORDER BY ID", out columns))
+            get
             {
-                var featureClass = new FeatureClass(connection, Convert.ToString(row[1]))
-                {
-                    ID = Convert.ToInt64(row[0]),
-                    Type = FeatureClass.GetFeatureClassType(Convert.ToString(row[2])),
-                };
-                string topicName = row[3] as string;
-                if (!string.IsNullOrEmpty(topicName))
-                {
-                    Topic topic;
-                    if (!topics.TryGetValue(topicName, out topic))
-                        topics.Add(topicName, topic = new Topic(topicName, row[4] as string ?? topicName));
-                    featureClass.ParentTopic = topic;
-                }
-                Add(featureClass);
+                FeatureClass featureClass;
+                return name != null && Classes.TryGetValue(name, out featureClass) ? featureClass : null;
             }
         }
 
-        public IEnumerator<FeatureClass> GetEnumerator() => classes.GetEnumerator();
+        /// <summary>The feature class of that id, or null.</summary>
+        public FeatureClass this[long id]
+        {
+            get { return Classes.Values.FirstOrDefault(c => c.ID == id); }
+        }
+
+        public bool Contains(string name) => this[name] != null;
+
+        public void Add(FeatureClass featureClass) => Classes[featureClass.Name] = featureClass;
+
+        public IEnumerator<FeatureClass> GetEnumerator() => Classes.Values.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        private Dictionary<string, FeatureClass> Classes
+        {
+            get
+            {
+                if (!dictionaryRead && connection.IsOpen)
+                {
+                    dictionaryRead = true;
+                    if (new DBTable(connection, DictionaryTable).Exists())
+                        foreach (Dictionary<string, object> row in connection.QueryRows("SELECT * FROM " + DictionaryTable + " ORDER BY ID"))
+                        {
+                            var featureClass = new FeatureClass(connection, row);
+                            if (!classes.ContainsKey(featureClass.Name))
+                                classes.Add(featureClass.Name, featureClass);
+                        }
+                }
+                return classes;
+            }
+        }
     }
 }

@@ -16,6 +16,8 @@ namespace Autodesk.Map.IM.Data
         Compound,
         COGO,
         AreaCOGO,
+        LineStringLayer,
+        PolygonLayer,
         UtilityNetwork
     }
 }

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Linq;
 using Autodesk.Map.IM.Data.Provider;
 using Autodesk.Map.IM.Data.Doc.Topologies;
 using Autodesk.Map.IM.Data.UnitSupport;
@@ -28,6 +29,20 @@ namespace Autodesk.Map.IM.Data
         public TBConnection(Provider.ConnectionIdentifier identifier)
             : base(identifier)
         {
+            FeatureClasses = new FeatureClassCollection(this);
+            Jobs = new Jobs3.Jobs(this);
+        }
+
+        /// <summary>The feature classes the database's dictionary describes.</summary>
+        public FeatureClassCollection FeatureClasses { get; }
+
+        /// <summary>The database's jobs.</summary>
+        public Jobs3.Jobs Jobs { get; }
+
+        /// <summary>Whether the database keeps jobs (has the job table).</summary>
+        public bool SupportsJobs
+        {
+            get { return new DBTable(this, Jobs3.Jobs.JobTable).Exists(); }
         }
 
         /// <summary>The name of the document this connection belongs to.</summary>
@@ -49,13 +64,10 @@ namespace Autodesk.Map.IM.Data
 
         public IList<Intersection> Intersections { get; } = new List<Intersection>();
 
-        /// <summary>Whether the document's data is edited in jobs; only a database with job support can be.</summary>
-        public bool IsJobEnabled { get; set; }
-
-        /// <summary>A single-file (SQLite) database has no job support.</summary>
-        public bool SupportsJobs
+        /// <summary>Whether the document's data is edited in jobs: so it is in a database that keeps jobs.</summary>
+        public bool IsJobEnabled
         {
-            get { return !(Identifier is ConnectionIdentifier.SQLite); }
+            get { return SupportsJobs; }
         }
 
         /// <summary>The parameters a feature data connection to the document's database takes.</summary>
@@ -90,17 +102,10 @@ namespace Autodesk.Map.IM.Data
             if (IsOpen) return;
             base.Open();
             positionFinder.Clear();
-            FeatureClasses.Read(this);
             if (new DBTable(this, PositionFinderTable).Exists())
             {
-                string[] columns;
-                foreach (object[] row in Query("SELECT * FROM " + PositionFinderTable + " ORDER BY ID", out columns))
-                {
-                    var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-                    for (int i = 0; i < columns.Length; i++)
-                        values[columns[i]] = row[i] is DBNull ? null : row[i];
+                foreach (Dictionary<string, object> values in QueryRows("SELECT * FROM " + PositionFinderTable + " ORDER BY ID"))
                     positionFinder.Add(new PositionFinderEntry(this, values));
-                }
             }
             MetaTablesLoaded?.Invoke(this, EventArgs.Empty);
         }
@@ -142,8 +147,13 @@ namespace Autodesk.Map.IM.Data
             return rows;
         }
 
-        /// <summary>The connection's feature classes; a document's meta table adds its own when it opens.</summary>
-        public FeatureClassCollection FeatureClasses { get; } = new FeatureClassCollection();
+        /// <summary>Runs a query as <see cref="Query"/> does; each row maps its column names (any case) to its values, null for NULL.</summary>
+        internal List<Dictionary<string, object>> QueryRows(string sql, params object[] values)
+        {
+            string[] columns;
+            return Query(sql, out columns, values).Select(row => Enumerable.Range(0, columns.Length)
+                .ToDictionary(i => columns[i], i => row[i] is DBNull ? null : row[i], StringComparer.OrdinalIgnoreCase)).ToList();
+        }
 
         public event System.EventHandler<Events.FeatureEventArgs> FeatureInserted;
 
