@@ -4,5 +4,6 @@ namespace OSGeo.MapGuide
     public class MgServiceType
     {
         public const int ResourceService = 0;
+        public const int FeatureService = 2;
     }
 }

@@ -1,10 +1,11 @@
-// Stand-in for the framework's document connection: the data-layer connection of one document's database, with its unit settings and the meta tables it reads on opening.
+// Stand-in for the framework's document connection: the data-layer connection of one document's database, with its unit settings, its feature classes and the meta tables it reads on opening.
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
 using Autodesk.Map.IM.Data.Provider;
+using Autodesk.Map.IM.Data.Doc.Topologies;
 using Autodesk.Map.IM.Data.UnitSupport;
 using Autodesk.Map.IM.Exception;
 
@@ -57,6 +58,37 @@ namespace Autodesk.Map.IM.Data
         }
 
         internal Forms.Document Document { get; set; }
+
+        /// <summary>The document's topologies and intersections, held in memory.</summary>
+        public IList<Topology> Topologies { get; } = new List<Topology>();
+
+        public IList<Intersection> Intersections { get; } = new List<Intersection>();
+
+        /// <summary>Whether the document's data is edited in jobs: so it is in a database that keeps jobs.</summary>
+        public bool IsJobEnabled
+        {
+            get { return SupportsJobs; }
+        }
+
+        /// <summary>The parameters a feature data connection to the document's database takes.</summary>
+        public IDictionary<string, string> FdoConnectionParameters
+        {
+            get
+            {
+                var sqlite = Identifier as ConnectionIdentifier.SQLite;
+                var oracle = Identifier as ConnectionIdentifier.Oracle;
+                var parameters = new Dictionary<string, string>();
+                if (sqlite != null)
+                    parameters.Add("File", sqlite.FileName);
+                if (oracle != null)
+                {
+                    parameters.Add("Username", oracle.UserName);
+                    parameters.Add("Password", oracle.Password);
+                    parameters.Add("Service", oracle.ServiceName);
+                }
+                return parameters;
+            }
+        }
 
         /// <summary>The open document this connection belongs to, or null.</summary>
         public Forms.Document GetDocument()

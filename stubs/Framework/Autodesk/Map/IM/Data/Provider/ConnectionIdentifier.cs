@@ -1,5 +1,6 @@
 // Stand-in for the framework's connection identifier: names the kind and place of a database (nested: one class per kind).
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace Autodesk.Map.IM.Data.Provider
@@ -15,6 +16,12 @@ namespace Autodesk.Map.IM.Data.Provider
         public static T Create<T>() where T : ConnectionIdentifier, new()
         {
             return new T();
+        }
+
+        /// <summary>One identifier of each kind of database the framework connects to.</summary>
+        public static IList<ConnectionIdentifier> CreateConnectionIdentifiers()
+        {
+            return new List<ConnectionIdentifier> { new SQLite(), new Oracle() };
         }
 
         /// <summary>True when both identifiers name the same database.</summary>
