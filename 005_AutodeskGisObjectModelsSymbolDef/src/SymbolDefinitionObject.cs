@@ -45,6 +45,26 @@ namespace Autodesk.Gis.ObjectModels.SymbolDefinition
 
         public abstract SymbolDefinitionObject Clone();
 
+        /// <summary>
+        /// Writes a value as a child element of the node.
+        /// </summary>
+        protected static void AddElement(XmlDocument doc, XmlElement node, string name, string value)
+        {
+            node.AppendChild(doc.CreateElement(name)).InnerText = value ?? string.Empty;
+        }
+
+        /// <summary>
+        /// Writes a member object as a child element of the node; a null member is left out.
+        /// </summary>
+        protected static void AddChild(XmlDocument doc, XmlElement node, string name, SymbolDefinitionObject child)
+        {
+            if (child == null)
+                return;
+            XmlElement element = doc.CreateElement(name);
+            node.AppendChild(element);
+            child.AddToDom(doc, element);
+        }
+
         protected void OnPropertyChanged(string info)
         {
             PropertyChangedEventArgs args = new PropertyChangedEventArgs(info);
