@@ -32,17 +32,8 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
             // nothing; without a Window parameter it returns with no message.
             if (_rule.IsAreaRule && _rule.Labels.Count > 0)
             {
-                Window window = parameter as Window;
-                if (window != null)
-                {
-                    Autodesk.Windows.TaskDialog dialog = Autodesk.Windows.TaskDialog.CreateFromFile(new Uri("/Autodesk.Gis.UI.EnhancedStyleEditor;component/View/TaskDialogs.xaml", UriKind.RelativeOrAbsolute), "OnlyOneLabelForPolygon", null);
-                    if (dialog != null)
-                    {
-                        var windowInteropHelper = new WindowInteropHelper(window);
-                        // The native handle makes the dialog owned by the editor window.
-                        dialog.Show(windowInteropHelper.Handle);
-                    }
-                }
+                if (parameter != null)
+                    ShowOnlyOneLabelWarning(parameter);
                 return;
             }
             var ssd = DefaultSymbolizations.CreateRichTextSymbol();
@@ -63,6 +54,24 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
             instance.SizeContext = rule.SizeContext;
 
             rule.AddLabel(instance);
+        }
+
+        /// <summary>
+        /// Kept apart from Execute, so that labels are added where the window types cannot be loaded (Mono).
+        /// </summary>
+        private static void ShowOnlyOneLabelWarning(object parameter)
+        {
+            Window window = parameter as Window;
+            if (window != null)
+            {
+                Autodesk.Windows.TaskDialog dialog = Autodesk.Windows.TaskDialog.CreateFromFile(new Uri("/Autodesk.Gis.UI.EnhancedStyleEditor;component/View/TaskDialogs.xaml", UriKind.RelativeOrAbsolute), "OnlyOneLabelForPolygon", null);
+                if (dialog != null)
+                {
+                    var windowInteropHelper = new WindowInteropHelper(window);
+                    // The native handle makes the dialog owned by the editor window.
+                    dialog.Show(windowInteropHelper.Handle);
+                }
+            }
         }
 
         internal AddTextLabelCommand(CompositeRuleViewModel rule)

@@ -133,9 +133,9 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
                 if(scaleMatch.Success)
                 {
                     // The removed span is counted back from the end of the expression, not from
-                    // where the match was found, and it keeps the final character.
+                    // where the match was found.
                     heightExpr = fontExpr.Remove(fontExpr.Length - scaleMatch.Value.Length,
-                                                scaleMatch.Value.Length - 1);
+                                                scaleMatch.Value.Length);
                 }
                 else
                 {
@@ -250,7 +250,7 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
             System.Text.RegularExpressions.Match scaleMatch = scaleRegEx.Match(original);
             if (scaleMatch.Success)
             {
-                retVal = original.Remove(original.Length - scaleMatch.Value.Length, scaleMatch.Value.Length - 1);
+                retVal = original.Remove(original.Length - scaleMatch.Value.Length, scaleMatch.Value.Length);
                 return (string.Format("({0})*((({1})+1-1))", SimplifyExpression(retVal), SimplifyExpression(newScale)));
             }
             else
