@@ -16,10 +16,5 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
         {
             get { return _value; }
         }
-
-        public override string ToString()
-        {
-            return _value.ToString();
-        }
     }
 }
