@@ -10,6 +10,8 @@ namespace Autodesk.Map.IM.Data
         Centroid,
         Label,
         Text,
+        LineStringLayer,
+        PolygonLayer,
         UtilityNetwork
     }
 }
