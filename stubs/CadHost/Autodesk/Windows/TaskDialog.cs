@@ -26,15 +26,6 @@ namespace Autodesk.Windows
         public TaskDialogCommonButtons CommonButtons { get; set; }
 
         /// <summary>
-        /// A dialog defined in a compiled XAML resource; this console host reads no compiled XAML, so there is no such
-        /// dialog and the answer is null, as for a file without the dialog.
-        /// </summary>
-        public static TaskDialog CreateFromFile(Uri resourceFile, string dialogName, object dataContext)
-        {
-            return null;
-        }
-
-        /// <summary>
         /// Writes the dialog's texts and returns the button chosen, as the dialog-result number (OK 1, Cancel 2, Yes 6,
         /// No 7, Close 8): the only button, or the one typed at the prompt; end of input cancels.
         /// </summary>
