@@ -1,26 +1,29 @@
-// Stand-in for the feature data objects expression: keeps the text; parsing checks quotes and parentheses.
+// Stand-in for the feature data objects API's expression: a value, property, function or arithmetic parsed from text; other text (such as a condition) is kept as it is when its quotes and parentheses pair.
+using System;
+
 namespace OSGeo.FDO.Expression
 {
-    public class Expression
+    public abstract class Expression : IDisposable
     {
-        private readonly string text;
-
-        protected Expression(string text)
+        /// <summary>Parses an expression text ("A + 1", "Concat(PRE, NAME)"); empty text or unpaired quotes or parentheses throw.</summary>
+        public static Expression Parse(string expressionText)
         {
-            this.text = text;
+            try
+            {
+                return new Filter.FilterParser(expressionText).ParseExpressionText();
+            }
+            catch (Common.Exception)
+            {
+                CheckSyntax(expressionText);
+                return new Text(expressionText);
+            }
         }
 
         /// <summary>Throws when the text is empty, a quote is left open or the parentheses do not pair.</summary>
-        public static Expression Parse(string expression)
-        {
-            CheckSyntax(expression);
-            return new Expression(expression);
-        }
-
         internal static void CheckSyntax(string text)
         {
             if (string.IsNullOrWhiteSpace(text))
-                throw new OSGeo.FDO.Common.Exception("The text is empty.");
+                throw new Common.Exception("The text is empty.");
             int depth = 0;
             char quote = '\0';
             foreach (char c in text)
@@ -34,9 +37,24 @@ namespace OSGeo.FDO.Expression
                 else if (c == ')' && --depth < 0) break;
             }
             if (quote != '\0' || depth != 0)
-                throw new OSGeo.FDO.Common.Exception("Unbalanced quotes or parentheses in: " + text);
+                throw new Common.Exception("Unbalanced quotes or parentheses in: " + text);
         }
 
-        public override string ToString() => text;
+        public void Dispose()
+        {
+        }
+
+        /// <summary>An expression kept as its text.</summary>
+        private class Text : Expression
+        {
+            private readonly string text;
+
+            public Text(string text)
+            {
+                this.text = text;
+            }
+
+            public override string ToString() => text;
+        }
     }
 }

@@ -1,11 +1,12 @@
-// Stand-in for the feature data objects identifier: "a.b.c" has the name c and the scope a, b.
+// Stand-in for the feature data objects identifier: the name of a property; "a.b.c" has the name c and the scope a, b.
 using System;
+using System.Linq;
 
 namespace OSGeo.FDO.Expression
 {
     public class Identifier : Expression
     {
-        public Identifier(string text) : base(text)
+        public Identifier(string text)
         {
             Text = text;
             string[] parts = text.Split('.');
@@ -19,5 +20,12 @@ namespace OSGeo.FDO.Expression
         public string Name { get; }
 
         public string[] Scope { get; }
+
+        /// <summary>The text; quoted when it is not a plain word.</summary>
+        public override string ToString()
+        {
+            bool plain = Text.Length > 0 && !char.IsDigit(Text[0]) && Text.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.' || c == ':');
+            return plain ? Text : "\"" + Text.Replace("\"", "\"\"") + "\"";
+        }
     }
 }

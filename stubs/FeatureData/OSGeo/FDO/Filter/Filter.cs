@@ -1,21 +1,18 @@
-// Stand-in for the feature data objects filter: keeps the text; parsing checks quotes and parentheses.
+// Stand-in for the feature data objects API's filter: the condition tree of a filter text, parsed from and written back to text.
+using System;
+
 namespace OSGeo.FDO.Filter
 {
-    public class Filter
+    public abstract class Filter : IDisposable
     {
-        private readonly string text;
-
-        private Filter(string text)
+        /// <summary>Parses a filter text ("A = 1 AND GEOM INTERSECTS GeomFromText('...')"); bad syntax throws.</summary>
+        public static Filter Parse(string filterText)
         {
-            this.text = text;
+            return new FilterParser(filterText).ParseFilterText();
         }
 
-        public static Filter Parse(string filter)
+        public void Dispose()
         {
-            OSGeo.FDO.Expression.Expression.CheckSyntax(filter);
-            return new Filter(filter);
         }
-
-        public override string ToString() => text;
     }
 }

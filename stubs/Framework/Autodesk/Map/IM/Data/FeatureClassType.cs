@@ -10,6 +10,14 @@ namespace Autodesk.Map.IM.Data
         Centroid,
         Label,
         Text,
+        Node,
+        AreaBoundary,
+        Annotation,
+        Compound,
+        COGO,
+        AreaCOGO,
+        LineStringLayer,
+        PolygonLayer,
         UtilityNetwork
     }
 }
