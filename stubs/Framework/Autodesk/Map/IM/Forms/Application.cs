@@ -86,6 +86,12 @@ namespace Autodesk.Map.IM.Forms
 
         public SysConnection Connection { get; }
 
+        /// <summary>The folder of the report files (start setting "ReportDirectory").</summary>
+        public string ReportDirectory
+        {
+            get { return Init.StartSettings.ResolvePath(Init.StartSettings.ReportDirectory); }
+        }
+
         /// <summary>The folder of the program's assemblies.</summary>
         public string BinDirectory
         {

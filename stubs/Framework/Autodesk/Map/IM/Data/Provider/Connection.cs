@@ -1,8 +1,10 @@
-// Stand-in for the framework's data-layer connection: an ADO.NET connection to the database its identifier names (SQLite through Mono.Data.Sqlite), and the map feature source that shows it.
+// Stand-in for the framework's data-layer connection: an ADO.NET connection to the database its identifier names (SQLite through Mono.Data.Sqlite; an Oracle schema stands as an SQLite file), and the map feature source that shows it.
 using System;
 using System.Data;
+using System.IO;
 using Mono.Data.Sqlite;
 using SQLiteIdentifier = Autodesk.Map.IM.Data.Provider.ConnectionIdentifier.SQLite;
+using OracleIdentifier = Autodesk.Map.IM.Data.Provider.ConnectionIdentifier.Oracle;
 
 namespace Autodesk.Map.IM.Data.Provider
 {
@@ -20,19 +22,26 @@ namespace Autodesk.Map.IM.Data.Provider
         /// <summary>The resource id of the feature source the map reads this database through.</summary>
         public string FeatureSource { get; set; }
 
+        /// <summary>The database file: the SQLite file, or the file an Oracle schema stands as.</summary>
+        public string Database
+        {
+            get { return (Identifier as SQLiteIdentifier)?.FileName ?? (Identifier as OracleIdentifier)?.LocalFileName; }
+        }
+
         public bool IsOpen
         {
             get { return dbConnection != null && dbConnection.State == ConnectionState.Open; }
         }
 
-        /// <summary>Opens the database; an SQLite file that does not exist yet is created.</summary>
+        /// <summary>Opens the database; an SQLite file (or an Oracle schema's file and folder) that does not exist yet is created.</summary>
         public virtual void Open()
         {
             if (IsOpen) return;
-            var sqlite = Identifier as SQLiteIdentifier;
-            if (sqlite == null)
-                throw new NotSupportedException(Identifier.DatabaseType + " databases cannot be opened here; only SQLite files can.");
-            dbConnection = new SqliteConnection("Data Source=" + sqlite.FileName);
+            if (Database == null)
+                throw new NotSupportedException(Identifier.DatabaseType + " databases cannot be opened here; only SQLite files and Oracle schemas standing as SQLite files can.");
+            if (Identifier is OracleIdentifier)
+                Directory.CreateDirectory(Path.GetDirectoryName(Database));
+            dbConnection = new SqliteConnection("Data Source=" + Database);
             dbConnection.Open();
         }
 

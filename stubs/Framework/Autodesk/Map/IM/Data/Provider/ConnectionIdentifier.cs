@@ -1,6 +1,7 @@
 // Stand-in for the framework's connection identifier: names the kind and place of a database (nested: one class per kind).
 using System;
 using System.IO;
+using System.Linq;
 
 namespace Autodesk.Map.IM.Data.Provider
 {
@@ -42,6 +43,21 @@ namespace Autodesk.Map.IM.Data.Provider
             public string Password { get; set; }
 
             public string ServiceName { get; set; }
+
+            /// <summary>
+            /// No Oracle server is here: the schema stands as an SQLite file "USER@SERVICE.sqlite" in the
+            /// start setting's Oracle folder (characters a file name cannot hold become '_').
+            /// </summary>
+            internal string LocalFileName
+            {
+                get
+                {
+                    string name = (UserName ?? string.Empty).ToUpperInvariant() + "@" + ServiceName;
+                    foreach (char c in Path.GetInvalidFileNameChars().Concat(new[] { ':', '/', '\\' }))
+                        name = name.Replace(c, '_');
+                    return Path.Combine(Forms.Init.StartSettings.ResolvePath(Forms.Init.StartSettings.OracleDirectory), name + ".sqlite");
+                }
+            }
 
             public override bool EqualsDataSource(ConnectionIdentifier other)
             {

@@ -1,4 +1,4 @@
-// Stand-in for the framework's start settings (real start code): the database file and the part assemblies, read from the program's config file beside the exe.
+// Stand-in for the framework's start settings (real start code): the database file, the part assemblies and the report and Oracle folders, read from the program's config file beside the exe.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -16,6 +16,12 @@ namespace Autodesk.Map.IM.Forms.Init
 
         /// <summary>The part assemblies whose plug-ins are loaded (setting "PlugIns", separated by ';').</summary>
         public static string PlugIns { get; set; } = ConfigurationManager.AppSettings["PlugIns"];
+
+        /// <summary>The folder of the report files (setting "ReportDirectory"), relative to the install folder or absolute.</summary>
+        public static string ReportDirectory { get; set; } = ConfigurationManager.AppSettings["ReportDirectory"] ?? "Reports";
+
+        /// <summary>The folder where the Oracle schemas stand as SQLite files (setting "OracleDirectory"), relative to the install folder or absolute.</summary>
+        public static string OracleDirectory { get; set; } = ConfigurationManager.AppSettings["OracleDirectory"] ?? "Oracle";
 
         public static string ResolvePath(string path)
         {
