@@ -463,8 +463,8 @@ namespace Autodesk.Map.IM.SpatialExportTool
 				using (DataReader dbReader = maxCommand.ExecuteReader())
 				{
 					// The new id is one more than the largest stored id, so a largest id of 41
-					// gives 42.
-					if (dbReader.Read())
+					// gives 42; an empty table gives one NULL row, and then the id is 1.
+					if (dbReader.Read() && !dbReader.IsDBNull(0))
 						perimeterId = dbReader.GetInt64(0) + 1;
 					else
 						perimeterId = 1;

@@ -1,12 +1,14 @@
-// Stand-in for the framework's database table: whether it exists in the connection's database and its columns.
+// Stand-in for the framework's database table: whether it exists in the connection's database, its columns and the operations allowed on it.
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
+using System.Linq;
 using Autodesk.Map.IM.Data.Provider;
 
 namespace Autodesk.Map.IM.Data
 {
-    public class DBTable
+    public class DBTable : Table
     {
         private readonly Connection connection;
 
@@ -23,6 +25,19 @@ namespace Autodesk.Map.IM.Data
         {
             using (IDbCommand command = Command("SELECT COUNT(*) FROM sqlite_master WHERE type IN ('table', 'view') AND name = @name COLLATE NOCASE"))
                 return Convert.ToInt64(command.ExecuteScalar()) > 0;
+        }
+
+        /// <summary>
+        /// A table the database does not hold allows nothing; on one it holds, reading is allowed, and
+        /// writing when the database file is not read-only (SQLite keeps no per-user grants).
+        /// </summary>
+        public override bool IsDatabaseOperationAllowed(PrivilegeType[] privileges, out string operation)
+        {
+            bool exists = Exists();
+            bool writable = exists && !new FileInfo(connection.Database).IsReadOnly;
+            PrivilegeType[] missing = privileges.Where(p => p == PrivilegeType.PRIVILEGES_READ ? !exists : !writable).ToArray();
+            operation = missing.Length == 0 ? null : missing[0].ToString().Substring("PRIVILEGES_".Length);
+            return missing.Length == 0;
         }
 
         /// <summary>The columns as the database declares them: GEOMETRY, INTEGER and REAL types map to their data types, the rest are strings.</summary>

@@ -5,6 +5,7 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using Autodesk.Map.IM.Data.Provider;
+using Autodesk.Map.IM.Data.Doc.Topologies;
 using Autodesk.Map.IM.Data.UnitSupport;
 using Autodesk.Map.IM.Exception;
 
@@ -37,6 +38,18 @@ namespace Autodesk.Map.IM.Data
 
         /// <summary>The database's jobs.</summary>
         public Jobs3.Jobs Jobs { get; }
+
+        /// <summary>The tolerance the database's geometries are compared and joined with.</summary>
+        public double DefaultSpatialTolerance { get; set; } = 0.0005;
+
+        /// <summary>The schema of the database: its tables' columns.</summary>
+        public DAL.Schema.SchemaInfo GetSchemaInfo()
+        {
+            return new DAL.Schema.SchemaInfo(this);
+        }
+
+        /// <summary>The document's topologies, held in memory.</summary>
+        public IList<Topology> Topologies { get; } = new List<Topology>();
 
         /// <summary>Whether the database keeps jobs (has the job table).</summary>
         public bool SupportsJobs

@@ -93,6 +93,9 @@ namespace Autodesk.Map.IM.Forms
 
         public SysConnection Connection { get; }
 
+        /// <summary>The application's settings.</summary>
+        public Settings.Database Settings { get; } = new Settings.Database();
+
         /// <summary>The folder of the report files (start setting "ReportDirectory").</summary>
         public string ReportDirectory
         {

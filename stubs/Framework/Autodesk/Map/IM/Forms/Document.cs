@@ -37,6 +37,9 @@ namespace Autodesk.Map.IM.Forms
 
         public Report.ReportEngine ReportEngine { get; }
 
+        /// <summary>The document's settings.</summary>
+        public Settings.Database Settings { get; } = new Settings.Database();
+
         public string Name
         {
             get { return sysDocument.Name; }

@@ -1,4 +1,6 @@
-// Stand-in for the framework's map of a document: keeps the extent it was zoomed to and the features selected in it, and asks the user yes/no questions.
+// Stand-in for the framework's map of a document: keeps the extent it was zoomed to, the features selected in it and the points clicked in it, and asks the user yes/no questions.
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Map.IM.Data;
@@ -20,6 +22,45 @@ namespace Autodesk.Map.IM.Forms
 
         /// <summary>The features selected in the map.</summary>
         public FeatureList Selection { get; } = new FeatureList();
+
+        /// <summary>The points the user clicks in the map, taken in turn by the picks; the host's map hands them in.</summary>
+        public Queue<Point> Picks { get; } = new Queue<Point>();
+
+        /// <summary>Lets the user work in the map while the form waits; disposing the result ends it.</summary>
+        public IDisposable StartDrawingEditorInteraction(System.Windows.Forms.Form form)
+        {
+            return new Interaction();
+        }
+
+        /// <summary>The rectangle between the next two clicked corners; null when fewer are clicked.</summary>
+        public Polygon GetRectangle(string firstPrompt, string secondPrompt)
+        {
+            if (Picks.Count < 2)
+            {
+                Picks.Clear();
+                return null;
+            }
+            Point a = Picks.Dequeue(), b = Picks.Dequeue();
+            double minX = Math.Min(a.X, b.X), minY = Math.Min(a.Y, b.Y), maxX = Math.Max(a.X, b.X), maxY = Math.Max(a.Y, b.Y);
+            return new Polygon(new[] { new LinePoint(minX, minY), new LinePoint(maxX, minY), new LinePoint(maxX, maxY), new LinePoint(minX, maxY), new LinePoint(minX, minY) });
+        }
+
+        /// <summary>The polygon through all clicked points, closed; null when fewer than three are clicked.</summary>
+        public Polygon GetPolygon(string prompt)
+        {
+            List<LinePoint> points = Picks.Select(p => new LinePoint(p.X, p.Y)).ToList();
+            Picks.Clear();
+            if (points.Count < 3)
+                return null;
+            points.Add(new LinePoint(points[0].X, points[0].Y));
+            return new Polygon(points);
+        }
+
+        /// <summary>As <see cref="GetGeometricRelatedFeatures(FeatureClass)"/>; the map marks the found features in the given colour and hatch.</summary>
+        public FeatureList GetGeometricRelatedFeatures(FeatureClass featureClass, int colorIndex, string patternName, double patternScale, double patternSpace)
+        {
+            return GetGeometricRelatedFeatures(featureClass);
+        }
 
         /// <summary>Shows the box between the two corners.</summary>
         public void ZoomGoTo(Point corner1, Point corner2)
@@ -56,6 +97,13 @@ namespace Autodesk.Map.IM.Forms
                 features.AddRange(featureClass.GetFeatures(Condition.AnyInteract(new QField("GEOM"), selected.Geometry))
                     .Where(f => !features.Any(known => known.FID == f.FID)));
             return features;
+        }
+
+        private sealed class Interaction : IDisposable
+        {
+            public void Dispose()
+            {
+            }
         }
     }
 }

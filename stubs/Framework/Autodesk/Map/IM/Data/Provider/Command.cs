@@ -16,7 +16,7 @@ namespace Autodesk.Map.IM.Data.Provider
 
         public int ExecuteNonQuery() => command.ExecuteNonQuery();
 
-        public IDataReader ExecuteReader() => command.ExecuteReader();
+        public DataReader ExecuteReader() => new DataReader(command.ExecuteReader());
 
         public void Dispose() => command.Dispose();
     }

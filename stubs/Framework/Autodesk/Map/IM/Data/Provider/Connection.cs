@@ -12,6 +12,11 @@ namespace Autodesk.Map.IM.Data.Provider
     {
         private IDbConnection dbConnection;
 
+        static Connection()
+        {
+            SqliteFunction.RegisterFunction(typeof(SdoUnionFunction));
+        }
+
         public Connection(ConnectionIdentifier identifier)
         {
             Identifier = identifier ?? throw new ArgumentNullException(nameof(identifier));

@@ -1,4 +1,4 @@
-// Stand-in for the framework's statement execution: runs a command on SQLite, takes the Oracle form "DELETE <table>" that the framework's callers write, and reports database errors as IMException like the framework.
+// Stand-in for the framework's statement execution: runs a command on SQLite, takes the Oracle forms that the framework's callers write ("DELETE <table>", "UPDATE <table> <alias> SET", SDO_GEOM.SDO_UNION), and reports database errors as IMException like the framework.
 using System.Data;
 using System.Data.Common;
 using System.Text.RegularExpressions;
@@ -9,6 +9,8 @@ namespace Autodesk.Map.IM.Data.Provider
     internal sealed class SqlDialectCommand : IDbCommand
     {
         private static readonly Regex DeleteWithoutFrom = new Regex(@"^\s*DELETE\s+(?!FROM\b)", RegexOptions.IgnoreCase);
+        private static readonly Regex UpdateAlias = new Regex(@"^\s*UPDATE\s+(\w+)\s+(?!SET\b)(\w+)\s+SET\b", RegexOptions.IgnoreCase);
+        private static readonly Regex SdoGeomPackage = new Regex(@"\bSDO_GEOM\.(?=SDO_UNION\s*\()", RegexOptions.IgnoreCase);
 
         private readonly IDbCommand command;
 
@@ -20,7 +22,11 @@ namespace Autodesk.Map.IM.Data.Provider
         public string CommandText
         {
             get { return command.CommandText; }
-            set { command.CommandText = value == null ? null : DeleteWithoutFrom.Replace(value, "DELETE FROM ", 1); }
+            set
+            {
+                command.CommandText = value == null ? null
+                    : SdoGeomPackage.Replace(UpdateAlias.Replace(DeleteWithoutFrom.Replace(value, "DELETE FROM ", 1), "UPDATE $1 AS $2 SET", 1), "");
+            }
         }
 
         public int CommandTimeout

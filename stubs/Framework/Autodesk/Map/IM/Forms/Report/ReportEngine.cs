@@ -1,4 +1,4 @@
-// Stand-in for the framework's report engine of a document: the reports of the TB_REPORT table (NAME, CAPTION, CATEGORY); the report viewer is not rebuilt, a preview is kept with its parameters.
+// Stand-in for the framework's report engine of a document: the reports of the TB_RPT_REPORT table (ID, NAME, CAPTION, CATEGORY, MODULNAME; their parameters in TB_RPT_PARAMETER); the report viewer is not rebuilt, a preview is kept with its parameters.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -8,7 +8,7 @@ namespace Autodesk.Map.IM.Forms.Report
 {
     public class ReportEngine
     {
-        internal const string ReportTable = "TB_REPORT";
+        internal const string ReportTable = "TB_RPT_REPORT";
 
         private readonly TBConnection connection;
 
@@ -23,10 +23,21 @@ namespace Autodesk.Map.IM.Forms.Report
         /// <summary>The reports of the category, in table order.</summary>
         public Reports Reports(string category)
         {
+            return Read(" WHERE CATEGORY = @P1", category);
+        }
+
+        /// <summary>All reports of the document, in table order.</summary>
+        public Reports Reports()
+        {
+            return Read("");
+        }
+
+        private Reports Read(string filter, params object[] values)
+        {
             var reports = new List<Report>();
             if (new DBTable(connection, ReportTable).Exists())
-                reports.AddRange(connection.QueryRows("SELECT NAME, CAPTION FROM " + ReportTable + " WHERE CATEGORY = @P1", category)
-                    .Select(row => new Report(System.Convert.ToString(row["NAME"], CultureInfo.InvariantCulture), System.Convert.ToString(row["CAPTION"], CultureInfo.InvariantCulture))));
+                reports.AddRange(connection.QueryRows("SELECT NAME, CAPTION FROM " + ReportTable + filter, values)
+                    .Select(row => new Report(this, System.Convert.ToString(row["NAME"], CultureInfo.InvariantCulture), System.Convert.ToString(row["CAPTION"], CultureInfo.InvariantCulture))));
             return new Reports(reports);
         }
 

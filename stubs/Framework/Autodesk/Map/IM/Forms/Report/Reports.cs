@@ -1,6 +1,7 @@
 // Stand-in for the framework's list of reports.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Autodesk.Map.IM.Forms.Report
 {
@@ -12,6 +13,9 @@ namespace Autodesk.Map.IM.Forms.Report
         {
             this.reports = reports;
         }
+
+        /// <summary>The report of the given name, or null.</summary>
+        public Report Item(string name) => reports.FirstOrDefault(r => r.Name == name);
 
         public IEnumerator<Report> GetEnumerator() => reports.GetEnumerator();
 

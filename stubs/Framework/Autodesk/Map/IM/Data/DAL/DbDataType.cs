@@ -1,0 +1,9 @@
+// Stand-in for the framework's database data types of values written into SQL.
+namespace Autodesk.Map.IM.Data.DAL
+{
+    public enum DbDataType
+    {
+        /// <summary>A polygon, with holes or not.</summary>
+        PolygonDonut
+    }
+}

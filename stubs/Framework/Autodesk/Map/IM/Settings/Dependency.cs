@@ -1,0 +1,9 @@
+// Stand-in for the framework's settings dependency: where a setting is looked up.
+namespace Autodesk.Map.IM.Settings
+{
+    public enum Dependency
+    {
+        /// <summary>The setting's own level, else the standard one.</summary>
+        FallbackStandard
+    }
+}
