@@ -37,7 +37,7 @@ namespace Autodesk.Map.IM.Data
 
         public long ID { get; }
 
-        public FeatureClassType Type { get; }
+        public FeatureClassType Type { get; set; }
 
         /// <summary>Whether the geometries have two or three dimensions.</summary>
         public int Dimensions { get; } = 2;

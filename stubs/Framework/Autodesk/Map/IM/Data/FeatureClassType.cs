@@ -11,6 +11,7 @@ namespace Autodesk.Map.IM.Data
         Label,
         Text,
         LineStringLayer,
-        PolygonLayer
+        PolygonLayer,
+        UtilityNetwork
     }
 }
