@@ -1,4 +1,4 @@
-// Stand-in for the framework's feature classes of a connection, held in memory and found by name, or by id from the TB_DICTIONARY meta table.
+// Stand-in for the framework's feature classes of a connection: those the TB_DICTIONARY meta table describes (read once the database is open) and those added in memory, found by name or id.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,32 +10,13 @@ namespace Autodesk.Map.IM.Data
     {
         internal const string DictionaryTable = "TB_DICTIONARY";
 
-        private readonly Dictionary<string, FeatureClass> classes = new Dictionary<string, FeatureClass>(StringComparer.OrdinalIgnoreCase);
         private readonly TBConnection connection;
-        private List<FeatureClass> dictionary;
-
-        public FeatureClassCollection()
-        {
-        }
+        private readonly Dictionary<string, FeatureClass> classes = new Dictionary<string, FeatureClass>(StringComparer.OrdinalIgnoreCase);
+        private bool dictionaryRead;
 
         internal FeatureClassCollection(TBConnection connection)
         {
             this.connection = connection;
-        }
-
-        /// <summary>The class of the given id in the database's dictionary (read once), or null when it has none.</summary>
-        public FeatureClass this[long id]
-        {
-            get
-            {
-                if (dictionary == null)
-                {
-                    dictionary = new List<FeatureClass>();
-                    if (connection != null && new DBTable(connection, DictionaryTable).Exists())
-                        dictionary.AddRange(connection.QueryRows("SELECT * FROM " + DictionaryTable + " ORDER BY ID").Select(row => new FeatureClass(connection, row)));
-                }
-                return dictionary.FirstOrDefault(c => c.ID == id);
-            }
         }
 
         /// <summary>The feature class of that name, or null.</summary>
@@ -44,16 +25,41 @@ namespace Autodesk.Map.IM.Data
             get
             {
                 FeatureClass featureClass;
-                return name != null && classes.TryGetValue(name, out featureClass) ? featureClass : null;
+                return name != null && Classes.TryGetValue(name, out featureClass) ? featureClass : null;
             }
+        }
+
+        /// <summary>The feature class of that id, or null.</summary>
+        public FeatureClass this[long id]
+        {
+            get { return Classes.Values.FirstOrDefault(c => c.ID == id); }
         }
 
         public bool Contains(string name) => this[name] != null;
 
-        public void Add(FeatureClass featureClass) => classes[featureClass.Name] = featureClass;
+        public void Add(FeatureClass featureClass) => Classes[featureClass.Name] = featureClass;
 
-        public IEnumerator<FeatureClass> GetEnumerator() => classes.Values.GetEnumerator();
+        public IEnumerator<FeatureClass> GetEnumerator() => Classes.Values.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        private Dictionary<string, FeatureClass> Classes
+        {
+            get
+            {
+                if (!dictionaryRead && connection.IsOpen)
+                {
+                    dictionaryRead = true;
+                    if (new DBTable(connection, DictionaryTable).Exists())
+                        foreach (Dictionary<string, object> row in connection.QueryRows("SELECT * FROM " + DictionaryTable + " ORDER BY ID"))
+                        {
+                            var featureClass = new FeatureClass(connection, row);
+                            if (!classes.ContainsKey(featureClass.Name))
+                                classes.Add(featureClass.Name, featureClass);
+                        }
+                }
+                return classes;
+            }
+        }
     }
 }

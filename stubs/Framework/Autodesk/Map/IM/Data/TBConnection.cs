@@ -33,7 +33,7 @@ namespace Autodesk.Map.IM.Data
             Jobs = new Jobs3.Jobs(this);
         }
 
-        /// <summary>The feature classes: those added in memory, and by id those the database's dictionary describes.</summary>
+        /// <summary>The feature classes the database's dictionary describes.</summary>
         public FeatureClassCollection FeatureClasses { get; }
 
         /// <summary>The database's jobs.</summary>
