@@ -38,7 +38,7 @@ INSERT INTO TB_JOB VALUES (1, 'Base', 0), (2, 'Open', 0), (3, 'Done', 1);
 CREATE TABLE TB_JOB_PERIMETER (ID INTEGER PRIMARY KEY, JOB_ID INTEGER, TYPE TEXT, GEOM GEOMETRY);
 INSERT INTO TB_JOB_PERIMETER VALUES (7, 2, 'MainPerimeter', 'POLYGON ((-1 -1, 15 -1, 15 15, -1 15, -1 -1))');
 INSERT INTO TB_SURFACE_CONFIG VALUES ('Parcels', 1, '3'), ('Boundaries', 2, '3'), ('Markers', 3, '3'), ('Missing', 99, '3'), ('No points', 1, ''), ('Buildings', 4, '3');
-INSERT INTO TB_REPORT VALUES ('Other', 'Zone list', 'OTHER'), ('ParcelList', 'Parcel list', 'SURFACE_DEFINITION');";
+INSERT INTO TB_RPT_REPORT (NAME, CAPTION, CATEGORY) VALUES ('Other', 'Zone list', 'OTHER'), ('ParcelList', 'Parcel list', 'SURFACE_DEFINITION');";
 
         /// <summary>Makes the document's database: the part's shipped tables, then <paramref name="data"/>.</summary>
         private static string CreateDatabase(string data)
@@ -129,7 +129,7 @@ INSERT INTO TB_REPORT VALUES ('Other', 'Zone list', 'OTHER'), ('ParcelList', 'Pa
                 Assert.False(user.Find<ComboBox>("cmbJob").Enabled);
                 Assert.Empty(user.Items("cmbReport"));
                 Assert.False(user.Find<Button>("btnSelectSurface").Enabled);
-            }, "DELETE FROM TB_REPORT; INSERT INTO TB_SURFACE_CONFIG VALUES ('Parcels', 1, '3');");
+            }, "DELETE FROM TB_RPT_REPORT; INSERT INTO TB_SURFACE_CONFIG VALUES ('Parcels', 1, '3');");
         }
 
         [Fact]
