@@ -105,6 +105,15 @@ namespace Autodesk.Map.IM.Forms
 
         public SysConnection Connection { get; }
 
+        /// <summary>The application's settings.</summary>
+        public Settings.Database Settings { get; } = new Settings.Database();
+
+        /// <summary>The folder of the report files (start setting "ReportDirectory").</summary>
+        public string ReportDirectory
+        {
+            get { return Init.StartSettings.ResolvePath(Init.StartSettings.ReportDirectory); }
+        }
+
         /// <summary>The folder of the program's assemblies.</summary>
         public string BinDirectory
         {

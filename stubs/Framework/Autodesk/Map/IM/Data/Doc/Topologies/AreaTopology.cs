@@ -8,6 +8,16 @@ namespace Autodesk.Map.IM.Data.Doc.Topologies
             ErrorPolygonClass = errorPolygonClass;
         }
 
+        public AreaTopology(string name, FeatureClass polygonClass, FeatureClass errorPolygonClass) : this(name, errorPolygonClass)
+        {
+            PolygonClass = polygonClass;
+        }
+
         public FeatureClass ErrorPolygonClass { get; }
+
+        /// <summary>The class of the topology's areas.</summary>
+        public FeatureClass PolygonClass { get; }
+
+        public override TopologyType Type => TopologyType.Areas;
     }
 }

@@ -9,5 +9,8 @@ namespace Autodesk.Map.IM.Data.Doc.Topologies
         }
 
         public string Name { get; }
+
+        /// <summary>The kind of topology; one that forms no areas is a logical one.</summary>
+        public virtual TopologyType Type => TopologyType.Logical;
     }
 }
