@@ -23,9 +23,17 @@ public class IGWSFeatureSource
 
     public IDictionary<string, string> Parameters { get; } = new Dictionary<string, string>();
 
+    /// <summary>The coordinate systems that override a spatial context's own, by spatial context name.</summary>
+    public IDictionary<string, string> CoordinateSystemOverrides { get; } = new Dictionary<string, string>();
+
     public bool IsConnected { get; private set; }
 
     /// <summary>Opens a connection with the parameters to check them, then counts as connected.</summary>
+    public void Disconnect()
+    {
+        IsConnected = false;
+    }
+
     public void Connect()
     {
         using (IConnection connection = CreateFdoConnection())

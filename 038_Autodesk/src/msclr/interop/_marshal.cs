@@ -39,6 +39,15 @@ namespace msclr.interop
     {
         private IntPtr _ip;
 
+        private void FreeNativeString()
+        {
+            if (_ip != IntPtr.Zero)
+            {
+                Marshal.FreeHGlobal(_ip);
+                _ip = IntPtr.Zero;
+            }
+        }
+
         public UnicodeStringBufferNode(char** toObject, string fromObject)
         {
             // Allocates an unmanaged UTF-16 copy of the string and writes its address to the

@@ -17,6 +17,8 @@ namespace OSGeo.MapGuide
             layers.Add(layer);
         }
 
+        public bool Remove(MgLayerBase layer) => layers.Remove(layer);
+
         public IEnumerator<MgLayerBase> GetEnumerator() => layers.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => layers.GetEnumerator();

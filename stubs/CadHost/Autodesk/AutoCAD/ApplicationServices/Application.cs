@@ -9,8 +9,15 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public static UIBindings UIBindings { get; } = new UIBindings();
 
+        /// <summary>The host's automation object.</summary>
+        public static object AcadApplication { get; } = new Interop.AcadApplication();
+
         /// <summary>Makes the named workspace the current one (WSCURRENT).</summary>
         public static void SetCurrentWorkspace(string name) => SetSystemVariable("WSCURRENT", name);
+
+        /// <summary>Shows the form as a modal dialog over its owner (or the host).</summary>
+        public static System.Windows.Forms.DialogResult ShowModalDialog(System.Windows.Forms.IWin32Window owner, System.Windows.Forms.Form formToShow, bool persist)
+            => owner == null ? formToShow.ShowDialog() : formToShow.ShowDialog(owner);
 
         /// <summary>The console host prints the help file and topic asked for.</summary>
         public static void InvokeHelp(string helpFile, string topic)

@@ -20,6 +20,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public event DocumentCollectionEventHandler DocumentActivated;
 
+        /// <summary>Raised when another drawing becomes the active one.</summary>
+        public event DocumentCollectionEventHandler DocumentBecameCurrent;
+
         public int Count => documents.Count;
 
         public Document MdiActiveDocument
@@ -30,6 +33,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
                 if (ReferenceEquals(active, value)) return;
                 active = value;
                 if (value != null) DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value));
+                DocumentBecameCurrent?.Invoke(this, new DocumentCollectionEventArgs(value));
             }
         }
 

@@ -18,10 +18,37 @@ namespace Autodesk.AutoCAD.Windows
 
         public PaletteSetStyles Style { get; set; }
 
+        /// <summary>Showing or hiding the set raises StateChanged with the new state.</summary>
         public bool Visible
         {
             get { return form.Visible; }
-            set { form.Visible = value; }
+            set
+            {
+                if (form.Visible == value) return;
+                form.Visible = value;
+                StateChanged?.Invoke(this, new PaletteSetStateEventArgs(value ? StateEventIndex.Show : StateEventIndex.Hide));
+            }
+        }
+
+        public event PaletteSetStateEventHandler StateChanged;
+
+        /// <summary>True while only the title bar shows.</summary>
+        public bool RolledUp { get; set; }
+
+        public bool AutoRollUp { get; set; }
+
+        public DockSides Dock { get; set; }
+
+        public System.Drawing.Size Size
+        {
+            get { return form.Size; }
+            set { form.Size = value; }
+        }
+
+        public System.Drawing.Size MinimumSize
+        {
+            get { return form.MinimumSize; }
+            set { form.MinimumSize = value; }
         }
 
         public int Count

@@ -47,8 +47,15 @@ namespace OSGeo.FDO.ClientServices
 
         public ConnectionState ConnectionState { get; private set; } = ConnectionState.ConnectionState_Closed;
 
+        /// <summary>Opens; a file or folder that a file provider's location property names must exist.</summary>
         public ConnectionState Open()
         {
+            foreach (string name in new[] { "File", "DefaultFileLocation", "DefaultRasterFileLocation" })
+            {
+                string path = info.GetProperty(name);
+                if (path != null && !System.IO.File.Exists(path) && !System.IO.Directory.Exists(path))
+                    throw new Common.Exception("'" + path + "' does not exist (" + name + ")");
+            }
             ConnectionState = ConnectionState.ConnectionState_Open;
             return ConnectionState;
         }
@@ -60,6 +67,8 @@ namespace OSGeo.FDO.ClientServices
 
         public ICommand CreateCommand(CommandType commandType)
         {
+            if (commandType == CommandType.DescribeSchema)
+                return new DescribeSchema(this);
             if (commandType != CommandType.SQLCommand)
                 throw new NotSupportedException("Command " + commandType + " is not supported by " + info.ProviderName);
             return new SqlCommand(this);
@@ -94,6 +103,52 @@ namespace OSGeo.FDO.ClientServices
             {
                 string value;
                 return properties.TryGetValue(name, out value) ? value : null;
+            }
+
+            /// <summary>The choices of a property: its value, once set.</summary>
+            public string[] EnumeratePropertyValues(string name)
+            {
+                string value = GetProperty(name);
+                return string.IsNullOrEmpty(value) ? new string[0] : new[] { value };
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+
+        /// <summary>
+        /// The schemas of the data source: a folder of shape files (DefaultFileLocation) holds one feature class per
+        /// .shp file, with its geometry; other sources describe no classes.
+        /// </summary>
+        private class DescribeSchema : Commands.Schema.IDescribeSchema
+        {
+            private readonly ProviderConnection connection;
+
+            public DescribeSchema(ProviderConnection connection)
+            {
+                this.connection = connection;
+            }
+
+            public IConnection Connection => connection;
+
+            public Schema.FeatureSchemaCollection Execute()
+            {
+                if (connection.ConnectionState != ConnectionState.ConnectionState_Open)
+                    throw new InvalidOperationException("Connection is not open");
+                var schemas = new Schema.FeatureSchemaCollection();
+                string folder = connection.info.GetProperty("DefaultFileLocation");
+                if (folder == null || !System.IO.Directory.Exists(folder))
+                    return schemas;
+                var schema = new Schema.FeatureSchema("Default", string.Empty);
+                foreach (string file in System.IO.Directory.GetFiles(folder, "*.shp"))
+                {
+                    var featureClass = new Schema.FeatureClass(System.IO.Path.GetFileNameWithoutExtension(file), string.Empty);
+                    featureClass.Properties.Add(new Schema.GeometricPropertyDefinition("Geometry", string.Empty));
+                    schema.Classes.Add(featureClass);
+                }
+                schemas.Add(schema);
+                return schemas;
             }
 
             public void Dispose()

@@ -8,5 +8,7 @@ namespace OSGeo.FDO.Connections
         void SetProperty(string name, string value);
 
         string GetProperty(string name);
+
+        string[] EnumeratePropertyValues(string name);
     }
 }

@@ -45,7 +45,19 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             return value;
         }
 
-        internal static void RaiseIdle() => Idle?.Invoke(null, EventArgs.Empty);
+        /// <summary>
+        /// Raises the host's idle event, then the WinForms idle event as the host's message loop would (Mono raises
+        /// it from its internal driver class; without a display that class cannot start, and the event is skipped).
+        /// </summary>
+        internal static void RaiseIdle()
+        {
+            Idle?.Invoke(null, EventArgs.Empty);
+            try { formsIdle?.Invoke(null, new object[] { EventArgs.Empty }); }
+            catch (System.Reflection.TargetInvocationException ex) when (ex.InnerException is TypeInitializationException) { }
+        }
+
+        static readonly System.Reflection.MethodInfo formsIdle = typeof(System.Windows.Forms.Control).Assembly
+            .GetType("System.Windows.Forms.XplatUI")?.GetMethod("RaiseIdle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 
         internal static void RaiseQuit()
         {

@@ -13,6 +13,9 @@ namespace Autodesk.Gis.Map.Platform
         }
 
         /// <summary>The entity drawn for each shown feature, by feature id.</summary>
+        /// <summary>The geometry property of the feature class that the layer draws.</summary>
+        public string GeometryPropertyName { get; set; }
+
         public IDictionary<long, ObjectId> FeatureEntities { get; } = new Dictionary<long, ObjectId>();
 
         /// <summary>The ids of the features checked out for editing.</summary>

@@ -45,6 +45,12 @@ namespace Autodesk.Gis.Map.Platform
 
         public MgLayerCollection GetLayers() => layers;
 
+        /// <summary>The map's coordinate system (a library code); empty until set.</summary>
+        public string CoordinateSystem { get; set; } = string.Empty;
+
+        /// <summary>The map's vertical coordinate system (a library code); empty until set.</summary>
+        public string VerticalCoordinateSystem { get; set; } = string.Empty;
+
         /// <summary>Saves the layer's edit set unless a handler cancels; true when saved.</summary>
         public bool SaveEditSet(AcMapLayer layer)
         {

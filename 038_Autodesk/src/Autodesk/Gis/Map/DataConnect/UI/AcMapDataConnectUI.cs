@@ -1760,6 +1760,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             [param: MarshalAs(UnmanagedType.U1)]
             set
             {
+                AttachToActiveDocument(value);
                 _bAttachedToDocContentEvents = value;
             }
         }

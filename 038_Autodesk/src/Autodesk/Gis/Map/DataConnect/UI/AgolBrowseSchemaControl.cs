@@ -2,13 +2,9 @@ using System.Windows.Forms;
 using OSGeo.FDO.Connections;
 using OSGeo.FDO.Commands;
 using OSGeo.FDO.Commands.Schema;
-using Autodesk.Gis.Map.Constants;
-using Autodesk.Gis.Map.UI.CommonStyles;
 using Autodesk.AutoCAD.Interop;
-using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Gis.Map.DataConnect.UI.UIRes;
-using Autodesk.Gis.Map.Utilities;
 
 namespace Autodesk.Gis.Map.DataConnect.UI
 {

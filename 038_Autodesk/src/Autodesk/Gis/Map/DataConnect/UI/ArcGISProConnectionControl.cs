@@ -7,12 +7,9 @@ using System.Windows.Forms;
 using OSGeo.FDO.Connections;
 using OSGeo.FDO.ClientServices;
 using Autodesk.Gis.Map.Platform;
-using Autodesk.Gis.Map.Utilities;
 using Autodesk.Gis.Map.UI;
-using Autodesk.Gis.Map.Constants;
 using Autodesk.Gis.Map.DataConnect.UI.UIRes;
 using AcMapThemeUtilMgd;
-using AcMapHiPPIUtility;
 
 namespace Autodesk.Gis.Map.DataConnect.UI
 {

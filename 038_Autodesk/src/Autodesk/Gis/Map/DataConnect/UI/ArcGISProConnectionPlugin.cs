@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Collections;
 using Autodesk.Gis.Map.UI;
 using Autodesk.AutoCAD.Interop;
-using Autodesk.AutoCAD.Interop.Common;
 using System.Collections.Generic;
 
 

@@ -1,11 +1,11 @@
 using Autodesk.Gis.Map.UI;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Interop;
-using Autodesk.AutoCAD.Interop.Common;
 using OSGeo.MapGuide;
 using OSGeo.FDO.Connections;
 using System.Windows.Forms;
 using System;
+using DataConnectHelper = Autodesk.Gis.Map.DataConnect.Helper;
 
 namespace Autodesk.Gis.Map.DataConnect.UI
 {
@@ -191,6 +191,64 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         }
 
         /// <summary>
+        ///Connects the feature source of that name: a new one is made from the provider and ConnectionParameters.
+        /// </summary>
+        public virtual ConnectionState ConnectWithName(string strConnectionName, string strConfiguration)
+        {
+            AcMapFeatureSourceManager manager = FeatureSourceManager;
+            if (manager == null || String.IsNullOrEmpty(strConnectionName))
+            {
+                return ConnectionState.ConnectionState_Closed;
+            }
+            IGWSFeatureSource featureSource = manager.Find(strConnectionName);
+            bool bCreated = null == featureSource;
+            if (bCreated)
+            {
+                featureSource = manager.Create(strConnectionName, ProviderName, false);
+                foreach (System.Collections.DictionaryEntry parameter in ConnectionParameters)
+                {
+                    featureSource.Parameters[(string)parameter.Key] = Convert.ToString(parameter.Value);
+                }
+                if (!String.IsNullOrEmpty(strConfiguration))
+                {
+                    featureSource.Parameters[k_strConfigurationParameter] = strConfiguration;
+                }
+            }
+            try
+            {
+                featureSource.Connect();
+            }
+            catch (Exception ex)
+            {
+                // A new source that does not open is not kept.
+                DataConnectUtils.PushErrorException(ex);
+                if (bCreated)
+                {
+                    manager.Remove(strConnectionName);
+                }
+                return ConnectionState.ConnectionState_Closed;
+            }
+            return featureSource.IsConnected ? ConnectionState.ConnectionState_Open : ConnectionState.ConnectionState_Closed;
+        }
+
+        /// <summary>
+        ///The feature sources of the active drawing; null without one.
+        /// </summary>
+        protected static AcMapFeatureSourceManager FeatureSourceManager
+        {
+            get
+            {
+                Autodesk.AutoCAD.ApplicationServices.Document document = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+                return null == document ? null : AcMapFeatureSourceManager.GetInstance(document.Database);
+            }
+        }
+
+        /// <summary>
+        ///The parameter that keeps the provider's configuration document with the feature source.
+        /// </summary>
+        protected const string k_strConfigurationParameter = "Configuration";
+
+        /// <summary>
         ///Deliver notification to implementer that a fdo connect has take place. To provider could take action to prepare data btween its UI and map file such as DataSource name.
         /// </summary>
         /// <param name="bGetStageTwo">bool value to specify whether it should get stage two properties</param>
@@ -214,6 +272,39 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 
 
         #region Properties
+
+        /// <summary>
+        ///The connection state of the attached feature source; closed while none is attached.
+        /// </summary>
+        public virtual ConnectionState ConnectionState
+        {
+            get
+            {
+                return FeatureSourceHelper.IsConnected(FeatureSourceName) ? ConnectionState.ConnectionState_Open : ConnectionState.ConnectionState_Closed;
+            }
+        }
+
+        /// <summary>
+        ///The connection properties of the attached feature source, by name.
+        /// </summary>
+        public virtual System.Collections.IDictionary ConnectionProperties
+        {
+            get
+            {
+                System.Collections.IDictionary properties = new System.Collections.Hashtable(StringComparer.CurrentCultureIgnoreCase);
+                IGWSFeatureSource featureSource = String.IsNullOrEmpty(FeatureSourceName) ? null : FeatureSourceManager?.Find(FeatureSourceName);
+                if (null != featureSource)
+                {
+                    foreach (System.Collections.Generic.KeyValuePair<string, string> parameter in featureSource.Parameters)
+                    {
+                        MgFdoProperty property = new MgFdoProperty(parameter.Key);
+                        property.Value = parameter.Value;
+                        properties[parameter.Key] = property;
+                    }
+                }
+                return properties;
+            }
+        }
 
         /// <summary>
         ///Provide access to data connect ui interface object via which entire process of user interaction with current map document.

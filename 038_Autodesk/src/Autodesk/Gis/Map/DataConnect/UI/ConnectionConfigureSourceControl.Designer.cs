@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Autodesk.Gis.Map.Utilities;
 using Autodesk.Gis.Map.DataConnect.UI.UIRes;
 
 
@@ -107,6 +106,16 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         protected string _layerSourceName;
         protected string _layerSourcePath;
 
+
+        /// <summary>Shows the page for the layer source and the connection it draws from.</summary>
+        public void Init(IDataConnectUI parent, string layerSourceName)
+        {
+            _parent = parent;
+            _layerSourceName = layerSourceName;
+            _layerSourcePath = LayerSourceHelper.FeatureSourceName(layerSourceName) ?? string.Empty;
+            labelProviderConnectionName.Text = layerSourceName;
+            labelProviderConnectionPath.Text = _layerSourcePath;
+        }
 
         protected void ConnectionConfigureSourceControl_Layout(object sender, LayoutEventArgs e)
         {

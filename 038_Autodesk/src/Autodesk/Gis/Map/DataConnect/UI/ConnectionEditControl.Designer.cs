@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Autodesk.Gis.Map.Utilities;
 using Autodesk.Gis.Map.DataConnect.UI.UIRes;
 
 

@@ -253,21 +253,21 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 		////////////////////////////////////////////////////////////////////////////
 		protected void buttonConnect_Click(object sender, EventArgs e)
 		{
-			Autodesk.Gis.Map.UI.WaitCursor waitCursor = null;
+			WaitCursor waitCursor = null;
 			IDataConnectPlugin plugin = _plugin;
 			// A connection is attempted only when a plugin is set and not already open; on an
 			// already open connection the click does nothing.
-			if (null != plugin && plugin.ConnectionState != OSGeo.FDO.Connections.ConnectionState.Open)
+			if (null != plugin && plugin.ConnectionState != OSGeo.FDO.Connections.ConnectionState.ConnectionState_Open)
             {
                 OSGeo.FDO.Connections.ConnectionState connectionState;
                 // The wait cursor ends as soon as Connect returns, before the success notification
                 // or error dialog appears.
-                using (waitCursor = new Autodesk.Gis.Map.UI.WaitCursor())
+                using (waitCursor = new WaitCursor())
                 {
                     connectionState = _plugin.Connect();
                 }
                     
-                if (OSGeo.FDO.Connections.ConnectionState.Open == connectionState)
+                if (OSGeo.FDO.Connections.ConnectionState.ConnectionState_Open == connectionState)
                 {
 
                     _plugin.DataConnectUI.ConnectedToFeatureSource(this.ConnectionName);

@@ -7,8 +7,6 @@ using Autodesk.AutoCAD.Windows;
 using Autodesk.Gis.Map.HiPPI;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Gis.Map.DataConnect.UI.UIRes;
-using Autodesk.Gis.Map.Constants;
-using Autodesk.Gis.Map.Common;
 
 namespace Autodesk.Gis.Map.DataConnect.UI
 {
@@ -36,6 +34,21 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         private static double dpiYScale = HiDpi.GetMonitorDpiYScale(IntPtr.Zero);
 
         #region IExtensionApplication Members
+        /// <summary>
+        /// When the application loads: creates the palette set with the data connect page, which follows the
+        /// set's showing and hiding and works off its queued tree events when the application is idle.
+        /// </summary>
+        public virtual void Initialize()
+        {
+            m_dataConnectUIControl = new AcMapDataConnectUI();
+            string name = ResourceMgr.Instance.GetString("AcMapDataConnectUI.PaletteSet.Name");
+            m_ps = new PaletteSet(name, "MAPCONNECT", new Guid("5B3C6F0E-2D7A-4C41-9B1E-0D6A3F2E8C57"));
+            m_ps.Style = PaletteSetStyles.ShowPropertiesMenu | PaletteSetStyles.ShowAutoHideButton | PaletteSetStyles.ShowCloseButton;
+            m_ps.Add(name, m_dataConnectUIControl);
+            m_ps.StateChanged += m_dataConnectUIControl.PaletteSetStateEventHandler;
+            m_dataConnectUIControl.RegisterApplicationIdleHandler();
+        }
+
         /// <summary>
         /// When Mapins or ObjectDBX Unloaded from AutoCAD, we can unload our dll.
         /// </summary>

@@ -1,5 +1,4 @@
 using System;
-using Autodesk.Gis.Map.Utilities;
 namespace Autodesk.Gis.Map.DataConnect.UI
 {
     public partial class EPSGCodesCollection

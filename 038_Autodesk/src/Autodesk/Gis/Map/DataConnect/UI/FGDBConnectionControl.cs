@@ -224,7 +224,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         }
 
         // Connect
-        if (ConnectionState.Open != _plugin.ConnectionState)
+        if (ConnectionState.ConnectionState_Open != _plugin.ConnectionState)
         {
           try
           {
@@ -238,7 +238,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             pWaitCursor.Dispose();
             pWaitCursor = null;
 
-            if (ConnectionState.Open == state)
+            if (ConnectionState.ConnectionState_Open == state)
               _plugin.DataConnectUI.ConnectedToFeatureSource(this.ConnectionName);
             else
             {

@@ -11,11 +11,8 @@ using System.Windows.Forms;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.Gis.Map.DataConnect.UI.Events;
 using Autodesk.Gis.Map.DataConnect.UI.UIRes;
-using Autodesk.Gis.Map.Events;
-using Autodesk.Gis.Map.Foundation;
 using Autodesk.Gis.Map.HiPPI;
 using Autodesk.Gis.Map.UI;
-using OSGeo.MapGuide.Foundation;
 
 using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 using ApplicationServices = Autodesk.AutoCAD.ApplicationServices;
@@ -1859,6 +1856,16 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 			private readonly ProgressIndicator _progress;
 			private bool _isReady;
 			private bool _bSchemaLoadingError = false;
+
+			/// <summary>Starts a schema load: the tree stops drawing and the progress shows until disposal.</summary>
+			public SchemaBrowserGuard(GenericBrowseSchemaControl outer)
+			{
+				_outer = outer;
+				_progress = new ProgressIndicator();
+				_progress.Start();
+				_outer._schemaClassTreeView?.BeginUpdate();
+				_isReady = true;
+			}
 
             private void EndLoading()
 			{

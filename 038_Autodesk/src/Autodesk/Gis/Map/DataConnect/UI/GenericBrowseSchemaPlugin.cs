@@ -7,7 +7,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
     /// Plugin for browsing the schema of a connected feature source; the provider name is supplied
     /// by the caller rather than fixed by the class.
     /// </summary>
-    public class GenericBrowseSchemaPlugin : BaseDataConnectPlugin
+    public class GenericBrowseSchemaPlugin : BaseDataConnectPlugin, Autodesk.Gis.Map.DataConnect.Plugins.IDataConnectBrowseFeatureSourcePlugin
     {
         protected string ProviderNameValue;
         protected Control CachedPluginControl;
@@ -92,6 +92,23 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         /// Seta provider name by string
         /// </summary>
         /// <param name="strProviderName">the provider names</param>
+        /// <summary>A host of outside plugins attaches it without a palette.</summary>
+        public void Attach(Autodesk.Gis.Map.DataConnect.Plugins.IDataConnectPluginHost host)
+        {
+        }
+
+        public UserControl ClientControl
+        {
+            get { return (UserControl)PluginControl; }
+        }
+
+        /// <summary>Shows the classes of the feature source.</summary>
+        public void Initialize(string providerName, string featureSourceName)
+        {
+            SetProviderName(providerName);
+            Attach(providerName, featureSourceName);
+        }
+
         public void SetProviderName(string strProviderName)
         {
             // Changing the name later does not rebuild the cached control.

@@ -391,7 +391,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                 Rectangle subItemRect = item.SubItems[j].Bounds;
                 var states = ListViewItemStates.Default;
                 DrawListViewSubItemEventArgs eventArgs = new DrawListViewSubItemEventArgs(g, subItemRect, item, item.SubItems[j], item.Index, j, Columns[j], states);
-                DrawSubItem(eventArgs);
+                OnDrawSubItem(eventArgs);
             }
         }
 

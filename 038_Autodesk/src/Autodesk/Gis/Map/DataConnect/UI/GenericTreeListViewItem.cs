@@ -67,6 +67,9 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 				else
 					return false;
 			}
+			set {
+				ItemCheckBox.CheckState = value ? CheckState.Checked : CheckState.Unchecked;
+			}
 		}
 
 		public int Indent {
@@ -338,6 +341,41 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 					   child.ItemCheckBox.CheckState = CheckState.Unchecked;
 					}
 				}
+			}
+		}
+
+		/// <summary>
+		/// Sets the parent's box from its enabled children: checked when all are, unchecked when none is,
+		/// indeterminate otherwise.
+		/// </summary>
+		public virtual void UpdateParentCheckStates()
+		{
+			GenericTreeListViewItem parent = Parent;
+			if (parent == null || parent.Children == null)
+				return;
+			int enabled = 0, checkedCount = 0, indeterminate = 0;
+			foreach (GenericTreeListViewItem child in parent.Children) {
+				if (child == null || !child.Enabled)
+					continue;
+				enabled++;
+				if (child.ItemCheckBox.CheckState == CheckState.Checked)
+					checkedCount++;
+				else if (child.ItemCheckBox.CheckState == CheckState.Indeterminate)
+					indeterminate++;
+			}
+			if (enabled == 0)
+				return;
+			CheckState state = checkedCount == enabled ? CheckState.Checked
+				: (checkedCount == 0 && indeterminate == 0 ? CheckState.Unchecked : CheckState.Indeterminate);
+			// The list's check handler carries the change on to the parent's parent.
+			parent.ItemCheckBox.CheckState = state;
+		}
+
+		/// <summary>The width of the icon, when there is one, and of the text in the list's font.</summary>
+		public int ContentWidth {
+			get {
+				int width = HasIcon && ListView?.SmallImageList != null ? ListView.SmallImageList.ImageSize.Width : 0;
+				return width + TextRenderer.MeasureText(Text, ListView?.Font ?? Control.DefaultFont).Width;
 			}
 		}
 

@@ -363,7 +363,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 
         protected void buttonConnect_Click(object sender, System.EventArgs e)
         {
-            Autodesk.Gis.Map.UI.WaitCursor pWaitCursor = null;
+            WaitCursor pWaitCursor = null;
             IDataConnectPlugin plugin = this._plugin;
 
             if (null != plugin)
@@ -371,7 +371,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                 if (OSGeo.FDO.Connections.ConnectionState.ConnectionState_Open != plugin.ConnectionState)
                 {
                     OSGeo.FDO.Connections.ConnectionState eIsOpen;
-                    using (pWaitCursor = new Autodesk.Gis.Map.UI.WaitCursor())
+                    using (pWaitCursor = new WaitCursor())
                     {
                         eIsOpen = this._plugin.Connect();
                     }

@@ -2,12 +2,10 @@ using System;
 using Autodesk.Gis.Map.UI;
 using System.Collections;
 using System.Windows.Forms;
-using Autodesk.Gis.Map.UI.CommonStyles;
 using Autodesk.Gis.Map.DataConnect.UI.UIRes;
 using OSGeo.FDO.Connections;
 using OSGeo.MapGuide;
 using Autodesk.AutoCAD.Interop;
-using Autodesk.AutoCAD.Interop.Common;
 using System.Windows.Forms.VisualStyles;
 using System.Collections.Generic;
 

@@ -5,8 +5,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Windows;
 using Autodesk.Gis.Map.DataConnect.UI.UIRes;
-using Autodesk.Gis.Map.ImportExport;
-using Autodesk.Gis.Map.ObjectData;
 using Autodesk.Gis.Map.UI;
 
 namespace Autodesk.Gis.Map.DataConnect.UI

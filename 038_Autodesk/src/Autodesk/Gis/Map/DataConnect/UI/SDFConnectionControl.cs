@@ -5,14 +5,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using Autodesk.Gis.Map.Constants;
 using Autodesk.Gis.Map.UI;
 using OSGeo.MapGuide;
 
 using Autodesk.Gis.Map.DataConnect.UI.UIRes;
 using OSGeo.FDO.Connections;
 using OSGeo.FDO.Common;
-using AcMapManagedUtility;
 
 using System.Diagnostics.CodeAnalysis;
 
@@ -304,7 +302,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 
             //If plugin has already been connected, no need to do anything else
             //Otherwise try to create the feature source
-            if (plugin.ConnectionState != ConnectionState.Open)
+            if (plugin.ConnectionState != ConnectionState.ConnectionState_Open)
             {
                 ConnectionState dataState;
                 using (pWaitCursor = new WaitCursor())
@@ -314,7 +312,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                     // gone.
                     dataState = _plugin.Connect();
                 }
-                if (ConnectionState.Open == dataState)
+                if (ConnectionState.ConnectionState_Open == dataState)
                 {
                     // The trimmed connection name from the text box, not the plugin's stored name,
                     // is the one passed on as the connected feature source.

@@ -6,14 +6,8 @@ using System.Data;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using AcMapHiPPIUtility;
 using Autodesk.Gis.Map;
-using Autodesk.Gis.Map.ObjectData;
 using Autodesk.Gis.Map.DataConnect;
-using Autodesk.Gis.Map.Constants;
-using Autodesk.Gis.Map.Project;
-using Autodesk.Gis.Map.Utilities;
-using Autodesk.Gis.Map.ImportExport;
 using Autodesk.Gis.Map.MdfModelHelpers;
 using Autodesk.Gis.Map.ToolUtils;
 

@@ -6,9 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using Autodesk.Gis.Map.Utilities;
-using Autodesk.Gis.Map.ArxDotNet;
-using Autodesk.Gis.Map.Project.ObjectModel;
 
 namespace Autodesk.Gis.Map.DataConnect.UI
 {
@@ -355,7 +352,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 				{
 					OSGeo.FDO.Connections.ConnectionState connState = OSGeo.FDO.Connections.ConnectionState.ConnectionState_Open;
 
-					using (Autodesk.Gis.Map.UI.WaitCursor wait = new Autodesk.Gis.Map.UI.WaitCursor())
+					using (WaitCursor wait = new WaitCursor())
 					{
 						// Connects through the plugin; the returned state, not an exception,
 						// decides between recording the feature source and showing the error

@@ -332,14 +332,14 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 			{
 				// An open connection is left as it is, so pressing Connect again does not
 				// reconnect.
-				if (this._plugin.ConnectionState != ConnectionState.Open)
+				if (this._plugin.ConnectionState != ConnectionState.ConnectionState_Open)
 				{
 					ConnectionState state;
 					using (new WaitCursor())
 					{
 						state = this._plugin.Connect();
 					}
-					if (state == ConnectionState.Open)
+					if (state == ConnectionState.ConnectionState_Open)
 						this._plugin.DataConnectUI.ConnectedToFeatureSource(this.ConnectionName);
 					else
 					{

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
-using Autodesk.Gis.Map.Common;
 using Autodesk.Gis.Map.UI;
 
 namespace Autodesk.Gis.Map.DataConnect.UI

@@ -11,7 +11,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.EditorInput;
-using Autodesk.Gis.Map.Constants;
 using Autodesk.Gis.Map.HiPPI;
 using Autodesk.Gis.Map;
 

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Autodesk.Gis.Map.Utilities;
 using System.Windows.Forms;
 using Autodesk.Gis.Map.DataConnect;
 

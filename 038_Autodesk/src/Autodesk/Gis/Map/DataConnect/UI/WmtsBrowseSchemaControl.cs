@@ -3,13 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Autodesk.Gis.Map.Utilities;
 using OSGeo.MapGuide;
 using Autodesk.Gis.Map.DataConnect;
 
 namespace Autodesk.Gis.Map.DataConnect.UI
 {
-    public class WmtsBrowseSchemaControl : GenericBrowseSchemaControl
+    public partial class WmtsBrowseSchemaControl : GenericBrowseSchemaControl
     {
         #region enum
         protected enum CustomColumnIndices

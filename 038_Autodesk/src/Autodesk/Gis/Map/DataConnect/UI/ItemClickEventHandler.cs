@@ -1,0 +1,4 @@
+namespace Autodesk.Gis.Map.DataConnect.UI
+{
+    public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
+}

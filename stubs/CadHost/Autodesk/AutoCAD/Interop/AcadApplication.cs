@@ -1,0 +1,11 @@
+// Stand-in for the CAD host's automation object: the host application as plug-ins are handed it.
+namespace Autodesk.AutoCAD.Interop
+{
+    public class AcadApplication
+    {
+        internal AcadApplication() { }
+
+        /// <summary>The application window's caption.</summary>
+        public string Caption => ApplicationServices.Core.Application.MainWindow.Text;
+    }
+}

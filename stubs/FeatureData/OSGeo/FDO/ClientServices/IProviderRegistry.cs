@@ -1,0 +1,10 @@
+// Stand-in for the feature data objects provider registry: lists and registers providers.
+namespace OSGeo.FDO.ClientServices
+{
+    public interface IProviderRegistry
+    {
+        ProviderCollection GetProviders();
+
+        void RegisterProvider(string name, string displayName, string description, string version, string fdoVersion, string libraryPath, bool isManaged);
+    }
+}

@@ -1,0 +1,4 @@
+// Stand-in for the map platform's native AcMapDMMap type: opaque, only handled by pointer.
+public struct AcMapDMMap
+{
+}

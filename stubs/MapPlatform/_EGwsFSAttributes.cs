@@ -1,0 +1,5 @@
+// Stand-in for the map platform's native feature source attribute flags.
+public enum _EGwsFSAttributes
+{
+    eGwsFSNone
+}

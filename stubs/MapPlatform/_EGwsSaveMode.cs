@@ -1,0 +1,5 @@
+// Stand-in for the map platform's native save modes.
+public enum _EGwsSaveMode
+{
+    eGwsSaveAll
+}
