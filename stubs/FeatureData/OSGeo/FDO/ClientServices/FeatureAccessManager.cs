@@ -20,7 +20,7 @@ namespace OSGeo.FDO.ClientServices
 
             public Registry()
             {
-                string file = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(Registry).Assembly.Location), "providers.xml");
+                string file = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(new System.Uri(typeof(Registry).Assembly.CodeBase).LocalPath), "providers.xml");
                 if (!System.IO.File.Exists(file)) return;
                 foreach (System.Xml.Linq.XElement provider in System.Xml.Linq.XDocument.Load(file).Root.Elements("FeatureProvider"))
                     providers.Add(new Provider((string)provider.Element("Name"), (string)provider.Element("DisplayName"), (string)provider.Element("Description")));

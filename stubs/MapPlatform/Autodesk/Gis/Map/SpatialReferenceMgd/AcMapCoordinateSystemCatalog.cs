@@ -36,7 +36,7 @@ namespace Autodesk.Gis.Map.SpatialReferenceMgd
             {
                 if (entries != null) return entries;
                 entries = new List<Entry>();
-                string file = Path.Combine(Path.GetDirectoryName(typeof(AcMapCoordinateSystemCatalog).Assembly.Location), "coordsys.csv");
+                string file = Path.Combine(Path.GetDirectoryName(new Uri(typeof(AcMapCoordinateSystemCatalog).Assembly.CodeBase).LocalPath), "coordsys.csv");
                 if (File.Exists(file))
                 {
                     foreach (string line in File.ReadAllLines(file))

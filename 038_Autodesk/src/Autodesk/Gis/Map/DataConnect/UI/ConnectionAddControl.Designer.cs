@@ -158,7 +158,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                 this.panelPluginControl.AutoScroll = true;
                 this.panelPluginControl.AutoScrollMinSize = new Size(c.MinimumSize.Width, c.MinimumSize.Height);
                 c.Anchor = (AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right);
-                c.Dock = (DockStyle.Top | DockStyle.Left | DockStyle.Right);
+                c.Dock = DockStyle.Top;
                 c.Location = new System.Drawing.Point(0, 0);
                 c.Width = this.panelPluginControl.Width;
                 c.ResumeLayout();

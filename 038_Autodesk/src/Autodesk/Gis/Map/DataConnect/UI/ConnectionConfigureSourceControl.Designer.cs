@@ -129,7 +129,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                 Control c = this.panelPluginControl.Controls[0];
                 c.SuspendLayout();
                 c.Anchor = (AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right);
-                c.Dock = (DockStyle.Top | DockStyle.Left | DockStyle.Right);
+                c.Dock = DockStyle.Top;
                 c.Location = new System.Drawing.Point(0, 0);
                 c.ResumeLayout();
             }
