@@ -23,7 +23,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 		/// <summary>Whether the map can draw the source with composite symbols; this map cannot.</summary>
 		protected virtual Amap.StylizationMode SupportsCompositeSymbolization => Amap.StylizationMode.Composite_Not_Supported;
 
-		private static unsafe T FromHandle<T>(void* handle) where T : class
+		protected static unsafe T FromHandle<T>(void* handle) where T : class
 		{
 			return handle == null ? null : GCHandle.FromIntPtr((IntPtr)handle).Target as T;
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -93,6 +94,23 @@ namespace Autodesk.Gis.Map.DataConnect.UI
     /// more spellings also match: "Roads" shows when _className is "RoadsFeature", and "Roads_"
     /// shows when _className is "Roads". A null or empty class name never shows.
     /// </summary>
+    /// <summary>Reads the schema, class and geometry of the plugin's layer, then shows the source.</summary>
+    protected override void RefreshAll()
+    {
+      var layer = Autodesk.Gis.Map.Platform.AcMapMap.GetCurrentMap()?.GetLayers().FirstOrDefault(l => l.GetName() == _plugin.LayerSourceName);
+      string qualifiedName = layer?.GetFeatureClassName() ?? string.Empty;
+      int colon = qualifiedName.IndexOf(':');
+      _schemaName = colon < 0 ? string.Empty : qualifiedName.Substring(0, colon);
+      _className = qualifiedName.Substring(colon + 1);
+      _geometryName = (layer as Autodesk.Gis.Map.Platform.AcMapLayer)?.GeometryPropertyName;
+      base.RefreshAll();
+    }
+
+    public override unsafe bool IsSchemaVisible(void* pSchema)
+    {
+      return FromHandle<OSGeo.FDO.Schema.FeatureSchema>(pSchema)?.Name == _schemaName;
+    }
+
     public override unsafe bool IsClassVisible(void* pSchema, string className)
     {
       bool bVisible = false;
