@@ -11,6 +11,9 @@ using Autodesk.Gis.Map.DataConnect.UI;
 using Autodesk.Gis.Map.MdfModelHelpers;
 using Autodesk.Gis.Map.Platform;
 using OSGeo.FDO.ClientServices;
+using OSGeo.FDO.Commands;
+using OSGeo.FDO.Commands.Schema;
+using OSGeo.FDO.Schema;
 using OSGeo.MapGuide;
 using Xunit;
 using Host = CadHost.Host;
@@ -65,8 +68,7 @@ namespace Tests.DataConnect
         public DataConnectTests()
         {
             Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "Parcels.shp"), string.Empty);
-            File.WriteAllText(Path.Combine(folder, "Roads.shp"), string.Empty);
+            ApplyShapeSchema("Parcels", "Roads");
             Host.Load(typeof(DataConnectExtApp).Assembly);
             document = CoreApplication.DocumentManager.Add(null);
             AcMapErrorStack.Clear();
@@ -117,6 +119,26 @@ namespace Tests.DataConnect
                 nodes = node.Nodes;
             }
             return node;
+        }
+
+        /// <summary>The shape folder's schema: a feature class with a geometry per name.</summary>
+        private void ApplyShapeSchema(params string[] classes)
+        {
+            var schema = new FeatureSchema("Default", string.Empty);
+            foreach (string name in classes)
+            {
+                var featureClass = new FeatureClass(name, string.Empty);
+                featureClass.Properties.Add(new GeometricPropertyDefinition("Geometry", string.Empty));
+                schema.Classes.Add(featureClass);
+            }
+            using (var connection = FeatureAccessManager.GetConnectionManager().CreateConnection("OSGeo.SHP.4.2"))
+            {
+                connection.ConnectionInfo.ConnectionProperties.SetProperty("DefaultFileLocation", folder);
+                connection.Open();
+                var apply = (IApplySchema)connection.CreateCommand(CommandType.CommandType_ApplySchema);
+                apply.FeatureSchema = schema;
+                apply.Execute();
+            }
         }
 
         private AcMapFeatureSourceManager Sources => AcMapFeatureSourceManager.GetInstance(document.Database);

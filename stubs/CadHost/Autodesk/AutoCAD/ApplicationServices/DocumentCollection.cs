@@ -20,6 +20,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public event DocumentCollectionEventHandler DocumentActivated;
 
+        /// <summary>Raised for the active drawing, while still open, before another one (or none) becomes active.</summary>
+        public event DocumentCollectionEventHandler DocumentToBeDeactivated;
+
         /// <summary>Raised when another drawing becomes the active one.</summary>
         public event DocumentCollectionEventHandler DocumentBecameCurrent;
 
@@ -31,6 +34,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
             set
             {
                 if (ReferenceEquals(active, value)) return;
+                if (active != null && documents.Contains(active)) DocumentToBeDeactivated?.Invoke(this, new DocumentCollectionEventArgs(active));
                 active = value;
                 if (value != null) DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value));
                 DocumentBecameCurrent?.Invoke(this, new DocumentCollectionEventArgs(value));

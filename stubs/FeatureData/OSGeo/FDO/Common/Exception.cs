@@ -1,7 +1,7 @@
-// Stand-in for the feature data objects exception: a provider's error.
+// Stand-in for the feature data objects exception.
 namespace OSGeo.FDO.Common
 {
-    public class Exception : System.Exception
+    public class Exception : System.ApplicationException
     {
         public Exception(string message) : base(message)
         {

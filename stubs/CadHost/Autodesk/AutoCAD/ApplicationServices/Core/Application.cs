@@ -7,7 +7,13 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 {
     public class Application
     {
-        static readonly Dictionary<string, object> systemVariables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        static readonly Dictionary<string, object> systemVariables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
+        {
+            // The console host's one view: centred on the origin, 100 drawing units high, on a 1000 x 750 pixel screen.
+            { "VIEWCTR", new Geometry.Point3d(0, 0, 0) },
+            { "VIEWSIZE", 100.0 },
+            { "SCREENSIZE", new Geometry.Point2d(1000, 750) },
+        };
 
         protected Application() { }
 
@@ -16,6 +22,9 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         public static Window MainWindow { get; } = new Window { Text = "CadHost" };
 
         public static UserConfigurationManager UserConfigurationManager { get; } = new UserConfigurationManager();
+
+        /// <summary>The automation preferences object (an <see cref="Interop.AcadPreferences"/>).</summary>
+        public static object Preferences { get; } = new global::CadHost.Preferences();
 
         /// <summary>Raised each time the host waits for the next command.</summary>
         public static event EventHandler Idle;
@@ -46,12 +55,23 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         }
 
         /// <summary>
-        /// Raises the host's idle event, then the WinForms idle event as the host's message loop would (Mono raises
-        /// it from its internal driver class; without a display that class cannot start, and the event is skipped).
+        /// Calls each Idle handler; one that fails is reported, and one that cannot run here (it needs an assembly this
+        /// machine lacks, such as the WPF ones) is dropped; then the WinForms idle event follows.
         /// </summary>
         internal static void RaiseIdle()
         {
-            Idle?.Invoke(null, EventArgs.Empty);
+            foreach (EventHandler handler in Idle?.GetInvocationList() ?? new Delegate[0])
+            {
+                try { handler(null, EventArgs.Empty); }
+                catch (System.IO.FileNotFoundException ex)
+                {
+                    Idle -= handler;
+                    global::CadHost.Host.Out.Write("\n" + handler.Method.DeclaringType?.Name + "." + handler.Method.Name + " cannot run here: " + ex.Message);
+                }
+                catch (System.Exception ex) { global::CadHost.Host.Out.Write("\n" + ex.GetType().Name + ": " + ex.Message); }
+            }
+            // Then the WinForms idle event, as the host's message loop raises it (Mono raises it from its internal
+            // driver class; without a display that class cannot start, and the event is skipped).
             try { formsIdle?.Invoke(null, new object[] { EventArgs.Empty }); }
             catch (System.Reflection.TargetInvocationException ex) when (ex.InnerException is TypeInitializationException) { }
         }

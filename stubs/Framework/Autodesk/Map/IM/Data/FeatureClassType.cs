@@ -9,6 +9,15 @@ namespace Autodesk.Map.IM.Data
         Area,
         Centroid,
         Label,
-        Text
+        Text,
+        Node,
+        AreaBoundary,
+        Annotation,
+        Compound,
+        COGO,
+        AreaCOGO,
+        LineStringLayer,
+        PolygonLayer,
+        UtilityNetwork
     }
 }

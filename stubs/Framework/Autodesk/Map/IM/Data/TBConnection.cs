@@ -1,9 +1,11 @@
-// Stand-in for the framework's document connection: the data-layer connection of one document's database, with its unit settings and the meta tables it reads on opening.
+// Stand-in for the framework's document connection: the data-layer connection of one document's database, with its unit settings, its feature classes and the meta tables it reads on opening.
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Linq;
 using Autodesk.Map.IM.Data.Provider;
+using Autodesk.Map.IM.Data.Doc.Topologies;
 using Autodesk.Map.IM.Data.UnitSupport;
 using Autodesk.Map.IM.Exception;
 
@@ -27,6 +29,32 @@ namespace Autodesk.Map.IM.Data
         public TBConnection(Provider.ConnectionIdentifier identifier)
             : base(identifier)
         {
+            FeatureClasses = new FeatureClassCollection(this);
+            Jobs = new Jobs3.Jobs(this);
+        }
+
+        /// <summary>The feature classes the database's dictionary describes.</summary>
+        public FeatureClassCollection FeatureClasses { get; }
+
+        /// <summary>The database's jobs.</summary>
+        public Jobs3.Jobs Jobs { get; }
+
+        /// <summary>The tolerance the database's geometries are compared and joined with.</summary>
+        public double DefaultSpatialTolerance { get; set; } = 0.0005;
+
+        /// <summary>The schema of the database: its tables' columns.</summary>
+        public DAL.Schema.SchemaInfo GetSchemaInfo()
+        {
+            return new DAL.Schema.SchemaInfo(this);
+        }
+
+        /// <summary>The document's topologies, held in memory.</summary>
+        public IList<Topology> Topologies { get; } = new List<Topology>();
+
+        /// <summary>Whether the database keeps jobs (has the job table).</summary>
+        public bool SupportsJobs
+        {
+            get { return new DBTable(this, Jobs3.Jobs.JobTable).Exists(); }
         }
 
         /// <summary>The name of the document this connection belongs to.</summary>
@@ -43,6 +71,34 @@ namespace Autodesk.Map.IM.Data
 
         internal Forms.Document Document { get; set; }
 
+        public IList<Intersection> Intersections { get; } = new List<Intersection>();
+
+        /// <summary>Whether the document's data is edited in jobs: so it is in a database that keeps jobs.</summary>
+        public bool IsJobEnabled
+        {
+            get { return SupportsJobs; }
+        }
+
+        /// <summary>The parameters a feature data connection to the document's database takes.</summary>
+        public IDictionary<string, string> FdoConnectionParameters
+        {
+            get
+            {
+                var sqlite = Identifier as ConnectionIdentifier.SQLite;
+                var oracle = Identifier as ConnectionIdentifier.Oracle;
+                var parameters = new Dictionary<string, string>();
+                if (sqlite != null)
+                    parameters.Add("File", sqlite.FileName);
+                if (oracle != null)
+                {
+                    parameters.Add("Username", oracle.UserName);
+                    parameters.Add("Password", oracle.Password);
+                    parameters.Add("Service", oracle.ServiceName);
+                }
+                return parameters;
+            }
+        }
+
         /// <summary>The open document this connection belongs to, or null.</summary>
         public Forms.Document GetDocument()
         {
@@ -57,14 +113,8 @@ namespace Autodesk.Map.IM.Data
             positionFinder.Clear();
             if (new DBTable(this, PositionFinderTable).Exists())
             {
-                string[] columns;
-                foreach (object[] row in Query("SELECT * FROM " + PositionFinderTable + " ORDER BY ID", out columns))
-                {
-                    var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-                    for (int i = 0; i < columns.Length; i++)
-                        values[columns[i]] = row[i] is DBNull ? null : row[i];
+                foreach (Dictionary<string, object> values in QueryRows("SELECT * FROM " + PositionFinderTable + " ORDER BY ID"))
                     positionFinder.Add(new PositionFinderEntry(this, values));
-                }
             }
             MetaTablesLoaded?.Invoke(this, EventArgs.Empty);
         }
@@ -105,6 +155,20 @@ namespace Autodesk.Map.IM.Data
             }
             return rows;
         }
+
+        /// <summary>Runs a query as <see cref="Query"/> does; each row maps its column names (any case) to its values, null for NULL.</summary>
+        internal List<Dictionary<string, object>> QueryRows(string sql, params object[] values)
+        {
+            string[] columns;
+            return Query(sql, out columns, values).Select(row => Enumerable.Range(0, columns.Length)
+                .ToDictionary(i => columns[i], i => row[i] is DBNull ? null : row[i], StringComparer.OrdinalIgnoreCase)).ToList();
+        }
+
+        public event System.EventHandler<Events.FeatureEventArgs> FeatureInserted;
+
+        public event System.EventHandler<Events.FeatureEventArgs> FeatureUpdated;
+
+        public event System.EventHandler<Events.FidEventArgs> FeatureDeleted;
 
         /// <summary>The unit the document uses for a kind of value; a kind without a setting gives no unit (0).</summary>
         public MeasuringUnit GetUnit(MeasuringUnitType type)

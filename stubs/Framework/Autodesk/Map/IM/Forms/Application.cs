@@ -27,7 +27,7 @@ namespace Autodesk.Map.IM.Forms
         }
 
         /// <summary>
-        /// Starts an application: registers the default command registry and the undo service, finds
+        /// Starts an application: registers the default command registry, the undo service and the display settings, finds
         /// the plug-in classes of the given assemblies, and loads the application plug-ins
         /// (PreLoad, Load, InitComplete, each step for all plug-ins before the next).
         /// </summary>
@@ -39,6 +39,8 @@ namespace Autodesk.Map.IM.Forms
             Active = this;
             Services.RegisterService(new DefaultCommandRegistry(this));
             Services.RegisterService(new UndoService());
+            Services.RegisterService(new Display.Settings.DisplaySettings());
+            Services.RegisterService(new Data.SpatialQueryService.DefaultSpatialQueryService());
             plugInTypes = plugInAssemblies.SelectMany(GetLoadableTypes)
                 .Where(t => typeof(PlugIn).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                 .ToList();
@@ -48,7 +50,18 @@ namespace Autodesk.Map.IM.Forms
             RunStep(plugIns, p => p.OnInitComplete(this, EventArgs.Empty));
             if (Active == this)
                 ApplicationActivated?.Invoke(this, new Events.ApplicationActivatedEventArgs(this));
-            ApplicationInitialized?.Invoke(this, new Events.ApplicationInitializedEventArgs(this));
+            // A listener that fails is logged; it does not undo the start.
+            foreach (Events.ApplicationInitializedHandler handler in ApplicationInitialized?.GetInvocationList() ?? new Delegate[0])
+            {
+                try
+                {
+                    handler(this, new Events.ApplicationInitializedEventArgs(this));
+                }
+                catch (System.Exception ex)
+                {
+                    log.Error("A listener of the application's start failed.", ex);
+                }
+            }
         }
 
         /// <summary>Raised when an application has started (after its plug-ins' InitComplete).</summary>
@@ -80,11 +93,26 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>Raised before the workspace's documents are closed.</summary>
         public event EventHandler WorkspaceClose;
 
+        /// <summary>Raised after the workspace's documents were closed.</summary>
+        public event EventHandler WorkspaceClosed;
+
+        /// <summary>Raised when the application switches between editing and viewing.</summary>
+        public event EventHandler EditModeChanged;
+
         public ServiceRegistry Services { get; }
 
         public DocumentCollection Documents { get; }
 
         public SysConnection Connection { get; }
+
+        /// <summary>The application's settings.</summary>
+        public Settings.Database Settings { get; } = new Settings.Database();
+
+        /// <summary>The folder of the report files (start setting "ReportDirectory").</summary>
+        public string ReportDirectory
+        {
+            get { return Init.StartSettings.ResolvePath(Init.StartSettings.ReportDirectory); }
+        }
 
         /// <summary>The folder of the program's assemblies.</summary>
         public string BinDirectory
@@ -113,6 +141,11 @@ namespace Autodesk.Map.IM.Forms
         public void MessageBox(string text, string title, System.Windows.Forms.MessageBoxIcon icon)
         {
             System.Windows.Forms.MessageBox.Show(text, title, System.Windows.Forms.MessageBoxButtons.OK, icon);
+        }
+
+        public void ShowHelp(string topic)
+        {
+            Util.Help.HelpUtility.ShowDesktopHelp(null, topic);
         }
 
         /// <summary>Makes one plug-in of each found class of kind T whose licence is available.</summary>
@@ -175,11 +208,14 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>Closes every document, unloads the application plug-ins (last loaded first) and disposes the services.</summary>
         public virtual void Dispose()
         {
-            if (Documents.Count > 0)
+            bool workspaceOpen = Documents.Count > 0;
+            if (workspaceOpen)
                 WorkspaceClose?.Invoke(this, EventArgs.Empty);
             Unload?.Invoke(this, EventArgs.Empty);
             foreach (Document document in Documents.ToList())
                 Documents.CheckOut(document.Name);
+            if (workspaceOpen)
+                WorkspaceClosed?.Invoke(this, EventArgs.Empty);
             var reversed = Enumerable.Reverse(plugIns).ToList();
             RunStep(reversed, p => p.OnUnload(this, EventArgs.Empty));
             plugIns.Clear();

@@ -5,7 +5,7 @@ using Autodesk.Map.IM.Data;
 
 namespace Autodesk.Map.IM.Forms
 {
-    public class Document
+    public class Document : System.IDisposable
     {
         private readonly Data.Sys.Document sysDocument;
 
@@ -14,6 +14,7 @@ namespace Autodesk.Map.IM.Forms
             Application = application;
             this.sysDocument = sysDocument;
             sysDocument.TBConnection.Document = this;
+            ReportEngine = new Report.ReportEngine(sysDocument.TBConnection);
         }
 
         /// <summary>Raised when the document becomes the application's active document.</summary>
@@ -28,6 +29,16 @@ namespace Autodesk.Map.IM.Forms
         }
 
         public Application Application { get; }
+
+        public Application ApplicationObject
+        {
+            get { return Application; }
+        }
+
+        public Report.ReportEngine ReportEngine { get; }
+
+        /// <summary>The document's settings.</summary>
+        public Settings.Database Settings { get; } = new Settings.Database();
 
         public string Name
         {
@@ -51,6 +62,12 @@ namespace Autodesk.Map.IM.Forms
         }
 
         public Desktop.DocumentDesktop Desktop { get; } = new Desktop.DocumentDesktop();
+
+        /// <summary>Releases the document's database connection.</summary>
+        public void Dispose()
+        {
+            Connection.Dispose();
+        }
 
         public Menus Menus { get; } = new Menus();
 

@@ -1,6 +1,8 @@
 // Stand-in for the framework's connection identifier: names the kind and place of a database (nested: one class per kind).
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace Autodesk.Map.IM.Data.Provider
 {
@@ -9,9 +11,18 @@ namespace Autodesk.Map.IM.Data.Provider
         /// <summary>The kind of database, e.g. "SQLite" or "Oracle".</summary>
         public abstract string DatabaseType { get; }
 
+        /// <summary>The feature data provider that reads this kind of database, e.g. "OSGeo.SQLite".</summary>
+        public virtual string FdoProviderName => "OSGeo." + DatabaseType;
+
         public static T Create<T>() where T : ConnectionIdentifier, new()
         {
             return new T();
+        }
+
+        /// <summary>One identifier of each kind of database the framework connects to.</summary>
+        public static IList<ConnectionIdentifier> CreateConnectionIdentifiers()
+        {
+            return new List<ConnectionIdentifier> { new SQLite(), new Oracle() };
         }
 
         /// <summary>True when both identifiers name the same database.</summary>
@@ -42,6 +53,21 @@ namespace Autodesk.Map.IM.Data.Provider
             public string Password { get; set; }
 
             public string ServiceName { get; set; }
+
+            /// <summary>
+            /// No Oracle server is here: the schema stands as an SQLite file "USER@SERVICE.sqlite" in the
+            /// start setting's Oracle folder (characters a file name cannot hold become '_').
+            /// </summary>
+            internal string LocalFileName
+            {
+                get
+                {
+                    string name = (UserName ?? string.Empty).ToUpperInvariant() + "@" + ServiceName;
+                    foreach (char c in Path.GetInvalidFileNameChars().Concat(new[] { ':', '/', '\\' }))
+                        name = name.Replace(c, '_');
+                    return Path.Combine(Forms.Init.StartSettings.ResolvePath(Forms.Init.StartSettings.OracleDirectory), name + ".sqlite");
+                }
+            }
 
             public override bool EqualsDataSource(ConnectionIdentifier other)
             {
