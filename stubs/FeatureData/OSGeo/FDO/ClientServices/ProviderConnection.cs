@@ -98,10 +98,11 @@ namespace OSGeo.FDO.ClientServices
 
         public ConnectionState ConnectionState { get; private set; } = ConnectionState.ConnectionState_Closed;
 
-        /// <summary>Opens; a file or folder that a file provider's location property names must exist.</summary>
+        /// <summary>Opens; the SDF, SHP and raster providers open an existing file or folder only.</summary>
         public ConnectionState Open()
         {
-            foreach (string name in new[] { "File", "DefaultFileLocation", "DefaultRasterFileLocation" })
+            string kind = info.ProviderName.Split('.').Length > 1 ? info.ProviderName.Split('.')[1] : string.Empty;
+            foreach (string name in kind == "SDF" || kind == "SHP" || kind == "Raster" ? new[] { "File", "DefaultFileLocation", "DefaultRasterFileLocation" } : new string[0])
             {
                 string path = info.GetProperty(name);
                 if (path != null && !System.IO.File.Exists(path) && !System.IO.Directory.Exists(path))
