@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Autodesk.Gis.Map.Utilities;
 using Autodesk.Gis.Map.DataConnect.UI.UIRes;
 
 
@@ -108,6 +107,16 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         protected string _layerSourcePath;
 
 
+        /// <summary>Shows the page for the layer source and the connection it draws from.</summary>
+        public void Init(IDataConnectUI parent, string layerSourceName)
+        {
+            _parent = parent;
+            _layerSourceName = layerSourceName;
+            _layerSourcePath = LayerSourceHelper.FeatureSourceName(layerSourceName) ?? string.Empty;
+            labelProviderConnectionName.Text = layerSourceName;
+            labelProviderConnectionPath.Text = _layerSourcePath;
+        }
+
         protected void ConnectionConfigureSourceControl_Layout(object sender, LayoutEventArgs e)
         {
             if (null != this.panelPluginControl) //== keeps crashing avoid it since null is what we want to test for
@@ -120,7 +129,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                 Control c = this.panelPluginControl.Controls[0];
                 c.SuspendLayout();
                 c.Anchor = (AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right);
-                c.Dock = (DockStyle.Top | DockStyle.Left | DockStyle.Right);
+                c.Dock = DockStyle.Top;
                 c.Location = new System.Drawing.Point(0, 0);
                 c.ResumeLayout();
             }
