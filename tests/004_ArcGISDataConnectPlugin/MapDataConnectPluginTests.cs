@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests.ArcGISDataConnect
 {
-    public class MapDataConnectPluginTests
+    public class MapDataConnectPluginTests : IDisposable
     {
         private const string ArcGis = "OSGeo.ArcGIS.3.7";
 
@@ -22,14 +22,18 @@ namespace Tests.ArcGISDataConnect
             }
         }
 
+        private readonly DataConnectPalette palette = new DataConnectPalette();
         private readonly List<string> changed = new List<string>();
 
-        /// <summary>The plug-in as the data connect palette sets it up: made, attached, initialized for its provider.</summary>
+        public void Dispose() => palette.Dispose();
+
+        /// <summary>The plug-in that the palette's page for the provider loaded, attached, initialized and embedded.</summary>
         private MapDataConnectPlugin Start()
         {
-            var plugin = new MapDataConnectPlugin();
-            plugin.Attach(new Host());
-            plugin.Initialize(ArcGis);
+            var plugin = (MapDataConnectPlugin)palette.Page(ArcGis).ConnectionPlugin;
+            // The palette keeps the provider's page and plug-in for the session; each test starts from its defaults.
+            plugin.SetConnectionParametersToDefaults();
+            Find<TabControl>(plugin, "tabControlConnections").SelectedIndex = 0;
             plugin.ParameterValueChangedEvent += (s, e) => changed.Add(e.ParameterName);
             return plugin;
         }
@@ -43,6 +47,8 @@ namespace Tests.ArcGISDataConnect
 
             Assert.False(plugin.Enabled);
             Assert.Equal(ArcGis, plugin.ProviderName);
+            Assert.NotNull(plugin.Host);
+            Assert.Equal("ArcGIS connection", plugin.Title);
         }
 
         [Fact]

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Autodesk.Gis.Map.DataConnect.Plugins;
+using Autodesk.Gis.Map.DataConnect.UI;
 using Autodesk.Map.IM.Map.GWS.DataConnect;
 using OSGeo.FDO.ClientServices;
 using OSGeo.FDO.Commands;
@@ -14,18 +14,14 @@ using Xunit;
 
 namespace Tests.MapGwsDataConnect
 {
-    public class UIPluginTests
+    public class UIPluginTests : IDisposable
     {
         private const string Topobase = "Autodesk.Topobase.3.2";
 
-        private class Host : IDataConnectPluginHost
-        {
-            public object HostApplication => this;
+        private readonly DataConnectPalette palette = new DataConnectPalette();
+        private HostConnectionControl page;
 
-            public void ParameterValueChanged(object objSrc)
-            {
-            }
-        }
+        public void Dispose() => palette.Dispose();
 
         private readonly List<string> changed = new List<string>();
 
@@ -46,12 +42,13 @@ namespace Tests.MapGwsDataConnect
             return service;
         }
 
-        /// <summary>The plug-in as the data connect palette sets it up: made, attached, initialized for its provider.</summary>
+        /// <summary>The plug-in that the palette's page for the provider loaded, attached, initialized and embedded.</summary>
         private UIPlugin Start()
         {
-            var plugin = new UIPlugin();
-            plugin.Attach(new Host());
-            plugin.Initialize(Topobase);
+            page = palette.Page(Topobase);
+            var plugin = (UIPlugin)page.ConnectionPlugin;
+            // The palette keeps the provider's page and plug-in for the session; each test starts from its defaults.
+            plugin.SetConnectionParametersToDefaults();
             plugin.ParameterValueChangedEvent += (s, e) => changed.Add(e.ParameterName);
             return plugin;
         }
@@ -78,7 +75,7 @@ namespace Tests.MapGwsDataConnect
         {
             string service = ServiceWith("WATER", "GAS");
             UIPlugin plugin = Start();
-            Assert.Equal(new[] { "DataStore", "Username", "Password", "Service" }, plugin.ConnectionParameterNames);
+            Assert.Equal("Industry model connection", plugin.Title);
 
             Assert.Empty(DropDown(plugin, service, "TBSYS", "tb"));
             ComboBox documents = Find<ComboBox>(plugin, "comboBoxDocument");
@@ -91,7 +88,11 @@ namespace Tests.MapGwsDataConnect
             Assert.Contains("DataStore", changed);
             Assert.True(plugin.ConnectionParametersValid);
             Assert.Equal("GAS", plugin.GetConnectionParameter("DataStore"));
-            Assert.Equal(service, plugin.GetConnectionParameter("Service"));
+
+            string name = page.ConnectionName;
+            DataConnectPalette.Connect(page);
+            var parameters = palette.Sources.Find(name).Parameters;
+            Assert.Equal(new[] { "GAS", service, "TBSYS" }, new[] { parameters["DataStore"], parameters["Service"], parameters["Username"] });
         }
 
         [Fact]
