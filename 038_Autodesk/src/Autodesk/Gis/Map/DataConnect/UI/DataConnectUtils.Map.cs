@@ -188,6 +188,13 @@ public partial class DataConnectUtils {
     /// Lists the data stores that a connection with the plugin's parameters offers, then the "create new" entry;
     /// the typed name stays.
     /// </summary>
+    internal static void ListDataStores(IDataConnectPlugin plugin, System.Windows.Forms.ComboBox comboBox, string createNewItem, ref bool needsUpdating) {
+        if (needsUpdating) {
+            ListDataStores(plugin, comboBox, createNewItem);
+            needsUpdating = false;
+        }
+    }
+
     internal static void ListDataStores(IDataConnectPlugin plugin, System.Windows.Forms.ComboBox comboBox, string createNewItem) {
         string text = comboBox.Text;
         comboBox.Items.Clear();
