@@ -55,6 +55,19 @@ namespace Tests.ArcGISDataConnect
             Run(string.Empty);
         }
 
+        /// <summary>Calls a control's private event handler, as its control's event would.</summary>
+        public static void Raise(object control, string handler)
+        {
+            try
+            {
+                control.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { null, EventArgs.Empty });
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
         public void Dispose()
         {
             Run("MAPCONNECTHIDE");

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using ArcGISDataConnectPlugin;
 using Autodesk.Gis.Map.DataConnect.Plugins;
+using Tests.CrystalReport;
 using Xunit;
 
 namespace Tests.ArcGISDataConnect
@@ -95,15 +96,15 @@ namespace Tests.ArcGISDataConnect
             Find<TextBox>(plugin, "txtServerName").Text = "gis01";
             Find<TextBox>(plugin, "txtInstanceName").Text = "5151";
 
-            List<string> messages = MessageBoxes.During(() => MessageBoxes.Raise(plugin, "btnLogin_Click"));
-            Assert.Equal(new[] { "The user name is not valid." }, messages);
+            List<string> messages = OracleWorkspace.WithDialogs(() => DataConnectPalette.Raise(plugin, "btnLogin_Click"));
+            Assert.Equal(new[] { "Error: The user name is not valid." }, messages);
             Assert.Equal(new[] { "SDE Server" }, changed);
 
             Find<TextBox>(plugin, "txtLoginName").Text = "sde";
             Find<TextBox>(plugin, "txtPassword").Text = "secret";
-            messages = MessageBoxes.During(() => MessageBoxes.Raise(plugin, "btnLogin_Click"));
+            messages = OracleWorkspace.WithDialogs(() => DataConnectPalette.Raise(plugin, "btnLogin_Click"));
 
-            Assert.Equal(new[] { "No licence is available for the provider OSGeo.ArcGIS.3.7." }, messages);
+            Assert.Equal(new[] { "Error: No licence is available for the provider OSGeo.ArcGIS.3.7." }, messages);
             ComboBox versions = Find<ComboBox>(plugin, "cbVersion");
             Assert.Empty(versions.Items);
             Assert.False(versions.Enabled);

@@ -10,6 +10,7 @@ using OSGeo.FDO.Commands;
 using OSGeo.FDO.Commands.DataStore;
 using OSGeo.FDO.Connections;
 using Tests.ArcGISDataConnect;
+using Tests.CrystalReport;
 using Xunit;
 
 namespace Tests.MapGwsDataConnect
@@ -19,11 +20,10 @@ namespace Tests.MapGwsDataConnect
         private const string Topobase = "Autodesk.Topobase.3.2";
 
         private readonly DataConnectPalette palette = new DataConnectPalette();
+        private readonly List<string> changed = new List<string>();
         private HostConnectionControl page;
 
         public void Dispose() => palette.Dispose();
-
-        private readonly List<string> changed = new List<string>();
 
         /// <summary>A new Oracle service holding the documents, made by the system user TBSYS (password "tb").</summary>
         private static string ServiceWith(params string[] documents)
@@ -60,7 +60,7 @@ namespace Tests.MapGwsDataConnect
             Find<TextBox>(plugin, "textBoxSeviceName").Text = service;
             Find<TextBox>(plugin, "textBoxTbSysName").Text = user;
             Find<TextBox>(plugin, "textBoxTbSysPassword").Text = password;
-            return MessageBoxes.During(() => MessageBoxes.Raise(plugin, "comboBoxWorkspace_DropDown"));
+            return OracleWorkspace.WithDialogs(() => DataConnectPalette.Raise(plugin, "comboBoxWorkspace_DropDown"));
         }
 
         /// <summary>The error mark that the plug-in's error provider shows beside the label.</summary>
@@ -101,12 +101,12 @@ namespace Tests.MapGwsDataConnect
             string service = ServiceWith("WATER");
             UIPlugin plugin = Start();
 
-            Assert.Equal(new[] { "The user name or password is not valid." }, DropDown(plugin, service, "TBSYS", "wrong"));
+            Assert.Equal(new[] { "Connection error: The user name or password is not valid." }, DropDown(plugin, service, "TBSYS", "wrong"));
             Assert.Equal("Enter a password.", Mark(plugin, "labelTbSysPassword"));
             Assert.Empty(Find<ComboBox>(plugin, "comboBoxDocument").Items);
             Assert.False(plugin.ConnectionParametersValid);
 
-            Assert.Equal(new[] { "The service name cannot be resolved." }, DropDown(plugin, "NOSERVICE", "TBSYS", "tb"));
+            Assert.Equal(new[] { "Connection error: The service name cannot be resolved." }, DropDown(plugin, "NOSERVICE", "TBSYS", "tb"));
             Assert.Equal("Enter a service name.", Mark(plugin, "labelSeviceName"));
         }
 
