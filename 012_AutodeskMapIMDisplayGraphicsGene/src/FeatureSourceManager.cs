@@ -25,6 +25,8 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
     using Autodesk.Map.IM.Display.DisplayModelManagement;
     using Autodesk.Map.IM.Display.DisplayModelManagement.Schema;
     using Autodesk.Map.IM.Display.ResourceManager;
+    using FeatureClass = Autodesk.Map.IM.Data.FeatureClass;
+    using Exception = System.Exception;
 
     /// <summary>
     /// A wrapper around an AutoCAD document providing simplified access

@@ -197,13 +197,13 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
       switch (acadDocument.Window.WindowState)
       {
         case Window.State.Maximized:
-          windowState = WindowStatusTypeWindowState.Maximize;
+          windowState = WindowStatusTypeWindowState.Maximized;
           break;
         case Window.State.Minimized:
-          windowState = WindowStatusTypeWindowState.Minimize;
+          windowState = WindowStatusTypeWindowState.Minimized;
           break;
         case Window.State.Normal:
-          windowState = WindowStatusTypeWindowState.Normalize;
+          windowState = WindowStatusTypeWindowState.Normal;
           break;
       }
 
@@ -356,13 +356,13 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
         windowState = value;
         switch (windowState)
         {
-          case WindowStatusTypeWindowState.Maximize:
+          case WindowStatusTypeWindowState.Maximized:
             autoCadDocument.Window.WindowState = Window.State.Maximized;
             break;
-          case WindowStatusTypeWindowState.Minimize:
+          case WindowStatusTypeWindowState.Minimized:
             autoCadDocument.Window.WindowState = Window.State.Minimized;
             break;
-          case WindowStatusTypeWindowState.Normalize:
+          case WindowStatusTypeWindowState.Normal:
             autoCadDocument.Window.WindowState = Window.State.Normal;
             break;
         }

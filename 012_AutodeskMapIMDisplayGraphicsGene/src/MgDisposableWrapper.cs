@@ -19,5 +19,10 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
 
             MgDisposable = mgDisposable;
         }
+
+        public void Dispose()
+        {
+            MgDisposable.Dispose();
+        }
     }
 }

@@ -16,7 +16,7 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
 	/// <summary>
 	/// A display model wrapper class providing some convenience methods.
 	/// </summary>
-	internal class DisplayModel : DisplayModelXmlObject, IDisplayModel
+	internal class DisplayModel : DisplayModelXmlObject, IDisplayModel, IDisplayModelXmlItem
     {
 		/// <summary>
 		/// Settings pass through to every map this model creates, loads or clones.

@@ -13,7 +13,7 @@ using Autodesk.Map.IM.Display.ResourceManager;
 using Autodesk.Map.IM.Data;
 namespace Autodesk.Map.IM.Display.DisplayModelManagement
 {
-	internal class DisplayModelMap : DisplayModelXmlObject, IDisplayModelMap
+	internal class DisplayModelMap : DisplayModelXmlObject, IDisplayModelMap, IDisplayModelXmlItem
 	{
 		private Autodesk.Map.IM.Display.Settings.ISettings settings;
 		private IDisplayModel displayModel;

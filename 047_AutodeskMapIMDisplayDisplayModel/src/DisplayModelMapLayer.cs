@@ -14,7 +14,7 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
     /// the feature source the layer reads from; its entry in the map (name, group, visibility) is the
     /// DisplayModelMapLayerType the map file holds.
     /// </summary>
-    internal class DisplayModelMapLayer : DisplayModelXmlObject, IDisplayModelMapLayer
+    internal class DisplayModelMapLayer : DisplayModelXmlObject, IDisplayModelMapLayer, IDisplayModelXmlItem
     {
         /// <summary>
         /// Functions that only the industry model's own feature data provider knows, e.g. TB_SQL(...).
@@ -182,6 +182,28 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
         public bool IsReferencedLayer
         {
             get { return this.isReferencedLayer; }
+            set { this.isReferencedLayer = value; }
+        }
+
+        public string RasterConfiguration { get; set; }
+
+        public bool IsIndustryModelLayerForFeatureClass(Data.FeatureClass featureClass)
+        {
+            return featureClass != null && this.MayBeIndustryModelLayer
+                && string.Equals(this.FeatureClassName, featureClass.Name, StringComparison.OrdinalIgnoreCase);
+        }
+
+        public bool IsIndustryModelLayerForFeatureClassWithJobCapabilities(Data.FeatureClass featureClass)
+        {
+            return this.IsIndustryModelLayerForFeatureClass(featureClass) && featureClass.IsJobEnabled;
+        }
+
+        public void SetFeatureSourceFromXml(string featureSourceXml, bool replace)
+        {
+            if (replace || this.featureSource == null)
+            {
+                this.featureSource = DeSerializeUtil.DeserializeFeatureSourceFromXml(featureSourceXml);
+            }
         }
 
         public string OriginalResourceId { get; set; }

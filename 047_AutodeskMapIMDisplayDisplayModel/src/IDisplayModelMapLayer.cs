@@ -45,7 +45,7 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
 
         string LastMatchedResourceId { get; set; }
 
-        bool IsReferencedLayer { get; }
+        bool IsReferencedLayer { get; set; }
 
         string OriginalResourceId { get; set; }
 
@@ -64,5 +64,26 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
         string SerializeDefinition();
 
         void SetDefinitionFromXml(string xml);
+
+        /// <summary>
+        /// The configuration document (config.xml) of a grid layer's raster feature source; null when none is known.
+        /// </summary>
+        string RasterConfiguration { get; set; }
+
+        /// <summary>
+        /// True when the layer may be an industry model layer and draws the given feature class.
+        /// </summary>
+        bool IsIndustryModelLayerForFeatureClass(Autodesk.Map.IM.Data.FeatureClass featureClass);
+
+        /// <summary>
+        /// True when the layer draws the given industry model feature class and that class is kept in jobs.
+        /// </summary>
+        bool IsIndustryModelLayerForFeatureClassWithJobCapabilities(Autodesk.Map.IM.Data.FeatureClass featureClass);
+
+        /// <summary>
+        /// Reads the layer's feature source from its document; with <paramref name="replace"/> false a feature source
+        /// the layer has is kept.
+        /// </summary>
+        void SetFeatureSourceFromXml(string featureSourceXml, bool replace);
     }
 }

@@ -137,6 +137,8 @@ namespace Tests.CatalogResourceUtility
 
             FeatureSchemaCollection IDescribeSchema.Execute() { return Schemas; }
 
+            public OSGeo.FDO.Common.StringCollection ClassNames { get; set; }
+
             public void SetFeatureClassName(string value) { className = value; }
 
             IFeatureReader ISelect.Execute() { return new Reader { Left = Rows[className] }; }

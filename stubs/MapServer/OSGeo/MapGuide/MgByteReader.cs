@@ -5,7 +5,7 @@ using System.Text;
 
 namespace OSGeo.MapGuide
 {
-    public class MgByteReader : IDisposable
+    public class MgByteReader : MgDisposable
     {
         private readonly byte[] bytes;
 
@@ -65,10 +65,6 @@ namespace OSGeo.MapGuide
         public override string ToString()
         {
             return Encoding.UTF8.GetString(bytes);
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

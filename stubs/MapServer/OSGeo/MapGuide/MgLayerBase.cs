@@ -1,22 +1,42 @@
-// Stand-in for the map server's map layer: a name, its layer definition and the feature class it shows.
+// Stand-in for the map server's map layer: a name, its layer definition, the feature class it shows, its filter and display flags.
 namespace OSGeo.MapGuide
 {
-    public class MgLayerBase
+    public class MgLayerBase : MgDisposable
     {
-        private readonly string name;
         private readonly MgResourceIdentifier layerDefinition;
         private readonly string featureSourceId;
         private readonly string featureClassName;
 
         public MgLayerBase(string name, MgResourceIdentifier layerDefinition, string featureSourceId, string featureClassName)
         {
-            this.name = name;
+            Name = name;
             this.layerDefinition = layerDefinition;
             this.featureSourceId = featureSourceId;
             this.featureClassName = featureClassName;
+            LegendLabel = name;
         }
 
-        public string GetName() => name;
+        public string Name { get; set; }
+
+        public string LegendLabel { get; set; }
+
+        public bool Visible { get; set; } = true;
+
+        public bool Selectable { get; set; } = true;
+
+        public bool ExpandInLegend { get; set; }
+
+        /// <summary>The group holding the layer; null for a layer at the top.</summary>
+        public MgLayerGroup Group { get; set; }
+
+        /// <summary>The layer's feature filter; empty for none.</summary>
+        public string Filter { get; set; } = string.Empty;
+
+        public MgResourceIdentifier LayerDefinition => layerDefinition;
+
+        public string FeatureSourceId => featureSourceId;
+
+        public string GetName() => Name;
 
         public MgResourceIdentifier GetLayerDefinition() => layerDefinition;
 
@@ -25,6 +45,11 @@ namespace OSGeo.MapGuide
         public string GetFeatureClassName() => featureClassName;
 
         public string FeatureClassName => featureClassName;
+
+        public string GetFilter() => Filter;
+
+        /// <summary>The definition of the class the layer shows; its name is the qualified class name ("Schema:Class").</summary>
+        public MgClassDefinition GetClassDefinition() => new MgClassDefinition(featureClassName);
 
         /// <summary>The stand-in's feature classes keep their geometry in one property of this name.</summary>
         public string GetFeatureGeometryName() => "Geometry";

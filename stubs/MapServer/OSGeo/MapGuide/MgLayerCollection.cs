@@ -1,4 +1,5 @@
-// Stand-in for the map server's layer collection of a map.
+// Stand-in for the map server's layer collection of a map, in draw order; layers are found by name without regard to case.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -7,6 +8,17 @@ namespace OSGeo.MapGuide
     public class MgLayerCollection : IEnumerable<MgLayerBase>
     {
         private readonly List<MgLayerBase> layers = new List<MgLayerBase>();
+        private readonly Action<MgLayerBase> removed;
+
+        public MgLayerCollection()
+        {
+        }
+
+        /// <summary>A collection that calls <paramref name="removed"/> for each layer taken out.</summary>
+        public MgLayerCollection(Action<MgLayerBase> removed)
+        {
+            this.removed = removed;
+        }
 
         public int Count => layers.Count;
 
@@ -17,8 +29,37 @@ namespace OSGeo.MapGuide
             layers.Add(layer);
         }
 
-        public IEnumerator<MgLayerBase> GetEnumerator() => layers.GetEnumerator();
+        public void Insert(int index, MgLayerBase layer)
+        {
+            layers.Insert(index, layer);
+        }
 
-        IEnumerator IEnumerable.GetEnumerator() => layers.GetEnumerator();
+        public bool Remove(MgLayerBase layer)
+        {
+            if (!layers.Remove(layer))
+                return false;
+            removed?.Invoke(layer);
+            return true;
+        }
+
+        public void Clear()
+        {
+            foreach (MgLayerBase layer in layers.ToArray())
+                Remove(layer);
+        }
+
+        public bool Contains(string name) => layers.Exists(l => string.Equals(l.Name, name, StringComparison.OrdinalIgnoreCase));
+
+        public MgLayerBase GetItem(string name)
+        {
+            MgLayerBase layer = layers.Find(l => string.Equals(l.Name, name, StringComparison.OrdinalIgnoreCase));
+            if (layer == null)
+                throw new MgException("No layer " + name);
+            return layer;
+        }
+
+        public IEnumerator<MgLayerBase> GetEnumerator() => ((IEnumerable<MgLayerBase>)layers.ToArray()).GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

@@ -44,6 +44,11 @@ namespace OSGeo.MapGuide
             return repository + (path.Length == 0 ? string.Empty : path + "/") + name + (type.Length == 0 ? string.Empty : "." + type);
         }
 
+        /// <summary>Two identifiers are equal when they name the same resource.</summary>
+        public override bool Equals(object obj) => obj is MgResourceIdentifier other && other.ToString() == ToString();
+
+        public override int GetHashCode() => ToString().GetHashCode();
+
         public void Dispose()
         {
         }

@@ -34,6 +34,22 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public bool IsDisposed { get; private set; }
 
+        /// <summary>True while the drawing is the active one.</summary>
+        public bool IsActive => ReferenceEquals(Core.Application.DocumentManager.MdiActiveDocument, this);
+
+        /// <summary>Number of locks held on the drawing.</summary>
+        public int LockCount { get; internal set; }
+
+        public DocumentLock LockDocument() => new DocumentLock(this);
+
+        public DocumentLock LockDocument(DocumentLockMode lockMode, string globalCommandName, string localCommandName, bool promptIfFails) => new DocumentLock(this);
+
+        /// <summary>Closes the drawing without saving (unless a begin-close handler vetoes).</summary>
+        public void CloseAndDiscard()
+        {
+            Core.Application.DocumentManager.Close(this);
+        }
+
         public event DocumentBeginCloseEventHandler BeginDocumentClose;
 
         /// <summary>Raised when the pick-first set changes.</summary>

@@ -25,12 +25,22 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public int Count => documents.Count;
 
+        /// <summary>Raised for a drawing about to become the active one.</summary>
+        public event DocumentCollectionEventHandler DocumentToBeActivated;
+
+        /// <summary>Whether the active drawing may be switched; while false, setting <see cref="MdiActiveDocument"/> is ignored.</summary>
+        public bool DocumentActivationEnabled { get; set; } = true;
+
+        /// <summary>True while no command runs in the active drawing: code then runs in the application's context.</summary>
+        public bool IsApplicationContext => active == null || string.IsNullOrEmpty(active.CommandInProgress);
+
         public Document MdiActiveDocument
         {
             get { return active; }
             set
             {
-                if (ReferenceEquals(active, value)) return;
+                if (ReferenceEquals(active, value) || !DocumentActivationEnabled && value != null && documents.Contains(active)) return;
+                if (value != null) DocumentToBeActivated?.Invoke(this, new DocumentCollectionEventArgs(value));
                 if (active != null && documents.Contains(active)) DocumentToBeDeactivated?.Invoke(this, new DocumentCollectionEventArgs(active));
                 active = value;
                 if (value != null) DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value));

@@ -81,6 +81,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>The drawing's DBMOD flags: bit 1 marks changes not saved yet.</summary>
         public int Dbmod { get; set; }
 
+        /// <summary>The drawing's units (INSUNITS).</summary>
+        public UnitsValue Insunits { get; set; }
+
         public event DatabaseIOEventHandler BeginSave;
 
         public event DatabaseIOEventHandler SaveComplete;

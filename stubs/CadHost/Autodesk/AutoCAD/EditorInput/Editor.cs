@@ -30,6 +30,18 @@ namespace Autodesk.AutoCAD.EditorInput
         {
         }
 
+        /// <summary>The user coordinate system (to world coordinates); the world system until set.</summary>
+        public Matrix3d CurrentUserCoordinateSystem { get; set; } = Matrix3d.Identity;
+
+        /// <summary>The console host's one view, from VIEWCTR, VIEWSIZE (its height) and the SCREENSIZE proportions.</summary>
+        public ViewTableRecord GetCurrentView()
+        {
+            var center = (Point3d)ApplicationServices.Core.Application.GetSystemVariable("VIEWCTR");
+            var height = Convert.ToDouble(ApplicationServices.Core.Application.GetSystemVariable("VIEWSIZE"), CultureInfo.InvariantCulture);
+            var screen = (Point2d)ApplicationServices.Core.Application.GetSystemVariable("SCREENSIZE");
+            return new ViewTableRecord { CenterPoint = new Point2d(center.X, center.Y), Height = height, Width = height * screen.X / screen.Y };
+        }
+
         /// <summary>The pick-first set: Error with no value when nothing is selected.</summary>
         public PromptSelectionResult SelectImplied()
         {

@@ -113,6 +113,8 @@ namespace OSGeo.FDO.ClientServices
         {
             if (commandType == CommandType.CommandType_DescribeSchema || commandType == CommandType.CommandType_ApplySchema)
                 return new SchemaCommand(this);
+            if (commandType == CommandType.CommandType_GetSpatialContexts)
+                return new SpatialContextsCommand();
             if (commandType != CommandType.SQLCommand)
                 throw new NotSupportedException("Command " + commandType + " is not supported by " + info.ProviderName);
             return new SqlCommand(this);
@@ -231,12 +233,37 @@ namespace OSGeo.FDO.ClientServices
 
             public FeatureSchema FeatureSchema { get; set; }
 
+            public Common.StringCollection ClassNames { get; set; }
+
             public FeatureSchemaCollection Execute() => connection.DescribeSchema();
 
             void IApplySchema.Execute() => connection.ApplySchema(FeatureSchema);
 
             public void Dispose()
             {
+            }
+        }
+
+        /// <summary>No provider here stores spatial contexts, so the reader reads none.</summary>
+        private class SpatialContextsCommand : Commands.SpatialContext.IGetSpatialContexts
+        {
+            public Commands.SpatialContext.ISpatialContextReader Execute() => new Reader();
+
+            public void Dispose()
+            {
+            }
+
+            private class Reader : Commands.SpatialContext.ISpatialContextReader
+            {
+                public bool ReadNext() => false;
+
+                public string GetName() => throw new InvalidOperationException("No spatial context was read");
+
+                public string GetCoordinateSystemWkt() => throw new InvalidOperationException("No spatial context was read");
+
+                public void Dispose()
+                {
+                }
             }
         }
 

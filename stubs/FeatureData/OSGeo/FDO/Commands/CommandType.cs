@@ -8,8 +8,10 @@ namespace OSGeo.FDO.Commands
         CommandType_DescribeSchema = 10,
         CommandType_ApplySchema = 11,
         CommandType_SQLCommand = 15,
+        CommandType_GetSpatialContexts = 22,
         Select = CommandType_Select,
         DescribeSchema = CommandType_DescribeSchema,
-        SQLCommand = CommandType_SQLCommand
+        SQLCommand = CommandType_SQLCommand,
+        GetSpatialContexts = CommandType_GetSpatialContexts
     }
 }

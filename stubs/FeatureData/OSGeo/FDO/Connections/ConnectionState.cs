@@ -1,9 +1,11 @@
-// Stand-in for the feature data objects connection states.
+// Stand-in for the feature data objects connection states (callers use both the prefixed and the short names).
 namespace OSGeo.FDO.Connections
 {
     public enum ConnectionState
     {
         ConnectionState_Closed,
-        ConnectionState_Open
+        ConnectionState_Open,
+        Closed = ConnectionState_Closed,
+        Open = ConnectionState_Open
     }
 }

@@ -8,5 +8,8 @@ namespace OSGeo.FDO.Connections
         void SetProperty(string name, string value);
 
         string GetProperty(string name);
+
+        /// <summary>The names of the properties set.</summary>
+        string[] PropertyNames { get; }
     }
 }

@@ -14,6 +14,12 @@ namespace OSGeo.FDO.Expression
 
         public void SetGeometry(byte[] value) => geometry = value;
 
+        public byte[] Geometry
+        {
+            get { return geometry; }
+            set { geometry = value; }
+        }
+
         public override string ToString()
         {
             return "GeomFromText('" + Fgf.ToText(geometry) + "')";

@@ -6,5 +6,8 @@ namespace OSGeo.FDO.Schema
         public FeatureClass(string name, string description) : base(name, description)
         {
         }
+
+        /// <summary>The property holding the feature's geometry; null when it has none.</summary>
+        public GeometricPropertyDefinition GeometryProperty { get; set; }
     }
 }

@@ -19,6 +19,9 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static DocumentCollection DocumentManager { get; } = new DocumentCollection();
 
+        /// <summary>True while no command runs in the active drawing.</summary>
+        public static bool IsQuiescent => DocumentManager.MdiActiveDocument == null || DocumentManager.MdiActiveDocument.Editor.IsQuiescent;
+
         public static Window MainWindow { get; } = new Window { Text = "CadHost" };
 
         public static UserConfigurationManager UserConfigurationManager { get; } = new UserConfigurationManager();

@@ -63,6 +63,18 @@ namespace Autodesk.Map.IM.Data
         /// <summary>Whether the class's features are edited in jobs, each job within its perimeter.</summary>
         public bool IsJobEnabled { get; }
 
+        /// <summary>Whether the class's table cannot be written (a missing table cannot either).</summary>
+        public bool ReadOnly => !new DBTable(Connection, Name).IsDatabaseOperationAllowed(new[] { PrivilegeType.PRIVILEGES_UPDATE }, out _);
+
+        /// <summary>Whether the database lacks the class's table.</summary>
+        public bool TableDoesNotExist => !new DBTable(Connection, Name).Exists();
+
+        /// <summary>Whether features may be changed now: always for a class outside jobs, else while a job that is not final is selected.</summary>
+        public bool ModifiableInSelectedJob => !IsJobEnabled || (Connection.Jobs.Selected != null && !Connection.Jobs.Selected.IsInFinalState);
+
+        /// <summary>Whether the class is a table of attributes without geometry.</summary>
+        public bool IsAttributeTable => Type == FeatureClassType.Attribute;
+
         /// <summary>How far around a job's perimeter the job's features may lie.</summary>
         public double JobBuffer { get; }
 

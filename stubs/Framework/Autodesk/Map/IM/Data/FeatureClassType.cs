@@ -18,6 +18,7 @@ namespace Autodesk.Map.IM.Data
         AreaCOGO,
         LineStringLayer,
         PolygonLayer,
-        UtilityNetwork
+        UtilityNetwork,
+        LineworkTransientGeometries
     }
 }

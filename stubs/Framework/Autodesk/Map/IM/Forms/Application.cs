@@ -123,6 +123,9 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>The open workspace, null before one is opened.</summary>
         public Workspace Workspace { get; protected set; }
 
+        /// <summary>The id of the user running the program: the system's user name.</summary>
+        public string UserId => Environment.UserName;
+
         /// <summary>The open form dialogs of the application.</summary>
         public IList<Dialog> Dialogs { get; } = new List<Dialog>();
 

@@ -1,6 +1,9 @@
-// Stand-in for the map platform's feature service: the schemas of each feature source, held in memory.
+// Stand-in for the map platform's feature service: the schemas of each feature source, held in memory, and one feature data connection per feature source, made from its stored document (provider and parameters).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using OSGeo.FDO.Connections;
 using OSGeo.MapGuide;
 
 namespace Autodesk.Gis.Map.Platform
@@ -8,6 +11,49 @@ namespace Autodesk.Gis.Map.Platform
     public class AcMapFeatureService
     {
         private readonly Dictionary<string, List<MgFeatureSchema>> schemas = new Dictionary<string, List<MgFeatureSchema>>();
+        private readonly Dictionary<string, IConnection> connections = new Dictionary<string, IConnection>();
+
+        /// <summary>
+        /// The open connection of the feature source, made on first use from the provider and parameters of its
+        /// document in the resource service; an unknown source throws.
+        /// </summary>
+        public IConnection GetFdoConnection(MgResourceIdentifier featureSourceId)
+        {
+            lock (connections)
+            {
+                IConnection connection;
+                if (connections.TryGetValue(featureSourceId.ToString(), out connection))
+                    return connection;
+                var resources = (MgResourceService)AcMapServiceFactory.GetService(MgServiceType.ResourceService);
+                XElement source = XDocument.Parse(resources.GetResourceContent(featureSourceId).ToString()).Root;
+                connection = OSGeo.FDO.ClientServices.FeatureAccessManager.GetConnectionManager()
+                    .CreateConnection((string)source.Elements().FirstOrDefault(e => e.Name.LocalName == "Provider"));
+                foreach (XElement parameter in source.Elements().Where(e => e.Name.LocalName == "Parameter"))
+                    connection.ConnectionInfo.ConnectionProperties.SetProperty(
+                        (string)parameter.Elements().First(e => e.Name.LocalName == "Name"),
+                        (string)parameter.Elements().FirstOrDefault(e => e.Name.LocalName == "Value") ?? string.Empty);
+                connection.Open();
+                connections.Add(featureSourceId.ToString(), connection);
+                return connection;
+            }
+        }
+
+        /// <summary>Whether a connection to the feature source can be opened.</summary>
+        public bool TestConnection(MgResourceIdentifier featureSourceId)
+        {
+            try
+            {
+                return GetFdoConnection(featureSourceId).ConnectionState == ConnectionState.ConnectionState_Open;
+            }
+            catch (MgException)
+            {
+                return false;
+            }
+            catch (OSGeo.FDO.Common.Exception)
+            {
+                return false;
+            }
+        }
 
         /// <summary>Adds the schema to the feature source, or replaces its schema of the same name.</summary>
         public void ApplySchema(MgResourceIdentifier featureSourceId, MgFeatureSchema schema)

@@ -8,14 +8,41 @@ using OSGeo.MapGuide;
 
 namespace Autodesk.Gis.Map.Platform
 {
-    public class AcMapMap
+    public class AcMapMap : MgMapBase
     {
         private static readonly Dictionary<Database, AcMapMap> maps = new Dictionary<Database, AcMapMap>();
-        private readonly MgLayerCollection layers = new MgLayerCollection();
         private double viewScale = 1.0;
 
-        private AcMapMap()
+        internal AcMapMap()
         {
+        }
+
+        /// <summary>Raised after a layer has been taken out of the map.</summary>
+        public event LayerRemovedHandler LayerRemoved;
+
+        /// <summary>The map's coordinate system code; empty until set.</summary>
+        public string CoordinateSystemId { get; set; } = string.Empty;
+
+        /// <summary>Whether layers are drawn in their set order (see <see cref="AcMapLayer.SetOrder"/>).</summary>
+        public bool DrawOrderActive { get; private set; }
+
+        /// <summary>Whether a bulk load of layers is under way.</summary>
+        public bool IsLoadingLayers { get; private set; }
+
+        /// <summary>Number of times the screen was refreshed from the maps.</summary>
+        public static int ScreenRefreshCount { get; private set; }
+
+        public void ActivateDrawOrder() => DrawOrderActive = true;
+
+        public void BeginLoadingLayers() => IsLoadingLayers = true;
+
+        public void EndLoadingLayers() => IsLoadingLayers = false;
+
+        public static void ForceScreenRefresh() => ScreenRefreshCount++;
+
+        protected override void OnLayerRemoved(MgLayerBase layer)
+        {
+            LayerRemoved?.Invoke(this, new AcMapMappingEventArgs(layer.Name));
         }
 
         /// <summary>Raised before an edit set is saved; a handler may cancel the save.</summary>
@@ -33,19 +60,24 @@ namespace Autodesk.Gis.Map.Platform
             return document == null ? null : GetMap(document.Database);
         }
 
-        /// <summary>The map of the drawing, made when first asked for.</summary>
+        /// <summary>The current map of the drawing, made when first asked for.</summary>
         public static AcMapMap GetMap(Database database)
         {
             lock (maps)
             {
                 AcMapMap map;
                 if (!maps.TryGetValue(database, out map))
-                    maps.Add(database, map = new AcMapMap());
+                    maps.Add(database, map = new AcMapMap { Name = "Map1" });
                 return map;
             }
         }
 
-        public MgLayerCollection GetLayers() => layers;
+        /// <summary>Makes the map the drawing's current one.</summary>
+        internal static void SetMap(Database database, AcMapMap map)
+        {
+            lock (maps)
+                maps[database] = map;
+        }
 
         public double GetViewScale() => viewScale;
 
@@ -57,7 +89,7 @@ namespace Autodesk.Gis.Map.Platform
         /// <summary>The box around the geometry of every feature shown on the map's layers; null when none is shown.</summary>
         public MgEnvelope GetMapExtent()
         {
-            List<MgEnvelope> envelopes = layers.OfType<AcMapLayer>().SelectMany(l => l.FeatureEntities.Values)
+            List<MgEnvelope> envelopes = GetLayers().OfType<AcMapLayer>().SelectMany(l => l.FeatureEntities.Values)
                 .Select(AcMapFeatureEntityService.GetGeometry).Where(g => g != null).Select(g => g.Envelope()).ToList();
             if (envelopes.Count == 0)
                 return null;

@@ -10,10 +10,12 @@ namespace Autodesk.Gis.Map.Platform
     {
         private static readonly Dictionary<Database, AcMapMapManagementService> services = new Dictionary<Database, AcMapMapManagementService>();
         private readonly Database database;
+        private readonly List<AcMapMap> maps = new List<AcMapMap>();
 
         private AcMapMapManagementService(Database database)
         {
             this.database = database;
+            maps.Add(AcMapMap.GetMap(database));
             Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.DocumentActivated += DocumentActivated;
         }
 
@@ -21,6 +23,35 @@ namespace Autodesk.Gis.Map.Platform
         public event EventHandler<AcMapMapChangeEventArgs> MapBecameCurrent;
 
         public AcMapMap CurrentMap => AcMapMap.GetMap(database);
+
+        /// <summary>The drawing's maps; it has one from the start.</summary>
+        public AcMapMapCollection Maps => new AcMapMapCollection(maps);
+
+        public AcMapMapCollection GetMaps() => Maps;
+
+        public AcMapMap GetCurrentMap() => CurrentMap;
+
+        /// <summary>Raised when a map has been added to the drawing.</summary>
+        public event EventHandler<AcMapMapChangeEventArgs> MapAdded;
+
+        /// <summary>Adds a new empty map of the name to the drawing and makes it current.</summary>
+        public AcMapMap CreateMap(string name)
+        {
+            var map = new AcMapMap { Name = name };
+            maps.Add(map);
+            MapAdded?.Invoke(this, new AcMapMapChangeEventArgs(map));
+            SetCurrentMap(map);
+            return map;
+        }
+
+        /// <summary>Makes one of the drawing's maps the current one.</summary>
+        public void SetCurrentMap(AcMapMap map)
+        {
+            if (!maps.Contains(map))
+                throw new OSGeo.MapGuide.MgException("The map " + map.Name + " is not in this drawing");
+            AcMapMap.SetMap(database, map);
+            MapBecameCurrent?.Invoke(this, new AcMapMapChangeEventArgs(map));
+        }
 
         /// <summary>The service of the drawing, made when first asked for.</summary>
         public static AcMapMapManagementService GetInstance(Database database)

@@ -15,5 +15,7 @@ namespace Autodesk.Gis.Map.Platform
                 return featureService;
             return serviceType == MgServiceType.ResourceService ? resourceService : null;
         }
+
+        public static object GetService(AcServiceType serviceType) => GetService((int)serviceType);
     }
 }

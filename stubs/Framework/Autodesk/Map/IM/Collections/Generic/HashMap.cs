@@ -10,5 +10,11 @@ namespace Autodesk.Map.IM.Collections.Generic
         {
             this[key] = value;
         }
+
+        /// <summary>The dictionary grows as entries are added, so it holds at least the capacity asked; returns it.</summary>
+        public int EnsureCapacity(int capacity)
+        {
+            return System.Math.Max(Count, capacity);
+        }
     }
 }

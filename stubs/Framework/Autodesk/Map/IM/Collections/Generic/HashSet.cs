@@ -7,6 +7,11 @@ namespace Autodesk.Map.IM.Collections.Generic
         {
         }
 
+        public HashSet(System.Collections.Generic.IEqualityComparer<T> comparer)
+            : base(comparer)
+        {
+        }
+
         /// <summary>Adds the value unless the set holds it already.</summary>
         public void Put(T value)
         {

@@ -28,12 +28,22 @@ namespace Autodesk.Map.IM.Data.Provider
         /// <summary>True when both identifiers name the same database.</summary>
         public abstract bool EqualsDataSource(ConnectionIdentifier other);
 
+        /// <summary>The properties that name the database; the one marked as user identificator is the name users know it by.</summary>
+        public abstract IList<ConnectionProperty> GetConnectionProperties();
+
         /// <summary>A database held in one file.</summary>
         public class SQLite : ConnectionIdentifier
         {
             public override string DatabaseType => "SQLite";
 
             public string FileName { get; set; }
+
+            /// <summary>The file; users know the database by the file's name without its folder and extension.</summary>
+            public override IList<ConnectionProperty> GetConnectionProperties() => new List<ConnectionProperty>
+            {
+                new ConnectionProperty("FileName", FileName, false),
+                new ConnectionProperty("Name", FileName == null ? null : Path.GetFileNameWithoutExtension(FileName), true)
+            };
 
             public override bool EqualsDataSource(ConnectionIdentifier other)
             {
@@ -53,6 +63,13 @@ namespace Autodesk.Map.IM.Data.Provider
             public string Password { get; set; }
 
             public string ServiceName { get; set; }
+
+            /// <summary>The service and the user (schema); users know the database by the user.</summary>
+            public override IList<ConnectionProperty> GetConnectionProperties() => new List<ConnectionProperty>
+            {
+                new ConnectionProperty("ServiceName", ServiceName, false),
+                new ConnectionProperty("UserName", UserName, true)
+            };
 
             /// <summary>
             /// No Oracle server is here: the schema stands as an SQLite file "USER@SERVICE.sqlite" in the

@@ -22,6 +22,10 @@ namespace Autodesk.Map.IM.Display.Settings
 
         public bool UseAnnotationForLabelFeatureClasses { get; set; }
 
+        public bool Timing { get; set; }
+
+        public DrawingOptionsTypes DrawingOptions { get; set; } = DrawingOptionsTypes.NotSaved;
+
         public bool IsCompatible(IService service) => true;
 
         public void RegisterRequiredServices()

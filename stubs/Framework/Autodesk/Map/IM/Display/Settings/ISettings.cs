@@ -21,5 +21,11 @@ namespace Autodesk.Map.IM.Display.Settings
 
         /// <summary>Whether label classes are drawn as annotation (composite text) rather than as plain labels.</summary>
         bool UseAnnotationForLabelFeatureClasses { get; set; }
+
+        /// <summary>Whether graphics generation writes the time each step took.</summary>
+        bool Timing { get; set; }
+
+        /// <summary>How graphics generation treats the drawings already open.</summary>
+        DrawingOptionsTypes DrawingOptions { get; set; }
     }
 }

@@ -1,0 +1,14 @@
+// Stand-in for the feature data objects reader of spatial contexts: name and coordinate system of each.
+using System;
+
+namespace OSGeo.FDO.Commands.SpatialContext
+{
+    public interface ISpatialContextReader : IDisposable
+    {
+        bool ReadNext();
+
+        string GetName();
+
+        string GetCoordinateSystemWkt();
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the framework's coordinate: an easting and a northing.
+namespace Autodesk.Map.IM.CoordinateSystem.API
+{
+    public class Coordinate
+    {
+        public Coordinate(double easting, double northing)
+        {
+            Easting = easting;
+            Northing = northing;
+        }
+
+        public double Easting { get; }
+
+        public double Northing { get; }
+    }
+}

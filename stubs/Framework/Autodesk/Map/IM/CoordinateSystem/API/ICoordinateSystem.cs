@@ -1,0 +1,11 @@
+// Stand-in for the framework's coordinate system: a named system (the coordinate system library is not here).
+using System;
+
+namespace Autodesk.Map.IM.CoordinateSystem.API
+{
+    public interface ICoordinateSystem : IDisposable
+    {
+        /// <summary>The system's code, or the name its WKT gives.</summary>
+        string Name { get; }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the framework's transformation factory: transformations between two coordinate systems.
+namespace Autodesk.Map.IM.CoordinateSystem.API
+{
+    public interface ITransformations
+    {
+        /// <summary>The transformation from source to target; null when none is known.</summary>
+        ITransformation Create(ICoordinateSystem source, ICoordinateSystem target);
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the framework's error of a coordinate that a transformation cannot convert.
+namespace Autodesk.Map.IM.CoordinateSystem.API
+{
+    public class InvalidConversionException : CoordinateSystemException
+    {
+        public InvalidConversionException(string message) : base(message)
+        {
+        }
+    }
+}

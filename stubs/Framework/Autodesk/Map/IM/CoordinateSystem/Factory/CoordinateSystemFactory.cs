@@ -1,0 +1,71 @@
+// Stand-in for the framework's coordinate system factory: systems are known by code or by the name their WKT gives;
+// the only transformation known is the one between a system and itself (no coordinate system library is here).
+using System;
+using System.Text.RegularExpressions;
+using Autodesk.Map.IM.CoordinateSystem.API;
+
+namespace Autodesk.Map.IM.CoordinateSystem.Factory
+{
+    public class CoordinateSystemFactory
+    {
+        public ICoordinateSystems CoordinateSystems() => new Systems();
+
+        public ITransformations Transformations() => new Transformations_();
+
+        private sealed class Systems : ICoordinateSystems
+        {
+            public ICoordinateSystem CreateFromCode(string code)
+            {
+                if (string.IsNullOrEmpty(code))
+                    throw new CoordinateSystemException("Empty coordinate system code");
+                return new System_(code);
+            }
+
+            /// <summary>The system named by the WKT's outer element, e.g. PROJCS["CH1903.LV03", ...].</summary>
+            public ICoordinateSystem CreateFromWKT(string wkt)
+            {
+                Match match = Regex.Match(wkt ?? string.Empty, "^\\s*[A-Z_]+\\s*\\[\\s*\"([^\"]*)\"");
+                if (!match.Success)
+                    throw new CoordinateSystemException("Not a coordinate system WKT: " + wkt);
+                return new System_(match.Groups[1].Value);
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+
+        private sealed class System_ : ICoordinateSystem
+        {
+            public System_(string name)
+            {
+                Name = name;
+            }
+
+            public string Name { get; }
+
+            public void Dispose()
+            {
+            }
+        }
+
+        private sealed class Transformations_ : ITransformations
+        {
+            public ITransformation Create(ICoordinateSystem source, ICoordinateSystem target)
+            {
+                return string.Equals(source.Name, target.Name, StringComparison.OrdinalIgnoreCase) ? new Identity() : null;
+            }
+        }
+
+        private sealed class Identity : ITransformation
+        {
+            public bool IsTransformationNeeded => false;
+
+            public Coordinate Transform(Coordinate coordinate) => coordinate;
+
+            public void Dispose()
+            {
+            }
+        }
+    }
+}

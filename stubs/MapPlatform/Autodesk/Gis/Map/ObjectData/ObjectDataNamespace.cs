@@ -1,0 +1,10 @@
+// Stand-in for the namespace Autodesk.Gis.Map.ObjectData: part 012 imports it but calls none of its types.
+namespace Autodesk.Gis.Map.ObjectData
+{
+    /// <summary>
+    /// Holds the namespace in the stand-in assembly so that its imports resolve; it has no members.
+    /// </summary>
+    internal static class ObjectDataNamespace
+    {
+    }
+}
