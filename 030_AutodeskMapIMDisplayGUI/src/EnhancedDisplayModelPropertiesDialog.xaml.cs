@@ -31,11 +31,18 @@ using Autodesk.Map.IM.CommandRegistry.API;
 using JetBrains.Annotations;
 using Exception = System.Exception;
 using Application = Autodesk.Map.IM.Forms.Application;
+using ToolBar = System.Windows.Controls.ToolBar;
 using Autodesk.Map.IM.Display.ResourceManager;
 
 
 namespace Autodesk.Map.IM.Display.GUI
 {
+    // Inside the namespace, so that these names win over the framework's types and namespaces of the same names.
+    using Exception = System.Exception;
+    using MenuItem = System.Windows.Controls.MenuItem;
+    using Path = System.IO.Path;
+    using Document = Autodesk.Map.IM.Data.Sys.Document;
+
     /// <summary>
     /// Interaction logic for EnhancedDisplayModelPropertiesDialog.xaml
     /// </summary>

@@ -8,7 +8,7 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
     /// <summary>
     /// A map of a display model: its definition and its layers, in drawing order.
     /// </summary>
-    public interface IDisplayModelMap : IDisplayModelTreeNode, IDisplayModelItem, ISavable, ICloneable
+    public interface IDisplayModelMap : IDisplayModelTreeNode, IDisplayModelItem, ISavable, ICloneable, IDisplayModelXmlItem
     {
         Schema.DisplayModelMap Definition { get; set; }
 

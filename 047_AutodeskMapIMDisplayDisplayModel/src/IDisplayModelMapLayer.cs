@@ -9,7 +9,7 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
     /// A layer of a display model map: its layer definition (style, feature class, filter), its
     /// entry in the map and the feature source it reads from.
     /// </summary>
-    public interface IDisplayModelMapLayer : IDisplayModelTreeNode, IDisplayModelItem, ISavable, ICloneable
+    public interface IDisplayModelMapLayer : IDisplayModelTreeNode, IDisplayModelItem, ISavable, ICloneable, IDisplayModelXmlItem
     {
         IDisplayModelMap DisplayModelMap { get; set; }
 

@@ -37,10 +37,10 @@ namespace Autodesk.Map.IM.Display.GUI.ForWebShow
         public ConfigDialog(Forms.Application application, IEnumerable<string> mapDefinitionList)
         {
             InitializeComponent();
-            Title = Resources.ConfigDialog_Title;
-            Text1.Text = Resources.ConfigDialog_Text1;
-            closeButton.Content = Resources.ConfigDialog_CloseButtonText;
-            helpButton.Content = Resources.ConfigDialog_HelpButtonText;
+            Title = Properties.Resources.ConfigDialog_Title;
+            Text1.Text = Properties.Resources.ConfigDialog_Text1;
+            closeButton.Content = Properties.Resources.ConfigDialog_CloseButtonText;
+            helpButton.Content = Properties.Resources.ConfigDialog_HelpButtonText;
             Icon = WPFIcons.GetWindowIcon(IconNames.Settings__2);
 
             var graphicsGenerator = application.Services.GetService<IGraphicsGenerator>();
@@ -204,7 +204,7 @@ namespace Autodesk.Map.IM.Display.GUI.ForWebShow
         /// <param name="e"></param>
         private void OnHelpClick(object sender, RoutedEventArgs e)
         {
-            HelpUtility.ShowDesktopHelp(Resources.Help_AssignDM);
+            HelpUtility.ShowDesktopHelp(Properties.Resources.Help_AssignDM);
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace Autodesk.Map.IM.Display.GUI.ForWebShow
         /// <returns></returns>
         private static string GetCombinedMapName(string displayModelName, string displayModelMapName)
         {
-            return string.Format(Resources.CombinedDisplayModelMapName, displayModelName, displayModelMapName);
+            return string.Format(Properties.Resources.CombinedDisplayModelMapName, displayModelName, displayModelMapName);
         }
 
         /// <summary>
@@ -268,9 +268,9 @@ namespace Autodesk.Map.IM.Display.GUI.ForWebShow
             var dialog = new TaskDialog
             {
                 AllowDialogCancellation = true,
-                WindowTitle = Resources.TaskDialogTitle_ConfigDMForWeb,
-                MainInstruction = String.Format(Resources.TaskDialogInstruction_NoDisplayModel, displayModelName),
-                ContentText = String.Format(Resources.TaskDialogContent_NoDisplayModel, displayModelName, String.IsNullOrEmpty(mapDefinition) ? Resources.DefaultMapDefinitionTextForWarning : mapDefinition),
+                WindowTitle = Properties.Resources.TaskDialogTitle_ConfigDMForWeb,
+                MainInstruction = String.Format(Properties.Resources.TaskDialogInstruction_NoDisplayModel, displayModelName),
+                ContentText = String.Format(Properties.Resources.TaskDialogContent_NoDisplayModel, displayModelName, String.IsNullOrEmpty(mapDefinition) ? Properties.Resources.DefaultMapDefinitionTextForWarning : mapDefinition),
                 CommonButtons = TaskDialogCommonButtons.Close,
                 MainIcon = TaskDialogIcon.TaskDialogIconInformation
             };
@@ -298,13 +298,13 @@ namespace Autodesk.Map.IM.Display.GUI.ForWebShow
             var dialog = new TaskDialog
             {
                 AllowDialogCancellation = true,
-                WindowTitle = Resources.TaskDialogTitle_ConfigDMForWeb,
-                MainInstruction = Resources.TaskDialogInstruction_NoDisplayModels,
-                ContentText = Resources.TaskDialogContent_NoDisplayModels,
+                WindowTitle = Properties.Resources.TaskDialogTitle_ConfigDMForWeb,
+                MainInstruction = Properties.Resources.TaskDialogInstruction_NoDisplayModels,
+                ContentText = Properties.Resources.TaskDialogContent_NoDisplayModels,
                 CommonButtons = TaskDialogCommonButtons.Close,
                 MainIcon = TaskDialogIcon.TaskDialogIconInformation,
-                ExpandedControlText = Resources.TaskDialog_ExpandedControlText,
-                CollapsedControlText = Resources.TaskDialog_CollapsedControlText,
+                ExpandedControlText = Properties.Resources.TaskDialog_ExpandedControlText,
+                CollapsedControlText = Properties.Resources.TaskDialog_CollapsedControlText,
                 ExpandedText = strBuilder.ToString()
             };
             dialog.Show();
@@ -320,9 +320,9 @@ namespace Autodesk.Map.IM.Display.GUI.ForWebShow
             var dialog = new TaskDialog
             {
                 AllowDialogCancellation = true,
-                WindowTitle = Resources.TaskDialogTitle_ConfigDMForWeb,
-                MainInstruction = String.Format(Resources.TaskDialogInstruction_NoMapDefinition, displayModelMapName),
-                ContentText = Resources.TaskDialogContent_NoMapDefinition,
+                WindowTitle = Properties.Resources.TaskDialogTitle_ConfigDMForWeb,
+                MainInstruction = String.Format(Properties.Resources.TaskDialogInstruction_NoMapDefinition, displayModelMapName),
+                ContentText = Properties.Resources.TaskDialogContent_NoMapDefinition,
                 CommonButtons = TaskDialogCommonButtons.Close,
                 MainIcon = TaskDialogIcon.TaskDialogIconWarning
             };
@@ -338,7 +338,7 @@ namespace Autodesk.Map.IM.Display.GUI.ForWebShow
         {
             var strBuilder = new StringBuilder();
             // Here the heading comes first and every name follows it on its own line.
-            strBuilder.Append(Resources.TaskDialogDetailHead_MissingMapDefinitions);
+            strBuilder.Append(Properties.Resources.TaskDialogDetailHead_MissingMapDefinitions);
             foreach (var displayModelName in displayModelNames)
             {
                 strBuilder.Append("\n").Append(displayModelName);
@@ -346,13 +346,13 @@ namespace Autodesk.Map.IM.Display.GUI.ForWebShow
             var dialog = new TaskDialog
             {
                 AllowDialogCancellation = true,
-                WindowTitle = Resources.TaskDialogTitle_ConfigDMForWeb,
-                MainInstruction = Resources.TaskDialogInstruction_NoMapDefinitions,
-                ContentText = Resources.TaskDialogContent_NoMapDefinitions,
+                WindowTitle = Properties.Resources.TaskDialogTitle_ConfigDMForWeb,
+                MainInstruction = Properties.Resources.TaskDialogInstruction_NoMapDefinitions,
+                ContentText = Properties.Resources.TaskDialogContent_NoMapDefinitions,
                 CommonButtons = TaskDialogCommonButtons.Close,
                 MainIcon = TaskDialogIcon.TaskDialogIconWarning,
-                ExpandedControlText = Resources.TaskDialog_ExpandedControlText,
-                CollapsedControlText = Resources.TaskDialog_CollapsedControlText,
+                ExpandedControlText = Properties.Resources.TaskDialog_ExpandedControlText,
+                CollapsedControlText = Properties.Resources.TaskDialog_CollapsedControlText,
                 ExpandedText = strBuilder.ToString()
             };
             dialog.Show();

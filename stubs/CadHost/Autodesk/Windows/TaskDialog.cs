@@ -22,6 +22,13 @@ namespace Autodesk.Windows
 
         public string ContentText { get; set; }
 
+        /// <summary>The details under the expander; the console host writes them after the content.</summary>
+        public string ExpandedText { get; set; }
+
+        public string ExpandedControlText { get; set; }
+
+        public string CollapsedControlText { get; set; }
+
         public TaskDialogIcon MainIcon { get; set; }
 
         public TaskDialogCommonButtons CommonButtons { get; set; }
@@ -47,7 +54,8 @@ namespace Autodesk.Windows
 
         public int Show(IntPtr owner)
         {
-            global::CadHost.Host.Out.Write("\n" + WindowTitle + ": " + MainInstruction + (string.IsNullOrEmpty(ContentText) ? string.Empty : "\n" + ContentText));
+            global::CadHost.Host.Out.Write("\n" + WindowTitle + ": " + MainInstruction + (string.IsNullOrEmpty(ContentText) ? string.Empty : "\n" + ContentText)
+                + (string.IsNullOrEmpty(ExpandedText) ? string.Empty : "\n" + ExpandedText));
             TaskDialogCommonButtons[] buttons = Enum.GetValues(typeof(TaskDialogCommonButtons)).Cast<TaskDialogCommonButtons>()
                 .Where(b => b != TaskDialogCommonButtons.None && CommonButtons.HasFlag(b)).ToArray();
             if (buttons.Length + Buttons.Count <= 1) return Buttons.Count == 1 ? Buttons[0].Id : Result(buttons.Length == 0 ? TaskDialogCommonButtons.Ok : buttons[0]);

@@ -7,5 +7,7 @@ namespace Autodesk.Windows
         Information,
         Warning,
         Error,
+        TaskDialogIconInformation = Information,
+        TaskDialogIconWarning = Warning,
     }
 }

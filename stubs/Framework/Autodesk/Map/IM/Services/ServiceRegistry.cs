@@ -33,11 +33,16 @@ namespace Autodesk.Map.IM.Services
             }
         }
 
-        /// <summary>The first registered service that is of the given type (class or interface), or null.</summary>
+        /// <summary>
+        /// The first registered service that is of the given type (class or interface); an application's registry
+        /// that has none hands on to the process-wide services; else null.
+        /// </summary>
         public IService GetService(Type type)
         {
+            IService service;
             lock (services)
-                return services.FirstOrDefault(type.IsInstanceOfType);
+                service = services.FirstOrDefault(type.IsInstanceOfType);
+            return service ?? (this == GlobalServices ? null : GlobalServices.GetService(type));
         }
 
         public T GetService<T>() where T : class

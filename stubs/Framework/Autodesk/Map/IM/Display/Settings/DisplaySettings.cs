@@ -1,5 +1,7 @@
 // Stand-in for the framework's display settings (real start code): read from the program's config file ("DisplayModelRepository", relative to the program folder; made when missing), kept in memory.
+using System.Collections.Generic;
 using System.Configuration;
+using System.Linq;
 using System.IO;
 using Autodesk.Map.IM.Forms.Init;
 using Autodesk.Map.IM.Services;
@@ -25,6 +27,27 @@ namespace Autodesk.Map.IM.Display.Settings
         public bool Timing { get; set; }
 
         public DrawingOptionsTypes DrawingOptions { get; set; } = DrawingOptionsTypes.NotSaved;
+
+        private readonly List<KeyValuePair<string, string>> lastUsed = new List<KeyValuePair<string, string>>();
+
+        public string LastOpenedRepository { get; private set; } = string.Empty;
+
+        public void WriteLastOpenedRepositoryPath(string path) => LastOpenedRepository = path;
+
+        public bool AlwaysReferenceLayers { get; private set; }
+
+        public void WriteAlwaysReferenceLayers(bool value) => AlwaysReferenceLayers = value;
+
+        public IDictionary<string, string> LastUsedDisplayModelDictionary => lastUsed.ToDictionary(entry => entry.Key, entry => entry.Value);
+
+        public void PushLastUsedDisplayModel(string resourceId, string name)
+        {
+            lastUsed.RemoveAll(entry => entry.Key == resourceId);
+            lastUsed.Insert(0, new KeyValuePair<string, string>(resourceId, name));
+        }
+
+        public IDictionary<string, KeyValuePair<string, IDictionary<string, KeyValuePair<string, string>>>> DisplayModelMappingToMapDefinition { get; set; }
+            = new Dictionary<string, KeyValuePair<string, IDictionary<string, KeyValuePair<string, string>>>>();
 
         public bool IsCompatible(IService service) => true;
 

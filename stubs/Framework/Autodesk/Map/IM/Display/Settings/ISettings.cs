@@ -1,4 +1,5 @@
 // Stand-in for the framework's display settings service: the display model repository folder and the layer style templates.
+using System.Collections.Generic;
 using Autodesk.Map.IM.Services;
 
 namespace Autodesk.Map.IM.Display.Settings
@@ -27,5 +28,24 @@ namespace Autodesk.Map.IM.Display.Settings
 
         /// <summary>How graphics generation treats the drawings already open.</summary>
         DrawingOptionsTypes DrawingOptions { get; set; }
+
+        /// <summary>The folder a display model was last opened from; empty when none.</summary>
+        string LastOpenedRepository { get; }
+
+        void WriteLastOpenedRepositoryPath(string path);
+
+        /// <summary>Whether layers added from the repository stay references to their files.</summary>
+        bool AlwaysReferenceLayers { get; }
+
+        void WriteAlwaysReferenceLayers(bool value);
+
+        /// <summary>The display models used last, most recent first: resource id to name.</summary>
+        IDictionary<string, string> LastUsedDisplayModelDictionary { get; }
+
+        /// <summary>Puts the display model first in the last used list (once).</summary>
+        void PushLastUsedDisplayModel(string resourceId, string name);
+
+        /// <summary>Per display model resource id: its name and, per map resource id, the map's name and its published map definition.</summary>
+        IDictionary<string, KeyValuePair<string, IDictionary<string, KeyValuePair<string, string>>>> DisplayModelMappingToMapDefinition { get; set; }
     }
 }

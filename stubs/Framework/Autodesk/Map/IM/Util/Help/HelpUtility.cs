@@ -5,6 +5,11 @@ namespace Autodesk.Map.IM.Util.Help
 {
     public static class HelpUtility
     {
+        public static void ShowDesktopHelp(string topic)
+        {
+            ShowDesktopHelp(null, topic);
+        }
+
         public static void ShowDesktopHelp(IWin32Window owner, string topic)
         {
             MessageBox.Show(owner, "Help topic: " + topic, Config.ProductInfo.CurrentProductName);

@@ -8,5 +8,7 @@ namespace Autodesk.Map.IM.Display.Settings.Properties
         public static string DefaultDisplayModelMapName => "Default map";
 
         public static string DefaultNewDisplayModelMapName => "New map";
+
+        public static string DefaultNewDisplayModelName => "New display model";
     }
 }

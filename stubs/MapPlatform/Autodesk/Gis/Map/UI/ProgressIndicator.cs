@@ -1,3 +1,4 @@
+// Stand-in for the map platform's progress indicator: the wait cursor while a long task runs.
 using System;
 using System.Windows.Forms;
 
@@ -10,6 +11,15 @@ namespace Autodesk.Gis.Map.UI
     {
         private Cursor _previousCursor;
         private bool _running;
+
+        /// <summary>Whether the indicator offers to cancel the task.</summary>
+        public bool ShowCancel { get; set; }
+
+        /// <summary>Starts the indicator of a task of that many steps, titled with the caption and message.</summary>
+        public void Start(string caption, string message, int steps)
+        {
+            Start();
+        }
 
         public void Start()
         {
