@@ -9,7 +9,6 @@ using Autodesk.Map.IM.Modules.Survey.API.Util;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils.SimpleLayer;
-using Autodesk.Map.IM.Modules.Survey.Client.ProjectManagement.ManageProject;
 using XmlFormats = Autodesk.Map.IM.Modules.Survey.Client.Properties.Resources;
 using System.IO;
 using System.Windows.Controls;

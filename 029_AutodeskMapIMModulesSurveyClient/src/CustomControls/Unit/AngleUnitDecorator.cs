@@ -1,6 +1,6 @@
 using System.Windows;
 using Autodesk.Map.IM.Data.UnitSupport;
-using Autodesk.Map.IM.Modules.Survey.API.DataLayer.SurveySettings;
+using Autodesk.Map.IM.Modules.Survey.API.DataLayer;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.CustomControls.Unit
 {

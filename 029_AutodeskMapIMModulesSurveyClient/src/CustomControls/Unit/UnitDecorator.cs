@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using Autodesk.Map.IM.Data.UnitSupport;
 using Autodesk.Map.IM.Forms.WpfControls;
-using Autodesk.Map.IM.Modules.Survey.API.DataLayer.SurveySettings;
+using Autodesk.Map.IM.Modules.Survey.API.DataLayer;
 using Autodesk.Map.IM.Modules.Survey.Client.Converters;
 using Autodesk.Map.IM.Modules.Survey.Client.ValidationRules;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils;

@@ -10,7 +10,6 @@ using Autodesk.Map.IM.Modules.Survey.API.Util;
 using APIExceptionsAlias = Autodesk.Map.IM.Modules.Survey.API.Exceptions;
 using Data = Autodesk.Map.IM.Data;
 using log4net;
-using Autodesk.Map.IM.Modules.Survey.Client.Settings.FieldCodeListManager;
 using Autodesk.Map.IM.Data.Provider;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer

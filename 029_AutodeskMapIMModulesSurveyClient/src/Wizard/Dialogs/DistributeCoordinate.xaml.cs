@@ -21,7 +21,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
         /// <summary>
         /// Data exception. (<see cref="Exception"/>)
         /// </summary>
- 	    private Exception dataException;
+ 	    private System.Exception dataException;
 
         /// <summary>
         /// Point distribution data. (<see cref="SurveyPointDistributionInfo"/>)
@@ -115,7 +115,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
         /// <summary>
         /// Gets the stored data exception.
         /// </summary>
-        internal Exception DataException
+        internal System.Exception DataException
         {
             get
             {
@@ -306,7 +306,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
         /// Handles the data exception.
         /// </summary>
         /// <param name="dataException">The exception.</param>
-        private void HandleDataException(Exception dataException)
+        private void HandleDataException(System.Exception dataException)
         {
             // The exception is kept rather than shown so the caller can read DataException and
             // HasError after the dialog closes.

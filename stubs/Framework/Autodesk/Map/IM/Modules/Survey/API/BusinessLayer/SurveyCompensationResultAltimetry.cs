@@ -1,0 +1,7 @@
+// Stand-in for SurveyCompensationResultAltimetry.
+namespace Autodesk.Map.IM.Modules.Survey.API.BusinessLayer
+{
+    public class SurveyCompensationResultAltimetry
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for SurveyMeasureBaseElement.
+namespace Autodesk.Map.IM.Modules.Survey.API.BusinessLayer
+{
+    public class SurveyMeasureBaseElement
+    {
+    }
+}

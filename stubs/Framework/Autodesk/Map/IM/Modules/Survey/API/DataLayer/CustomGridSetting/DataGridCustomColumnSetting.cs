@@ -1,0 +1,7 @@
+// Stand-in for DataGridCustomColumnSetting.
+namespace Autodesk.Map.IM.Modules.Survey.API.DataLayer.CustomGridSetting
+{
+    public class DataGridCustomColumnSetting
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for SurveyFieldCodeDistribution.
+namespace Autodesk.Map.IM.Modules.Survey.API.DataLayer
+{
+    public class SurveyFieldCodeDistribution
+    {
+    }
+}

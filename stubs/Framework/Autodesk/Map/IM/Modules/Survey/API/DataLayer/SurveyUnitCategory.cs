@@ -1,0 +1,7 @@
+// Stand-in for SurveyUnitCategory.
+namespace Autodesk.Map.IM.Modules.Survey.API.DataLayer
+{
+    public enum SurveyUnitCategory
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for SurveyConnectingPointMeta.
+namespace Autodesk.Map.IM.Modules.Survey.API.Logic
+{
+    public class SurveyConnectingPointMeta
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for SurveyControlDistanceResultType.
+namespace Autodesk.Map.IM.Modules.Survey.API
+{
+    public enum SurveyControlDistanceResultType
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for TranslatedSurveyDistanceType.
+namespace Autodesk.Map.IM.Modules.Survey.API
+{
+    public class TranslatedSurveyDistanceType
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for TranslatedSurveyDistanceUnit.
+namespace Autodesk.Map.IM.Modules.Survey.API
+{
+    public class TranslatedSurveyDistanceUnit
+    {
+    }
+}

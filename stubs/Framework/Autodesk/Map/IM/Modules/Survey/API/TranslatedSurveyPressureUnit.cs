@@ -1,0 +1,7 @@
+// Stand-in for TranslatedSurveyPressureUnit.
+namespace Autodesk.Map.IM.Modules.Survey.API
+{
+    public class TranslatedSurveyPressureUnit
+    {
+    }
+}

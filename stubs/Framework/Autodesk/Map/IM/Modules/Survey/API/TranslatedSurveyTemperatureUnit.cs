@@ -1,0 +1,7 @@
+// Stand-in for TranslatedSurveyTemperatureUnit.
+namespace Autodesk.Map.IM.Modules.Survey.API
+{
+    public class TranslatedSurveyTemperatureUnit
+    {
+    }
+}

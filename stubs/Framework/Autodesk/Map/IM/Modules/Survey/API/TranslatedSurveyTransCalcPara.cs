@@ -1,0 +1,7 @@
+// Stand-in for TranslatedSurveyTransCalcPara.
+namespace Autodesk.Map.IM.Modules.Survey.API
+{
+    public class TranslatedSurveyTransCalcPara
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for TranslatedSurveyVerticalAngleType.
+namespace Autodesk.Map.IM.Modules.Survey.API
+{
+    public class TranslatedSurveyVerticalAngleType
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for Dependency.
+namespace Autodesk.Map.IM.Settings
+{
+    public enum Dependency
+    {
+    }
+}

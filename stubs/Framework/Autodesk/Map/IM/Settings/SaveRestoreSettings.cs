@@ -1,0 +1,7 @@
+// Stand-in for SaveRestoreSettings.
+namespace Autodesk.Map.IM.Settings
+{
+    public class SaveRestoreSettings
+    {
+    }
+}

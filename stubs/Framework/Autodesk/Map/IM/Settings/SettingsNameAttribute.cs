@@ -1,0 +1,7 @@
+// Stand-in for SettingsNameAttribute.
+namespace Autodesk.Map.IM.Settings
+{
+    public class SettingsNameAttribute : System.Attribute
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for BlameCallerForExceptionAttribute.
+namespace Autodesk.Map.IM.Tools.DataValidation
+{
+    public class BlameCallerForExceptionAttribute : System.Attribute
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for IExposeConnection.
+namespace Autodesk.Map.IM.Tools.DataValidation
+{
+    public interface IExposeConnection
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnderlyingLayerValidationRuleAttribute.
+namespace Autodesk.Map.IM.Tools.DataValidation
+{
+    public class UnderlyingLayerValidationRuleAttribute : System.Attribute
+    {
+    }
+}
