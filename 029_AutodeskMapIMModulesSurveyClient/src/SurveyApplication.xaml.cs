@@ -25,6 +25,7 @@ using Autodesk.Map.IM.Modules.Survey.API.Util;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client
 {
+    using Exception = System.Exception;
     [global::System.Reflection.Obfuscation(Exclude = true)]
     partial class SurveyApplication : Window
     {

@@ -12,6 +12,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.Properties;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.CustomDataGrid
 {
+    using Exception = System.Exception;
     public class DataGridViewSurvey : DataGridView
     {
         protected static readonly Type doubleType = typeof(double);

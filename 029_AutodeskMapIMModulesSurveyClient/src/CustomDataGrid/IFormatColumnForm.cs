@@ -12,7 +12,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.CustomDataGrid
         DataGridCustomColumnSetting ColumnSetting { get; set; }
 
         /// <summary>The width the column has in the grid now.</summary>
-        int CurrentWidth { get; set; }
+        int CurrentWidth { set; }
 
         void Show(IWin32Window owner);
 

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Autodesk.Map.IM.Modules.Survey.Client.Commands;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.DataGridControls
 {

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Forms;
-using Autodesk.Map.IM.Modules.Survey.Client.Commands;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.DataGridControls
 {

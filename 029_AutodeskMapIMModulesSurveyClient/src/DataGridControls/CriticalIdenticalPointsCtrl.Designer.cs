@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Autodesk.Map.IM.Modules.Survey.API.DataLayer;
 using Autodesk.Map.IM.Modules.Survey.API.DataLayer.CustomGridSetting;
-using Autodesk.Map.IM.Modules.Survey.Client.Commands;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils;
 using Autodesk.Map.IM.Forms.WpfControls;
 

@@ -29,7 +29,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.DataGridControls
             var app = WeakSingleton<SurveyApplication>.Instance;
             // The grid itself is passed as the IDataGridCustomSetting; the returned setting is
             // assigned back to it at the end.
-            var setting = app.DataObject.DataGridCustomSettings.GetDataGridCustomSetting(DataObject.DataGridCustomSettings.CriticalIdenticalPoints, (IDataGridCustomSetting)this.dataGridCriticalIdenticalPoints);
+            var setting = app.DataObject.DataGridCustomSettings.GetDataGridCustomSetting(DataGridCustomSettings.CriticalIdenticalPoints, (IDataGridCustomSetting)this.dataGridCriticalIdenticalPoints);
             // Keyed by column Index, which user column reordering leaves unchanged since it only
             // alters DisplayIndex.
             setting.ToolTipText[this.ColumnMainE.Index] = Properties.Resources.CriticalIdenticalPointsMainEast;

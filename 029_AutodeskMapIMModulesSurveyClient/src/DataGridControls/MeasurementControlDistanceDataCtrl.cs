@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Forms;
 using Autodesk.Map.IM.Modules.Survey.API;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils;
-using Autodesk.Map.IM.Modules.Survey.Client.ViewModel;
 using Autodesk.Map.IM.Forms.WpfControls;
 using CustomGridSetting = Autodesk.Map.IM.Modules.Survey.API.DataLayer.CustomGridSetting;
 

@@ -6,7 +6,6 @@ using Autodesk.Map.IM.DataModel;
 using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Modules.Survey.API.BusinessLayer.ObjectBinding;
 using Autodesk.Map.IM.Modules.Survey.API.DataLayer.CustomGridSetting;
-using Autodesk.Map.IM.Modules.Survey.Client.ResultReport;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils;
 using Autodesk.Map.IM.Forms.WpfControls;
 using Autodesk.Map.IM.Modules.Survey.API;

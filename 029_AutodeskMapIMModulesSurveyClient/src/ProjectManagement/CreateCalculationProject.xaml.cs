@@ -18,6 +18,7 @@ using Autodesk.Map.IM.Forms.WpfControls.Validation;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.ProjectManagement
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Interaction logic for New Survey Calculation Project Dialog.
     /// </summary>    

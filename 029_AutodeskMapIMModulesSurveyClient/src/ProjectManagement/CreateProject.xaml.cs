@@ -14,6 +14,7 @@ using Autodesk.Map.IM.Modules.Survey.API.Exceptions;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.ProjectManagement
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Interaction logic for New Survey Project Dialog.
     /// </summary>

@@ -15,6 +15,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.Properties;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.ProjectManagement
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Interaction logic for New Survey Project Group Dialog.
     /// </summary>

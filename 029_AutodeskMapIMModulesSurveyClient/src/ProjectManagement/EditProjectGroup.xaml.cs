@@ -7,6 +7,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.Utils.SimpleLayer;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.ProjectManagement
 {
+    using Exception = System.Exception;
 	internal partial class EditProjectGroup : Window
 	{
 		public EditProjectGroup()

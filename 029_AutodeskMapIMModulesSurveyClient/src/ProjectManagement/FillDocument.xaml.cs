@@ -8,6 +8,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.Utils;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.ProjectManagement
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Let the user fill a SurveyDocumentCalculations or SurveyDocumentDistributions with Document objects
     /// </summary>

@@ -8,6 +8,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.Utils.SimpleLayer;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
 {
+    using Exception = System.Exception;
 	internal partial class AddFieldCodeCalculation : Window
 	{
 		private FieldCodeCalculationLayer fieldCodeCalculationLayer;

@@ -10,6 +10,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.Utils;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Interaction logic for AddUnitFormat.xaml
     /// </summary>
@@ -296,7 +297,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
             {
                 // Shares the global survey settings help topic instead of having a page of its
                 // own.
-                WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Resources.Help_SurveyGlobalSettings);
+                WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Properties.Resources.Help_SurveyGlobalSettings);
             }
             catch (Exception exception)
             {

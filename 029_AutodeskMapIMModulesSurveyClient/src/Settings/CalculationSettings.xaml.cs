@@ -13,6 +13,7 @@ using OSGeo.MapGuide;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
 {
+    using Exception = System.Exception;
   /// <summary>
   /// Interaction logic for CalculationSettings
   /// </summary>

@@ -7,6 +7,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.Utils.SimpleLayer;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Interaction logic for CreateFieldCodeList.xaml
     /// </summary>
@@ -132,7 +133,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
         {
             try
             {
-                this.SurveyApplication.Document.Application.ShowHelp(Resources.Help_SurveyCreateFieldCodeList);
+                this.SurveyApplication.Document.Application.ShowHelp(Properties.Resources.Help_SurveyCreateFieldCodeList);
             }
             catch (Exception exception)
             {

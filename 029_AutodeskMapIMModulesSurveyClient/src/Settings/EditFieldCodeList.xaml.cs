@@ -7,6 +7,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.Utils.SimpleLayer;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Interaction logic for EditFieldCodeList.xaml
     /// </summary>
@@ -147,7 +148,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
         {
             try
             {
-                this.SurveyApplication.Document.Application.ShowHelp(Resources.Help_SurveyEditFieldCodeList);
+                this.SurveyApplication.Document.Application.ShowHelp(Properties.Resources.Help_SurveyEditFieldCodeList);
             }
             catch (Exception exception)
             {

@@ -8,6 +8,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.Utils.SimpleLayer;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Interaction logic for EditInstrument.xaml
     /// </summary>
@@ -183,7 +184,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
         {
             try
             {
-                this.SurveyApplication.Document.Application.ShowHelp(Resources.Help_SurveyEditInstrument);
+                this.SurveyApplication.Document.Application.ShowHelp(Properties.Resources.Help_SurveyEditInstrument);
             }
             catch (Exception exception)
             {

@@ -8,6 +8,7 @@ using System.Windows.Media;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Interaction logic for EditOperator.xaml
     /// </summary>

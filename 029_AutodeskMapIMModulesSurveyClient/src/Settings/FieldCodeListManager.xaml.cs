@@ -9,6 +9,7 @@ using Autodesk.Map.IM.Modules.Survey.API.Util;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils.SimpleLayer;
+using static Autodesk.Map.IM.Modules.Survey.Client.ProjectManagement.ManageProject;
 using XmlFormats = Autodesk.Map.IM.Modules.Survey.Client.Properties.Resources;
 using System.IO;
 using System.Windows.Controls;
@@ -22,6 +23,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.DataGridControls;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
 {
+    using Exception = System.Exception;
 	/// <summary>
     /// Customizes the field code list.
     /// </summary>
@@ -34,7 +36,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
         /// </summary>
         public class LoadFieldCodeException : SurveyException
         {
-            public LoadFieldCodeException(Exception innerException)
+            public LoadFieldCodeException(System.Exception innerException)
                 : base(XmlFormats.ErrorLoadingFieldcodeData, innerException)
             {
             }

@@ -6,6 +6,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.Utils;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Interaction logic for GlobalSettings.xaml
     /// </summary>
@@ -176,7 +177,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
         {
             try
             {
-                WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Resources.Help_SurveyGlobalSettings);
+                WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Properties.Resources.Help_SurveyGlobalSettings);
             }
             catch (Exception e)
             {

@@ -17,6 +17,7 @@ using System.Windows.Data;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Interaction logic for InstrumentManager.xaml
     /// </summary>

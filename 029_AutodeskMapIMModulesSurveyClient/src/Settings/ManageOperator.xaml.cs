@@ -14,6 +14,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.Properties;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
 {
+    using Exception = System.Exception;
     ///<summary>
     /// Interaction logic for ManageOperator.xaml
     ///</summary>
@@ -82,8 +83,8 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
             if (OperatorModified)
             {
                 if (MessageBox.Show(
-                        string.Format(Resources.SavingCurrentOperatorChanges, surveyOperator.Name),
-                        Resources.SavingCurrentOperatorChangesTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                        string.Format(Properties.Resources.SavingCurrentOperatorChanges, surveyOperator.Name),
+                        Properties.Resources.SavingCurrentOperatorChangesTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     // Saving writes every pending operator change in the collection, not only the
                     // current operator's.
@@ -110,7 +111,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
                 {
                     // Only SurveyDataException is reported here; any other exception propagates to
                     // the calling command handler.
-                    ExceptionHandlingManager.ShowDataDialog(ex, Resources.ErrorUnsuitableDataCanNotSaveThem);
+                    ExceptionHandlingManager.ShowDataDialog(ex, Properties.Resources.ErrorUnsuitableDataCanNotSaveThem);
                 }
             }
         }
@@ -233,14 +234,14 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
                 // changes.
                 if (surveyOperator.IsUsed)
                 {
-                    MessageBox.Show(Resources.OperatorCannotBeDeleted, Resources.DeleteOperatorWindowTitle,
+                    MessageBox.Show(Properties.Resources.OperatorCannotBeDeleted, Properties.Resources.DeleteOperatorWindowTitle,
                                     MessageBoxButton.OK);
                     return;
                 }
 
                 if (
-                    MessageBox.Show(string.Format(Resources.DeleteCurrentOperator, surveyOperator.Name),
-                                    Resources.DeleteOperatorWindowTitle, MessageBoxButton.YesNo) ==
+                    MessageBox.Show(string.Format(Properties.Resources.DeleteCurrentOperator, surveyOperator.Name),
+                                    Properties.Resources.DeleteOperatorWindowTitle, MessageBoxButton.YesNo) ==
                     MessageBoxResult.Yes)
                 {
                     // The flag suppresses the save-or-discard prompt in the selection handler when
@@ -334,7 +335,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
         {
             try
             {
-                SurveyApplication.Document.Application.ShowHelp(Resources.Help_SurveyOperatorManager);
+                SurveyApplication.Document.Application.ShowHelp(Properties.Resources.Help_SurveyOperatorManager);
             }
             catch (Exception ex)
             {

@@ -19,6 +19,7 @@ using WinForms = System.Windows.Forms;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard
 {
+    using Exception = System.Exception;
 	namespace Dialogs
 	{
 		internal partial class Result : Window, System.ComponentModel.INotifyPropertyChanged
@@ -600,7 +601,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard
 							// Besides a connected graphic, measurements need the project's
 							// calculation step to be past Measure before they can be shown.
 							if (SurveyApplication.DataObject.SurveyHelper.IsGraphicConnected() && 
-								SurveyApplication.DataObject.Cache.SurveyCalculationProject.CurrentCalculationStep > SurveyCalculationStep.Measure)
+								SurveyApplication.DataObject.Cache.SurveyCalculationProject.CurrentCalculationStep > CalculationSteps.ImportMeasurementsStart)
 							{
 								// If connected with Graphic editor
 								// If selected rows count greater than 0
@@ -699,7 +700,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard
 						// Deduplicates by measure FID, so several selected rows of the same
 						// measure add its netplan line once. For example, three rows sharing one
 						// measure FID give one line.
-						var selectedNetplanIDs = new HashSet<long>();
+						var selectedNetplanIDs = new System.Collections.Generic.HashSet<long>();
 						foreach (WinForms.DataGridViewRow selectedRow in ResultMeasurement.dataGridMeasurement.SelectedRows)
 						{
 							var selectedMeasureBaseElement = selectedRow.DataBoundItem as SurveyMeasureBaseElement;

@@ -19,6 +19,7 @@ using Autodesk.Map.IM.Forms.WpfControls.Wizard;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard
 {
+    using Exception = System.Exception;
     #region SurveyWizardBasePage
 
     /// <summary>
@@ -188,7 +189,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard
                 {
                     // A failed save is reported but does not stop initialization; the page still
                     // shows the unsaved, changed project.
-                    ExceptionHandlingManager.ShowDataDialog(exception, Resources.ErrorCanNotSaveEditedCalculationProject);
+                    ExceptionHandlingManager.ShowDataDialog(exception, Properties.Resources.ErrorCanNotSaveEditedCalculationProject);
                 }
             }
 

@@ -15,6 +15,7 @@ using E=Autodesk.Map.IM.Modules.Survey.Client.Properties;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Wizard controller that keeps the navigation links and titles in step with the project
     /// selection in the cache, and drives "Finish" by running each remaining page's task and then

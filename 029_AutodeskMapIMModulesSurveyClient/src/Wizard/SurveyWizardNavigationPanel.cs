@@ -13,9 +13,9 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard
     {
         public SurveyWizardNavigationPanel()
         {
-            SelectProjectGroup = AddLink(new NavigationLink("SelectProjectGroup", Resources.SelectProjectGroup, typeof(Open)));
-            SelectProject = AddLink(new NavigationLink("SelectProject", Resources.SelectProject, typeof(Open)));
-            SelectCalculationProject = AddLink(new NavigationLink("SelectCalculationProject", Resources.SelectCalculationProject, typeof(Open)));
+            SelectProjectGroup = AddLink(new NavigationLink("SelectProjectGroup", Properties.Resources.SelectProjectGroup, typeof(Open)));
+            SelectProject = AddLink(new NavigationLink("SelectProject", Properties.Resources.SelectProject, typeof(Open)));
+            SelectCalculationProject = AddLink(new NavigationLink("SelectCalculationProject", Properties.Resources.SelectCalculationProject, typeof(Open)));
             CalculationProjectSettings = AddLink(new NavigationLink("CalculationProjectSettings", "Calculation project settings", typeof(Pages.CalculationProjectSettings)));
             ImportMeasurements = AddLink(new NavigationLink("ImportMeasurements", "Import measurements", typeof(Pages.ImportMeasurements)));
             FindReferencePoints = AddLink(new NavigationLink("FindReferencePoints", "Find reference points", typeof(Pages.FindReferencePoints)));

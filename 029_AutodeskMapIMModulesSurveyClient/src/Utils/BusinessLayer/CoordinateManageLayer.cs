@@ -6,9 +6,7 @@ using System.Collections;
 
 using Autodesk.Map.IM.Modules.Survey.API.Util;
 using Autodesk.Map.IM.Modules.Survey.API.DataLayer;
-using Autodesk.Map.IM.Modules.Survey.Client.Plugin.Util;
 using Autodesk.Map.IM.Modules.Survey.API.BusinessLayer;
-using Autodesk.Map.IM.Modules.Survey.Client.Forms.Controls.FieldPoint;
 using Autodesk.Map.IM.Modules.Survey.API.Exceptions;
 using Autodesk.Map.IM.Modules.Survey.API.Logic;
 using Autodesk.Map.IM.Data.Util;
@@ -1761,7 +1759,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
             // the FIDs the database reports for the type. The lists therefore share instances with
             // the project and with each other, and Remove and Add in the conversions act on those
             // same objects.
-            HashSet<long> fidDic = null;
+            System.Collections.Generic.HashSet<long> fidDic = null;
             switch (type)
             {
                 case SurveyFieldPointsTypeList.AltimetryFixpoint: // Höhen-Festpunkte

@@ -18,7 +18,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
     /// </summary>
     public class DynamicLayerWrapper : ComponentModelAlias.ICustomTypeDescriptor,
                                        ComponentModelAlias.INotifyPropertyChanged,
-                                       BusinessClassBase.IValidationRuleProvider
+                                       Tools.DataValidation.BusinessClassBase.IValidationRuleProvider
     {
         /// <summary>
         /// Set once in the constructor and never null afterwards, so the validation members below

@@ -8,12 +8,14 @@ using CollectionsAlias = System.Collections;
 using GenericAlias = System.Collections.Generic;
 using Autodesk.Map.IM.Modules.Survey.API.Util;
 using APIExceptionsAlias = Autodesk.Map.IM.Modules.Survey.API.Exceptions;
+using static Autodesk.Map.IM.Modules.Survey.Client.Settings.FieldCodeListManager;
 using Data = Autodesk.Map.IM.Data;
 using log4net;
 using Autodesk.Map.IM.Data.Provider;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
 {
+    using Exception = System.Exception;
 	/// <summary>
     /// This class provides methods to maintain the FC tables
 	/// </summary>

@@ -14,12 +14,11 @@ using Autodesk.Map.IM.Modules.Survey.Client.CustomDataGrid;
 using Autodesk.Map.IM.Modules.Survey.Client.Properties;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer;
-using Autodesk.Map.IM.Modules.Survey.Client.Utils.Exceptions;
-using Autodesk.Map.IM.Modules.Survey.Client.Utils.Helpers;
 using JetBrains.Annotations;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 {
+    using Exception = System.Exception;
     /// <summary>
     ///     Interaction logic for Coordinate.xaml
     /// </summary>
@@ -85,7 +84,8 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
                 (
                     SurveyApplication.DataObject.TBConnection,
                     SurveyApplication.DataObject.Cache.SurveyCalculationProject,
-                    SurveyApplication.Document.Application.Documents            
+                    SurveyApplication.Document.Application.Documents,
+                    true
                 );
             InitializeContextMenuStrip();
             RegisterDataGridViewHandlers();
@@ -113,7 +113,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
                     SurveyApplication.DataObject.Cache.SurveyCalculationProject;
                 // The project's step must be at least IdenticalPoint, and planimetry must be part
                 // of the calculation.
-                return surveyCalculationProject.CurrentCalculationStep >= CalculationStep.IdenticalPoint &&
+                return surveyCalculationProject.CurrentCalculationStep >= CalculationSteps.FindIdenticalPoints &&
                        surveyCalculationProject.CalculatePlanimetry;
             }
         }
@@ -128,7 +128,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
             {
                 SurveyCalculationProject surveyCalculationProject =
                     SurveyApplication.DataObject.Cache.SurveyCalculationProject;
-                return surveyCalculationProject.CurrentCalculationStep >= CalculationStep.IdenticalPoint &&
+                return surveyCalculationProject.CurrentCalculationStep >= CalculationSteps.FindIdenticalPoints &&
                        surveyCalculationProject.CalculateHeights;
             }
         }
@@ -144,13 +144,13 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
             menuItemSetAsNewPoint = new ToolStripMenuItem();
             contextMenuStrip.Items.AddRange(new ToolStripItem[]
                 {menuItemSetAsFixPoint, menuItemSetAsMoveablePoint, menuItemSetAsNewPoint});
-            menuItemSetAsFixPoint.Text = Resources.CoordinateSetAsFixPoint;
+            menuItemSetAsFixPoint.Text = Properties.Resources.CoordinateSetAsFixPoint;
             menuItemSetAsFixPoint.Visible = true;
             menuItemSetAsFixPoint.Click += OnMenuItemSetFixPointClicked;
-            menuItemSetAsMoveablePoint.Text = Resources.CoordinateSetAsMoveablePoint;
+            menuItemSetAsMoveablePoint.Text = Properties.Resources.CoordinateSetAsMoveablePoint;
             menuItemSetAsMoveablePoint.Visible = true;
             menuItemSetAsMoveablePoint.Click += OnMenuItemSetMoveablePointClicked;
-            menuItemSetAsNewPoint.Text = Resources.CoordinateSetAsNewPoint;
+            menuItemSetAsNewPoint.Text = Properties.Resources.CoordinateSetAsNewPoint;
             menuItemSetAsNewPoint.Visible = true;
             menuItemSetAsNewPoint.Click += OnMenuItemSetNewPointClicked;
         }
@@ -249,11 +249,11 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
             bool result = true;
             // Only projects that have reached the Distribution step or later hold results that an
             // edit would invalidate. Earlier steps allow edits without asking.
-            if ((int) SurveyApplication.DataObject.Cache.SurveyCalculationProject.CurrentCalculationStep >= (int) CalculationStep.Distribution)
+            if ((int) SurveyApplication.DataObject.Cache.SurveyCalculationProject.CurrentCalculationStep >= (int) CalculationSteps.DistributePoints)
             {
                 if (
-                    System.Windows.MessageBox.Show(Resources.InvalidateComputationModifyDataCalculateStep,
-                                    Resources.InvalidateComputationModifyDataTitle, MessageBoxButton.YesNo) ==
+                    System.Windows.MessageBox.Show(Properties.Resources.InvalidateComputationModifyDataCalculateStep,
+                                    Properties.Resources.InvalidateComputationModifyDataTitle, MessageBoxButton.YesNo) ==
                     MessageBoxResult.Yes)
                 {
                     // If the user agrees, the project is reset to the IdenticalPoint step. The
@@ -657,7 +657,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
             catch (SurveyDataException sdEx)
             {
                 ExceptionHandlingManager.ShowDataDialog(sdEx,
-                                                        Resources.
+                                                        Properties.Resources.
                                                             ErrorUnsuitableDataCanNotSaveThem);
                 return;
             }
@@ -810,7 +810,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
                 }
                 catch(FieldPointNotFixCompatibleException exception)
                 {
-                    System.Windows.MessageBox.Show(exception.Message, Resources.FieldPointNotCompatible, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    System.Windows.MessageBox.Show(exception.Message, Properties.Resources.FieldPointNotCompatible, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
             }
             catch (Exception ex)
@@ -861,7 +861,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
                 }
                 catch (SurveyDataException ex)
                 {
-                    System.Windows.MessageBox.Show(ex.Message, Resources.FieldPointNotCompatible, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    System.Windows.MessageBox.Show(ex.Message, Properties.Resources.FieldPointNotCompatible, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
             }
             catch (Exception ex)
@@ -1082,7 +1082,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
         {
             try
             {
-                SurveyApplication.Document.Application.ShowHelp(Resources.Help_SurveyCoordinate);
+                SurveyApplication.Document.Application.ShowHelp(Properties.Resources.Help_SurveyCoordinate);
             }
             catch (Exception ex)
             {

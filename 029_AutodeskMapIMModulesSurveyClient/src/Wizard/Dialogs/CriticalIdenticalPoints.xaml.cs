@@ -6,12 +6,12 @@ using Autodesk.Map.IM.Modules.Survey.API.BusinessLayer;
 using Autodesk.Map.IM.Modules.Survey.API.DataLayer;
 using Autodesk.Map.IM.Modules.Survey.Client.Properties;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils;
-using Autodesk.Map.IM.Modules.Survey.Client.Wizard.CommandBinding;
 using Autodesk.Map.IM.Forms.WpfControls;
 using System.Windows.Forms;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 	{
+    using Exception = System.Exception;
 	/// <summary>
 	/// Critical identical points available in measurements
 	/// </summary>
@@ -36,8 +36,8 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 		/// </summary>
 		public CriticalIdenticalPoints(Forms.Application application, SurveyIdenticalPointPairs identicalPointPairs)
 			{
-			if (null == application) throw new ArgumentNullException("application", Resources.NullApplicationObject);
-			if (null == identicalPointPairs) throw new ArgumentNullException("identicalPointPairs", Resources.NullIdenticalPointPairsObject);
+			if (null == application) throw new ArgumentNullException("application", Properties.Resources.NullApplicationObject);
+			if (null == identicalPointPairs) throw new ArgumentNullException("identicalPointPairs", Properties.Resources.NullIdenticalPointPairsObject);
 
 			InitializeComponent();
 
@@ -222,7 +222,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 			{
 			try
 				{
-				WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Resources.Help_CriticalIdenticalPoints);
+				WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Properties.Resources.Help_CriticalIdenticalPoints);
 				}
 
 			catch (Exception exception)

@@ -7,13 +7,13 @@ using Autodesk.Map.IM.Modules.Survey.API;
 using Autodesk.Map.IM.Modules.Survey.API.DataLayer;
 using Autodesk.Map.IM.Modules.Survey.API.Logic;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils;
-using Autodesk.Map.IM.Modules.Survey.Client.Wizard.CommandBinding;
 
 using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Forms.WpfControls;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 	{
+    using Exception = System.Exception;
 	/// <summary>
 	/// Asks how to connect two points whose field codes are not identical.
 	/// </summary>

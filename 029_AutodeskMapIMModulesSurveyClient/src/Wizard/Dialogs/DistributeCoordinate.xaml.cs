@@ -11,6 +11,7 @@ using Autodesk.Map.IM.Modules.Survey.API.Exceptions;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Implements the processing for distribute coordinate elements dialog window.
     /// </summary>
@@ -210,7 +211,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 
                 // set the status form parameters and status
                 progressForm.Parameters = new SurveyDistributions[1];
-                progressForm.Status = Resources.WaitForLoadingData;
+                progressForm.Status = Properties.Resources.WaitForLoadingData;
                 // ShowDialog blocks until the worker finishes or is cancelled; the result is read
                 // from Parameters[0] only after this returns.
                 progressForm.ShowDialog();
@@ -247,7 +248,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
                 }
 
                 // expected exception, probably cancelled by the user
-                string message = Resources.ErrorLoadingDataForGrid;
+                string message = Properties.Resources.ErrorLoadingDataForGrid;
                 ExceptionHandlingManager.ShowDataDialog(ex, message);
             }
         }
@@ -418,7 +419,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
                 }
 
                 // expected exception, probably cancelled by the user
-                string message = Resources.ErrorDistributingPoints;
+                string message = Properties.Resources.ErrorDistributingPoints;
                 ExceptionHandlingManager.ShowDataDialog(ex, message);
 
                 // Distribution was not succesfuly.
@@ -471,7 +472,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
                 parameters[1] as API.BusinessLayer.SurveyDistributionUnits;
 
             // now point renumber
-            progressForm.Status = Resources.WaitWhileDistributingCoordinatesElements;
+            progressForm.Status = Properties.Resources.WaitWhileDistributingCoordinatesElements;
 
             // The status form is passed into the logic so it can report progress through
             // IStatusDisplay.
@@ -559,7 +560,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
         {
             try
             {
-                WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Resources.Help_SurveyDistributeCofigure);
+                WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Properties.Resources.Help_SurveyDistributeCofigure);
             }
             catch (Exception ex)
             {

@@ -12,6 +12,7 @@ using Autodesk.Map.IM.Tools.DataValidation;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Implements the processing for distribution job selection dialog window.
     /// </summary>
@@ -255,11 +256,11 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 
                     if (JobSelectionListView.SelectedItems.Count >= 2)
                     {
-                        JobsComboBox.Items.Add(Resources.NoSharingSameJob);
+                        JobsComboBox.Items.Add(Properties.Resources.NoSharingSameJob);
                     }
                     else
                     {
-                        JobsComboBox.Items.Add(Resources.NoJob);
+                        JobsComboBox.Items.Add(Properties.Resources.NoJob);
                     }
 
                     JobsComboBox.SelectedIndex = 0;
@@ -442,8 +443,8 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
                 }
                 else
                 {
-                    MessageBox.Show(Resources.AllJobEnabledFeatureClassNeedToSetJob,
-                        Resources.TBSurvey, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    MessageBox.Show(Properties.Resources.AllJobEnabledFeatureClassNeedToSetJob,
+                        Properties.Resources.TBSurvey, MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 }
             }
             catch (Exception ex)
@@ -483,7 +484,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
         {
             try
             {
-                WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Resources.Help_SurveyDistributionJobSelection);
+                WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Properties.Resources.Help_SurveyDistributionJobSelection);
             }
             catch (Exception ex)
             {

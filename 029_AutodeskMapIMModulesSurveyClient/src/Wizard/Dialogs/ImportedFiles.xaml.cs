@@ -6,14 +6,12 @@ using Autodesk.Map.IM.Modules.Survey.API.BusinessLayer;
 using Autodesk.Map.IM.Modules.Survey.API.DataLayer;
 using Autodesk.Map.IM.Modules.Survey.API.Logic;
 using Autodesk.Map.IM.Modules.Survey.Client.DataGridControls;
-using Autodesk.Map.IM.Modules.Survey.Client.GraphicRenderer;
-using Autodesk.Map.IM.Modules.Survey.Client.Models;
 using Autodesk.Map.IM.Modules.Survey.Client.Properties;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils;
-using Autodesk.Map.IM.Modules.Survey.Client.Wizard.CommandBinding;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 	{
+    using Exception = System.Exception;
 	/// <summary>
 	/// Lists the files imported into the current survey calculation project
 	/// </summary>
@@ -58,7 +56,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 			try
 				{
 				// Each dialog passes its own help topic resource to the same help call.
-				WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Resources.Help_SurveyImportedFile);
+				WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Properties.Resources.Help_SurveyImportedFile);
 				}
 
 			catch (Exception exception)

@@ -36,6 +36,7 @@ using Autodesk.Map.IM.Modules.Survey.API.Exceptions;
 using Autodesk.Map.IM.PlaneGeometry;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs {
+    using Exception = System.Exception;
     /// <summary>
     /// Interaction logic for Measurement.xaml
     /// </summary>

@@ -8,14 +8,12 @@ using System.Windows.Shell;
 using Autodesk.Map.IM.Modules.Survey.API.DataLayer;
 using Autodesk.Map.IM.Modules.Survey.API.Logic;
 using Autodesk.Map.IM.Modules.Survey.Client.DataGridControls;
-using Autodesk.Map.IM.Modules.Survey.Client.GraphicRenderer;
-using Autodesk.Map.IM.Modules.Survey.Client.Models;
 using Autodesk.Map.IM.Modules.Survey.Client.Properties;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils;
-using Autodesk.Map.IM.Modules.Survey.Client.Wizard.CommandBinding;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 {
+    using Exception = System.Exception;
 	/// <summary>
 	/// Shows the messages of the current survey calculation project
 	/// </summary>
@@ -75,7 +73,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 				{
 				// Help is looked up through the shared application instance rather than through
 				// this window.
-				WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Resources.Help_SurveyMessage);
+				WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Properties.Resources.Help_SurveyMessage);
 				}
 
 			catch (Exception exception)

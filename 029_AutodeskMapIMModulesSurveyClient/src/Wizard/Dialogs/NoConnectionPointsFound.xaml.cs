@@ -8,6 +8,7 @@ using Autodesk.Map.IM.Collections.Generic.Comparers;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Interaction logic for NoConnectionPointsFound.xaml
     /// </summary>
@@ -46,7 +47,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
                 Icon = SurveyApplication.SurveyIcon;
                 // The total is unmatched plus connected points; 3 unmatched and 7 connected gives
                 // "3 of 10" in the resource format.
-                NoConnectionPointsFoundTitle.Text = string.Format(Resources.NoReferencePointFound, this.pointsWithNoConnectingPoint.Count, this.pointsWithNoConnectingPoint.Count + this.totalConnectedPoints);
+                NoConnectionPointsFoundTitle.Text = string.Format(Properties.Resources.NoReferencePointFound, this.pointsWithNoConnectingPoint.Count, this.pointsWithNoConnectingPoint.Count + this.totalConnectedPoints);
             }
         }
 

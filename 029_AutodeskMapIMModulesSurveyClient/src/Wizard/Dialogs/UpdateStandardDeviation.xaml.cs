@@ -14,6 +14,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Interaction logic for UpdateStandardDeviation.xaml
     /// </summary>
@@ -221,7 +222,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
                         {
                             // A data error skips the remaining steps and the save, but the dialog
                             // still closes after the message.
-                            ExceptionHandlingManager.ShowDataDialog(exception, Resources.ErrorCanNotUpdateMeasureStandardDeviation);
+                            ExceptionHandlingManager.ShowDataDialog(exception, Properties.Resources.ErrorCanNotUpdateMeasureStandardDeviation);
                         }
                     }
 
@@ -264,7 +265,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
             {
                 // SurveyApplication is not checked for null here; the catch below turns a failure
                 // into an error dialog.
-                SurveyApplication.Document.Application.ShowHelp(Resources.Help_SurveyUpdateStandardDeviation);
+                SurveyApplication.Document.Application.ShowHelp(Properties.Resources.Help_SurveyUpdateStandardDeviation);
             }
             catch (Exception e)
             {

@@ -14,10 +14,10 @@ using Autodesk.Map.IM.Modules.Survey.API.DataLayer;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils;
 using Autodesk.Map.IM.Modules.Survey.Client.Properties;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer;
-using Autodesk.Map.IM.Modules.Survey.Client.Utils.CustomControl;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Interaction logic for CalculationProjectSettings.xaml
     /// </summary>
@@ -71,8 +71,8 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
             // asking.
             if (SurveyApplication.DataObject.Cache.SurveyCalculationProject.CurrentCalculationStep >= CalculationSteps.Calculated)
             {
-                if (MessageBox.Show(Resources.InvalidateComputationModifyData,
-                    Resources.InvalidateComputationModifyDataTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                if (MessageBox.Show(Properties.Resources.InvalidateComputationModifyData,
+                    Properties.Resources.InvalidateComputationModifyDataTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     if (SurveyApplication != null)
                     {
@@ -158,7 +158,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
 
         protected override void OnValidateSemanticalErrorsAndWarnings(ref IList<string> validationErrors, ref IList<string> validationWarnings)
         {
-            IValidationRuleProvider provider = SurveyApplication.DataObject.Cache.SurveyCalculationProject;
+            IValidationRuleProvider provider = new DynamicLayerWrapper(SurveyApplication.DataObject.Cache.SurveyCalculationProject);
             if (provider != null)
             {
                 // Switching the flag off before reading ValidationErrors changes which errors the

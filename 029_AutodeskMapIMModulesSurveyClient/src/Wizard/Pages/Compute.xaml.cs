@@ -19,6 +19,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.Utils;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
 {
+    using Exception = System.Exception;
     partial class Compute : SurveyWizardBasePage
     {
         #region Private Constants

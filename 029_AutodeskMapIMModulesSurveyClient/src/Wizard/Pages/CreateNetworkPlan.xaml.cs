@@ -1,4 +1,5 @@
 using Autodesk.Map.IM.Data.Util;
+using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Forms.Desktop;
 using Autodesk.Map.IM.Map;
 using Autodesk.Map.IM.Modules.Survey.API.DataLayer;

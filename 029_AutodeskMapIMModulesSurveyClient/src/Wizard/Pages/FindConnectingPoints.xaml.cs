@@ -153,7 +153,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
 
                     ILog logger = LogManager.GetLogger(typeof(FindConnectingPoints));
                     logger.Warn(
-                        string.Format(Resources.LogFindConnectingPointsFailed, surveyApplication.DataObject.Cache.SurveyCalculationProject.Name, surveyApplication.DataObject.Cache.SurveyCalculationProject.FID), 
+                        string.Format(Properties.Resources.LogFindConnectingPointsFailed, surveyApplication.DataObject.Cache.SurveyCalculationProject.Name, surveyApplication.DataObject.Cache.SurveyCalculationProject.FID), 
                         statusEx.InnerException);
 
                     return;
@@ -201,7 +201,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
                 using (MapDrawBurst drawBurst = this.SurveyApplication.DataObject.SurveyHelper.InitiateDrawBurst())
                 {
                     // Update progress form
-                    progressForm.Status = Resources.WaitForSearchingIdenticalPoints;
+                    progressForm.Status = Properties.Resources.WaitForSearchingIdenticalPoints;
 
                     FieldCodeDiffersHandler fcDifferHandler = new FieldCodeDiffersHandler(this.ShowQuestionMessageBox);
                     AddCriticalPointPairHandler addCritPointPairHandler = new AddCriticalPointPairHandler(this.addCriticalPointPair);

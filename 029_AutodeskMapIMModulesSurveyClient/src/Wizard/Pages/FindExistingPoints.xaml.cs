@@ -136,7 +136,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
 
                     ILog logger = LogManager.GetLogger(typeof(FindExistingPoints));
                     logger.Warn(
-                        string.Format(Resources.LogFindExistingPointsFailed, surveyApplication.DataObject.Cache.SurveyCalculationProject.Name, surveyApplication.DataObject.Cache.SurveyCalculationProject.FID), 
+                        string.Format(Properties.Resources.LogFindExistingPointsFailed, surveyApplication.DataObject.Cache.SurveyCalculationProject.Name, surveyApplication.DataObject.Cache.SurveyCalculationProject.FID), 
                         statusEx.InnerException);
                     return;
                 }
@@ -227,7 +227,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
                 using (MapDrawBurst drawBurst = this.SurveyApplication.DataObject.SurveyHelper.InitiateDrawBurst())
                 {
                     // Update progress form
-                    progressForm.Status = Resources.WaitForSearchingExistingPoints;
+                    progressForm.Status = Properties.Resources.WaitForSearchingExistingPoints;
 
                     AddCriticalPointPairHandler addCriticalPointPairHandler = new AddCriticalPointPairHandler(this.addCriticalPointPair);
 

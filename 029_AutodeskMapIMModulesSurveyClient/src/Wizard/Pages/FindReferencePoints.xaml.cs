@@ -16,6 +16,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
 {
+    using Exception = System.Exception;
   /// <summary>
   /// Wizard page for searching connecting points
   /// </summary>
@@ -388,7 +389,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
       {
         using (var mapDrawBurst = SurveyApplication.DataObject.SurveyHelper.InitiateDrawBurst())
         {
-          progressForm.Status = Resources.WaitForSearchingConnectingPoints;
+          progressForm.Status = Properties.Resources.WaitForSearchingConnectingPoints;
           var calculation = new SurveyCalculation(scp, document.Application.Documents);
           int totalDetailPoints;
           ICollection<SurveyConnectingPointMeta> connectingPoints;

@@ -10,6 +10,7 @@ using Autodesk.Map.IM.Modules.Survey.Client.Utils;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
 {
+    using Exception = System.Exception;
   /// <summary>
   /// Wizard page for generating a report
   /// </summary>
@@ -126,7 +127,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
         {
           // The list is disabled so the placeholder text cannot be selected and the task button
           // stays off.
-          reportsLBox.Items.Add(Resources.NoReportAvailable);
+          reportsLBox.Items.Add(Properties.Resources.NoReportAvailable);
           reportsLBox.IsEnabled = false;
         }
       }

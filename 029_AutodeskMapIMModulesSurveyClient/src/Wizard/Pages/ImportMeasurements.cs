@@ -8,6 +8,7 @@ using Autodesk.Map.IM.Data.Util;
 using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Forms.Desktop;
 using Autodesk.Map.IM.Modules.Survey.API.DataLayer;
+using Autodesk.Map.IM.Modules.Survey.API.Util;
 using Autodesk.Map.IM.Modules.Survey.ImportAPI;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils;
 using Autodesk.Map.IM.Modules.Survey.Client.Utils.PlugInCaller;
@@ -15,6 +16,7 @@ using Microsoft.Win32;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Wizard page that imports field data files into the current calculation project: the user
     /// picks the file format (an import plug-in), the operator, the instrument and the file; the

@@ -12,5 +12,14 @@ namespace Autodesk.Map.IM.Data
         public string Name { get; }
 
         public DataType Type { get; }
+
+        /// <summary>The attribute's value in a feature's row; null for a column of a table.</summary>
+        public object Value { get; set; }
+
+        /// <summary>The value as text; empty for none.</summary>
+        public string ValueString
+        {
+            get { return Value == null ? string.Empty : System.Convert.ToString(Value, System.Globalization.CultureInfo.InvariantCulture); }
+        }
     }
 }

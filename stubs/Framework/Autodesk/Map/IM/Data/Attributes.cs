@@ -18,6 +18,11 @@ namespace Autodesk.Map.IM.Data
         /// <summary>The key column, or null for a table without a single-column key.</summary>
         public Attribute PrimaryKey { get; }
 
+        public bool Contains(string name)
+        {
+            return this[name] != null;
+        }
+
         /// <summary>The attribute of that name, or null.</summary>
         public Attribute this[string name]
         {

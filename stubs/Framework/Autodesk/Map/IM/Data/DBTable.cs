@@ -19,6 +19,22 @@ namespace Autodesk.Map.IM.Data
         public string Name { get; }
 
         /// <summary>True when the database holds a table or view of this name.</summary>
+        /// <summary>
+        /// Whether the connected user may run the operations on the table. An SQLite database has no
+        /// users: whoever opens it may do everything, so the answer is yes while the table exists.
+        /// </summary>
+        public bool IsDatabaseOperationAllowed(PrivilegeType[] privileges, out string errorMessage)
+        {
+            errorMessage = null;
+            if (!new DBTable(connection, Name).Exists())
+            {
+                errorMessage = "The table " + Name + " does not exist.";
+                return false;
+            }
+
+            return true;
+        }
+
         public bool Exists()
         {
             using (IDbCommand command = Command("SELECT COUNT(*) FROM sqlite_master WHERE type IN ('table', 'view') AND name = @name COLLATE NOCASE"))

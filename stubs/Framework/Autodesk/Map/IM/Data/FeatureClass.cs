@@ -52,6 +52,22 @@ namespace Autodesk.Map.IM.Data
         public PerimeterType PerimeterFeatureClass { get; } = PerimeterType.MainPerimeter;
 
         /// <summary>The kind named by the text (any case); Attribute when the text names none.</summary>
+        /// <summary>
+        /// Whether the connected user may run the operations on the table. An SQLite database has no
+        /// users: whoever opens it may do everything, so the answer is yes while the table exists.
+        /// </summary>
+        public bool IsDatabaseOperationAllowed(PrivilegeType[] privileges, out string errorMessage)
+        {
+            errorMessage = null;
+            if (!new DBTable(Connection, Name).Exists())
+            {
+                errorMessage = "The table " + Name + " does not exist.";
+                return false;
+            }
+
+            return true;
+        }
+
         public static FeatureClassType GetFeatureClassType(string featureClassType)
         {
             FeatureClassType type;

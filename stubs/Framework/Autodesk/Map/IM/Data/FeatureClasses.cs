@@ -16,6 +16,12 @@ namespace Autodesk.Map.IM.Data
             this.connection = connection;
         }
 
+        /// <summary>The class of the given name (case-insensitive), or null when the database has none.</summary>
+        public FeatureClass this[string name]
+        {
+            get { return All().FirstOrDefault(c => string.Equals(c.Name, name, System.StringComparison.OrdinalIgnoreCase)); }
+        }
+
         /// <summary>The class of the given id, or null when the database has none.</summary>
         public FeatureClass this[long id]
         {

@@ -30,7 +30,14 @@ namespace Autodesk.Map.IM.Data
         {
             FeatureClasses = new FeatureClasses(this);
             Jobs = new Jobs3.Jobs(this);
+            Variables = new Variables(this);
         }
+
+        /// <summary>The document's variables.</summary>
+        public Variables Variables { get; }
+
+        /// <summary>The document's location definitions.</summary>
+        public LocationDefs LocationDefs { get; } = new LocationDefs();
 
         /// <summary>The feature classes the database's dictionary describes.</summary>
         public FeatureClasses FeatureClasses { get; }

@@ -35,7 +35,7 @@ namespace Autodesk.Map.IM.Forms
         {
             Connection = connection;
             Services = new ServiceRegistry();
-            Documents = new DocumentCollection(this);
+            Documents = new Documents(this);
             Active = this;
             Services.RegisterService(new DefaultCommandRegistry(this));
             Services.RegisterService(new UndoService());
@@ -89,7 +89,7 @@ namespace Autodesk.Map.IM.Forms
 
         public ServiceRegistry Services { get; }
 
-        public DocumentCollection Documents { get; }
+        public Documents Documents { get; }
 
         public SysConnection Connection { get; }
 

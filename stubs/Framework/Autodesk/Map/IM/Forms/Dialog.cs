@@ -7,6 +7,25 @@ namespace Autodesk.Map.IM.Forms
 
         public Desktop.DialogDesktop Desktop { get; } = new Desktop.DialogDesktop();
 
+        public Dialog()
+        {
+        }
+
+        internal Dialog(Data.FeatureClass featureClass)
+        {
+            FeatureClass = featureClass;
+            Visible = false;
+        }
+
+        /// <summary>The feature class the dialog edits; null for a dialog of no class.</summary>
+        public Data.FeatureClass FeatureClass { get; }
+
+        /// <summary>Shows the dialog.</summary>
+        public void Show()
+        {
+            Visible = true;
+        }
+
         public void Close()
         {
             Visible = false;

@@ -37,6 +37,14 @@ namespace Autodesk.Map.IM.Forms
 
         public Report.ReportEngine ReportEngine { get; }
 
+        private Dialogs dialogs;
+
+        /// <summary>The form dialogs of the document's feature classes.</summary>
+        public Dialogs Dialogs
+        {
+            get { return dialogs ?? (dialogs = new Dialogs(this)); }
+        }
+
         public string Name
         {
             get { return sysDocument.Name; }

@@ -1,4 +1,5 @@
 // Stand-in for the framework's map of a document: keeps the extent it was zoomed to and the features selected in it, and asks the user yes/no questions.
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Map.IM.Data;
@@ -38,6 +39,24 @@ namespace Autodesk.Map.IM.Forms
             if (!Connected && showMessage)
                 MessageBox.Show("No map shows this document.", Config.ProductInfo.CurrentProductName);
             return Connected;
+        }
+
+        /// <summary>The number of draw bursts open: while above zero the map holds its redraw.</summary>
+        public int DrawBurstCount { get; internal set; }
+
+        /// <summary>The FIDs last highlighted in the map.</summary>
+        public ICollection<long> HighlightedFeatures { get; private set; } = new List<long>();
+
+        /// <summary>Holds the map's redraw until the returned burst is disposed.</summary>
+        public Desktop.MapDrawBurst InitiateDrawBurst()
+        {
+            return new Desktop.MapDrawBurst(this);
+        }
+
+        /// <summary>Highlights the features; zooming is left to the map, which is not rebuilt here.</summary>
+        public void HighlightFeatures(ICollection<long> fids, bool zoom)
+        {
+            HighlightedFeatures = new List<long>(fids);
         }
 
         /// <summary>The features selected in the map.</summary>

@@ -14,6 +14,12 @@ namespace Autodesk.Map.IM.Graphic
             Z = z;
         }
 
+        /// <summary>The point in the plane (east, north).</summary>
+        public PlaneGeometry.Point2D ToPoint2D()
+        {
+            return new PlaneGeometry.Point2D(X, Y);
+        }
+
         public double X { get; set; }
 
         public double Y { get; set; }

@@ -1,7 +1,10 @@
-// Stand-in for SettingsIgnoreAttribute.
+// Stand-in for the framework's marker of a property that is not saved as a setting.
+using System;
+
 namespace Autodesk.Map.IM.Settings
 {
-    public class SettingsIgnoreAttribute : System.Attribute
+    [AttributeUsage(AttributeTargets.Property)]
+    public class SettingsIgnoreAttribute : Attribute
     {
     }
 }

@@ -1,7 +1,10 @@
-// Stand-in for SettingsNameAttribute.
+// Stand-in for the framework's marker of a property that is saved as a setting.
+using System;
+
 namespace Autodesk.Map.IM.Settings
 {
-    public class SettingsNameAttribute : System.Attribute
+    [AttributeUsage(AttributeTargets.Property)]
+    public class SettingsNameAttribute : Attribute
     {
     }
 }

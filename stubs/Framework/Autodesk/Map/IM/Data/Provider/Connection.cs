@@ -6,7 +6,7 @@ using SQLiteIdentifier = Autodesk.Map.IM.Data.Provider.ConnectionIdentifier.SQLi
 
 namespace Autodesk.Map.IM.Data.Provider
 {
-    public class Connection : IDisposable
+    public class Connection : IDbConnection
     {
         private IDbConnection dbConnection;
 
@@ -43,10 +43,53 @@ namespace Autodesk.Map.IM.Data.Provider
             dbConnection = null;
         }
 
+        /// <summary>Starts a transaction on the open database.</summary>
+        public Transaction BeginTransaction()
+        {
+            if (!IsOpen) throw new InvalidOperationException("The connection is not open.");
+            return new Transaction(dbConnection.BeginTransaction());
+        }
+
         public IDbCommand CreateCommand()
         {
             if (!IsOpen) throw new InvalidOperationException("The connection is not open.");
             return new SqlDialectCommand(dbConnection.CreateCommand());
+        }
+
+        string IDbConnection.ConnectionString
+        {
+            get { return dbConnection == null ? null : dbConnection.ConnectionString; }
+            set { throw new NotSupportedException("The connection string follows from the connection identifier."); }
+        }
+
+        int IDbConnection.ConnectionTimeout
+        {
+            get { return dbConnection == null ? 0 : dbConnection.ConnectionTimeout; }
+        }
+
+        string IDbConnection.Database
+        {
+            get { return dbConnection == null ? null : dbConnection.Database; }
+        }
+
+        ConnectionState IDbConnection.State
+        {
+            get { return dbConnection == null ? ConnectionState.Closed : dbConnection.State; }
+        }
+
+        IDbTransaction IDbConnection.BeginTransaction()
+        {
+            return dbConnection.BeginTransaction();
+        }
+
+        IDbTransaction IDbConnection.BeginTransaction(IsolationLevel il)
+        {
+            return dbConnection.BeginTransaction(il);
+        }
+
+        void IDbConnection.ChangeDatabase(string databaseName)
+        {
+            dbConnection.ChangeDatabase(databaseName);
         }
 
         public void Dispose()

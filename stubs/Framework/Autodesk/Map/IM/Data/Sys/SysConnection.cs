@@ -17,6 +17,9 @@ namespace Autodesk.Map.IM.Data.Sys
 
         public WorkspaceCollection Workspaces { get; }
 
+        /// <summary>The user logged in to the system connection; null while nobody is.</summary>
+        public SysUser SelectedUser { get; set; }
+
         /// <summary>The ids of the documents checked in to the workspace.</summary>
         public IList<Guid> WorkspaceDocumentList { get; } = new List<Guid>();
     }

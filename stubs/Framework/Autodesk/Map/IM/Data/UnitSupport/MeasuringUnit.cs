@@ -3,6 +3,9 @@ namespace Autodesk.Map.IM.Data.UnitSupport
 {
     public enum MeasuringUnit
     {
+        /// <summary>No unit chosen.</summary>
+        Undefined = 0,
+
         Meter = 1,
         distanceUnitMeter = Meter,
         distanceUnitFeet = 2,

@@ -8,6 +8,11 @@ namespace Autodesk.Map.IM.Data.UnitSupport
         Pressure = 3,
         Temperature = 4,
         Time = 5,
-        Angular_Accuracy = 6
+        Angular_Accuracy = 6,
+
+        // Other names of the same kinds.
+        Distance = Length,
+        UNITTYPE_Distance = Length,
+        UNITTYPE_Angle = Angle
     }
 }

@@ -26,7 +26,7 @@ namespace Autodesk.Map.IM.Forms.Report
             var reports = new List<Report>();
             if (new DBTable(connection, ReportTable).Exists())
                 reports.AddRange(connection.QueryRows("SELECT NAME, CAPTION FROM " + ReportTable + " WHERE CATEGORY = @P1", category)
-                    .Select(row => new Report(System.Convert.ToString(row["NAME"], CultureInfo.InvariantCulture), System.Convert.ToString(row["CAPTION"], CultureInfo.InvariantCulture))));
+                    .Select(row => new Report(System.Convert.ToString(row["NAME"], CultureInfo.InvariantCulture), System.Convert.ToString(row["CAPTION"], CultureInfo.InvariantCulture), this)));
             return new Reports(reports);
         }
 

@@ -13,6 +13,8 @@ namespace Autodesk.Map.IM.Forms.Report
             this.reports = reports;
         }
 
+        public int Count => reports.Count;
+
         public IEnumerator<Report> GetEnumerator() => reports.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

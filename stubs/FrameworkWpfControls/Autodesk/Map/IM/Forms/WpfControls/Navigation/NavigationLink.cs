@@ -22,6 +22,9 @@ namespace Autodesk.Map.IM.Forms.WpfControls.Navigation
             DisplayText = displayText;
         }
 
+        /// <summary>Whether the wizard may pass the link's step by (e.g. an optional search).</summary>
+        public bool IsSkipable { get; set; }
+
         /// <summary>The page type the link leads to.</summary>
         public Type PageType { get; }
 

@@ -29,6 +29,18 @@ namespace Autodesk.Map.IM.Modules.Survey.API.BusinessLayer
             get { return fieldPoint ?? (fieldPoint = new SurveyFieldPoint(Connection, Get("FieldPointFID", long.MinValue))); }
         }
 
+        public long SessionFID
+        {
+            get { return Get("SessionFID", long.MinValue); }
+        }
+
+        /// <summary>Whether the observation takes part in the calculation.</summary>
+        public bool Active
+        {
+            get { return Get("Active", true); }
+            set { Set("Active", value); }
+        }
+
         public SurveySession Session
         {
             get { return new SurveySession(Connection, Get("SessionFID", long.MinValue)); }

@@ -19,9 +19,34 @@ namespace Autodesk.Map.IM.Modules.Survey.API.BusinessLayer
             HeightDifferenceElement = NewElement(connection);
         }
 
+        private SurveyTachymeterMeasure(TBConnection connection, SurveyMeasure measure)
+        {
+            Measure = measure;
+            FieldPoint = new SurveyFieldPoint(connection, measure.FieldPointFID);
+            // Create makes the elements in this order: distance, horizontal angle, vertical angle,
+            // height difference.
+            var elements = SurveyDataObject.Select<SurveyMeasureElement>(connection, e => e.MeasureFID == measure.FID);
+            DistanceElement = elements[0];
+            HzAngleElement = elements[1];
+            VAngleElement = elements[2];
+            HeightDifferenceElement = elements[3];
+        }
+
         public static SurveyTachymeterMeasure Create(TBConnection connection, SurveySession session)
         {
             return new SurveyTachymeterMeasure(connection, session);
+        }
+
+        /// <summary>The stored measurement with its field point and elements.</summary>
+        public static SurveyTachymeterMeasure Load(TBConnection connection, SurveyMeasure measure)
+        {
+            return new SurveyTachymeterMeasure(connection, measure);
+        }
+
+        /// <summary>The FID of the measurement.</summary>
+        public long FID
+        {
+            get { return Measure.FID; }
         }
 
         public SurveyFieldPoint FieldPoint { get; private set; }

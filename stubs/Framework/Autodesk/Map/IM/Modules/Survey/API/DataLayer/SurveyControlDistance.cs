@@ -5,7 +5,7 @@ namespace Autodesk.Map.IM.Modules.Survey.API.DataLayer
 {
     public class SurveyControlDistance : SurveyDataObject
     {
-        private SurveyControlDistance(TBConnection connection) : base(connection)
+        protected SurveyControlDistance(TBConnection connection) : base(connection)
         {
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for the survey module's measurement record: one observation of a field point from a session.
 using System;
+using System.Linq;
 using Autodesk.Map.IM.Data;
 
 namespace Autodesk.Map.IM.Modules.Survey.API.DataLayer
@@ -66,6 +67,22 @@ namespace Autodesk.Map.IM.Modules.Survey.API.DataLayer
         {
             get { return Get("FieldPointFID", long.MinValue); }
             set { Set("FieldPointFID", value); }
+        }
+
+        public SurveyFieldPoint FieldPoint
+        {
+            get { return new SurveyFieldPoint(Connection, FieldPointFID); }
+        }
+
+        /// <summary>The measurement's line in the net plan; null before the net plan is built (and for GNSS measurements).</summary>
+        public SurveyNetplanLine NetplanLine
+        {
+            get { return Select<SurveyNetplanLine>(Connection, l => l.MeasureFID == FID).FirstOrDefault(); }
+        }
+
+        public SurveySession Session
+        {
+            get { return new SurveySession(Connection, SessionFID); }
         }
 
         public override string Error

@@ -44,6 +44,27 @@ namespace Autodesk.Map.IM.Modules.Survey.API.DataLayer
             set { Set("Active", value); }
         }
 
+        /// <summary>The a priori standard deviation (for a distance: its constant part A); double.MinValue while not set.</summary>
+        public double StandardDeviation1
+        {
+            get { return Get("StandardDeviation1", double.MinValue); }
+            set { Set("StandardDeviation1", value); }
+        }
+
+        /// <summary>For a distance: the second constant part (B) of its standard deviation.</summary>
+        public double StandardDeviation2
+        {
+            get { return Get("StandardDeviation2", double.MinValue); }
+            set { Set("StandardDeviation2", value); }
+        }
+
+        /// <summary>For a distance: the part of its standard deviation that grows with the distance (C, ppm).</summary>
+        public double StandardDeviation3
+        {
+            get { return Get("StandardDeviation3", double.MinValue); }
+            set { Set("StandardDeviation3", value); }
+        }
+
         public override string Error
         {
             get { return Active && ObservationMeas == double.MinValue ? "An active element has no observed value." : null; }

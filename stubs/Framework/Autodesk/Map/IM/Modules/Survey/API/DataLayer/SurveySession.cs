@@ -5,7 +5,7 @@ namespace Autodesk.Map.IM.Modules.Survey.API.DataLayer
 {
     public class SurveySession : SurveyDataObject
     {
-        private SurveySession(TBConnection connection) : base(connection)
+        protected SurveySession(TBConnection connection) : base(connection)
         {
         }
 
@@ -27,6 +27,23 @@ namespace Autodesk.Map.IM.Modules.Survey.API.DataLayer
         public SurveySessionType Type
         {
             get { return Get("Type", (SurveySessionType)0); }
+            protected set { Set("Type", value); }
+        }
+
+        /// <summary>The field point the station stands on; null for a session without one.</summary>
+        public SurveyFieldPoint FieldPoint
+        {
+            get { return Exists<SurveyFieldPoint>(Connection, FieldPointFID) ? new SurveyFieldPoint(Connection, FieldPointFID) : null; }
+        }
+
+        /// <summary>The name the session is shown with: its kind, number and station point.</summary>
+        public string IntelsenseName
+        {
+            get
+            {
+                SurveyFieldPoint point = FieldPoint;
+                return Type + " " + Ordering + (point == null ? string.Empty : " (" + point.Identifier + ")");
+            }
         }
 
         public double InstrumentHeight

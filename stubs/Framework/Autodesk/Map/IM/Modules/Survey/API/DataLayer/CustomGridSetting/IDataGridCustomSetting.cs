@@ -1,7 +1,8 @@
-// Stand-in for IDataGridCustomSetting.
+// Stand-in for the survey API's interface of a grid whose column settings are stored.
 namespace Autodesk.Map.IM.Modules.Survey.API.DataLayer.CustomGridSetting
 {
     public interface IDataGridCustomSetting
     {
+        int ColumnCount { get; }
     }
 }

@@ -6,13 +6,13 @@ using System.Linq;
 
 namespace Autodesk.Map.IM.Forms
 {
-    public class DocumentCollection : IEnumerable<Document>
+    public class Documents : IEnumerable<Document>
     {
         private readonly Application application;
         private readonly List<Document> documents = new List<Document>();
         private readonly List<Document> opened = new List<Document>();
 
-        internal DocumentCollection(Application application)
+        internal Documents(Application application)
         {
             this.application = application;
         }

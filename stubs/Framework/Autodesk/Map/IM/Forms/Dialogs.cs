@@ -1,0 +1,32 @@
+// Stand-in for the framework's form dialogs of a document: one dialog per feature class, made on first use.
+using System.Collections.Generic;
+using Autodesk.Map.IM.Data;
+
+namespace Autodesk.Map.IM.Forms
+{
+    public class Dialogs
+    {
+        private readonly Document document;
+
+        private readonly Dictionary<string, Dialog> dialogs = new Dictionary<string, Dialog>();
+
+        internal Dialogs(Document document)
+        {
+            this.document = document;
+        }
+
+        /// <summary>The dialog of the feature class; made (and added to the application's dialogs) on first use.</summary>
+        public Dialog Item(FeatureClass featureClass)
+        {
+            Dialog dialog;
+            if (!dialogs.TryGetValue(featureClass.Name, out dialog))
+            {
+                dialog = new Dialog(featureClass);
+                dialogs.Add(featureClass.Name, dialog);
+                document.Application.Dialogs.Add(dialog);
+            }
+
+            return dialog;
+        }
+    }
+}

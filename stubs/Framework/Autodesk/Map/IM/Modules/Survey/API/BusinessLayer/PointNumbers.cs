@@ -1,7 +1,0 @@
-// Stand-in for PointNumbers.
-namespace Autodesk.Map.IM.Modules.Survey.API.BusinessLayer
-{
-    public class PointNumbers
-    {
-    }
-}

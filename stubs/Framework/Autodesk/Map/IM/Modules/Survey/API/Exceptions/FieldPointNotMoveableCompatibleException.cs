@@ -1,0 +1,18 @@
+// Stand-in for the survey API's exception: field points lack the coordinates a moveable point needs.
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Map.IM.Modules.Survey.API.DataLayer;
+
+namespace Autodesk.Map.IM.Modules.Survey.API.Exceptions
+{
+    public class FieldPointNotMoveableCompatibleException : SurveyException
+    {
+        public FieldPointNotMoveableCompatibleException(IList<SurveyFieldPoint> fieldPoints)
+            : base("These points have no coordinates and cannot be moveable points: " + string.Join(", ", fieldPoints.Select(p => p.Identifier)))
+        {
+            FieldPoints = fieldPoints;
+        }
+
+        public IList<SurveyFieldPoint> FieldPoints { get; }
+    }
+}
