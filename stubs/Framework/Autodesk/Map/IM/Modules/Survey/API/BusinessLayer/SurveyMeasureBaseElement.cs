@@ -55,6 +55,20 @@ namespace Autodesk.Map.IM.Modules.Survey.API.BusinessLayer
         }
 
         /// <summary>The local reliability (redundancy share).</summary>
+        /// <summary>The normalized residual (w-test value) of the observation.</summary>
+        public double WI
+        {
+            get { return Get("WI", double.MinValue); }
+            set { Set("WI", value); }
+        }
+
+        /// <summary>The redundancy share of the observation (0: uncontrolled).</summary>
+        public double ZI
+        {
+            get { return Get("ZI", double.MinValue); }
+            set { Set("ZI", value); }
+        }
+
         public double GI
         {
             get { return Get("GI", double.MinValue); }
