@@ -4,7 +4,6 @@ using System.Linq;
 
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Interop;
-using Autodesk.AutoCAD.PlatformServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.IDM.AutoCADEmbedded;
 using Autodesk.Map.IM.Collections.Generic;
@@ -13,7 +12,6 @@ using Autodesk.Map.IM.Data.Sys;
 
 using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Loader.Properties;
-using IMConstants = Autodesk.Map.IM.ImageResources.Constants;
 using JetBrains.Annotations;
 using Autodesk.Map.IM.Display.GraphicsGeneration;
 using Document = Autodesk.AutoCAD.ApplicationServices.Document;
@@ -137,7 +135,7 @@ namespace Autodesk.Map.IM.Loader
             {
                 idmDocument = new IDMDocument(application, document) { IsInitializing = true };
 
-                IList<Sys.Document> loadedDocuments;
+                IList<Data.Sys.Document> loadedDocuments;
                 try
                 {
                     // Registered before LoadDocuments so that the drawing is already known to this
@@ -408,7 +406,7 @@ namespace Autodesk.Map.IM.Loader
                         //there are more than one documents in the workspace. So don't make changes to drawing
                         return;
 
-                    Sys.Document theDocument = workspace.Documents[0];
+                    Data.Sys.Document theDocument = workspace.Documents[0];
                     theDocument.Name = newName;
                     theDocument.Update();
                 }

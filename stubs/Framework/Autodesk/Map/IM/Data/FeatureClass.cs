@@ -1,4 +1,4 @@
-// Stand-in for the framework's feature class: a named table of features of one connection (FID and GEOM as WKT text), described by its row of the TB_DICTIONARY meta table.
+// Stand-in for the framework's feature class: a named table of features of one connection (FID and GEOM as WKT text), described by its row of the TB_DICTIONARY meta table (with its kind and topic).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,7 +17,7 @@ namespace Autodesk.Map.IM.Data
             Name = name;
         }
 
-        /// <summary>A class of the dictionary: ID, NAME, F_CLASS_TYPE, and optional DIMENSION (2 when missing), JOB_ENABLED (0/1) and JOB_BUFFER.</summary>
+        /// <summary>A class of the dictionary: ID, NAME, F_CLASS_TYPE, and optional DIMENSION (2 when missing), JOB_ENABLED (0/1), JOB_BUFFER and TOPIC_NAME with TOPIC_CAPTION.</summary>
         internal FeatureClass(TBConnection connection, IDictionary<string, object> row)
             : this(connection, Convert.ToString(row["NAME"], CultureInfo.InvariantCulture))
         {
@@ -29,6 +29,12 @@ namespace Autodesk.Map.IM.Data
             IsJobEnabled = row.TryGetValue("JOB_ENABLED", out value) && value != null && Convert.ToInt64(value, CultureInfo.InvariantCulture) != 0;
             if (row.TryGetValue("JOB_BUFFER", out value) && value != null)
                 JobBuffer = Convert.ToDouble(value, CultureInfo.InvariantCulture);
+            if (row.TryGetValue("TOPIC_NAME", out value) && value != null)
+            {
+                object caption;
+                row.TryGetValue("TOPIC_CAPTION", out caption);
+                ParentTopic = new Topic(Convert.ToString(value, CultureInfo.InvariantCulture), Convert.ToString(caption ?? value, CultureInfo.InvariantCulture));
+            }
         }
 
         public TBConnection Connection { get; }
@@ -37,7 +43,19 @@ namespace Autodesk.Map.IM.Data
 
         public long ID { get; }
 
-        public FeatureClassType Type { get; }
+        public FeatureClassType Type { get; set; }
+
+        /// <summary>The topic the class is grouped under, or null.</summary>
+        public Topic ParentTopic { get; }
+
+        /// <summary>The columns of the class's table.</summary>
+        public Attributes Attributes
+        {
+            get { return new DBTable(Connection, Name).Attributes; }
+        }
+
+        /// <summary>The label definitions of a label class.</summary>
+        public IList<LabelDef> LabelDefinitions { get; } = new List<LabelDef>();
 
         /// <summary>Whether the geometries have two or three dimensions.</summary>
         public int Dimensions { get; } = 2;
@@ -51,23 +69,13 @@ namespace Autodesk.Map.IM.Data
         /// <summary>The kind of job perimeter the class's features are bounded by.</summary>
         public PerimeterType PerimeterFeatureClass { get; } = PerimeterType.MainPerimeter;
 
-        /// <summary>The kind named by the text (any case); Attribute when the text names none.</summary>
-        /// <summary>
-        /// Whether the connected user may run the operations on the table. An SQLite database has no
-        /// users: whoever opens it may do everything, so the answer is yes while the table exists.
-        /// </summary>
-        public bool IsDatabaseOperationAllowed(PrivilegeType[] privileges, out string errorMessage)
+        /// <summary>Whether the database allows the operations on the class's table (see <see cref="DBTable.IsDatabaseOperationAllowed"/>).</summary>
+        public bool IsDatabaseOperationAllowed(PrivilegeType[] privileges, out string operation)
         {
-            errorMessage = null;
-            if (!new DBTable(Connection, Name).Exists())
-            {
-                errorMessage = "The table " + Name + " does not exist.";
-                return false;
-            }
-
-            return true;
+            return new DBTable(Connection, Name).IsDatabaseOperationAllowed(privileges, out operation);
         }
 
+        /// <summary>The kind named by the text (any case); Attribute when the text names none.</summary>
         public static FeatureClassType GetFeatureClassType(string featureClassType)
         {
             FeatureClassType type;

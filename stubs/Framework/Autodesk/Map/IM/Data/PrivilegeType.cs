@@ -1,11 +1,15 @@
-// Stand-in for the framework's database privileges on a table.
+// Stand-in for the framework's kinds of database privilege on a table (the parts use both spellings).
 namespace Autodesk.Map.IM.Data
 {
     public enum PrivilegeType
     {
-        Select,
-        Insert,
-        Update,
-        Delete
+        PRIVILEGES_READ,
+        PRIVILEGES_INSERT,
+        PRIVILEGES_UPDATE,
+        PRIVILEGES_DELETE,
+        Select = PRIVILEGES_READ,
+        Insert = PRIVILEGES_INSERT,
+        Update = PRIVILEGES_UPDATE,
+        Delete = PRIVILEGES_DELETE
     }
 }

@@ -27,7 +27,7 @@ namespace Autodesk.Map.IM.Forms
         }
 
         /// <summary>
-        /// Starts an application: registers the default command registry and the undo service, finds
+        /// Starts an application: registers the default command registry, the undo service and the display settings, finds
         /// the plug-in classes of the given assemblies, and loads the application plug-ins
         /// (PreLoad, Load, InitComplete, each step for all plug-ins before the next).
         /// </summary>
@@ -39,6 +39,7 @@ namespace Autodesk.Map.IM.Forms
             Active = this;
             Services.RegisterService(new DefaultCommandRegistry(this));
             Services.RegisterService(new UndoService());
+            Services.RegisterService(new Display.Settings.DisplaySettings());
             Services.RegisterService(new Data.SpatialQueryService.DefaultSpatialQueryService());
             plugInTypes = plugInAssemblies.SelectMany(GetLoadableTypes)
                 .Where(t => typeof(PlugIn).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
@@ -49,7 +50,18 @@ namespace Autodesk.Map.IM.Forms
             RunStep(plugIns, p => p.OnInitComplete(this, EventArgs.Empty));
             if (Active == this)
                 ApplicationActivated?.Invoke(this, new Events.ApplicationActivatedEventArgs(this));
-            ApplicationInitialized?.Invoke(this, new Events.ApplicationInitializedEventArgs(this));
+            // A listener that fails is logged; it does not undo the start.
+            foreach (Events.ApplicationInitializedHandler handler in ApplicationInitialized?.GetInvocationList() ?? new Delegate[0])
+            {
+                try
+                {
+                    handler(this, new Events.ApplicationInitializedEventArgs(this));
+                }
+                catch (System.Exception ex)
+                {
+                    log.Error("A listener of the application's start failed.", ex);
+                }
+            }
         }
 
         /// <summary>Raised when an application has started (after its plug-ins' InitComplete).</summary>
@@ -92,6 +104,15 @@ namespace Autodesk.Map.IM.Forms
         public Documents Documents { get; }
 
         public SysConnection Connection { get; }
+
+        /// <summary>The application's settings.</summary>
+        public Settings.Database Settings { get; } = new Settings.Database();
+
+        /// <summary>The folder of the report files (start setting "ReportDirectory").</summary>
+        public string ReportDirectory
+        {
+            get { return Init.StartSettings.ResolvePath(Init.StartSettings.ReportDirectory); }
+        }
 
         /// <summary>The folder of the program's assemblies.</summary>
         public string BinDirectory

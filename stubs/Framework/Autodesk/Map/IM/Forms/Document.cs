@@ -5,7 +5,7 @@ using Autodesk.Map.IM.Data;
 
 namespace Autodesk.Map.IM.Forms
 {
-    public class Document
+    public class Document : System.IDisposable
     {
         private readonly Data.Sys.Document sysDocument;
 
@@ -44,6 +44,8 @@ namespace Autodesk.Map.IM.Forms
         {
             get { return dialogs ?? (dialogs = new Dialogs(this)); }
         }
+        /// <summary>The document's settings.</summary>
+        public Settings.Database Settings { get; } = new Settings.Database();
 
         public string Name
         {
@@ -67,6 +69,12 @@ namespace Autodesk.Map.IM.Forms
         }
 
         public Desktop.DocumentDesktop Desktop { get; } = new Desktop.DocumentDesktop();
+
+        /// <summary>Releases the document's database connection.</summary>
+        public void Dispose()
+        {
+            Connection.Dispose();
+        }
 
         public Menus Menus { get; } = new Menus();
 

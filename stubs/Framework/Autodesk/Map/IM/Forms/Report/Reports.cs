@@ -1,6 +1,7 @@
 // Stand-in for the framework's list of reports.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Autodesk.Map.IM.Forms.Report
 {
@@ -14,6 +15,9 @@ namespace Autodesk.Map.IM.Forms.Report
         }
 
         public int Count => reports.Count;
+
+        /// <summary>The report of the given name, or null.</summary>
+        public Report Item(string name) => reports.FirstOrDefault(r => r.Name == name);
 
         public IEnumerator<Report> GetEnumerator() => reports.GetEnumerator();
 

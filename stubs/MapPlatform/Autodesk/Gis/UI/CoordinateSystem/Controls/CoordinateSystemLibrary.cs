@@ -1,30 +1,61 @@
-// Stand-in for the map platform's coordinate system library picker: the library itself is not here, so the user enters the code of the system; Cancel picks none.
-using System;
+// Stand-in for the map platform's coordinate system library: its options, and a dialog that takes a coordinate system's code and well known text.
 using System.Windows.Forms;
 using Autodesk.Gis.UI.CoordinateSystem.ViewModel;
 
 namespace Autodesk.Gis.UI.CoordinateSystem.Controls
 {
-    public static class CoordinateSystemLibrary
+    public class CoordinateSystemLibrary
     {
-        /// <summary>The entry the user picks, made from its code; null when the user cancels or enters none.</summary>
+        public CoordinateSystemLibrary(int version)
+        {
+            Version = version;
+        }
+
+        public int Version { get; }
+
+        public bool AllowChangeScope { get; set; }
+
+        public DefinitionType InitialScope { get; set; }
+
+        public CodeType InitialCodeTypeFilter { get; set; }
+
+        public bool CodeTypeFilterEnabled { get; set; }
+
+        public static LibraryForm CreateDefaultWinForm(CoordinateSystemLibrary library)
+        {
+            return new LibraryForm();
+        }
+
+        /// <summary>The entry the user picks in the dialog; null when the user cancels or enters no code.</summary>
         public static T SelectLibraryEntity<T>(DefinitionType type, bool allowNone) where T : class
         {
-            using (var form = new Form { Text = "Select " + type, FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterScreen, Width = 320, Height = 130 })
+            using (var form = new LibraryForm { Text = "Select " + type })
             {
-                var code = new TextBox { Dock = DockStyle.Top };
-                var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
-                form.Controls.Add(ok);
-                form.Controls.Add(code);
-                form.Controls.Add(new Label { Text = "Code:", Dock = DockStyle.Top });
-                form.AcceptButton = ok;
-                if (form.ShowDialog() != DialogResult.OK || string.IsNullOrWhiteSpace(code.Text))
+                if (form.ShowDialog() != DialogResult.OK)
                 {
                     return null;
                 }
 
-                return (T)Activator.CreateInstance(typeof(T), code.Text.Trim());
+                var selected = form.SelectedDefinition as OSGeo.MapGuide.MgCoordinateSystem;
+                return selected == null || string.IsNullOrWhiteSpace(selected.CsCode) ? null : form.SelectedDefinition as T;
             }
+        }
+
+        /// <summary>The dialog: OK makes the coordinate system from the code and text entered.</summary>
+        public class LibraryForm : Form
+        {
+            private readonly TextBox codeBox = new TextBox { Dock = DockStyle.Top };
+            private readonly TextBox wktBox = new TextBox { Dock = DockStyle.Top, Multiline = true, Height = 80 };
+
+            public LibraryForm()
+            {
+                var okButton = new Button { Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
+                okButton.Click += (sender, e) => SelectedDefinition = new OSGeo.MapGuide.MgCoordinateSystem(codeBox.Text.Trim(), wktBox.Text);
+                Controls.AddRange(new Control[] { wktBox, codeBox, okButton });
+                AcceptButton = okButton;
+            }
+
+            public object SelectedDefinition { get; private set; }
         }
     }
 }

@@ -1,8 +1,10 @@
-// Stand-in for the map platform's kinds of coordinate system library entries.
+// Stand-in for the map platform's coordinate system library scopes and kinds of entries.
 namespace Autodesk.Gis.UI.CoordinateSystem.ViewModel
 {
     public enum DefinitionType
     {
+        Library,
+        Project,
         CoordinateSystem,
         Projected,
         Geographic,

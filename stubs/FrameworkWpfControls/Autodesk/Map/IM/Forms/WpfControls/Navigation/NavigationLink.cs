@@ -15,6 +15,11 @@ namespace Autodesk.Map.IM.Forms.WpfControls.Navigation
 
         private string displayText;
 
+        /// <summary>A link declared in XAML: its name is the name of the page type it leads to.</summary>
+        public NavigationLink()
+        {
+        }
+
         public NavigationLink(string name, string displayText, Type pageType)
         {
             Name = name;
@@ -26,7 +31,7 @@ namespace Autodesk.Map.IM.Forms.WpfControls.Navigation
         public bool IsSkipable { get; set; }
 
         /// <summary>The page type the link leads to.</summary>
-        public Type PageType { get; }
+        public Type PageType { get; internal set; }
 
         public string DisplayText
         {

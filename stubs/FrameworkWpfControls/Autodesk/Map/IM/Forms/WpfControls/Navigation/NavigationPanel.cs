@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
@@ -31,6 +32,30 @@ namespace Autodesk.Map.IM.Forms.WpfControls.Navigation
             {
                 int index = links.IndexOf(CurrentLink);
                 return links.Skip(index + 1).FirstOrDefault(l => l.IsEnabled);
+            }
+        }
+
+        /// <summary>Takes in the links declared in XAML, each leading to the page type of its name in the panel's assembly.</summary>
+        protected override void OnInitialized(EventArgs e)
+        {
+            base.OnInitialized(e);
+            foreach (NavigationLink link in Descendants(this).Where(l => !links.Contains(l)))
+            {
+                link.PageType = link.PageType ?? GetType().Assembly.GetTypes().FirstOrDefault(t => t.Name == link.Name);
+                links.Add(link);
+            }
+        }
+
+        private static IEnumerable<NavigationLink> Descendants(DependencyObject parent)
+        {
+            foreach (object child in LogicalTreeHelper.GetChildren(parent))
+            {
+                var link = child as NavigationLink;
+                if (link != null)
+                    yield return link;
+                else if (child is DependencyObject)
+                    foreach (NavigationLink inner in Descendants((DependencyObject)child))
+                        yield return inner;
             }
         }
 

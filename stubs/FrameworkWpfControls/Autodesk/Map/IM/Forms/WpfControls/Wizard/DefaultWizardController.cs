@@ -45,6 +45,11 @@ namespace Autodesk.Map.IM.Forms.WpfControls.Wizard
             return WizardControl;
         }
 
+        public WizardWindow CreateWizardWindow(string title, NavigationPanel navigationPanel)
+        {
+            return new WizardWindow(title, CreateWizardControl(navigationPanel));
+        }
+
         protected virtual void ConfigureWizardControl()
         {
         }
@@ -52,6 +57,11 @@ namespace Autodesk.Map.IM.Forms.WpfControls.Wizard
         public Button GetButton(string name)
         {
             return WizardControl.GetButton(name);
+        }
+
+        public void HideButton(string name)
+        {
+            GetButton(name).Visibility = Visibility.Collapsed;
         }
 
         public void RenameButton(string name, string text)
@@ -64,8 +74,12 @@ namespace Autodesk.Map.IM.Forms.WpfControls.Wizard
             NavigateToNextPage();
         }
 
+        /// <summary>Moves on unless the current page reports errors.</summary>
         public virtual void NavigateToNextPage()
         {
+            var page = WizardControl.ContentFrame.Content as BasePage;
+            if (page != null && !page.Validate())
+                return;
             NavigationPanel panel = WizardControl.NavigationPanel;
             panel.NavigateTo(panel.NextNavigationLink);
         }
@@ -116,7 +130,11 @@ namespace Autodesk.Map.IM.Forms.WpfControls.Wizard
             if (link.PageType == null)
                 return;
             var page = (BasePage)Activator.CreateInstance(link.PageType, true);
+            // A page declared in XAML without a constructor of its own is built here (a second call does nothing).
+            (page as System.Windows.Markup.IComponentConnector)?.InitializeComponent();
             page.Controller = this;
+            page.DataContext = DataObject;
+            (WizardControl.ContentFrame.Content as BasePage)?.CleanUpUI();
             WizardControl.ContentFrame.Navigate(page);
         }
 
