@@ -23,9 +23,22 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.PlugInCaller
             return AppDomain.CurrentDomain.GetAssemblies()
                 .Where(a => !a.IsDynamic)
                 .SelectMany(LoadableTypes)
-                .Where(t => typeof(FileFormatPlugIn).IsAssignableFrom(t) && !t.IsAbstract &&
-                            t.GetConstructor(new[] { typeof(TBConnection) }) != null)
+                .Where(IsFormat)
                 .ToList();
+        }
+
+        /// <summary>A class the runtime cannot load (e.g. one with a field of a missing WPF or interop type) is no format.</summary>
+        private static bool IsFormat(Type type)
+        {
+            try
+            {
+                return typeof(FileFormatPlugIn).IsAssignableFrom(type) && !type.IsAbstract &&
+                       type.GetConstructor(new[] { typeof(TBConnection) }) != null;
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
         }
 
         /// <summary>Makes an import plug-in of the format for the connection.</summary>

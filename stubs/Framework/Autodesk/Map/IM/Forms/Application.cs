@@ -42,7 +42,7 @@ namespace Autodesk.Map.IM.Forms
             Services.RegisterService(new Display.Settings.DisplaySettings());
             Services.RegisterService(new Data.SpatialQueryService.DefaultSpatialQueryService());
             plugInTypes = plugInAssemblies.SelectMany(GetLoadableTypes)
-                .Where(t => typeof(PlugIn).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                .Where(IsPlugInType)
                 .ToList();
             plugIns = CreatePlugIns<ApplicationPlugIn>(p => p.Application = this);
             RunStep(plugIns, p => p.OnPreLoad(this, EventArgs.Empty));
@@ -191,6 +191,24 @@ namespace Autodesk.Map.IM.Forms
         internal void RaiseWorkspaceOpened()
         {
             WorkspaceOpened?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// A concrete plug-in class with a parameterless constructor. A class the runtime cannot load (e.g. one with
+        /// a field of a WPF type where WPF is missing, as under Mono) is logged and left out.
+        /// </summary>
+        private static bool IsPlugInType(Type type)
+        {
+            try
+            {
+                return typeof(PlugIn).IsAssignableFrom(type) && !type.IsAbstract
+                    && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+            }
+            catch (TypeLoadException ex)
+            {
+                log.Error("Plug-in candidate " + type.FullName + " could not be loaded.", ex);
+                return false;
+            }
         }
 
         private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)
