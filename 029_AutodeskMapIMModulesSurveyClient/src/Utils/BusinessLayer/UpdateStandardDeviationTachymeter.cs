@@ -1,6 +1,5 @@
 using System;
 using Autodesk.Map.IM.Data;
-using Autodesk.Map.IM.Data.UnitSupport;
 using Autodesk.Map.IM.Modules.Survey.API.DataLayer;
 using Autodesk.Map.IM.Tools.DataValidation;
 
@@ -11,14 +10,8 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
     /// and centring accuracies. Values are entered in the document units and converted to the
     /// instrument units only when written.
     /// </summary>
-    public class UpdateStandardDeviationTachymeter : LayerBase, IUpdateStandardDeviationItem
+    public class UpdateStandardDeviationTachymeter : UpdateStandardDeviationInstrumentItem, IUpdateStandardDeviationItem
     {
-        private readonly SurveyInstrument surInstrument;
-
-        private readonly MeasuringUnit docLengthUnit;
-
-        private readonly MeasuringUnit docAngleUnit;
-
         private SurveyObservationGroup surDistanceGroup;
         private SurveyObservationGroup surHorizontalAngleGroup;
         private SurveyObservationGroup surVerticalAngleGroup;
@@ -34,57 +27,8 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
         private double newCenteringError = double.MinValue;
 
         internal UpdateStandardDeviationTachymeter(SurveyInstrument surInstrument, TBConnection connection)
-            : base(connection)
+            : base(surInstrument, connection)
         {
-            if (surInstrument == null)
-            {
-                throw new ArgumentNullException("surInstrument");
-            }
-
-            this.surInstrument = surInstrument;
-            docLengthUnit = connection.GetUnit(MeasuringUnitType.Length);
-            docAngleUnit = connection.GetUnit(MeasuringUnitType.Angle);
-        }
-
-        public long ID
-        {
-            get { return surInstrument.FID; }
-        }
-
-        public string InstrumentName
-        {
-            get { return surInstrument.Name; }
-        }
-
-        /// <summary>A stored a priori value (instrument unit) in the document unit; double.MinValue stays "not set".</summary>
-        private double ToDocument(double value, bool length)
-        {
-            MeasuringUnit instrumentUnit = length ? surInstrument.DistanceUnit : surInstrument.AngleUnit;
-            MeasuringUnit documentUnit = length ? docLengthUnit : docAngleUnit;
-            if (value == double.MinValue || instrumentUnit == documentUnit)
-            {
-                return value;
-            }
-
-            return Conversion.FromUnitToUnit(value, instrumentUnit, documentUnit);
-        }
-
-        /// <summary>An entered value (document unit) in the instrument unit; null when it was not entered.</summary>
-        private double? ToInstrument(double value, bool length)
-        {
-            MeasuringUnit instrumentUnit = length ? surInstrument.DistanceUnit : surInstrument.AngleUnit;
-            MeasuringUnit documentUnit = length ? docLengthUnit : docAngleUnit;
-            if (value == double.MinValue)
-            {
-                return null;
-            }
-
-            if (instrumentUnit != documentUnit)
-            {
-                return Conversion.FromUnitToUnit(value, documentUnit, instrumentUnit);
-            }
-
-            return value;
         }
 
         public bool IsUpdateValuesSet

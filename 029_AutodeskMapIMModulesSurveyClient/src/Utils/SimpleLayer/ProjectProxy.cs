@@ -1,43 +1,17 @@
 using Autodesk.Map.IM.Modules.Survey.API.DataLayer;
-using Autodesk.Map.IM.Tools.DataValidation;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.SimpleLayer
 {
-    /// <summary>
-    /// The name of a project while the rename dialog edits it: the project keeps its name until Save.
-    /// </summary>
-    public class ProjectProxy : ValidationBaseNotify
+    /// <summary>The name of a project while the rename dialog edits it.</summary>
+    public class ProjectProxy : NameProxy
     {
-        private readonly SurveyProject target;
-
-        private string name;
-
         public ProjectProxy(SurveyProject target)
-        {
-            this.target = target;
-            name = target.Name;
-        }
-
-        public string Name
-        {
-            get { return name; }
-            set
+            : base(target.Name, name =>
             {
-                name = value;
-                NotifyPropertyChanged("Name");
-            }
-        }
-
-        public override string Error
+                target.Name = name;
+                target.Save();
+            })
         {
-            get { return string.IsNullOrEmpty(name) ? "The name is empty." : null; }
-        }
-
-        /// <summary>Gives the project the edited name and stores it.</summary>
-        public void Save()
-        {
-            target.Name = name;
-            target.Save();
         }
     }
 }
