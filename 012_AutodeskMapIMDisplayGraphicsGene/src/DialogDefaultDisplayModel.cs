@@ -14,7 +14,11 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
             /// </summary>
             Cancel = 2,
             Generate,
-            GenerateWithShowDeleted
+            GenerateWithShowDeleted,
+
+            /// <summary>The show-deleted choice as parts 025 and 027 name it.</summary>
+            ImportFromProvider = GenerateWithShowDeleted,
+            OpenFileNewSrid = GenerateWithShowDeleted
         };
 
         /// <summary>

@@ -12,8 +12,7 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
 
         readonly short currentValue;
         /// <summary>
-        /// Reads GEOMARKERVISIBILITY and sets it to 0 when nonzero. Dispose does not restore the
-        /// stored value.
+        /// Reads GEOMARKERVISIBILITY and sets it to 0 when nonzero; Dispose restores the stored value.
         /// </summary>
         public GeomarkerVisibilitySetter()
         {
@@ -33,6 +32,8 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
 
         public void Dispose()
         {
+            if (this.currentValue != 0)
+                Application.SetSystemVariable(Geomarkervisibility, this.currentValue);
         }
     }
 }

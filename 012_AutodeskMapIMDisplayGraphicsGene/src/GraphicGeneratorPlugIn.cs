@@ -20,7 +20,7 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
 
         public override void OnLoad(object sender, EventArgs e)
         {
-            if (Config.Product.Dw == Config.ProductInfo.CurrentlyRunning)
+            if (Config.Product.Desktop == Config.ProductInfo.CurrentlyRunning)
             {
                 // An existing registration is kept; a new generator is made only if none exists.
                 IGraphicsGenerator generator = base.Application.Services.GetService<IGraphicsGenerator>();

@@ -1,4 +1,4 @@
-// Stand-in for the framework's hash map: a dictionary.
+// Stand-in for the framework's hash map: a dictionary in which a null key is found nowhere.
 using System.Collections.Generic;
 
 namespace Autodesk.Map.IM.Collections.Generic
@@ -9,6 +9,17 @@ namespace Autodesk.Map.IM.Collections.Generic
         public void Put(TKey key, TValue value)
         {
             this[key] = value;
+        }
+
+        /// <summary>The value of the key; false (and no value) for a key it lacks, null among them.</summary>
+        public new bool TryGetValue(TKey key, out TValue value)
+        {
+            if (key == null)
+            {
+                value = default(TValue);
+                return false;
+            }
+            return base.TryGetValue(key, out value);
         }
 
         /// <summary>The dictionary grows as entries are added, so it holds at least the capacity asked; returns it.</summary>
