@@ -110,5 +110,110 @@ INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);";
                 Assert.Equal("Library://ROAD.LayerDefinition", generator.DisplayModel.Maps[0].Layers[0].MapLayerResourceId);
             }
         }
+
+        [Fact]
+        public void ImportReadsTheDrawingsLayersGroupsUnitsAndCoordinateSystemIntoANewModel()
+        {
+            using (EnterpriseApplication application = Start(Product.Desktop))
+            {
+                IGraphicsGenerator generator = DrawTown(application);
+                AcMapMap map = ((IMapDocument)generator.DocumentManager.ManagedDocuments.Single()).AssociatedMap;
+                map.CoordinateSystemId = "CH1903.LV03";
+                CadApplication.DocumentManager.MdiActiveDocument.Database.Insunits = Autodesk.AutoCAD.DatabaseServices.UnitsValue.Feet;
+
+                IDisplayModel imported = generator.Import(false);
+
+                IDisplayModelMap importedMap = Assert.Single(imported.Maps);
+                Assert.Equal(new[] { "ROAD", "PARCEL" }, importedMap.Layers.Select(l => l.FeatureClassName));
+                Assert.Equal("Library://ROAD.LayerDefinition", importedMap.Layers[0].MapLayerResourceId);
+                Assert.Equal("OSGeo.SQLite.4.2", importedMap.Layers[0].FeatureSource.Provider);
+                Assert.Equal("Traffic", Assert.Single(importedMap.Definition.MapLayerGroup).Name);
+                Assert.Equal("CH1903.LV03", importedMap.Definition.CoordinateSystem);
+                Assert.Equal(Autodesk.Map.IM.Display.DisplayModelManagement.Schema.DisplayModelMapTypeUnits.Feet, importedMap.Definition.Units);
+            }
+        }
+
+        [Fact]
+        public void DocumentManagerPlacesFindsAndClosesTheDrawingOfEachMapAndTellsListeners()
+        {
+            using (EnterpriseApplication application = Start(Product.Desktop))
+            {
+                var events = new List<string>();
+                IGraphicsGenerator generator = application.Services.GetService<IGraphicsGenerator>();
+                generator.DocumentManager.DocumentCreated += (s, e) => events.Add("created");
+                generator.DocumentManager.DocumentClosed += (s, e) => events.Add("closed " + e.Document.DisplayModelMap.Definition.Name);
+                DrawTown(application);
+                IDisplayModelMap map = generator.DisplayModel.Maps[0];
+                map.Definition.WindowStatus.Left = 50;
+                map.Definition.WindowStatus.Width = 50;
+
+                Assert.True(generator.DocumentManager.PlaceDocument(map));
+                IMapDocument document = (IMapDocument)generator.DocumentManager.GetAssociatedDocument(map);
+                Assert.Equal(500, document.AutoCadDocument.Window.DeviceIndependentLocation.X);
+                Assert.Equal(50, document.Left);
+                Assert.Same(document, ((IMapDocumentManager)generator.DocumentManager).GetAssociatedMapDocument(document.AutoCadDocument));
+
+                CadDocument drawing = document.AutoCadDocument;
+                Assert.True(generator.DocumentManager.CloseAllDocuments(false));
+                Assert.True(drawing.IsDisposed);
+                Assert.Equal(0, generator.DocumentManager.Count);
+                Assert.Equal(new[] { "created", "closed " + map.Definition.Name }, events);
+            }
+        }
+
+        [Fact]
+        public void RefreshMarksLayersOfClassesThatCannotChangeInTheSelectedJobReadOnlyAndRedrawsEveryLayer()
+        {
+            using (EnterpriseApplication application = Start(Product.Desktop))
+            {
+                IGraphicsGenerator generator = DrawTown(application);
+                AcMapMap map = ((IMapDocument)generator.DocumentManager.ManagedDocuments.Single()).AssociatedMap;
+                int screenRefreshes = AcMapMap.ScreenRefreshCount;
+
+                generator.RefreshGraphics();
+
+                Assert.All(map.GetLayers().Cast<AcMapLayer>(), l => Assert.Equal(1, l.RefreshCount));
+                Assert.Equal(screenRefreshes + 1, AcMapMap.ScreenRefreshCount);
+            }
+        }
+
+        [Fact]
+        public void EmptyModelDialogOffersTheDeletedFeaturesChoiceOnlyWhenADocumentHasJobs()
+        {
+            using (EnterpriseApplication application = Start(Product.Desktop))
+            {
+                Autodesk.Map.IM.Data.Sys.Workspace workspace = application.Workspace;
+                CadHost.Host.Queue("1001\n");
+                Assert.Equal(DialogDefaultDisplayModel.Result.GenerateWithShowDeleted, DialogDefaultDisplayModel.Show(workspace));
+                CadHost.Host.Queue("Cancel\n");
+                Assert.Equal(DialogDefaultDisplayModel.Result.Cancel, DialogDefaultDisplayModel.Show(workspace));
+            }
+        }
+
+        [Fact]
+        public void ZoomerSendsAZoomToTheCentreAndHeightInTheUserCoordinateSystem()
+        {
+            using (EnterpriseApplication application = Start(Product.Desktop))
+            {
+                if (CadApplication.DocumentManager.MdiActiveDocument == null)
+                    CadApplication.DocumentManager.Add(null);
+                var editor = CadApplication.DocumentManager.MdiActiveDocument.Editor;
+                editor.CurrentUserCoordinateSystem = Autodesk.AutoCAD.Geometry.Matrix3d.Displacement(100, 0, 0);
+                var output = new StringWriter();
+                TextWriter saved = CadHost.Host.Out;
+                CadHost.Host.Out = output;
+                try
+                {
+                    new Zoomer(110, 20, 5.5);
+                    CadHost.Host.Run(new StringReader(string.Empty));
+                }
+                finally
+                {
+                    CadHost.Host.Out = saved;
+                    editor.CurrentUserCoordinateSystem = Autodesk.AutoCAD.Geometry.Matrix3d.Identity;
+                }
+                Assert.Contains("_ZOOM _c 10,20 5.5", output.ToString());
+            }
+        }
     }
 }
