@@ -23,6 +23,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
         /// <summary>Raised for the active drawing, while still open, before another one (or none) becomes active.</summary>
         public event DocumentCollectionEventHandler DocumentToBeDeactivated;
 
+        /// <summary>Raised when another drawing becomes the active one.</summary>
+        public event DocumentCollectionEventHandler DocumentBecameCurrent;
+
         public int Count => documents.Count;
 
         /// <summary>Raised for a drawing about to become the active one.</summary>
@@ -44,6 +47,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
                 if (active != null && documents.Contains(active)) DocumentToBeDeactivated?.Invoke(this, new DocumentCollectionEventArgs(active));
                 active = value;
                 if (value != null) DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value));
+                DocumentBecameCurrent?.Invoke(this, new DocumentCollectionEventArgs(value));
             }
         }
 

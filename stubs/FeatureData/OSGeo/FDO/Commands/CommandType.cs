@@ -9,6 +9,7 @@ namespace OSGeo.FDO.Commands
         CommandType_ApplySchema = 11,
         CommandType_SQLCommand = 15,
         CommandType_GetSpatialContexts = 22,
+        CommandType_CreateDataStore = 16,
         Select = CommandType_Select,
         DescribeSchema = CommandType_DescribeSchema,
         SQLCommand = CommandType_SQLCommand,

@@ -59,7 +59,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         /// <summary>
         /// Calls each Idle handler; one that fails is reported, and one that cannot run here (it needs an assembly this
-        /// machine lacks, such as the WPF ones) is dropped.
+        /// machine lacks, such as the WPF ones) is dropped; then the WinForms idle event follows.
         /// </summary>
         internal static void RaiseIdle()
         {
@@ -73,7 +73,14 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                 }
                 catch (System.Exception ex) { global::CadHost.Host.Out.Write("\n" + ex.GetType().Name + ": " + ex.Message); }
             }
+            // Then the WinForms idle event, as the host's message loop raises it (Mono raises it from its internal
+            // driver class; without a display that class cannot start, and the event is skipped).
+            try { formsIdle?.Invoke(null, new object[] { EventArgs.Empty }); }
+            catch (System.Reflection.TargetInvocationException ex) when (ex.InnerException is TypeInitializationException) { }
         }
+
+        static readonly System.Reflection.MethodInfo formsIdle = typeof(System.Windows.Forms.Control).Assembly
+            .GetType("System.Windows.Forms.XplatUI")?.GetMethod("RaiseIdle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 
         internal static void RaiseQuit()
         {

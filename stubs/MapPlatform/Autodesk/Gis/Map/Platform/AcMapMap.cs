@@ -79,6 +79,12 @@ namespace Autodesk.Gis.Map.Platform
                 maps[database] = map;
         }
 
+        /// <summary>The map's coordinate system (a library code); empty until set.</summary>
+        public string CoordinateSystem { get; set; } = string.Empty;
+
+        /// <summary>The map's vertical coordinate system (a library code); empty until set.</summary>
+        public string VerticalCoordinateSystem { get; set; } = string.Empty;
+
         public double GetViewScale() => viewScale;
 
         public void SetViewScale(double scale)
