@@ -13,6 +13,7 @@ using OSGeo.MapGuide;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
 {
+    using Exception = System.Exception;
   /// <summary>
   /// Interaction logic for CalculationSettings
   /// </summary>
@@ -119,7 +120,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Settings
     {
       try
       {
-        var cs = CoordinateSystemLibrary.SelectLibraryEntity<MgCoordinateSystem>(DefinitionType.CoordinateSystem, false);
+        var cs = CoordinateSystemLibrary.SelectLibraryEntity<OSGeo.MapGuide.MgCoordinateSystem>(DefinitionType.CoordinateSystem, false);
         // Null means the user cancelled the picker; the existing value is left as it was.
         if (cs == null)
           return;

@@ -1,4 +1,5 @@
-// Stand-in for the framework's UI helpers: walks of the WPF visual tree.
+// Stand-in for the framework's UI helpers: design mode, walks of the WPF visual tree.
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 
@@ -6,6 +7,12 @@ namespace Autodesk.Map.IM.Forms.WpfControls
 {
     public static class UIHelper
     {
+        /// <summary>True while a designer (not the program) creates the controls.</summary>
+        public static bool IsInDesignModeStatic
+        {
+            get { return LicenseManager.UsageMode == LicenseUsageMode.Designtime; }
+        }
+
         /// <summary>The nearest element of type T at or above the given one, or null.</summary>
         public static T FindVisualAncestorByType<T>(DependencyObject element) where T : DependencyObject
         {
