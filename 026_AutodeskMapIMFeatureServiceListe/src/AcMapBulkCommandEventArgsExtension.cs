@@ -81,7 +81,7 @@ namespace Autodesk.Map.IM.FeatureServiceListener
 
                 return cmd;
             }
-            catch (Exception)
+            catch (System.Exception)
             {
                 throw;
             }

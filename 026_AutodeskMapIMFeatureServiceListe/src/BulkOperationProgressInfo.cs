@@ -251,7 +251,7 @@ namespace Autodesk.Map.IM.FeatureServiceListener
                 SelectionSet selectionSet = selectionResult.Value;
                 return GetSelectedTbFeaturesCount(selectionSet);
             }
-            catch (Exception)
+            catch (System.Exception)
             {
                 //Suppress exception
             }
@@ -314,7 +314,7 @@ namespace Autodesk.Map.IM.FeatureServiceListener
                         continue;
                     }
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     //accept unexpected situation and suppress exception
                     ErrorStack.Push(ex.Message);
@@ -427,7 +427,7 @@ namespace Autodesk.Map.IM.FeatureServiceListener
                 // CalloutSum functionality prevents cancelation by escape key and needs DoEvents()
                 System.Windows.Forms.Application.DoEvents();
             }
-            catch (Exception)
+            catch (System.Exception)
             {
                 // prevent problems when application was terminated
             }

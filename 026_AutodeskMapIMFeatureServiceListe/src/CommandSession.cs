@@ -13,6 +13,7 @@ using Autodesk.Map.IM.Display.DisplayModelManagement.Schema;
 using Autodesk.Map.IM.Display.GraphicsGeneration;
 using Autodesk.Map.IM.Events;
 using Autodesk.Map.IM.ExceptionDialog;
+using Dialog = Autodesk.Map.IM.ExceptionDialog.Dialog;
 using Autodesk.Map.IM.Exception;
 using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Forms.UserControls.FeatureExplorer;

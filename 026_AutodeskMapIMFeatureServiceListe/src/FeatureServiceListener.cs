@@ -1213,7 +1213,7 @@ namespace Autodesk.Map.IM.FeatureServiceListener
         /// A null updateType is treated like any type other than insert. Job and read-only checks
         /// are skipped for classes whose table does not exist.
         /// </summary>
-        internal void ValidateFeatureClass([NotNull] FeatureClass featureClass, [CanBeNull] UpdateType? updateType)
+        internal void ValidateFeatureClass([NotNull] FeatureClass featureClass, [CanBeNull] UpdateType? updateType = null)
         {
             if (featureClass == null)
             {

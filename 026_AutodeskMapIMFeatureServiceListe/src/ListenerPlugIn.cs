@@ -60,6 +60,8 @@ namespace Autodesk.Map.IM.FeatureServiceListener
         void RegisterDocument()
         {
             FeatureServiceListenerFactory.Instance.RegisterDocument(Document);
+            // The application's services expose the listener's switch; a second document finds it registered.
+            Application.Services.RegisterService(new FeatureServiceListenerControllerService(FeatureServiceListenerFactory.Instance));
         }
     }
 }

@@ -22,7 +22,36 @@ namespace OSGeo.MapGuide
             MimeType = mimeType;
         }
 
+        /// <summary>The first <paramref name="length"/> bytes of the array.</summary>
+        public MgByteReader(byte[] contents, int length, string mimeType)
+        {
+            bytes = new byte[length];
+            Array.Copy(contents, bytes, length);
+            MimeType = mimeType;
+        }
+
+        private int position;
+
         internal byte[] Bytes => bytes;
+
+        public long GetLength() => bytes.Length;
+
+        public bool IsRewindable() => true;
+
+        /// <summary>Reading starts again at the first byte.</summary>
+        public void Rewind()
+        {
+            position = 0;
+        }
+
+        /// <summary>Copies up to <paramref name="length"/> of the bytes not read yet into the buffer; the number copied, 0 at the end.</summary>
+        public int Read(byte[] buffer, int length)
+        {
+            int count = Math.Min(Math.Min(length, buffer.Length), bytes.Length - position);
+            Array.Copy(bytes, position, buffer, 0, count);
+            position += count;
+            return count;
+        }
 
         /// <summary>Reads the bytes of the file; deletes it afterwards when asked.</summary>
         public MgByteReader(string fileName, string mimeType, bool removeFile)

@@ -9,5 +9,7 @@ namespace OSGeo.MapGuide
         }
 
         public string Name { get; }
+
+        public string GetName() => Name;
     }
 }

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace OSGeo.MapGuide
 {
-    public abstract class MgGeometry
+    public abstract class MgGeometry : MgDisposable
     {
         /// <summary>One of the <see cref="MgGeometryType"/> numbers.</summary>
         public abstract int GeometryType { get; }

@@ -3,7 +3,7 @@ namespace OSGeo.MapGuide
 {
     public class MgGeometryProperty : MgNullableProperty
     {
-        private readonly MgByteReader value;
+        private MgByteReader value;
 
         public MgGeometryProperty(string name, MgByteReader value)
             : base(name)
@@ -16,5 +16,10 @@ namespace OSGeo.MapGuide
         public override bool IsNull() => value == null;
 
         public MgByteReader GetValue() => value;
+
+        public void SetValue(MgByteReader newValue)
+        {
+            value = newValue;
+        }
     }
 }

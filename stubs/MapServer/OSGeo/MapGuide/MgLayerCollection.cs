@@ -9,6 +9,7 @@ namespace OSGeo.MapGuide
     {
         private readonly List<MgLayerBase> layers = new List<MgLayerBase>();
         private readonly Action<MgLayerBase> removed;
+        private readonly Action<MgLayerBase> added;
 
         public MgLayerCollection()
         {
@@ -20,6 +21,13 @@ namespace OSGeo.MapGuide
             this.removed = removed;
         }
 
+        /// <summary>A collection that calls <paramref name="added"/> for each layer put in and <paramref name="removed"/> for each taken out.</summary>
+        public MgLayerCollection(Action<MgLayerBase> added, Action<MgLayerBase> removed)
+            : this(removed)
+        {
+            this.added = added;
+        }
+
         public int Count => layers.Count;
 
         public MgLayerBase this[int index] => layers[index];
@@ -27,11 +35,13 @@ namespace OSGeo.MapGuide
         public void Add(MgLayerBase layer)
         {
             layers.Add(layer);
+            added?.Invoke(layer);
         }
 
         public void Insert(int index, MgLayerBase layer)
         {
             layers.Insert(index, layer);
+            added?.Invoke(layer);
         }
 
         public bool Remove(MgLayerBase layer)

@@ -8,7 +8,7 @@ namespace OSGeo.MapGuide
 
         protected MgMapBase()
         {
-            layers = new MgLayerCollection(OnLayerRemoved);
+            layers = new MgLayerCollection(OnLayerAdded, OnLayerRemoved);
         }
 
         public string Name { get; set; } = string.Empty;
@@ -16,6 +16,11 @@ namespace OSGeo.MapGuide
         public MgLayerCollection GetLayers() => layers;
 
         public MgLayerGroupCollection GetLayerGroups() => layerGroups;
+
+        /// <summary>Called after a layer has been put in the map.</summary>
+        protected virtual void OnLayerAdded(MgLayerBase layer)
+        {
+        }
 
         /// <summary>Called after a layer has been taken out of the map.</summary>
         protected virtual void OnLayerRemoved(MgLayerBase layer)

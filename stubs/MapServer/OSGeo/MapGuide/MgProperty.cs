@@ -10,6 +10,8 @@ namespace OSGeo.MapGuide
             this.name = name;
         }
 
+        public string Name => name;
+
         public string GetName() => name;
 
         /// <summary>One of the <see cref="MgPropertyType"/> numbers.</summary>

@@ -81,6 +81,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>The drawing's DBMOD flags: bit 1 marks changes not saved yet.</summary>
         public int Dbmod { get; set; }
 
+        /// <summary>Whether the drawing records its changes for undo; on until switched off.</summary>
+        public bool UndoRecording { get; private set; } = true;
+
+        public void DisableUndoRecording(bool disable)
+        {
+            UndoRecording = !disable;
+        }
+
         /// <summary>The drawing's units (INSUNITS).</summary>
         public UnitsValue Insunits { get; set; }
 

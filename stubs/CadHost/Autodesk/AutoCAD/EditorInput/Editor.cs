@@ -71,6 +71,16 @@ namespace Autodesk.AutoCAD.EditorInput
         /// </summary>
         public PromptSelectionResult GetSelection(PromptSelectionOptions options, SelectionFilter filter)
         {
+            PromptSelectionResult result = ReadSelection(options);
+            PromptedForSelection?.Invoke(this, new PromptSelectionResultEventArgs(result));
+            return result;
+        }
+
+        /// <summary>Raised after the user has answered a selection prompt.</summary>
+        public event PromptSelectionResultEventHandler PromptedForSelection;
+
+        private PromptSelectionResult ReadSelection(PromptSelectionOptions options)
+        {
             string line = global::CadHost.Host.Prompt(options == null || string.IsNullOrEmpty(options.MessageForAdding) ? "Select objects:" : options.MessageForAdding);
             if (line == null)
                 return new PromptSelectionResult(PromptStatus.Cancel, null);

@@ -1,11 +1,12 @@
-// Stand-in for the framework's attributes of a table: looked up by name (ignoring case), with the primary key column.
+// Stand-in for the framework's attributes of a table or a feature's row: looked up by name (ignoring case), with the primary key column.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Autodesk.Map.IM.Data
 {
-    public class Attributes
+    public class Attributes : IEnumerable<Attribute>
     {
         private readonly List<Attribute> items;
 
@@ -23,6 +24,17 @@ namespace Autodesk.Map.IM.Data
         {
             get { return items.FirstOrDefault(a => a.Type == DataType.Geometry); }
         }
+
+        /// <summary>The attribute of that name; false when there is none.</summary>
+        public bool TryGet(string name, out Attribute attribute)
+        {
+            attribute = this[name];
+            return attribute != null;
+        }
+
+        public IEnumerator<Attribute> GetEnumerator() => items.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
         public bool Contains(string name)
         {

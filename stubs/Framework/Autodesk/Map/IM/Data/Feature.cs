@@ -1,15 +1,24 @@
-// Stand-in for the framework's feature: one row of a feature class, with its id and geometry.
+// Stand-in for the framework's feature: one row of a feature class, with its id, geometry and attribute values.
+using System.Linq;
 using Autodesk.Map.IM.Graphic;
 
 namespace Autodesk.Map.IM.Data
 {
     public class Feature
     {
+        private Attributes attributes;
+
         public Feature(FeatureClass featureClass, long fid, Geometry geometry)
         {
             FeatureClass = featureClass;
             FID = fid;
             Geometry = geometry;
+        }
+
+        /// <summary>A feature of the class with no values yet: every attribute NULL.</summary>
+        public Feature(FeatureClass featureClass, long fid)
+            : this(featureClass, fid, null)
+        {
         }
 
         public FeatureClass FeatureClass { get; }
@@ -18,8 +27,31 @@ namespace Autodesk.Map.IM.Data
 
         public Geometry Geometry { get; set; }
 
-        /// <summary>The feature's attribute values; none when the feature was made from its geometry only.</summary>
-        public Attributes Attributes { get; set; } = new Attributes(new Attribute[0], null);
+        /// <summary>The feature's values, one attribute per column of its class (none while the class's database is closed).</summary>
+        public Attributes Attributes
+        {
+            get
+            {
+                if (attributes == null)
+                {
+                    bool open = FeatureClass != null && FeatureClass.Connection != null && FeatureClass.Connection.IsOpen;
+                    attributes = new Attributes(open ? FeatureClass.Attributes.Select(a => new Attribute(a.Name, a.Type)) : Enumerable.Empty<Attribute>(), null);
+                }
+                return attributes;
+            }
+            set { attributes = value; }
+        }
+
+        /// <summary>Copies the value of the attribute to the attribute of the same name of the target; false when either has none.</summary>
+        public bool TryCopyValueTo(string attributeName, Feature target, bool markModified)
+        {
+            Attribute source, destination;
+            if (target == null || !Attributes.TryGet(attributeName, out source) || !target.Attributes.TryGet(attributeName, out destination))
+                return false;
+            destination.Value = source.Value;
+            destination.Modified = markModified;
+            return true;
+        }
 
         /// <summary>The text users see for the feature: its class caption and FID.</summary>
         public string GetStringForUser()

@@ -1,8 +1,9 @@
-// Stand-in for the framework's feature class: a named table of features of one connection (FID and GEOM as WKT text), described by its row of the TB_DICTIONARY meta table (with its kind and topic).
+// Stand-in for the framework's feature class: a named table of features of one connection (FID and GEOM as WKT text), described by its row of the TB_DICTIONARY meta table (with its kind and topic); its edits raise the class's events and rules, and the connection's.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using Autodesk.Map.IM.Events;
 using Autodesk.Map.IM.Data.DAL.Queries;
 using Autodesk.Map.IM.Data.Jobs3;
 using Autodesk.Map.IM.Graphic;
@@ -87,6 +88,156 @@ namespace Autodesk.Map.IM.Data
             return new DBTable(Connection, Name).IsDatabaseOperationAllowed(privileges, out operation);
         }
 
+        /// <summary>Whether the class's features lie in a table of the database (not in a view).</summary>
+        public bool IsTable
+        {
+            get
+            {
+                DAL.Schema.ITable table;
+                return Connection.GetSchemaInfo().TryGetTable(Name, out table) && !table.IsView;
+            }
+        }
+
+        /// <summary>Whether the class is a part of a compound class.</summary>
+        public bool IsCompoundChildFeatureClass { get; set; }
+
+        /// <summary>The tolerance the class's geometries are compared and cleaned up with: the connection's.</summary>
+        public double SDOTolerance => Connection.DefaultSpatialTolerance;
+
+        /// <summary>The number of dimensions of the class's geometries.</summary>
+        public int SDODimensions => Dimensions;
+
+        /// <summary>The features whose events are not raised now.</summary>
+        public EventSuppression SuppressEvents { get; } = new EventSuppression();
+
+        public event EventHandler<FeatureCancelEventArgs> Inserting;
+        public event EventHandler<FeatureEventArgs> Inserted;
+        public event EventHandler<FeatureEventArgs> InsertingCanceled;
+        public event EventHandler<FeatureCancelEventArgs> Updating;
+        public event EventHandler<FeatureEventArgs> Updated;
+        public event EventHandler<FeatureEventArgs> UpdatingCanceled;
+        public event EventHandler<FidCancelEventArgs> Deleting;
+        public event EventHandler<FidEventArgs> Deleted;
+        public event EventHandler<FidEventArgs> DeletingCanceled;
+
+        /// <summary>The feature rules of the class, run for each feature of an edit before and after it.</summary>
+        public event EventHandler<FeatureCancelEventArgs> FRuleBeforeInsert;
+        public event EventHandler<FeatureCancelEventArgs> FRuleBeforeUpdate;
+        public event EventHandler<FidCancelEventArgs> FRuleBeforeDelete;
+        public event EventHandler<FeatureEventArgs> FRuleAfterInsert;
+        public event EventHandler<FeatureEventArgs> FRuleAfterUpdate;
+        public event EventHandler<FidEventArgs> FRuleAfterDelete;
+
+        public void OnInserting(FeatureCancelEventArgs e) => Inserting?.Invoke(this, e);
+        public void OnInserted(FeatureEventArgs e) => Inserted?.Invoke(this, e);
+        public void OnInsertingCanceled(FeatureEventArgs e) => InsertingCanceled?.Invoke(this, e);
+        public void OnUpdating(FeatureCancelEventArgs e) => Updating?.Invoke(this, e);
+        public void OnUpdated(FeatureEventArgs e) => Updated?.Invoke(this, e);
+        public void OnUpdatingCanceled(FeatureEventArgs e) => UpdatingCanceled?.Invoke(this, e);
+        public void OnDeleting(FidCancelEventArgs e) => Deleting?.Invoke(this, e);
+        public void OnDeleted(FidEventArgs e) => Deleted?.Invoke(this, e);
+        public void OnDeletingCanceled(FidEventArgs e) => DeletingCanceled?.Invoke(this, e);
+
+        public void OnFRuleBeforeInsert(FeatureCancelEventArgs[] e) => Array.ForEach(e, a => FRuleBeforeInsert?.Invoke(this, a));
+        public void OnFRuleBeforeUpdate(FeatureCancelEventArgs[] e) => Array.ForEach(e, a => FRuleBeforeUpdate?.Invoke(this, a));
+        public void OnFRuleBeforeDelete(FidCancelEventArgs[] e) => Array.ForEach(e, a => FRuleBeforeDelete?.Invoke(this, a));
+        public void OnFRuleAfterInsert(FeatureEventArgs[] e) => Array.ForEach(e, a => FRuleAfterInsert?.Invoke(this, a));
+        public void OnFRuleAfterUpdate(FeatureEventArgs[] e) => Array.ForEach(e, a => FRuleAfterUpdate?.Invoke(this, a));
+        public void OnFRuleAfterDelete(FidEventArgs[] e) => Array.ForEach(e, a => FRuleAfterDelete?.Invoke(this, a));
+
+        /// <summary>The features of the ids that the class's table holds.</summary>
+        public FeatureList GetFeatures(bool forUpdate, ICollection<long> fids)
+        {
+            if (fids.Count == 0)
+                return new FeatureList();
+            string list = string.Join(", ", fids.Select(f => f.ToString(CultureInfo.InvariantCulture)));
+            return GetFeatures("FID IN (" + list + ")", new Condition(row => true));
+        }
+
+        /// <summary>
+        /// Writes the feature's values and geometry to its row. Unless its events are suppressed, Updating comes first (a
+        /// cancel ends the write with UpdatingCanceled) and Updated after; the connection tells of the change in any case.
+        /// </summary>
+        public void UpdateFeature(ref Feature feature, bool fireEvents, bool checkLocks)
+        {
+            bool raise = fireEvents && !SuppressEvents.IsSuppressed(feature.FID);
+            if (raise)
+            {
+                var before = new FeatureCancelEventArgs(feature, false, false, false);
+                OnUpdating(before);
+                if (before.Cancel)
+                {
+                    OnUpdatingCanceled(new FeatureEventArgs(feature, before.DataDictionary, false, false));
+                    return;
+                }
+            }
+            var columns = new List<string>();
+            var values = new List<object>();
+            foreach (Attribute attribute in feature.Attributes.Where(a => a.Type != DataType.Geometry && !string.Equals(a.Name, "FID", StringComparison.OrdinalIgnoreCase)))
+            {
+                columns.Add(attribute.Name);
+                values.Add(attribute.IsDBNull ? null : attribute.Value);
+            }
+            if (Attributes.Contains("GEOM"))
+            {
+                columns.Add("GEOM");
+                values.Add(feature.Geometry == null ? null : Condition.ToNts(feature.Geometry).AsText());
+            }
+            values.Add(feature.FID);
+            if (columns.Count > 0)
+                Connection.QueryRows("UPDATE " + Name + " SET " + string.Join(", ", columns.Select((c, i) => c + " = @P" + (i + 1)))
+                    + " WHERE FID = @P" + values.Count, values.ToArray());
+            if (raise)
+                OnUpdated(new FeatureEventArgs(feature));
+            Connection.OnFeatureUpdated(new FeatureEventArgs(feature));
+        }
+
+        /// <summary>Deletes the feature's row, with the events of <see cref="DeleteFeatures"/>.</summary>
+        public void DeleteFeature(long fid)
+        {
+            DeleteFeatures(new[] { fid });
+        }
+
+        /// <summary>
+        /// Deletes the rows of the ids. Unless a feature's events are suppressed, Deleting comes first (a cancel keeps the
+        /// row and raises DeletingCanceled) and Deleted after; the connection tells of each delete.
+        /// </summary>
+        public void DeleteFeatures(ICollection<long> fids)
+        {
+            foreach (long fid in fids.ToList())
+            {
+                bool raise = !SuppressEvents.IsSuppressed(fid);
+                if (raise)
+                {
+                    var before = new FidCancelEventArgs(this, fid, false);
+                    OnDeleting(before);
+                    if (before.Cancel)
+                    {
+                        OnDeletingCanceled(new FidEventArgs(this, fid, before.DataDictionary));
+                        continue;
+                    }
+                }
+                Connection.QueryRows("DELETE FROM " + Name + " WHERE FID = @P1", fid);
+                if (raise)
+                    OnDeleted(new FidEventArgs(this, fid, null));
+                Connection.OnFeatureDeleted(new FidEventArgs(this, fid, null));
+            }
+        }
+
+        /// <summary>The job locks kept in TB_JOB_LOCK (JOB_ID, F_CLASS_ID, FID): whether a job other than the given one holds any of the features, with each locked id and its job.</summary>
+        public bool CheckFeaturesLocked(long jobId, long[] fids, out IDictionary<long, long> jobIdFidMapping)
+        {
+            jobIdFidMapping = new Dictionary<long, long>();
+            if (fids.Length == 0 || !new DBTable(Connection, JobLockTable).Exists())
+                return false;
+            foreach (Dictionary<string, object> row in Connection.QueryRows("SELECT FID, JOB_ID FROM " + JobLockTable + " WHERE F_CLASS_ID = @P1 AND JOB_ID <> @P2 AND FID IN ("
+                + string.Join(", ", fids.Select(f => f.ToString(CultureInfo.InvariantCulture))) + ")", ID, jobId))
+                jobIdFidMapping[Convert.ToInt64(row["FID"], CultureInfo.InvariantCulture)] = Convert.ToInt64(row["JOB_ID"], CultureInfo.InvariantCulture);
+            return jobIdFidMapping.Count > 0;
+        }
+
+        internal const string JobLockTable = "TB_JOB_LOCK";
+
         /// <summary>The kind named by the text (any case); Attribute when the text names none.</summary>
         public static FeatureClassType GetFeatureClassType(string featureClassType)
         {
@@ -122,9 +273,18 @@ namespace Autodesk.Map.IM.Data
                 Func<QField, object> value = field => (field.Table == null || field.Table == table ? row : chosen[field.Table])[field.Name];
                 if (Matches(0, joins, joinedRows, chosen, () => condition.Matches(value)))
                 {
-                    object geometry = row["GEOM"];
-                    features.Add(new Feature(this, Convert.ToInt64(row["FID"], CultureInfo.InvariantCulture),
-                        geometry == null ? null : Geometry.FromWkt(Convert.ToString(geometry, CultureInfo.InvariantCulture))));
+                    object geometry;
+                    row.TryGetValue("GEOM", out geometry);
+                    var feature = new Feature(this, Convert.ToInt64(row["FID"], CultureInfo.InvariantCulture),
+                        geometry == null ? null : Geometry.FromWkt(Convert.ToString(geometry, CultureInfo.InvariantCulture)));
+                    foreach (Attribute attribute in feature.Attributes.Where(a => a.Type != DataType.Geometry))
+                    {
+                        object column;
+                        row.TryGetValue(attribute.Name, out column);
+                        attribute.Value = column;
+                        attribute.Modified = false;
+                    }
+                    features.Add(feature);
                 }
             }
             return features;

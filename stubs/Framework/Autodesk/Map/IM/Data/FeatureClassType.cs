@@ -19,6 +19,10 @@ namespace Autodesk.Map.IM.Data
         LineStringLayer,
         PolygonLayer,
         UtilityNetwork,
-        LineworkTransientGeometries
+        LineworkTransientGeometries,
+        CompoundLine,
+        CompoundPolygon,
+        VertexSimpleEdge,
+        VertexSimpleNode
     }
 }

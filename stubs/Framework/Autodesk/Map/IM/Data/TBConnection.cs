@@ -29,7 +29,7 @@ namespace Autodesk.Map.IM.Data
         public TBConnection(Provider.ConnectionIdentifier identifier)
             : base(identifier)
         {
-            FeatureClasses = new FeatureClassCollection(this);
+            FeatureClasses = new FeatureClasses(this);
             Jobs = new Jobs3.Jobs(this);
             Variables = new Variables(this);
         }
@@ -41,7 +41,7 @@ namespace Autodesk.Map.IM.Data
         public LocationDefs LocationDefs { get; } = new LocationDefs();
 
         /// <summary>The feature classes the database's dictionary describes.</summary>
-        public FeatureClassCollection FeatureClasses { get; }
+        public FeatureClasses FeatureClasses { get; }
 
         /// <summary>The database's jobs.</summary>
         public Jobs3.Jobs Jobs { get; }
@@ -170,6 +170,27 @@ namespace Autodesk.Map.IM.Data
             return Query(sql, out columns, values).Select(row => Enumerable.Range(0, columns.Length)
                 .ToDictionary(i => columns[i], i => row[i] is DBNull ? null : row[i], StringComparer.OrdinalIgnoreCase)).ToList();
         }
+
+        /// <summary>Raised before features of the document are cloned.</summary>
+        public event System.EventHandler<Events.FeatureCloneCancelHandledEventArgs> FeatureCloning;
+
+        /// <summary>The topology bursts open on the connection.</summary>
+        public IList<ITopologyBurst> TopologyBursts { get; } = new List<ITopologyBurst>();
+
+        /// <summary>Holds the topology updates of the class until the result is disposed.</summary>
+        public ITopologyBurst StartTopologyBurst(FeatureClass featureClass)
+        {
+            return new TopologyBurst(featureClass, TopologyBursts);
+        }
+
+        internal void OnFeatureInserted(Events.FeatureEventArgs e) => FeatureInserted?.Invoke(this, e);
+
+        internal void OnFeatureUpdated(Events.FeatureEventArgs e) => FeatureUpdated?.Invoke(this, e);
+
+        internal void OnFeatureDeleted(Events.FidEventArgs e) => FeatureDeleted?.Invoke(this, e);
+
+        /// <summary>Raises <see cref="FeatureCloning"/> for features about to be cloned.</summary>
+        public void OnFeatureCloning(Events.FeatureCloneCancelHandledEventArgs e) => FeatureCloning?.Invoke(this, e);
 
         public event System.EventHandler<Events.FeatureEventArgs> FeatureInserted;
 

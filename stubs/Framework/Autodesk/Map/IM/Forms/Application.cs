@@ -41,6 +41,7 @@ namespace Autodesk.Map.IM.Forms
             Services.RegisterService(new UndoService());
             Services.RegisterService(new Display.Settings.DisplaySettings());
             Services.RegisterService(new Data.SpatialQueryService.DefaultSpatialQueryService());
+            Services.RegisterService(new SpatialService.DefaultSpatialService());
             plugInTypes = plugInAssemblies.SelectMany(GetLoadableTypes)
                 .Where(IsPlugInType)
                 .ToList();
@@ -144,6 +145,13 @@ namespace Autodesk.Map.IM.Forms
         public void MessageBox(string text, string title, System.Windows.Forms.MessageBoxIcon icon)
         {
             System.Windows.Forms.MessageBox.Show(text, title, System.Windows.Forms.MessageBoxButtons.OK, icon);
+        }
+
+        /// <summary>Logs the error and shows the message under the title (the product's name when none).</summary>
+        public void ShowErrorMessage(System.Exception ex, string title, string message)
+        {
+            log.Error(message, ex);
+            MessageBox(message, title ?? ProductInfo.CurrentProductName, System.Windows.Forms.MessageBoxIcon.Error);
         }
 
         public void ShowHelp(string topic)

@@ -1,4 +1,4 @@
-// Stand-in for the framework's map of a document: keeps the extent it was zoomed to, the features selected in it and the points clicked in it, and asks the user yes/no questions.
+// Stand-in for the framework's map of a document: keeps the extent it was zoomed to, the features selected in it and the points clicked in it, asks the user yes/no questions, and holds its redraw during draw bursts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,11 +6,69 @@ using System.Windows.Forms;
 using Autodesk.Map.IM.Data;
 using Autodesk.Map.IM.Data.DAL.Queries;
 using Autodesk.Map.IM.Graphic;
+using Autodesk.Map.IM.Map;
 
 namespace Autodesk.Map.IM.Forms
 {
     public class DocumentMap
     {
+        private RegeneratingFeaturesEventArgs changed;
+
+        /// <summary>The database the map shows.</summary>
+        internal TBConnection Connection { get; set; }
+
+        /// <summary>The number of draw bursts open: while above zero the map holds its redraw.</summary>
+        public int DrawBurstCount { get; private set; }
+
+        /// <summary>Raised when the last draw burst has ended, before the features changed during the bursts are redrawn.</summary>
+        public event EventHandler<RegeneratingFeaturesEventArgs> RegeneratingFeatures;
+
+        /// <summary>Holds the map's redraw until the returned burst is disposed.</summary>
+        public MapDrawBurst InitiateDrawBurst()
+        {
+            return new MapDrawBurst(this);
+        }
+
+        internal void BeginDrawBurst()
+        {
+            if (DrawBurstCount++ > 0 || Connection == null)
+                return;
+            changed = new RegeneratingFeaturesEventArgs(Connection);
+            Connection.FeatureInserted += Changed;
+            Connection.FeatureUpdated += Changed;
+            Connection.FeatureDeleted += Deleted;
+        }
+
+        internal void EndDrawBurst()
+        {
+            if (--DrawBurstCount > 0 || changed == null)
+                return;
+            Connection.FeatureInserted -= Changed;
+            Connection.FeatureUpdated -= Changed;
+            Connection.FeatureDeleted -= Deleted;
+            RegeneratingFeaturesEventArgs args = changed;
+            changed = null;
+            RegeneratingFeatures?.Invoke(this, args);
+        }
+
+        private void Changed(object sender, IM.Events.FeatureEventArgs e)
+        {
+            if (e.FeatureClass != null)
+                changed.FeatureMapForRegeneration.PutValue(e.FeatureClass.ID, e.FID);
+        }
+
+        private void Deleted(object sender, IM.Events.FidEventArgs e)
+        {
+            if (e.FeatureClass != null)
+                changed.FeatureMapForRegeneration.PutValue(e.FeatureClass.ID, e.FID);
+        }
+
+        /// <summary>Writes the message to the host's command line through the command adapter.</summary>
+        public void WriteMessage(string message)
+        {
+            Services.ServiceRegistry.GlobalServices.GetService<CommandRegistry.API.ICommandAdapter>()?.WriteMessage(message);
+        }
+
         /// <summary>The extent the map was last zoomed to; null before the first zoom.</summary>
         public BoundingCube View { get; private set; }
 
@@ -81,17 +139,8 @@ namespace Autodesk.Map.IM.Forms
             return Connected;
         }
 
-        /// <summary>The number of draw bursts open: while above zero the map holds its redraw.</summary>
-        public int DrawBurstCount { get; internal set; }
-
         /// <summary>The FIDs last highlighted in the map.</summary>
         public ICollection<long> HighlightedFeatures { get; private set; } = new List<long>();
-
-        /// <summary>Holds the map's redraw until the returned burst is disposed.</summary>
-        public Desktop.MapDrawBurst InitiateDrawBurst()
-        {
-            return new Desktop.MapDrawBurst(this);
-        }
 
         /// <summary>Highlights the features; zooming is left to the map, which is not rebuilt here.</summary>
         public void HighlightFeatures(ICollection<long> fids, bool zoom)

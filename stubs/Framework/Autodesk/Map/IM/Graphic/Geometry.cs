@@ -22,6 +22,23 @@ namespace Autodesk.Map.IM.Graphic
             }
         }
 
+        /// <summary>
+        /// Whether the geometry is valid for the database: a line reaches further than the tolerance, a polygon's rings
+        /// enclose an area and do not cross themselves or each other, each polygon of a collection is valid.
+        /// </summary>
+        public bool ValidateGeometry(double tolerance)
+        {
+            var multiPolygon = this as MultiPolygon;
+            if (multiPolygon != null)
+                return multiPolygon.All(p => p.ValidateGeometry(tolerance));
+            if (this is Point)
+                return true;
+            if (!(this is LineString))
+                return true;
+            NetTopologySuite.Geometries.Geometry geometry = Data.DAL.Queries.Condition.ToNts(this);
+            return this is Polygon ? geometry.IsValid && geometry.Area > tolerance * tolerance : geometry.IsValid && geometry.Length > tolerance;
+        }
+
         /// <summary>Reads POINT, LINESTRING and POLYGON (outer ring, then holes) from WKT text.</summary>
         internal static Geometry FromWkt(string text)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the framework's point geometry.
+// Stand-in for the framework's point geometry: equal to another point at the same place.
 namespace Autodesk.Map.IM.Graphic
 {
     public class Point : Geometry
@@ -25,5 +25,13 @@ namespace Autodesk.Map.IM.Graphic
         public double Y { get; set; }
 
         public double Z { get; set; }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as Point;
+            return other != null && other.GetType() == GetType() && other.X == X && other.Y == Y && other.Z == Z;
+        }
+
+        public override int GetHashCode() => X.GetHashCode() ^ (Y.GetHashCode() * 31) ^ (Z.GetHashCode() * 17);
     }
 }

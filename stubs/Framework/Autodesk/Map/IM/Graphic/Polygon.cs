@@ -1,5 +1,6 @@
-// Stand-in for the framework's polygon: an outer ring (the line points) and hole rings.
+// Stand-in for the framework's polygon: an outer ring (the line points) and hole rings; equal to another of the same rings.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Autodesk.Map.IM.Graphic
 {
@@ -18,6 +19,19 @@ namespace Autodesk.Map.IM.Graphic
         public int HolesCount => holes.Count;
 
         public Polygon GetHoleAt(int index) => holes[index];
+
+        public void ClearHoles()
+        {
+            holes.Clear();
+        }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as Polygon;
+            return base.Equals(obj) && other.holes.Count == holes.Count && holes.Zip(other.holes, (a, b) => a.Equals(b)).All(same => same);
+        }
+
+        public override int GetHashCode() => base.GetHashCode() ^ holes.Count;
 
         /// <summary>Adds the hole without checking that it lies inside the outer ring.</summary>
         public void AddHoleUnsafe(Polygon hole)

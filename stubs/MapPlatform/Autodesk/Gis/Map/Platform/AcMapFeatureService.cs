@@ -1,4 +1,4 @@
-// Stand-in for the map platform's feature service: the schemas of each feature source, held in memory, and one feature data connection per feature source, made from its stored document (provider and parameters).
+// Stand-in for the map platform's feature service: the schemas of each feature source, held in memory, one feature data connection per feature source, made from its stored document (provider and parameters), and the events around each feature the map writes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +12,51 @@ namespace Autodesk.Gis.Map.Platform
     {
         private readonly Dictionary<string, List<MgFeatureSchema>> schemas = new Dictionary<string, List<MgFeatureSchema>>();
         private readonly Dictionary<string, IConnection> connections = new Dictionary<string, IConnection>();
+
+        public event EventHandler<AcMapFeatureToBeEventArgs> FeatureToBeInserted;
+        public event EventHandler<AcMapFeatureEventArgs> FeatureInserted;
+        public event EventHandler<AcMapFeatureEventArgs> FeatureInsertCancelled;
+        public event EventHandler<AcMapFeatureToBeEventArgs> FeatureToBeUpdated;
+        public event EventHandler<AcMapFeatureEventArgs> FeatureUpdated;
+        public event EventHandler<AcMapFeatureEventArgs> FeatureUpdateCancelled;
+        public event EventHandler<AcMapFeatureToBeEventArgs> FeatureToBeDeleted;
+        public event EventHandler<AcMapFeatureEventArgs> FeatureDeleted;
+        public event EventHandler<AcMapFeatureEventArgs> FeatureDeleteCancelled;
+
+        /// <summary>
+        /// Writes a new feature to the feature source as the map does when one is drawn: raises FeatureToBeInserted;
+        /// a cancelled write raises FeatureInsertCancelled and false is returned; a write a handler has handled ends
+        /// there; else FeatureInserted follows. The stored data is the data store's own, not kept here.
+        /// </summary>
+        public bool InsertFeature(MgResourceIdentifier featureSourceId, AcMapFeature feature, bool undoing = false)
+        {
+            return Write(new AcMapFeatureToBeEventArgs(featureSourceId, feature, null, undoing), FeatureToBeInserted, FeatureInserted, FeatureInsertCancelled);
+        }
+
+        /// <summary>Writes a changed feature (<paramref name="originalFeature"/> as it was) with the events of an update, as <see cref="InsertFeature"/>.</summary>
+        public bool UpdateFeature(MgResourceIdentifier featureSourceId, AcMapFeature feature, AcMapFeature originalFeature, bool undoing = false)
+        {
+            return Write(new AcMapFeatureToBeEventArgs(featureSourceId, feature, originalFeature, undoing), FeatureToBeUpdated, FeatureUpdated, FeatureUpdateCancelled);
+        }
+
+        /// <summary>Deletes a feature with the events of a delete, as <see cref="InsertFeature"/>.</summary>
+        public bool DeleteFeature(MgResourceIdentifier featureSourceId, AcMapFeature feature, bool undoing = false)
+        {
+            return Write(new AcMapFeatureToBeEventArgs(featureSourceId, feature, null, undoing), FeatureToBeDeleted, FeatureDeleted, FeatureDeleteCancelled);
+        }
+
+        private bool Write(AcMapFeatureToBeEventArgs args, EventHandler<AcMapFeatureToBeEventArgs> toBe, EventHandler<AcMapFeatureEventArgs> done, EventHandler<AcMapFeatureEventArgs> cancelled)
+        {
+            toBe?.Invoke(this, args);
+            if (args.GetCancelled())
+            {
+                cancelled?.Invoke(this, new AcMapFeatureEventArgs(args.GetResourceIdentifier(), args.GetFeature(), args.IsUndoing()));
+                return false;
+            }
+            if (!args.GetHandled())
+                done?.Invoke(this, new AcMapFeatureEventArgs(args.GetResourceIdentifier(), args.GetFeature(), args.IsUndoing()));
+            return true;
+        }
 
         /// <summary>
         /// The open connection of the feature source, made on first use from the provider and parameters of its

@@ -41,6 +41,9 @@ namespace Autodesk.Gis.Map.Platform
 
         public void SetLayerReadOnly() => readOnly = true;
 
+        /// <summary>How the layer rotates its features' symbols; null until set.</summary>
+        public AcMapLayerOrientationProperties OrientationProperties { get; set; }
+
         public bool IsLayerReadOnly() => readOnly;
 
         public int GetOrder() => order;

@@ -1,4 +1,4 @@
-// Stand-in for the map platform's map of a drawing: its layers, view scale and extent, edit-set saving and offline mode, with their before-events.
+// Stand-in for the map platform's map of a drawing: its layers, view scale and extent, edit-set saving, offline mode and schema editing, with their before-events.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -40,6 +40,33 @@ namespace Autodesk.Gis.Map.Platform
 
         public static void ForceScreenRefresh() => ScreenRefreshCount++;
 
+        /// <summary>The drawing the map belongs to.</summary>
+        internal Database Database { get; set; }
+
+        /// <summary>Raised when a layer has been put in the map and is ready.</summary>
+        public event EventHandler<AcMapMappingEventArgs> LayerInitialized;
+
+        protected override void OnLayerAdded(MgLayerBase layer)
+        {
+            LayerInitialized?.Invoke(this, new AcMapMappingEventArgs(this, layer.Name));
+        }
+
+        /// <summary>Raised before the schema editor opens on a feature source.</summary>
+        public event EventHandler<SchemaEditorOpeningEventArgs> SchemaEditorOpening;
+
+        /// <summary>
+        /// The map's schema editor asked for on the feature source: true when it opens; false when a handler handled
+        /// the request (opened its own editor) or cancelled it, whose message then goes to the command line.
+        /// </summary>
+        public bool OpenSchemaEditor(MgResourceIdentifier featureSourceId)
+        {
+            var args = new SchemaEditorOpeningEventArgs(featureSourceId);
+            SchemaEditorOpening?.Invoke(this, args);
+            if (args.Canceled && !string.IsNullOrEmpty(args.CancelMessage))
+                Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument?.Editor.WriteMessage("\n" + args.CancelMessage);
+            return !args.Handled && !args.Canceled;
+        }
+
         protected override void OnLayerRemoved(MgLayerBase layer)
         {
             LayerRemoved?.Invoke(this, new AcMapMappingEventArgs(layer.Name));
@@ -67,7 +94,7 @@ namespace Autodesk.Gis.Map.Platform
             {
                 AcMapMap map;
                 if (!maps.TryGetValue(database, out map))
-                    maps.Add(database, map = new AcMapMap { Name = "Map1" });
+                    maps.Add(database, map = new AcMapMap { Name = "Map1", Database = database });
                 return map;
             }
         }
@@ -96,7 +123,7 @@ namespace Autodesk.Gis.Map.Platform
         public MgEnvelope GetMapExtent()
         {
             List<MgEnvelope> envelopes = GetLayers().OfType<AcMapLayer>().SelectMany(l => l.FeatureEntities.Values)
-                .Select(AcMapFeatureEntityService.GetGeometry).Where(g => g != null).Select(g => g.Envelope()).ToList();
+                .Select(Interop.AcMapFeatureEntityService.GetGeometry).Where(g => g != null).Select(g => g.Envelope()).ToList();
             if (envelopes.Count == 0)
                 return null;
             return new MgEnvelope(new MgCoordinate(envelopes.Min(e => e.LowerLeftCoordinate.X), envelopes.Min(e => e.LowerLeftCoordinate.Y)),

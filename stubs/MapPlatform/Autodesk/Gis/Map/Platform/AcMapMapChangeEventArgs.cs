@@ -3,13 +3,11 @@ using System;
 
 namespace Autodesk.Gis.Map.Platform
 {
-    public class AcMapMapChangeEventArgs : EventArgs
+    public class AcMapMapChangeEventArgs : AcMapMappingEventArgs
     {
         public AcMapMapChangeEventArgs(AcMapMap map)
+            : base(map, map.Name)
         {
-            Map = map;
         }
-
-        public AcMapMap Map { get; }
     }
 }

@@ -31,13 +31,16 @@ namespace Autodesk.Gis.Map.Platform
 
         public AcMapMap GetCurrentMap() => CurrentMap;
 
+        /// <summary>Raised when a map has been taken out of the drawing.</summary>
+        public event EventHandler<AcMapMapChangeEventArgs> MapRemoved;
+
         /// <summary>Raised when a map has been added to the drawing.</summary>
         public event EventHandler<AcMapMapChangeEventArgs> MapAdded;
 
         /// <summary>Adds a new empty map of the name to the drawing and makes it current.</summary>
         public AcMapMap CreateMap(string name)
         {
-            var map = new AcMapMap { Name = name };
+            var map = new AcMapMap { Name = name, Database = database };
             maps.Add(map);
             MapAdded?.Invoke(this, new AcMapMapChangeEventArgs(map));
             SetCurrentMap(map);

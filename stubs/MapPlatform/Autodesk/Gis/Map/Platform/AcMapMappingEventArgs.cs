@@ -1,4 +1,4 @@
-// Stand-in for the map platform's event data of a change to a map's layers: the name of the layer.
+// Stand-in for the map platform's event data of a change to a map or its layers: the map and the name of the layer.
 using System;
 
 namespace Autodesk.Gis.Map.Platform
@@ -9,6 +9,15 @@ namespace Autodesk.Gis.Map.Platform
         {
             Name = name;
         }
+
+        public AcMapMappingEventArgs(AcMapMap map, string name)
+            : this(name)
+        {
+            Map = map;
+        }
+
+        /// <summary>The map the change is on; null when only the layer's name is told.</summary>
+        public AcMapMap Map { get; }
 
         public string Name { get; }
     }

@@ -16,7 +16,14 @@ namespace Autodesk.Gis.Map.Platform
 
         public IEnumerable<MgLayerBase> GetLayers() => features.Keys;
 
-        /// <summary>The selected features of the layer, each with its geometry under the layer's geometry name.</summary>
+        /// <summary>The number of the layer's selected features.</summary>
+        public int GetSelectedFeaturesCount(MgLayerBase layer, string className)
+        {
+            List<long> ids;
+            return features.TryGetValue((AcMapLayer)layer, out ids) ? ids.Count : 0;
+        }
+
+        /// <summary>The selected features of the layer, each with its geometry under the layer's geometry name and its id as FID.</summary>
         public MgFeatureReader GetSelectedFeatures(MgLayerBase layer, string className, bool mappedOnly)
         {
             var acMapLayer = (AcMapLayer)layer;
@@ -24,10 +31,10 @@ namespace Autodesk.Gis.Map.Platform
             var rows = new List<MgPropertyCollection>();
             foreach (long id in features[acMapLayer])
             {
-                MgGeometry geometry = AcMapFeatureEntityService.GetGeometry(acMapLayer.FeatureEntities[id]);
+                MgGeometry geometry = Interop.AcMapFeatureEntityService.GetGeometry(acMapLayer.FeatureEntities[id]);
                 if (geometry == null)
                     continue;
-                rows.Add(new MgPropertyCollection { new MgGeometryProperty(layer.GetFeatureGeometryName(), writer.Write(geometry)) });
+                rows.Add(new MgPropertyCollection { new MgGeometryProperty(layer.GetFeatureGeometryName(), writer.Write(geometry)), new MgInt64Property("FID", id) });
             }
             return new MgFeatureReader(rows);
         }

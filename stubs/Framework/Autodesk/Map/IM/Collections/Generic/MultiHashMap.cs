@@ -1,9 +1,10 @@
-// Stand-in for the framework's multi-map: each key holds a collection of values.
+// Stand-in for the framework's multi-map: each key holds a collection of values; a key whose values are all taken out is dropped.
+using System.Collections;
 using System.Collections.Generic;
 
 namespace Autodesk.Map.IM.Collections.Generic
 {
-    public class MultiHashMap<TKey, TValue, TContainer> where TContainer : ICollection<TValue>
+    public class MultiHashMap<TKey, TValue, TContainer> : IEnumerable<KeyValuePair<TKey, ICollection<TValue>>> where TContainer : ICollection<TValue>
     {
         private readonly Dictionary<TKey, TContainer> map = new Dictionary<TKey, TContainer>();
         private readonly IContainerManipulator<TValue, TContainer> manipulator;
@@ -24,12 +25,39 @@ namespace Autodesk.Map.IM.Collections.Generic
             get { return map[key]; }
         }
 
+        /// <summary>The number of keys.</summary>
+        public int Count
+        {
+            get { return map.Count; }
+        }
+
+        /// <summary>Takes the values out of the key's collection.</summary>
+        public void RemoveValues(TKey key, IEnumerable<TValue> values)
+        {
+            TContainer container;
+            if (!map.TryGetValue(key, out container))
+                return;
+            foreach (TValue value in values)
+                container.Remove(value);
+            if (container.Count == 0)
+                map.Remove(key);
+        }
+
+        public IEnumerator<KeyValuePair<TKey, ICollection<TValue>>> GetEnumerator()
+        {
+            foreach (KeyValuePair<TKey, TContainer> entry in map)
+                yield return new KeyValuePair<TKey, ICollection<TValue>>(entry.Key, entry.Value);
+        }
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
         public bool ContainsKey(TKey key)
         {
             return map.ContainsKey(key);
         }
 
-        public void PutValue(TKey key, TValue value)
+        /// <summary>Adds the value to the key's collection; true when the collection grew (a set keeps a value once).</summary>
+        public bool PutValue(TKey key, TValue value)
         {
             TContainer container;
             if (!map.TryGetValue(key, out container))
@@ -37,7 +65,9 @@ namespace Autodesk.Map.IM.Collections.Generic
                 container = manipulator.Create();
                 map.Add(key, container);
             }
+            int count = container.Count;
             manipulator.Add(container, value);
+            return container.Count > count;
         }
     }
 }

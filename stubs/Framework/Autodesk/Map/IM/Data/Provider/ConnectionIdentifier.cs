@@ -25,6 +25,9 @@ namespace Autodesk.Map.IM.Data.Provider
             return new List<ConnectionIdentifier> { new SQLite(), new Oracle() };
         }
 
+        /// <summary>The properties that name the database as "Name=Value" pairs joined by ';'.</summary>
+        public string FullConnectionString => string.Join(";", GetConnectionProperties().Select(p => p.Name + "=" + p.Value));
+
         /// <summary>True when both identifiers name the same database.</summary>
         public abstract bool EqualsDataSource(ConnectionIdentifier other);
 

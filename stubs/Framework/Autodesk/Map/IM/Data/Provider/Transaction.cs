@@ -4,7 +4,7 @@ using System.Data;
 
 namespace Autodesk.Map.IM.Data.Provider
 {
-    public class Transaction : IDisposable
+    public class Transaction : IDbTransaction
     {
         private IDbTransaction transaction;
 
@@ -22,6 +22,10 @@ namespace Autodesk.Map.IM.Data.Provider
         {
             transaction.Rollback();
         }
+
+        public IDbConnection Connection => transaction?.Connection;
+
+        public IsolationLevel IsolationLevel => transaction.IsolationLevel;
 
         public void Dispose()
         {

@@ -28,6 +28,11 @@ namespace Autodesk.Map.IM.Data.UnitSupport
         GonAngleGon = 16,
         GonAngleDegree = 17,
 
+        /// <summary>An arc minute (1/60 degree) and an arc second (1/3600 degree).</summary>
+        LongitudinalArcMinute = 18,
+        LongitudinalArcSecond = 19,
+        /// <summary>The natural (centesimal) grad: 400 to the full circle.</summary>
+        NaturalGrad = 21,
         Second = 20,
 
         /// <summary>Accuracy of an angle, in radians.</summary>

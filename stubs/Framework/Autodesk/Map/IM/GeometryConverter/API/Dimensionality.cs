@@ -6,6 +6,8 @@ namespace Autodesk.Map.IM.GeometryConverter.API
         Two_Dim,
         Three_Dim,
         Dim2D = Two_Dim,
-        Dim3D = Three_Dim
+        Dim3D = Three_Dim,
+        _2D = Two_Dim,
+        _3D = Three_Dim
     }
 }

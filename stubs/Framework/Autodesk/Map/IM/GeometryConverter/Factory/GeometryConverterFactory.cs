@@ -27,6 +27,7 @@ namespace Autodesk.Map.IM.GeometryConverter.Factory
             { ConverterType.MgConverter, AcadConverter },
             { ConverterType.Geometry, AcadConverter },
             { ConverterType.Fgf, "Autodesk.Map.IM.GeometryConverter.Fgf.FgfConverter, Stubs.Framework" },
+            { ConverterType.Mg2Theta, "Autodesk.Map.IM.GeometryConverter.Mg.MgConverter, Stubs.Framework" },
         };
 
         public static GeometryConverterFactory Instance { get; } = new GeometryConverterFactory();

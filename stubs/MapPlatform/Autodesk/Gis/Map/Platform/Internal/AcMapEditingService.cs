@@ -1,4 +1,5 @@
-// Stand-in for the map platform's editing service: digitizes a point, line string or polygon on the command line into a geometry property.
+// Stand-in for the map platform's editing service: digitizes a point, line string or polygon on the command line into a geometry property, and raises the events around bulk editing commands, erasing, creating and cloning map features.
+using System;
 using System.Collections.Generic;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.Gis.Map.Platform.Utils;
@@ -15,6 +16,85 @@ namespace Autodesk.Gis.Map.Platform.Internal
             Point,
             Curve,
             Polygon,
+            Line,
+            Area,
+            Label,
+            Polyline,
+            LineString,
+            MultiPoint,
+        }
+
+        public event EventHandler<AcMapBulkCommandEventArgs> BulkCommandStarted;
+        public event EventHandler<AcMapBulkCommandEventArgs> BulkCommandEndedOrCancelled;
+        public event EventHandler<AcMapBulkFeaturesToBeErasedEventArgs> BulkFeaturesToBeErased;
+        public event EventHandler<AcMapCommandInvokedEventArgs> CreateCommandInvoked;
+        public event EventHandler<AcMapContextMenuItemEventArgs> MapAppendContextMenu;
+        public event EventHandler<AcMapEditingCloningSupportedEventArgs> IsEditingCloningSupported;
+
+        /// <summary>
+        /// Runs an editing command of the host on map features (ERASE, MOVE, COPY, ...) as the map brackets it:
+        /// BulkCommandStarted, the command's edits, then BulkCommandEndedOrCancelled, cancelled when the edits
+        /// return false or throw (the error then goes on to the caller).
+        /// </summary>
+        public void RunBulkCommand(string globalCommandName, Func<bool> edits)
+        {
+            BulkCommandStarted?.Invoke(this, new AcMapBulkCommandEventArgs(globalCommandName, false));
+            bool completed = false;
+            try
+            {
+                completed = edits();
+            }
+            finally
+            {
+                BulkCommandEndedOrCancelled?.Invoke(this, new AcMapBulkCommandEventArgs(globalCommandName, !completed));
+            }
+        }
+
+        /// <summary>
+        /// The erase step of an editing command: BulkFeaturesToBeErased for the selection, then each selected feature
+        /// is deleted through the feature service (its class and FID); the number of features deleted.
+        /// </summary>
+        public int EraseFeatures(AcMapSelection selection, bool displayConfirmationDialog)
+        {
+            BulkFeaturesToBeErased?.Invoke(this, new AcMapBulkFeaturesToBeErasedEventArgs(selection, displayConfirmationDialog));
+            var featureService = (AcMapFeatureService)AcMapServiceFactory.GetService(MgServiceType.FeatureService);
+            int deleted = 0;
+            foreach (MgLayerBase layer in selection.GetLayers())
+            {
+                MgFeatureReader reader = selection.GetSelectedFeatures(layer, layer.GetFeatureClassName(), false);
+                int fid = reader.GetPropertyIndex("FID");
+                while (reader.ReadNext())
+                {
+                    var feature = new AcMapFeature(layer.GetClassDefinition(), new MgPropertyCollection { new MgInt64Property("FID", reader.GetInt64(fid)) }, "FID");
+                    if (featureService.DeleteFeature(new MgResourceIdentifier(layer.FeatureSourceId), feature))
+                        deleted++;
+                }
+            }
+            return deleted;
+        }
+
+        /// <summary>The map's create command on the layer: true when a handler took it over, else the map's own digitizing would run.</summary>
+        public bool InvokeCreateCommand(AcMapLayer layer, MapActionTypes actionType)
+        {
+            var args = new AcMapCommandInvokedEventArgs(layer, (int)actionType);
+            CreateCommandInvoked?.Invoke(this, args);
+            return args.Handled;
+        }
+
+        /// <summary>Whether the layer's context menu offers the create entry of the kind: false when a handler suppressed it.</summary>
+        public bool AppendContextMenu(AcMapLayer layer, MapActionTypes actionType)
+        {
+            var args = new AcMapContextMenuItemEventArgs(layer, (int)actionType);
+            MapAppendContextMenu?.Invoke(this, args);
+            return !args.Handled;
+        }
+
+        /// <summary>Whether map features may be edited and cloned now, as the handlers answer.</summary>
+        public bool EditingCloningSupported()
+        {
+            var args = new AcMapEditingCloningSupportedEventArgs();
+            IsEditingCloningSupported?.Invoke(this, args);
+            return args.EditingCloningSupported;
         }
 
         public enum DigitizeReturnCodes

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace Autodesk.Map.IM.Data
 {
-    public class FeatureClassCollection : IEnumerable<FeatureClass>
+    public class FeatureClasses : IEnumerable<FeatureClass>
     {
         internal const string DictionaryTable = "TB_DICTIONARY";
 
@@ -14,7 +14,7 @@ namespace Autodesk.Map.IM.Data
         private readonly Dictionary<string, FeatureClass> classes = new Dictionary<string, FeatureClass>(StringComparer.OrdinalIgnoreCase);
         private bool dictionaryRead;
 
-        internal FeatureClassCollection(TBConnection connection)
+        internal FeatureClasses(TBConnection connection)
         {
             this.connection = connection;
         }
@@ -36,6 +36,27 @@ namespace Autodesk.Map.IM.Data
         }
 
         public bool Contains(string name) => this[name] != null;
+
+        /// <summary>The feature class of that name, or null.</summary>
+        public FeatureClass Get(string name) => this[name];
+
+        /// <summary>
+        /// The classes whose tables hold rows of the ids (the ids of a document are unique over its classes), each with
+        /// the ids it holds; classes holding none are left out.
+        /// </summary>
+        public IDictionary<FeatureClass, ICollection<long>> GetFeatureClassesWithFIDs(ICollection<long> fids)
+        {
+            var result = new Dictionary<FeatureClass, ICollection<long>>();
+            if (fids.Count == 0)
+                return result;
+            foreach (FeatureClass featureClass in this.Where(c => c.IsTable && c.Attributes.Contains("FID")))
+            {
+                List<long> held = featureClass.GetFeatures(false, fids).Select(f => f.FID).ToList();
+                if (held.Count > 0)
+                    result.Add(featureClass, held);
+            }
+            return result;
+        }
 
         public void Add(FeatureClass featureClass) => Classes[featureClass.Name] = featureClass;
 

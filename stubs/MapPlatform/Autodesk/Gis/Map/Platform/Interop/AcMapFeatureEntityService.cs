@@ -5,7 +5,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using OSGeo.MapGuide;
 
-namespace Autodesk.Gis.Map.Platform
+namespace Autodesk.Gis.Map.Platform.Interop
 {
     public static class AcMapFeatureEntityService
     {

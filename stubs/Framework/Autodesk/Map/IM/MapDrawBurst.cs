@@ -1,7 +1,8 @@
-// Stand-in for the framework's map draw burst: holds the map's redraw while bulk changes run.
+// Stand-in for the framework's map draw burst: holds the map's redraw while bulk changes run; the map redraws what changed when the last burst ends.
 using System;
+using Autodesk.Map.IM.Forms;
 
-namespace Autodesk.Map.IM.Forms.Desktop
+namespace Autodesk.Map.IM
 {
     public class MapDrawBurst : IDisposable
     {
@@ -10,7 +11,7 @@ namespace Autodesk.Map.IM.Forms.Desktop
         internal MapDrawBurst(DocumentMap map)
         {
             this.map = map;
-            map.DrawBurstCount++;
+            map.BeginDrawBurst();
         }
 
         /// <summary>Ends the burst; a second call does nothing.</summary>
@@ -18,7 +19,7 @@ namespace Autodesk.Map.IM.Forms.Desktop
         {
             if (map != null)
             {
-                map.DrawBurstCount--;
+                map.EndDrawBurst();
                 map = null;
             }
         }
