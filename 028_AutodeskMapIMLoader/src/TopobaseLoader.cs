@@ -3,10 +3,13 @@ using System.IO;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
+using Autodesk.Gis.Map.Platform;
 using Autodesk.IDM.Embedded;
 using Autodesk.Map.IM.CommandRegistry.API;
 using Autodesk.Map.IM.Forms;
+using Autodesk.Map.IM.Display.GraphicsGeneration;
 using Autodesk.Map.IM.Forms.Init;
+using Autodesk.Map.IM.GwsInterface;
 using Autodesk.Map.IM.Loader.Enterprise;
 using Autodesk.Map.IM.Loader.Initialization;
 using Autodesk.Map.IM.Services;
@@ -27,6 +30,11 @@ namespace Autodesk.Map.IM.Loader
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(TopobaseLoader));
         private static RegistryService registryService;
+
+        /// <summary>Graphics generations running now; data changes meanwhile refresh the screen once at their end.</summary>
+        private static int graphicsGenerating;
+
+        private static bool refreshPending;
 
         /// <summary>
         /// Ties drawings to their applications; null before <see cref="Initialize"/> and after <see cref="Quit"/>.
@@ -196,6 +204,41 @@ namespace Autodesk.Map.IM.Loader
             else
             {
                 DocumentManager.RemoveEnterpriseDocument(DocumentManager.EnterpriseApplication as EnterpriseApplication, drawing);
+            }
+        }
+
+        /// <summary>
+        /// The data shown in the active drawing changed: the screen is refreshed from the maps, or once the graphics
+        /// generation running now has ended.
+        /// </summary>
+        internal static void DataUpdated()
+        {
+            if (graphicsGenerating > 0)
+            {
+                refreshPending = true;
+                return;
+            }
+            refreshPending = false;
+            AcMapMap.ForceScreenRefresh();
+        }
+
+        /// <summary>A layer source of the drawing was refreshed: its data is shown anew.</summary>
+        internal static void gwsInterface_LayerSourceRefresh(object sender, GwsLayerSourceEventArgs e)
+        {
+            DataUpdated();
+        }
+
+        internal static void embeddedApplicationGraphicsGenerator_Generating(object sender, GraphicsGeneratorEventArgs e)
+        {
+            graphicsGenerating++;
+        }
+
+        internal static void embeddedApplicationGraphicsGenerator_Generated(object sender, GraphicsGeneratorEventArgs e)
+        {
+            graphicsGenerating = Math.Max(0, graphicsGenerating - 1);
+            if (graphicsGenerating == 0 && refreshPending)
+            {
+                DataUpdated();
             }
         }
 
