@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.EditorInput;
@@ -36,6 +37,9 @@ namespace Autodesk.Map.IM.Loader
 
         private static bool refreshPending;
 
+        /// <summary>Drawings opened and not yet made current: their databases load when they first are (the map calls work on the current drawing).</summary>
+        private static readonly HashSet<Document> drawingsToLoad = new HashSet<Document>();
+
         /// <summary>
         /// Ties drawings to their applications; null before <see cref="Initialize"/> and after <see cref="Quit"/>.
         /// </summary>
@@ -64,7 +68,14 @@ namespace Autodesk.Map.IM.Loader
             drawings.DocumentActivated += DrawingActivated;
             foreach (Document drawing in drawings)
             {
-                LoadDrawing(drawing);
+                if (drawing == drawings.MdiActiveDocument)
+                {
+                    LoadDrawing(drawing);
+                }
+                else
+                {
+                    drawingsToLoad.Add(drawing);
+                }
             }
         }
 
@@ -82,6 +93,7 @@ namespace Autodesk.Map.IM.Loader
             drawings.DocumentCreated -= DrawingCreated;
             drawings.DocumentToBeDestroyed -= DrawingToBeDestroyed;
             drawings.DocumentActivated -= DrawingActivated;
+            drawingsToLoad.Clear();
             foreach (IDMDocument document in DocumentManager.ManagedDocuments)
             {
                 CloseDrawing(document.AutoCADDocument);
@@ -244,19 +256,12 @@ namespace Autodesk.Map.IM.Loader
 
         private static void DrawingCreated(object sender, DocumentCollectionEventArgs e)
         {
-            try
-            {
-                LoadDrawing(e.Document);
-            }
-            catch (System.Exception ex)
-            {
-                log.Error("Loading the databases of " + e.Document.Name + " failed", ex);
-                TopobaseExtension.AutoCADDocumentEditorWrite(ex.Message);
-            }
+            drawingsToLoad.Add(e.Document);
         }
 
         private static void DrawingToBeDestroyed(object sender, DocumentCollectionEventArgs e)
         {
+            drawingsToLoad.Remove(e.Document);
             try
             {
                 CloseDrawing(e.Document);
@@ -269,10 +274,23 @@ namespace Autodesk.Map.IM.Loader
         }
 
         /// <summary>
-        /// The application of the drawing made active becomes the active application.
+        /// A drawing made current for the first time loads its databases; the application of the drawing made active
+        /// becomes the active application.
         /// </summary>
         private static void DrawingActivated(object sender, DocumentCollectionEventArgs e)
         {
+            if (drawingsToLoad.Remove(e.Document))
+            {
+                try
+                {
+                    LoadDrawing(e.Document);
+                }
+                catch (System.Exception ex)
+                {
+                    log.Error("Loading the databases of " + e.Document.Name + " failed", ex);
+                    TopobaseExtension.AutoCADDocumentEditorWrite(ex.Message);
+                }
+            }
             Application application = DocumentManager.GetApplication(e.Document);
             if (!ReferenceEquals(null, application))
             {
