@@ -1,4 +1,4 @@
-using Autodesk.Map.IM.Map.MapInterface;
+using static Autodesk.Map.IM.Map.MapInterface;
 using System;
 using System.Globalization;
 using System.Runtime.InteropServices;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.Map.IM.GwsInterface
 {
@@ -12,11 +13,15 @@ namespace Autodesk.Map.IM.GwsInterface
     private ObjectId autoCadObjectId;
     private GwsTopobaseGeometryAttributes geometryAttributes;
 
-    internal GwsAutoCadFeatureInfo(ObjectId autoCadObjectId, GwsTopobaseGeometryAttributes geometryAttributes)
+    internal GwsAutoCadFeatureInfo(ObjectId autoCadObjectId, GwsTopobaseGeometryAttributes geometryAttributes, Point3d? pickPoint = null)
     {
       this.autoCadObjectId = autoCadObjectId;
       this.geometryAttributes = geometryAttributes;
+      PickPoint = pickPoint;
     }
+
+    /// <summary>Where the entity was picked; null unless it was picked alone at a known point.</summary>
+    public Point3d? PickPoint { get; }
 
     public ObjectId AutoCadObjectId
     {

@@ -1,4 +1,4 @@
-using Autodesk.Map.IM.Map.MapInterface;
+using static Autodesk.Map.IM.Map.MapInterface;
 
 #nullable disable
 namespace Autodesk.Map.IM.GwsInterface;

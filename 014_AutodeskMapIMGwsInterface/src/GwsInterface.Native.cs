@@ -407,8 +407,7 @@ namespace Autodesk.Map.IM.GwsInterface
     }
 
     /// <summary>
-    /// The drawing side of each selected entity; the pick point is not needed, as a picked entity
-    /// shows one feature.
+    /// The drawing side of each selected entity, with the pick point when one is given.
     /// </summary>
     private IList<GwsAutoCadFeatureInfo> ReadInfosFromSelectionSet(SelectionSet selectionSet, ValueType point)
     {
@@ -416,7 +415,7 @@ namespace Autodesk.Map.IM.GwsInterface
       for (int i = 0; i < selectionSet.Count; i++)
       {
         ObjectId objectId = selectionSet[i].ObjectId;
-        featureInfos.Add(new GwsAutoCadFeatureInfo(objectId, GwsTopobaseGeometryAttributes.Create(objectId.GetObject(OpenMode.ForRead))));
+        featureInfos.Add(new GwsAutoCadFeatureInfo(objectId, GwsTopobaseGeometryAttributes.Create(objectId.GetObject(OpenMode.ForRead)), point as Autodesk.AutoCAD.Geometry.Point3d?));
       }
       return featureInfos;
     }

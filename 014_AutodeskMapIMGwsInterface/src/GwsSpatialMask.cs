@@ -26,6 +26,12 @@ namespace Autodesk.Map.IM.GwsInterface
     /// <summary>
     /// The relate mask of the class's operation, e.g. "mask=TOUCH"; empty when the class has none.
     /// </summary>
+    /// <summary>The relation that selections of the feature class test; Undefined tests none.</summary>
+    public void SetSpatialOperation(string featureClassName, SpatialOperation operation)
+    {
+      operations[featureClassName] = operation;
+    }
+
     public string GetSpatialRelateString(string featureClassName)
     {
       SpatialOperation operation;

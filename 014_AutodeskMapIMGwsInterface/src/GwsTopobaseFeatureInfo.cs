@@ -1,6 +1,6 @@
 using Autodesk.Map.IM.Data;
 using Autodesk.Map.IM.Map;
-using Autodesk.Map.IM.Map.MapInterface;
+using static Autodesk.Map.IM.Map.MapInterface;
 using Autodesk.Map.IM.PlaneGeometry;
 
 #nullable disable

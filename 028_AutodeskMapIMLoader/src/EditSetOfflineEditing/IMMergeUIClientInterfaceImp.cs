@@ -12,7 +12,7 @@ using Autodesk.Map.IM.Data.Util;
 using System.Windows.Threading;
 using AcDx = Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.Map.IM.Forms;
-using Autodesk.Map.IM.Map.MapInterface;
+using static Autodesk.Map.IM.Map.MapInterface;
 using Autodesk.Map.GeoSpatialManager.MergeTool;
 using Autodesk.Map.GeoSpatialManager.MergeTool.Model;
 using Autodesk.Gis.Map.Platform.SyncService;

@@ -117,8 +117,8 @@ namespace Autodesk.Map.IM.MapConnector.ClassicDigitizeService
 					using (IMapEditor mapEditor = this.MapInterface.MapEditorProvider.GetEditor(this.MapInterface, this.MapInterface.Document, null))
 					{
 						MapEditorPointResult mapPell = mapEditor.GetPoint(this.GetPrompt(prompt));
-						pointResult.MapPromptStatus = mapPell.Result.Status;
-						if (mapPell.Result.Status == MapPromptStatus.OK)
+						pointResult.MapPromptStatus = (MapPromptStatus)mapPell.Result.Status;
+						if ((MapPromptStatus)mapPell.Result.Status == MapPromptStatus.OK)
 						{
 							// The editor returns the point in the current UCS, and the UCS matrix
 							// maps it to world coordinates. Example: with a UCS moved by

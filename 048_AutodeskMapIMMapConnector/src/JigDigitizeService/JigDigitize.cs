@@ -14,6 +14,7 @@ using Autodesk.Map.IM.MapConnector.MapEditor;
 using Autodesk.Map.IM.MapConnector.MapInterfaceService;
 using Autodesk.Map.IM.Services;
 using Autodesk.Map.IM.CoordinateSystem.API;
+using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 using Autodesk.Map.IM.MapConnector.Properties;
 
 namespace Autodesk.Map.IM.MapConnector.JigDigitizeService
@@ -70,7 +71,7 @@ namespace Autodesk.Map.IM.MapConnector.JigDigitizeService
                     using (IMapEditor editor = MapInterface.MapEditorProvider.GetEditor(MapInterface, MapInterface.Document, null))
                     {
                         MapEditorPointResult pixRes = editor.GetPoint(GetPrompt(prompt));
-                        pointResult.MapPromptStatus = pixRes.Result.Status;
+                        pointResult.MapPromptStatus = (MapPromptStatus)pixRes.Result.Status;
                         if (pointResult.MapPromptStatus == MapPromptStatus.OK)
                         {
                             Autodesk.AutoCAD.Geometry.Matrix3d ucs = document.Editor.CurrentUserCoordinateSystem;

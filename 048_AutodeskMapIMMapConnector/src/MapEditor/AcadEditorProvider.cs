@@ -2,7 +2,6 @@
 
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.Map.IM.CoordinateSystem.API;
-using Autodesk.Map.IM.MapConnector.MapControls;
 
 #endregion
 

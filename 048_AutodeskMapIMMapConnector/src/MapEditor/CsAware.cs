@@ -4,7 +4,6 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Map.IM.CoordinateSystem.API;
 using Autodesk.Map.IM.Map;
-using Autodesk.Map.IM.MapConnector.MapControls;
 
 namespace Autodesk.Map.IM.MapConnector.MapEditor {
   /// <summary>

@@ -5,7 +5,7 @@ using JetBrains.Annotations;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Map.IM.Map.PromptResults;
-using Autodesk.Map.IM.Map.MeasuringUnitOptions;
+using static Autodesk.Map.IM.Map.MeasuringUnitOptions;
 
 #endregion
 

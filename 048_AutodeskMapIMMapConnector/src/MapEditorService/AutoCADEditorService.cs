@@ -13,7 +13,6 @@ using Autodesk.Map.IM.Map;
 using Autodesk.Map.IM.Map.MapServices.MapEditorService;
 using Autodesk.Map.IM.Map.MapServices.MapInterfaceService;
 using Autodesk.Map.IM.Map.PromptResults;
-using Autodesk.Map.IM.MapConnector.MapControls;
 using Autodesk.Map.IM.MapConnector.Properties;
 using Autodesk.Map.IM.Services;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;

@@ -12,7 +12,7 @@ using Autodesk.Map.IM.Data.Provider;
 using Autodesk.Map.IM.GwsInterface;
 using Autodesk.Map.IM.Graphic;
 using Autodesk.Map.IM.Map;
-using Autodesk.Map.IM.Map.MapInterface;
+using static Autodesk.Map.IM.Map.MapInterface;
 using Autodesk.Map.IM.MapConnector.MapEditor;
 using Autodesk.Map.IM.MapConnector.Properties;
 using Autodesk.Map.IM.PlaneGeometry;
@@ -30,7 +30,7 @@ namespace Autodesk.Map.IM.MapConnector.MapGeometry
     /// <summary>
     /// CreateHandler is a factory to create a NativeEntityHandler object.
     /// </summary>
-    internal static NativeEntityHandler CreateHandler(MapGWSInterface caller, Document document, ICoordinateSystem coordinateSystem)
+    internal static NativeEntityHandler CreateHandler(MapGWSInterface caller, Document document, ICoordinateSystem coordinateSystem = null)
     {
       // Returns null instead of throwing when the coordinate system setup is invalid or has no
       // transformation. The reason is written to the caller first, so callers must check for null.

@@ -13,6 +13,7 @@ using JetBrains.Annotations;
 using Autodesk.Map.IM.Data;
 using Autodesk.Map.IM.Map.PromptResults;
 using Application = Autodesk.Map.IM.Forms.Application;
+using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 
 #endregion
 

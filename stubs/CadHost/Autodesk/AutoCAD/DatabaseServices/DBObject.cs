@@ -11,6 +11,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Handle Handle => new Handle(ObjectId.OldIdPtr.ToInt64());
 
+        public bool IsErased { get; private set; }
+
+        /// <summary>Marks the object erased; it stays in memory under its id.</summary>
+        public void Erase()
+        {
+            IsErased = true;
+        }
+
         internal void SetOwner(Database database, ObjectId id)
         {
             Database = database;

@@ -79,6 +79,18 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         /// <summary>The drawing's DBMOD flags: bit 1 marks changes not saved yet.</summary>
+        /// <summary>The model space block, made on first use.</summary>
+        public ObjectId CurrentSpaceId
+        {
+            get
+            {
+                var blockTable = (BlockTable)BlockTableId.GetObject(OpenMode.ForWrite);
+                if (!blockTable.Has(BlockTableRecord.ModelSpace))
+                    blockTable.Add(new BlockTableRecord { Name = BlockTableRecord.ModelSpace });
+                return blockTable[BlockTableRecord.ModelSpace];
+            }
+        }
+
         public int Dbmod { get; set; }
 
         /// <summary>The drawing's units (INSUNITS).</summary>

@@ -28,6 +28,21 @@ namespace Autodesk.AutoCAD.DatabaseServices
             bulges.Insert(index, bulge);
         }
 
+        public Vector3d Normal { get; set; } = Vector3d.ZAxis;
+
+        public void SetPointAt(int index, Point2d point)
+        {
+            points[index] = point;
+        }
+
+        public void RemoveVertexAt(int index)
+        {
+            points.RemoveAt(index);
+            bulges.RemoveAt(index);
+        }
+
+        public Point2d GetPoint2dAt(int index) => points[index];
+
         public Point3d GetPoint3dAt(int index) => new Point3d(points[index].X, points[index].Y, 0.0);
 
         public double GetBulgeAt(int index) => bulges[index];

@@ -10,5 +10,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Width { get; set; }
 
         public double Height { get; set; }
+
+        /// <summary>The view looks down the Z axis at the origin, untwisted, until set.</summary>
+        public Vector3d ViewDirection { get; set; } = Vector3d.ZAxis;
+
+        public Point3d Target { get; set; }
+
+        public double ViewTwist { get; set; }
     }
 }

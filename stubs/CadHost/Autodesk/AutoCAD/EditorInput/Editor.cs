@@ -100,20 +100,12 @@ namespace Autodesk.AutoCAD.EditorInput
         }
 
         /// <summary>Reads word answers until one is a number (invariant culture); end of input cancels.</summary>
-        public PromptDoubleResult GetDouble(string message)
-        {
-            while (true)
-            {
-                string line = global::CadHost.Host.Prompt(message, true);
-                if (line == null) return new PromptDoubleResult(PromptStatus.Cancel, 0.0);
-                double value;
-                if (double.TryParse(line, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
-                    return new PromptDoubleResult(PromptStatus.OK, value);
-                WriteMessage("\nRequires numeric value.");
-            }
-        }
+        public PromptDoubleResult GetDouble(string message) => GetDouble(new PromptDoubleOptions(message));
 
-        /// <summary>Reads a point typed as x,y or x,y,z; an empty answer gives None where allowed; end of input cancels.</summary>
+        /// <summary>
+        /// Reads a point typed as x,y or x,y,z, or a word naming one of the keywords (Keyword, with its global name); an empty
+        /// answer gives None where allowed; end of input cancels.
+        /// </summary>
         public PromptPointResult GetPoint(PromptPointOptions options)
         {
             while (true)
@@ -121,14 +113,99 @@ namespace Autodesk.AutoCAD.EditorInput
                 string line = global::CadHost.Host.Prompt(options.Message, true);
                 if (line == null) return new PromptPointResult(PromptStatus.Cancel, default(Point3d));
                 if (line.Length == 0 && options.AllowNone) return new PromptPointResult(PromptStatus.None, default(Point3d));
-                string[] parts = line.Split(',');
-                double[] values = new double[3];
-                bool valid = parts.Length == 2 || parts.Length == 3;
-                for (int i = 0; valid && i < parts.Length; i++)
-                    valid = double.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out values[i]);
-                if (valid) return new PromptPointResult(PromptStatus.OK, new Point3d(values[0], values[1], values[2]));
+                Point3d point;
+                if (TryParsePoint(line, out point)) return new PromptPointResult(PromptStatus.OK, point);
+                string keyword = line.Length == 0 ? null : options.Keywords.Find(line);
+                if (keyword != null) return new PromptPointResult(PromptStatus.Keyword, default(Point3d), keyword);
                 WriteMessage("\nInvalid point.");
             }
+        }
+
+        public PromptPointResult GetPoint(string message) => GetPoint(new PromptPointOptions(message));
+
+        private static bool TryParsePoint(string line, out Point3d point)
+        {
+            string[] parts = line.Split(',');
+            double[] values = new double[3];
+            bool valid = parts.Length == 2 || parts.Length == 3;
+            for (int i = 0; valid && i < parts.Length; i++)
+                valid = double.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out values[i]);
+            point = new Point3d(values[0], values[1], values[2]);
+            return valid;
+        }
+
+        /// <summary>
+        /// Reads word answers until one is a number (converted by <paramref name="fromNumber"/>) or, where
+        /// <paramref name="fromPoint"/> is given, a point it turns into a number. An empty answer gives the default where set,
+        /// else None where allowed; end of input cancels.
+        /// </summary>
+        private PromptDoubleResult GetNumber(PromptDoubleOptions options, Func<double, double> fromNumber, Func<Point3d, double> fromPoint)
+        {
+            while (true)
+            {
+                string line = global::CadHost.Host.Prompt(options.Message, true);
+                if (line == null) return new PromptDoubleResult(PromptStatus.Cancel, 0.0);
+                if (line.Length == 0 && options.UseDefaultValue) return new PromptDoubleResult(PromptStatus.OK, options.DefaultValue);
+                if (line.Length == 0 && options.AllowNone) return new PromptDoubleResult(PromptStatus.None, 0.0);
+                double value;
+                Point3d point;
+                if (double.TryParse(line, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                    return new PromptDoubleResult(PromptStatus.OK, fromNumber(value));
+                if (fromPoint != null && TryParsePoint(line, out point))
+                    return new PromptDoubleResult(PromptStatus.OK, fromPoint(point));
+                WriteMessage("\nRequires numeric value.");
+            }
+        }
+
+        public PromptDoubleResult GetDouble(PromptDoubleOptions options) => GetNumber(options, v => v, null);
+
+        /// <summary>A distance typed as a number, or a point whose distance from the base point (else the origin) counts.</summary>
+        public PromptDoubleResult GetDistance(PromptDistanceOptions options)
+        {
+            return GetNumber(options, v => v, p => (p - (options.UseBasePoint ? options.BasePoint : Point3d.Origin)).Length);
+        }
+
+        /// <summary>An angle typed in degrees, or a point whose direction from the base point counts; the result (and the default) in radians.</summary>
+        public PromptDoubleResult GetAngle(PromptAngleOptions options)
+        {
+            return GetNumber(options, degrees => degrees * Math.PI / 180.0, p => Math.Atan2(p.Y - options.BasePoint.Y, p.X - options.BasePoint.X));
+        }
+
+        /// <summary>A point of the jig's sample: the jig updates what it drags for a point answer; the answer is the result.</summary>
+        public PromptResult Drag(Jig jig)
+        {
+            var prompts = new JigPrompts(this);
+            SamplerStatus status = jig.Sampler(prompts);
+            PromptPointResult answer = prompts.LastResult;
+            var entityJig = jig as EntityJig;
+            if (status == SamplerStatus.OK && entityJig != null && answer != null && answer.Status == PromptStatus.OK)
+                entityJig.Update();
+            return answer ?? new PromptResult(PromptStatus.Cancel, null);
+        }
+
+        /// <summary>The console host draws nothing.</summary>
+        public void DrawVector(Point3d from, Point3d to, int color, bool drawHighlighted)
+        {
+        }
+
+        /// <summary>Moves the console host's one view: its centre and height (VIEWCTR, VIEWSIZE).</summary>
+        public void SetCurrentView(ViewTableRecord view)
+        {
+            ApplicationServices.Core.Application.SetSystemVariable("VIEWCTR", new Point3d(view.CenterPoint.X, view.CenterPoint.Y, 0.0));
+            ApplicationServices.Core.Application.SetSystemVariable("VIEWSIZE", view.Height);
+        }
+
+        /// <summary>The opposite corner of a window from the base point, read as a point.</summary>
+        public PromptPointResult GetCorner(PromptCornerOptions options)
+        {
+            return GetPoint(options);
+        }
+
+        /// <summary>The next answer: the rest of the line where spaces are allowed, else the next word; end of input cancels.</summary>
+        public PromptResult GetString(PromptStringOptions options)
+        {
+            string line = global::CadHost.Host.Prompt(options.Message, !options.AllowSpaces);
+            return line == null ? new PromptResult(PromptStatus.Cancel, null) : new PromptResult(PromptStatus.OK, line);
         }
 
         /// <summary>The opposite corner of a window from the base point, read as a point.</summary>

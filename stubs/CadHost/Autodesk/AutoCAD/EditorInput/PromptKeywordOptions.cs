@@ -14,17 +14,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptKeywordOptions(string messageAndKeywords, string globalKeywords)
         {
             Message = messageAndKeywords;
-            int open = messageAndKeywords.LastIndexOf('[');
-            int close = open < 0 ? -1 : messageAndKeywords.IndexOf(']', open);
-            if (close < 0) throw new ArgumentException("No keyword list in the message.", nameof(messageAndKeywords));
-            string[] locals = messageAndKeywords.Substring(open + 1, close - open - 1).Split('/');
-            string[] globals = globalKeywords.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            if (locals.Length != globals.Length) throw new ArgumentException("Local and global keywords do not pair.", nameof(globalKeywords));
-            for (int i = 0; i < locals.Length; i++)
-            {
-                if (locals[i].Trim().Length == 0) throw new ArgumentException("Empty keyword.", nameof(messageAndKeywords));
-                Keywords.Add(globals[i], locals[i].Trim());
-            }
+            Keywords.AddFromMessage(messageAndKeywords, globalKeywords);
         }
 
         public string Message { get; set; }
@@ -34,5 +24,8 @@ namespace Autodesk.AutoCAD.EditorInput
         public bool AllowArbitraryInput { get; set; }
 
         public bool AllowNone { get; set; }
+
+        /// <summary>Whether the keywords are shown after the message.</summary>
+        public bool AppendKeywordsToMessage { get; set; }
     }
 }

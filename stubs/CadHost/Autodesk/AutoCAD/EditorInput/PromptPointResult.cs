@@ -6,7 +6,13 @@ namespace Autodesk.AutoCAD.EditorInput
     public class PromptPointResult : PromptResult
     {
         internal PromptPointResult(PromptStatus status, Point3d value)
-            : base(status, null)
+            : this(status, value, null)
+        {
+        }
+
+        /// <summary>A keyword answer carries the keyword's global name.</summary>
+        internal PromptPointResult(PromptStatus status, Point3d value, string stringResult)
+            : base(status, stringResult)
         {
             Value = value;
         }

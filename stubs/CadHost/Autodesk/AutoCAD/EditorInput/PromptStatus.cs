@@ -7,5 +7,7 @@ namespace Autodesk.AutoCAD.EditorInput
         None,
         Cancel,
         Error,
+        Keyword,
+        Other,
     }
 }

@@ -7,5 +7,7 @@ namespace Autodesk.AutoCAD.Runtime
         InvalidInput,
         KeyNotFound,
         FileNotFound,
+        WasErased,
+        NotApplicable,
     }
 }

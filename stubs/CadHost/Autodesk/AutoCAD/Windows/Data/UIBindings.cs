@@ -6,5 +6,23 @@ namespace Autodesk.AutoCAD.Windows.Data
         internal UIBindings() { }
 
         public SystemVariableCollection SystemVariables { get; } = new SystemVariableCollection();
+
+        public CollectionBindings Collections { get; } = new CollectionBindings();
+
+        /// <summary>The bindings of the host's collections: the selection.</summary>
+        public class CollectionBindings
+        {
+            internal CollectionBindings() { }
+
+            public SelectionBinding Selection { get; } = new SelectionBinding();
+        }
+
+        /// <summary>The binding of the selection: whether a selection goes on adding to the last one.</summary>
+        public class SelectionBinding
+        {
+            internal SelectionBinding() { }
+
+            public bool IsContinuing { get; set; }
+        }
     }
 }

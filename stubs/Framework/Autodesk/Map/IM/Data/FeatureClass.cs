@@ -115,12 +115,29 @@ namespace Autodesk.Map.IM.Data
             {
                 Func<QField, object> value = field => (field.Table == null || field.Table == table ? row : chosen[field.Table])[field.Name];
                 if (Matches(0, joins, joinedRows, chosen, () => condition.Matches(value)))
-                {
-                    object geometry = row["GEOM"];
-                    features.Add(new Feature(this, Convert.ToInt64(row["FID"], CultureInfo.InvariantCulture),
-                        geometry == null ? null : Geometry.FromWkt(Convert.ToString(geometry, CultureInfo.InvariantCulture))));
-                }
+                    features.Add(ToFeature(row));
             }
+            return features;
+        }
+
+        private Feature ToFeature(Dictionary<string, object> row)
+        {
+            object geometry = row["GEOM"];
+            return new Feature(this, Convert.ToInt64(row["FID"], CultureInfo.InvariantCulture),
+                geometry == null ? null : Geometry.FromWkt(Convert.ToString(geometry, CultureInfo.InvariantCulture)));
+        }
+
+        /// <summary>The feature of the id, or null when the class's table has no row of it.</summary>
+        public Feature GetFeature(long fid)
+        {
+            return Connection.QueryRows("SELECT * FROM " + Name + " WHERE FID = @P1", fid).Select(ToFeature).FirstOrDefault();
+        }
+
+        /// <summary>The features of those ids that have a row, in the ids' order; features are plain objects here, read-only or not.</summary>
+        public FeatureList GetFeatures(bool readOnly, ICollection<long> fids)
+        {
+            var features = new FeatureList();
+            features.AddRange(fids.Select(GetFeature).Where(f => f != null));
             return features;
         }
 

@@ -39,6 +39,29 @@ namespace Autodesk.Map.IM.Data
 
         public void Add(FeatureClass featureClass) => Classes[featureClass.Name] = featureClass;
 
+        /// <summary>The class whose table holds the feature of the id.</summary>
+        /// <exception cref="InvalidFIDException">No class holds it.</exception>
+        public FeatureClass GetFeatureClassWithFID(long fid)
+        {
+            FeatureClass featureClass = this.FirstOrDefault(c => !c.TableDoesNotExist && c.GetFeature(fid) != null);
+            if (featureClass == null)
+                throw new InvalidFIDException(fid);
+            return featureClass;
+        }
+
+        /// <summary>The ids grouped by the class whose table holds them; ids no class holds are left out.</summary>
+        public IDictionary<FeatureClass, ICollection<long>> GetFeatureClassesWithFIDs(ICollection<long> fids)
+        {
+            var result = new Dictionary<FeatureClass, ICollection<long>>();
+            foreach (FeatureClass featureClass in this.Where(c => !c.TableDoesNotExist))
+            {
+                List<long> held = fids.Where(fid => featureClass.GetFeature(fid) != null).ToList();
+                if (held.Count > 0)
+                    result.Add(featureClass, held);
+            }
+            return result;
+        }
+
         public IEnumerator<FeatureClass> GetEnumerator() => Classes.Values.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

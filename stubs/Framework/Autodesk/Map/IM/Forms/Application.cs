@@ -101,6 +101,9 @@ namespace Autodesk.Map.IM.Forms
 
         public ServiceRegistry Services { get; }
 
+        /// <summary>The map the application works in: that of the registered map interface service, else null.</summary>
+        public Map.MapInterface MapInterface => Services.GetService<Map.MapServices.MapInterfaceService.IMapInterfaceService>()?.MapInterface;
+
         public DocumentCollection Documents { get; }
 
         public SysConnection Connection { get; }

@@ -9,6 +9,17 @@ namespace Autodesk.Map.IM.Graphic
         Arc,
         ArcMiddle = Arc,
         ArcMid = Arc,
-        ArcEnd
+        ArcEnd,
+        /// <summary>A plain vertex.</summary>
+        Start = None,
+        /// <summary>The start of an arc given by a bulge (or by its next two points); the same value as ArcStart.</summary>
+        Bulge = ArcStart,
+        ArcNext = ArcStart,
+        End = ArcEnd,
+        /// <summary>Ordinate interpretations: the first of three points of an arc, a point inside an arc, the first points of rings.</summary>
+        ArcPointType1,
+        ArcPointType2,
+        FirstPointInIsolatedRingType,
+        FirstPointInPrimaryRingType
     }
 }

@@ -35,6 +35,11 @@ namespace Autodesk.Map.IM.Graphic
             points.Add(point);
         }
 
+        public bool Remove(LinePoint point)
+        {
+            return points.Remove(point);
+        }
+
         public LinePoint GetVertexAt(int index) => points[index];
 
         public Line2D ToLine2D() => new Line2D(points);

@@ -3,6 +3,10 @@ namespace Autodesk.Map.IM.Graphic
 {
     public class Point : Geometry
     {
+        public Point() : this(0.0, 0.0, 0.0)
+        {
+        }
+
         public Point(double x, double y) : this(x, y, 0.0)
         {
         }

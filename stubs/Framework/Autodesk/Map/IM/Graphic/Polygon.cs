@@ -15,6 +15,9 @@ namespace Autodesk.Map.IM.Graphic
         {
         }
 
+        /// <summary>Whether the ring ends where it starts (at least three points).</summary>
+        public bool IsClosed => Count > 2 && StartPoint.X == EndPoint.X && StartPoint.Y == EndPoint.Y && StartPoint.Z == EndPoint.Z;
+
         public int HolesCount => holes.Count;
 
         public Polygon GetHoleAt(int index) => holes[index];

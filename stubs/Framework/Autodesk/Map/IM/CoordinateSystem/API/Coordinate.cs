@@ -12,5 +12,11 @@ namespace Autodesk.Map.IM.CoordinateSystem.API
         public double Easting { get; }
 
         public double Northing { get; }
+
+        public double CalculateDistance(Coordinate other)
+        {
+            double de = other.Easting - Easting, dn = other.Northing - Northing;
+            return System.Math.Sqrt(de * de + dn * dn);
+        }
     }
 }

@@ -8,6 +8,13 @@ namespace Autodesk.Map.IM.CoordinateSystem.API
         /// <summary>False when both systems are the same, so coordinates stay as they are.</summary>
         bool IsTransformationNeeded { get; }
 
+        ICoordinateSystem From { get; }
+
+        ICoordinateSystem To { get; }
+
         Coordinate Transform(Coordinate coordinate);
+
+        /// <summary>The geometry in the target system, of the same kind.</summary>
+        T Transform<T>(T geometry) where T : Graphic.Geometry;
     }
 }

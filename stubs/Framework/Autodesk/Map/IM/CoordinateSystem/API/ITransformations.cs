@@ -5,5 +5,8 @@ namespace Autodesk.Map.IM.CoordinateSystem.API
     {
         /// <summary>The transformation from source to target; null when none is known.</summary>
         ITransformation Create(ICoordinateSystem source, ICoordinateSystem target);
+
+        /// <summary>As <see cref="Create(ICoordinateSystem, ICoordinateSystem)"/>; when none is known, null, or an error when <paramref name="throwOnError"/> is set.</summary>
+        ITransformation Create(ICoordinateSystem source, ICoordinateSystem target, bool throwOnError);
     }
 }

@@ -53,15 +53,35 @@ namespace Autodesk.Map.IM.CoordinateSystem.Factory
         {
             public ITransformation Create(ICoordinateSystem source, ICoordinateSystem target)
             {
-                return string.Equals(source.Name, target.Name, StringComparison.OrdinalIgnoreCase) ? new Identity() : null;
+                return string.Equals(source.Name, target.Name, StringComparison.OrdinalIgnoreCase) ? new Identity(source, target) : null;
+            }
+
+            public ITransformation Create(ICoordinateSystem source, ICoordinateSystem target, bool throwOnError)
+            {
+                ITransformation transformation = Create(source, target);
+                if (transformation == null && throwOnError)
+                    throw new CoordinateSystemException("No transformation from " + source.Name + " to " + target.Name);
+                return transformation;
             }
         }
 
         private sealed class Identity : ITransformation
         {
+            public Identity(ICoordinateSystem from, ICoordinateSystem to)
+            {
+                From = from;
+                To = to;
+            }
+
+            public ICoordinateSystem From { get; }
+
+            public ICoordinateSystem To { get; }
+
             public bool IsTransformationNeeded => false;
 
             public Coordinate Transform(Coordinate coordinate) => coordinate;
+
+            public T Transform<T>(T geometry) where T : Graphic.Geometry => geometry;
 
             public void Dispose()
             {

@@ -17,6 +17,7 @@ namespace Autodesk.Map.IM.Data.UnitSupport
         Degree = 12,
         SxAngleDegree = Degree,
         angleUnitDegree360 = Degree,
+        AU_DegreesDecimal = Degree,
 
         angleUnitMil6400 = 13,
         angleUnitMil6000 = 14,

@@ -1,4 +1,5 @@
-// Stand-in for the map platform's editing service: digitizes a point, line string or polygon on the command line into a geometry property.
+// Stand-in for the map platform's editing service: digitizes a point, line string or polygon on the command line into a geometry property, with events around it.
+using System;
 using System.Collections.Generic;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.Gis.Map.Platform.Utils;
@@ -14,17 +15,32 @@ namespace Autodesk.Gis.Map.Platform.Internal
         {
             Point,
             Curve,
+            LineString = Curve,
             Polygon,
         }
 
         public enum DigitizeReturnCodes
         {
             OK,
+            Success = OK,
             Cancelled,
             Error,
+            NoActiveMap,
+            Invalid,
         }
 
         public static AcMapEditingService GetInstance() => instance;
+
+        /// <summary>Raised before the first vertex is read.</summary>
+        public event EventHandler<AcMapEditingEventArgs> FeatureToBeDigitized;
+
+        /// <summary>Raised when a geometry has been read into the properties.</summary>
+        public event EventHandler<AcMapEditingEventArgs> FeatureDigitized;
+
+        public event EventHandler<AcMapEditingEventArgs> FeatureDigitizeCanceled;
+
+        /// <summary>Raised after each vertex read.</summary>
+        public event EventHandler<AcMapEditingEventArgs> FeatureDigitizeUpdated;
 
         /// <summary>Reads one point; the geometry goes into <paramref name="properties"/>. Returns a <see cref="DigitizeReturnCodes"/>.</summary>
         public int AcquirePoint(AcMapLayer layer, MgPropertyCollection properties, string lead, AcMapFeatureAcquisitionOptions options)
@@ -44,11 +60,13 @@ namespace Autodesk.Gis.Map.Platform.Internal
             return Acquire(layer, properties, lead, 3, c => new MgPolygon(c));
         }
 
-        private static int Acquire(AcMapLayer layer, MgPropertyCollection properties, string lead, int minimum, System.Func<List<MgCoordinate>, MgGeometry> create)
+        private int Acquire(AcMapLayer layer, MgPropertyCollection properties, string lead, int minimum, System.Func<List<MgCoordinate>, MgGeometry> create)
         {
             Editor editor = Util.AcadEditor;
             if (editor == null)
-                return (int)DigitizeReturnCodes.Error;
+                return (int)DigitizeReturnCodes.NoActiveMap;
+            var args = new AcMapEditingEventArgs(layer, properties);
+            FeatureToBeDigitized?.Invoke(this, args);
             var coordinates = new List<MgCoordinate>();
             while (minimum > 1 || coordinates.Count == 0)
             {
@@ -56,12 +74,17 @@ namespace Autodesk.Gis.Map.Platform.Internal
                 if (result.Status == PromptStatus.None)
                     break;
                 if (result.Status != PromptStatus.OK)
+                {
+                    FeatureDigitizeCanceled?.Invoke(this, args);
                     return (int)DigitizeReturnCodes.Cancelled;
+                }
                 coordinates.Add(new MgCoordinate(result.Value.X, result.Value.Y));
+                FeatureDigitizeUpdated?.Invoke(this, args);
             }
             string name = layer == null ? "Geometry" : layer.GetFeatureGeometryName();
             using (var writer = new MgAgfReaderWriter())
                 properties.Add(new MgGeometryProperty(name, writer.Write(create(coordinates))));
+            FeatureDigitized?.Invoke(this, args);
             return (int)DigitizeReturnCodes.OK;
         }
     }

@@ -5,12 +5,16 @@ namespace Autodesk.Gis.Map.Platform.Internal
     {
         private bool hasZ;
         private bool allowArcs;
+        private bool acquireStylized;
 
         public void SetHasZ(bool value) => hasZ = value;
 
         public void SetAllowArcs(bool value) => allowArcs = value;
 
         public bool GetAllowArcs() => allowArcs;
+
+        /// <summary>Whether the sketch is drawn in the style of the layer it is digitized for.</summary>
+        public void SetAcquireStylized(bool value) => acquireStylized = value;
 
         public bool AllowPolygonInnerRings { get; set; }
     }

@@ -1,0 +1,14 @@
+// Stand-in for the CAD host's aligned dimension: the length between two points.
+using Autodesk.AutoCAD.Geometry;
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public class AlignedDimension : Dimension
+    {
+        public Point3d XLine1Point { get; set; }
+
+        public Point3d XLine2Point { get; set; }
+
+        public Point3d DimLinePoint { get; set; }
+    }
+}
