@@ -16,6 +16,7 @@ using static Autodesk.Map.IM.Map.MapInterface;
 using Autodesk.Map.IM.MapConnector.MapEditor;
 using Autodesk.Map.IM.MapConnector.Properties;
 using Autodesk.Map.IM.PlaneGeometry;
+using Transaction = Autodesk.AutoCAD.DatabaseServices.Transaction;
 
 namespace Autodesk.Map.IM.MapConnector.MapGeometry
 {

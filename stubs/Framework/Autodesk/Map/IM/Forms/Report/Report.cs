@@ -27,6 +27,12 @@ namespace Autodesk.Map.IM.Forms.Report
         }
 
         /// <summary>Shows the report's preview (kept in the engine's previews) with the parameter values set.</summary>
+        public void PreView()
+        {
+            PreView(true);
+        }
+
+        /// <summary>Shows the report's preview (kept in the engine's previews) with the parameter values set.</summary>
         public void PreView(bool modal)
         {
             engine.PreView(Name, parameters.SelectMany(p => new[] { p.Key, p.Value }).ToArray());
