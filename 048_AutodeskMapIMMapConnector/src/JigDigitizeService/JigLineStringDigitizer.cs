@@ -46,8 +46,8 @@ namespace Autodesk.Map.IM.MapConnector.JigDigitizeService
         public MapPromptLineStringResult DigitizeLine(string prompt, int noDimensions,  
             ITransformation transformation)
         {
-            // A Keyword status is always turned into something else by HandleKeywords, so the
-            // final status is OK only through the loop ending some other way.
+            // The loop ends with None when the user finishes the line (an empty answer or Close):
+            // that is reported as OK; other outcomes map by name.
             var mapStatus = MapPromptStatus.OK;
             this.transformation = transformation;
             long[] jigEntityHandles = null;
@@ -139,7 +139,7 @@ namespace Autodesk.Map.IM.MapConnector.JigDigitizeService
                         }
                         break;
                     }
-                    mapStatus = (MapPromptStatus)Enum.Parse(typeof(MapPromptStatus), status.ToString());
+                    mapStatus = status == PromptStatus.None ? MapPromptStatus.OK : (MapPromptStatus)Enum.Parse(typeof(MapPromptStatus), status.ToString());
                 }
                 finally
                 {

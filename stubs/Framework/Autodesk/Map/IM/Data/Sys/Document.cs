@@ -28,10 +28,10 @@ namespace Autodesk.Map.IM.Data.Sys
 
         public Provider.ConnectionIdentifier ConnectionIdentifier { get; }
 
-        /// <summary>The connection to the document's database, made on first use.</summary>
+        /// <summary>The connection to the document's database, made on first use; it carries the document's name.</summary>
         public TBConnection TBConnection
         {
-            get { return connection ?? (connection = new TBConnection(ConnectionIdentifier)); }
+            get { return connection ?? (connection = new TBConnection(ConnectionIdentifier) { DocumentName = Name }); }
         }
     }
 }
