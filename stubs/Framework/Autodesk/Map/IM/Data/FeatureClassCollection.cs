@@ -39,11 +39,11 @@ namespace Autodesk.Map.IM.Data
 
         public void Add(FeatureClass featureClass) => Classes[featureClass.Name] = featureClass;
 
-        /// <summary>The class whose table holds the feature of the id.</summary>
+        /// <summary>The class whose table holds the feature of the id (a view reading the table does not own it).</summary>
         /// <exception cref="InvalidFIDException">No class holds it.</exception>
         public FeatureClass GetFeatureClassWithFID(long fid)
         {
-            FeatureClass featureClass = this.FirstOrDefault(c => !c.TableDoesNotExist && c.GetFeature(fid) != null);
+            FeatureClass featureClass = TableClasses().FirstOrDefault(c => c.GetFeature(fid) != null);
             if (featureClass == null)
                 throw new InvalidFIDException(fid);
             return featureClass;
@@ -53,13 +53,20 @@ namespace Autodesk.Map.IM.Data
         public IDictionary<FeatureClass, ICollection<long>> GetFeatureClassesWithFIDs(ICollection<long> fids)
         {
             var result = new Dictionary<FeatureClass, ICollection<long>>();
-            foreach (FeatureClass featureClass in this.Where(c => !c.TableDoesNotExist))
+            foreach (FeatureClass featureClass in TableClasses())
             {
                 List<long> held = fids.Where(fid => featureClass.GetFeature(fid) != null).ToList();
                 if (held.Count > 0)
                     result.Add(featureClass, held);
             }
             return result;
+        }
+
+        private IEnumerable<FeatureClass> TableClasses()
+        {
+            DAL.Schema.SchemaInfo schema = connection.GetSchemaInfo();
+            DAL.Schema.ITable table;
+            return this.Where(c => schema.TryGetTable(c.Name, out table) && !table.IsView);
         }
 
         public IEnumerator<FeatureClass> GetEnumerator() => Classes.Values.GetEnumerator();
