@@ -18,7 +18,7 @@ namespace Tests.MapConnector
         private static IDigitizeService Jig(NetFixture net) =>
             (IDigitizeService)net.Application.Services.GetService(typeof(ClassicDigitize).Assembly.GetType("Autodesk.Map.IM.MapConnector.JigDigitizeService.JigDigitize"));
 
-        private static double[] Coordinates(LineString line) => line.SelectMany(p => new[] { p.X, p.Y }).ToArray();
+        private static double[] Coordinates(LineString line) => line.SelectMany(p => new[] { Math.Round(p.X, 9), Math.Round(p.Y, 9) }).ToArray();
 
         [Fact]
         public void PlugInsRegisterTheDigitizersAndTheClassicOneServesTheFramework()
@@ -116,6 +116,28 @@ namespace Tests.MapConnector
                 Assert.Equal(MapPromptStatus.OK, area.MapPromptStatus);
                 Assert.True(area.Polygon.IsClosed);
                 Assert.Equal(4, area.Polygon.Count);
+            }
+        }
+
+        [Fact]
+        public void ClassicArcsByRadiusOrTangentToTheLastSegment()
+        {
+            using (var net = new NetFixture())
+            {
+                IDigitizeService digitize = net.Service<IDigitizeService>();
+                // A radius of 5 over a chord of 10 is a half circle.
+                net.Answer("0,0\n10,0\nRadius\n5\n20,0\n\n");
+                Assert.Equal(new[] { 0.0, 0, 10, 0, 15, -5, 20, 0 }, Coordinates(digitize.DigitizeLineString(net.Handle, "Pipe", "PIPE", 2, false).Line));
+
+                // Radius 0 goes on tangent to the last segment: a quarter circle about (10,10).
+                net.Answer("0,0\n10,0\nRadius\n0\n20,10\n\n");
+                LinePoint middle = digitize.DigitizeLineString(net.Handle, "Pipe", "PIPE", 2, false).Line[2];
+                Assert.Equal(10.0, Math.Round(Math.Sqrt((middle.X - 10) * (middle.X - 10) + (middle.Y - 10) * (middle.Y - 10)), 9));
+                Assert.True(middle.X > 15 && middle.Y < 5);
+
+                // A radius shorter than half the chord gives no arc: a straight segment.
+                net.Answer("0,0\n10,0\nRadius\n2\n20,0\n\n");
+                Assert.Equal(3, digitize.DigitizeLineString(net.Handle, "Pipe", "PIPE", 2, false).Line.Count);
             }
         }
 
