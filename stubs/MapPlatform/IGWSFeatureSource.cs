@@ -1,5 +1,7 @@
-// Stand-in for the map platform's native feature source: provider, connection parameters and connection state.
+// Stand-in for the map platform's native feature source: provider, connection parameters and connection state; once connected, its document is among the active drawing's resources.
 using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
 using OSGeo.FDO.ClientServices;
 using OSGeo.FDO.Connections;
 
@@ -39,6 +41,13 @@ public class IGWSFeatureSource
         using (IConnection connection = CreateFdoConnection())
         {
             IsConnected = connection.ConnectionState == ConnectionState.ConnectionState_Open;
+        }
+        if (IsConnected && Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument != null)
+        {
+            var document = new XElement("FeatureSource", new XElement("Provider", ProviderName),
+                Parameters.Select(p => new XElement("Parameter", new XElement("Name", p.Key), new XElement("Value", p.Value))));
+            var resources = (OSGeo.MapGuide.MgResourceService)Autodesk.Gis.Map.Platform.AcMapServiceFactory.GetService(OSGeo.MapGuide.MgServiceType.ResourceService);
+            resources.SetResource(new OSGeo.MapGuide.MgResourceIdentifier(ResourceId), new OSGeo.MapGuide.MgByteReader(document.ToString(), "text/xml"), null);
         }
     }
 

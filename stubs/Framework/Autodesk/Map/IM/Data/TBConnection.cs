@@ -95,7 +95,10 @@ namespace Autodesk.Map.IM.Data
                 var oracle = Identifier as ConnectionIdentifier.Oracle;
                 var parameters = new Dictionary<string, string>();
                 if (sqlite != null)
+                {
                     parameters.Add("File", sqlite.FileName);
+                    parameters.Add("UseFdoMetadata", "true");
+                }
                 if (oracle != null)
                 {
                     parameters.Add("Username", oracle.UserName);
