@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Gis.Map.Platform;
 using Autodesk.Gis.Map.Platform.Internal;
 using Autodesk.Map.IM.CommandRegistry.API;
@@ -11,6 +12,7 @@ using Autodesk.Map.IM.Config;
 using Autodesk.Map.IM.Data;
 using Autodesk.Map.IM.Data.Services;
 using Autodesk.Map.IM.Events;
+using Autodesk.Map.IM.FeatureServiceListener;
 using OSGeo.MapGuide;
 using Tests.CrystalReport;
 using Xunit;
@@ -182,19 +184,27 @@ namespace Tests.FeatureListener
             using (var town = new TownListener())
             {
                 town.Class("ROAD").Deleting += (s, e) => e.Cancel = e.FID == 2;
-                AcMapSelection selection = TownListener.MapSelection(town.DrawRoads(town.Layer("ROAD"), 1, 2));
-                int erased = -1;
+                string handles = string.Join(" ", town.DrawRoads(town.Layer("ROAD"), 1, 2).GetObjectIds().Select(id => ((DBObject)id.GetObject(OpenMode.ForRead)).Handle.ToString()));
                 var listed = new List<int>();
-
-                OracleWorkspace.WithDialogs(() => TownListener.Editing.RunBulkCommand("ERASE", () => (erased = TownListener.Editing.EraseFeatures(selection, true)) > 0),
-                    dialog =>
-                    {
-                        listed.Add(OracleWorkspace.Control<ListBox>(dialog, "listFeatures").Items.Count);
-                        dialog.DialogResult = DialogResult.Yes;
-                    });
+                var kept = new List<long>();
+                EventHandler<AcMapFeatureEventArgs> cancelled = (s, e) => kept.Add(e.GetFeature().GetTopobaseFeatureFID());
+                TownListener.FeatureService.FeatureDeleteCancelled += cancelled;
+                try
+                {
+                    OracleWorkspace.WithDialogs(() => Host.Run(new StringReader("ERASE\n" + handles + "\n")),
+                        dialog =>
+                        {
+                            listed.Add(OracleWorkspace.Control<ListBox>(dialog, "listFeatures").Items.Count);
+                            dialog.DialogResult = DialogResult.Yes;
+                        });
+                }
+                finally
+                {
+                    TownListener.FeatureService.FeatureDeleteCancelled -= cancelled;
+                }
 
                 Assert.Equal(new[] { 2 }, listed);
-                Assert.Equal(1, erased);
+                Assert.Equal(new[] { 2L }, kept);
                 Assert.Equal(new[] { "2 Hill" }, town.RoadNames());
             }
         }

@@ -104,7 +104,23 @@ namespace Autodesk.Gis.Map.Platform.Internal
             Error,
         }
 
+        /// <summary>The host's ERASE erases map features through this service once the map platform is loaded.</summary>
+        static AcMapEditingService()
+        {
+            global::CadHost.Host.AddCommand(null, "ERASE", null, () => instance.Erase());
+        }
+
         public static AcMapEditingService GetInstance() => instance;
+
+        /// <summary>ERASE: the selected entities' map features are erased within the bulk command ERASE.</summary>
+        private void Erase()
+        {
+            Editor editor = Util.AcadEditor;
+            PromptSelectionResult selection = editor == null ? null : editor.GetSelection(new PromptSelectionOptions());
+            if (selection == null || selection.Status != PromptStatus.OK)
+                return;
+            RunBulkCommand("ERASE", () => EraseFeatures(Interop.AcMapFeatureEntityService.GetSelection(selection.Value), true) >= 0);
+        }
 
         /// <summary>Reads one point; the geometry goes into <paramref name="properties"/>. Returns a <see cref="DigitizeReturnCodes"/>.</summary>
         public int AcquirePoint(AcMapLayer layer, MgPropertyCollection properties, string lead, AcMapFeatureAcquisitionOptions options)
