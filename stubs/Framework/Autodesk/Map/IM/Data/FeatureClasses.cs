@@ -40,24 +40,6 @@ namespace Autodesk.Map.IM.Data
         /// <summary>The feature class of that name, or null.</summary>
         public FeatureClass Get(string name) => this[name];
 
-        /// <summary>
-        /// The classes whose tables hold rows of the ids (the ids of a document are unique over its classes), each with
-        /// the ids it holds; classes holding none are left out.
-        /// </summary>
-        public IDictionary<FeatureClass, ICollection<long>> GetFeatureClassesWithFIDs(ICollection<long> fids)
-        {
-            var result = new Dictionary<FeatureClass, ICollection<long>>();
-            if (fids.Count == 0)
-                return result;
-            foreach (FeatureClass featureClass in this.Where(c => c.IsTable && c.Attributes.Contains("FID")))
-            {
-                List<long> held = featureClass.GetFeatures(false, fids).Select(f => f.FID).ToList();
-                if (held.Count > 0)
-                    result.Add(featureClass, held);
-            }
-            return result;
-        }
-
         public void Add(FeatureClass featureClass) => Classes[featureClass.Name] = featureClass;
 
         /// <summary>The class whose table holds the feature of the id (a view reading the table does not own it).</summary>
