@@ -93,6 +93,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public int Dbmod { get; set; }
 
+        /// <summary>Whether the drawing records its changes for undo; on until switched off.</summary>
+        public bool UndoRecording { get; private set; } = true;
+
+        public void DisableUndoRecording(bool disable)
+        {
+            UndoRecording = !disable;
+        }
+
         /// <summary>The drawing's units (INSUNITS).</summary>
         public UnitsValue Insunits { get; set; }
 
