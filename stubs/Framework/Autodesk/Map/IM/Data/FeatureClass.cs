@@ -145,15 +145,6 @@ namespace Autodesk.Map.IM.Data
         public void OnFRuleAfterUpdate(FeatureEventArgs[] e) => Array.ForEach(e, a => FRuleAfterUpdate?.Invoke(this, a));
         public void OnFRuleAfterDelete(FidEventArgs[] e) => Array.ForEach(e, a => FRuleAfterDelete?.Invoke(this, a));
 
-        /// <summary>The features of the ids that the class's table holds.</summary>
-        public FeatureList GetFeatures(bool forUpdate, ICollection<long> fids)
-        {
-            if (fids.Count == 0)
-                return new FeatureList();
-            string list = string.Join(", ", fids.Select(f => f.ToString(CultureInfo.InvariantCulture)));
-            return GetFeatures("FID IN (" + list + ")", new Condition(row => true));
-        }
-
         /// <summary>
         /// Writes the feature's values and geometry to its row. Unless its events are suppressed, Updating comes first (a
         /// cancel ends the write with UpdatingCanceled) and Updated after; the connection tells of the change in any case.
@@ -272,21 +263,39 @@ namespace Autodesk.Map.IM.Data
             {
                 Func<QField, object> value = field => (field.Table == null || field.Table == table ? row : chosen[field.Table])[field.Name];
                 if (Matches(0, joins, joinedRows, chosen, () => condition.Matches(value)))
-                {
-                    object geometry;
-                    row.TryGetValue("GEOM", out geometry);
-                    var feature = new Feature(this, Convert.ToInt64(row["FID"], CultureInfo.InvariantCulture),
-                        geometry == null ? null : Geometry.FromWkt(Convert.ToString(geometry, CultureInfo.InvariantCulture)));
-                    foreach (Attribute attribute in feature.Attributes.Where(a => a.Type != DataType.Geometry))
-                    {
-                        object column;
-                        row.TryGetValue(attribute.Name, out column);
-                        attribute.Value = column;
-                        attribute.Modified = false;
-                    }
-                    features.Add(feature);
-                }
+                    features.Add(ToFeature(row));
             }
+            return features;
+        }
+
+        /// <summary>The feature of the row, with the row's values (unmodified).</summary>
+        private Feature ToFeature(Dictionary<string, object> row)
+        {
+            object geometry;
+            row.TryGetValue("GEOM", out geometry);
+            var feature = new Feature(this, Convert.ToInt64(row["FID"], CultureInfo.InvariantCulture),
+                geometry == null ? null : Geometry.FromWkt(Convert.ToString(geometry, CultureInfo.InvariantCulture)));
+            foreach (Attribute attribute in feature.Attributes.Where(a => a.Type != DataType.Geometry))
+            {
+                object column;
+                row.TryGetValue(attribute.Name, out column);
+                attribute.Value = column;
+                attribute.Modified = false;
+            }
+            return feature;
+        }
+
+        /// <summary>The feature of the id, or null when the class's table has no row of it.</summary>
+        public Feature GetFeature(long fid)
+        {
+            return Connection.QueryRows("SELECT * FROM " + Name + " WHERE FID = @P1", fid).Select(ToFeature).FirstOrDefault();
+        }
+
+        /// <summary>The features of those ids that have a row, in the ids' order; features are plain objects here, read-only or not.</summary>
+        public FeatureList GetFeatures(bool readOnly, ICollection<long> fids)
+        {
+            var features = new FeatureList();
+            features.AddRange(fids.Select(GetFeature).Where(f => f != null));
             return features;
         }
 

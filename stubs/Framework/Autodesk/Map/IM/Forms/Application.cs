@@ -102,6 +102,9 @@ namespace Autodesk.Map.IM.Forms
 
         public ServiceRegistry Services { get; }
 
+        /// <summary>The map the application works in: that of the registered map interface service, else null.</summary>
+        public Map.MapInterface MapInterface => Services.GetService<Map.MapServices.MapInterfaceService.IMapInterfaceService>()?.MapInterface;
+
         public Documents Documents { get; }
 
         public SysConnection Connection { get; }

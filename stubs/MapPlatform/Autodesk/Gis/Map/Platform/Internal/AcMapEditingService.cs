@@ -1,4 +1,4 @@
-// Stand-in for the map platform's editing service: digitizes a point, line string or polygon on the command line into a geometry property, and raises the events around bulk editing commands, erasing, creating and cloning map features.
+// Stand-in for the map platform's editing service: digitizes a point, line string or polygon on the command line into a geometry property, with events around it, and raises the events around bulk editing commands, erasing, creating and cloning map features.
 using System;
 using System.Collections.Generic;
 using Autodesk.AutoCAD.EditorInput;
@@ -15,12 +15,12 @@ namespace Autodesk.Gis.Map.Platform.Internal
         {
             Point,
             Curve,
+            LineString = Curve,
             Polygon,
             Line,
             Area,
             Label,
             Polyline,
-            LineString,
             MultiPoint,
         }
 
@@ -100,11 +100,41 @@ namespace Autodesk.Gis.Map.Platform.Internal
         public enum DigitizeReturnCodes
         {
             OK,
+            Success = OK,
             Cancelled,
             Error,
+            NoActiveMap,
+            Invalid,
+        }
+
+        /// <summary>The host's ERASE erases map features through this service once the map platform is loaded.</summary>
+        static AcMapEditingService()
+        {
+            global::CadHost.Host.AddCommand(null, "ERASE", null, () => instance.Erase());
         }
 
         public static AcMapEditingService GetInstance() => instance;
+
+        /// <summary>ERASE: the selected entities' map features are erased within the bulk command ERASE.</summary>
+        private void Erase()
+        {
+            Editor editor = Util.AcadEditor;
+            PromptSelectionResult selection = editor == null ? null : editor.GetSelection(new PromptSelectionOptions());
+            if (selection == null || selection.Status != PromptStatus.OK)
+                return;
+            RunBulkCommand("ERASE", () => EraseFeatures(Interop.AcMapFeatureEntityService.GetSelection(selection.Value), true) >= 0);
+        }
+
+        /// <summary>Raised before the first vertex is read.</summary>
+        public event EventHandler<AcMapEditingEventArgs> FeatureToBeDigitized;
+
+        /// <summary>Raised when a geometry has been read into the properties.</summary>
+        public event EventHandler<AcMapEditingEventArgs> FeatureDigitized;
+
+        public event EventHandler<AcMapEditingEventArgs> FeatureDigitizeCanceled;
+
+        /// <summary>Raised after each vertex read.</summary>
+        public event EventHandler<AcMapEditingEventArgs> FeatureDigitizeUpdated;
 
         /// <summary>Reads one point; the geometry goes into <paramref name="properties"/>. Returns a <see cref="DigitizeReturnCodes"/>.</summary>
         public int AcquirePoint(AcMapLayer layer, MgPropertyCollection properties, string lead, AcMapFeatureAcquisitionOptions options)
@@ -124,11 +154,13 @@ namespace Autodesk.Gis.Map.Platform.Internal
             return Acquire(layer, properties, lead, 3, c => new MgPolygon(c));
         }
 
-        private static int Acquire(AcMapLayer layer, MgPropertyCollection properties, string lead, int minimum, System.Func<List<MgCoordinate>, MgGeometry> create)
+        private int Acquire(AcMapLayer layer, MgPropertyCollection properties, string lead, int minimum, System.Func<List<MgCoordinate>, MgGeometry> create)
         {
             Editor editor = Util.AcadEditor;
             if (editor == null)
-                return (int)DigitizeReturnCodes.Error;
+                return (int)DigitizeReturnCodes.NoActiveMap;
+            var args = new AcMapEditingEventArgs(layer, properties);
+            FeatureToBeDigitized?.Invoke(this, args);
             var coordinates = new List<MgCoordinate>();
             while (minimum > 1 || coordinates.Count == 0)
             {
@@ -136,12 +168,17 @@ namespace Autodesk.Gis.Map.Platform.Internal
                 if (result.Status == PromptStatus.None)
                     break;
                 if (result.Status != PromptStatus.OK)
+                {
+                    FeatureDigitizeCanceled?.Invoke(this, args);
                     return (int)DigitizeReturnCodes.Cancelled;
+                }
                 coordinates.Add(new MgCoordinate(result.Value.X, result.Value.Y));
+                FeatureDigitizeUpdated?.Invoke(this, args);
             }
             string name = layer == null ? "Geometry" : layer.GetFeatureGeometryName();
             using (var writer = new MgAgfReaderWriter())
                 properties.Add(new MgGeometryProperty(name, writer.Write(create(coordinates))));
+            FeatureDigitized?.Invoke(this, args);
             return (int)DigitizeReturnCodes.OK;
         }
     }

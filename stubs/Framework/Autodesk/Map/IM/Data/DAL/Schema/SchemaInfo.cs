@@ -25,21 +25,27 @@ namespace Autodesk.Map.IM.Data.DAL.Schema
         /// <summary>The table or view of the name as the database holds it (any case); a view reads the tables named after its FROM and JOINs.</summary>
         public bool TryGetTable(string name, out ITable table)
         {
-            table = null;
+            table = Tables("AND name = @name COLLATE NOCASE", name).FirstOrDefault();
+            return table != null;
+        }
+
+        private List<ITable> Tables(string condition, string name)
+        {
+            var tables = new List<ITable>();
             using (IDbCommand command = connection.CreateCommand())
             {
-                command.CommandText = "SELECT name, type, sql FROM sqlite_master WHERE type IN ('table', 'view') AND name = @name COLLATE NOCASE";
+                command.CommandText = "SELECT name, type, sql FROM sqlite_master WHERE type IN ('table', 'view') " + condition;
                 IDbDataParameter parameter = command.CreateParameter();
                 parameter.ParameterName = "@name";
                 parameter.Value = name;
                 command.Parameters.Add(parameter);
                 using (IDataReader reader = command.ExecuteReader())
                 {
-                    if (reader.Read())
-                        table = new SchemaTable(this, reader.GetString(0), reader.GetString(1) == "view", reader.IsDBNull(2) ? string.Empty : reader.GetString(2));
+                    while (reader.Read())
+                        tables.Add(new SchemaTable(this, reader.GetString(0), reader.GetString(1) == "view", reader.IsDBNull(2) ? string.Empty : reader.GetString(2)));
                 }
             }
-            return table != null;
+            return tables;
         }
 
         private class SchemaTable : ITable
@@ -79,6 +85,10 @@ namespace Autodesk.Map.IM.Data.DAL.Schema
                     return targets;
                 }
             }
+
+            public ICollection<ITable> DependentViewsAndSynonyms =>
+                schemaInfo.Tables("AND type = 'view' AND name <> @name COLLATE NOCASE", Name)
+                    .Where(view => view.ViewTargets.Any(t => string.Equals(t.Name, Name, System.StringComparison.OrdinalIgnoreCase))).ToList();
         }
     }
 }
