@@ -8,6 +8,7 @@ namespace Autodesk.Gis.Map.Platform.SyncService
         Original = 0,
         New = 1,
         Modified = 2,
-        Deleted = 3
+        Deleted = 3,
+        Conflict = 4
     }
 }

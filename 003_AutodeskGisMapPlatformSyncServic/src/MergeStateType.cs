@@ -11,6 +11,8 @@ namespace Autodesk.Gis.Map.Platform.SyncService
         None = 0,
         Accept = 1,
         Discard = 2,
-        Skip = 3
+        Skip = 3,
+        OverrideDiscard = 4,
+        OverridePlaceHolder = 5
     }
 }

@@ -16,6 +16,7 @@ namespace Autodesk.Gis.Map.Platform.SyncService
         /// Continue sets no bit, so HasFlag(Continue) is always true; test for Cancel instead.
         /// </summary>
         Continue = 0,
+        Stopped = 1,
         Cancel = 2
     }
 }

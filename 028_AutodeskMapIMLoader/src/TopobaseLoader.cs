@@ -11,6 +11,8 @@ using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Display.GraphicsGeneration;
 using Autodesk.Map.IM.Forms.Init;
 using Autodesk.Map.IM.GwsInterface;
+using Autodesk.Map.IM.CoordinateSystem.API;
+using Autodesk.Map.IM.Loader.EditSetOfflineEditing;
 using Autodesk.Map.IM.Loader.Enterprise;
 using Autodesk.Map.IM.Loader.Initialization;
 using Autodesk.Map.IM.Services;
@@ -163,7 +165,12 @@ namespace Autodesk.Map.IM.Loader
                     application.Connection.Documents.Add(name, new SQLite { FileName = file });
                 }
                 application.Documents.CheckIn(name);
-                application.Documents.Open(name);
+                Forms.Document document = application.Documents.Open(name);
+                if (!ReferenceEquals(null, drawing))
+                {
+                    // The drawing's map reads the workspace database through a feature source, as an embedded one's does.
+                    GwsDataConnect.ConnectFeatureSource(document.Connection, true);
+                }
             }
             application.Activate();
             if (!ReferenceEquals(null, drawing) && !DocumentManager.Contains(drawing))
@@ -251,6 +258,60 @@ namespace Autodesk.Map.IM.Loader
             if (graphicsGenerating == 0 && refreshPending)
             {
                 DataUpdated();
+            }
+        }
+
+        /// <summary>Graphics generated with the enterprise application's display settings count as a generation too.</summary>
+        internal static void displayModelSettings_GraphicsGenerating(object sender, EventArgs e)
+        {
+            embeddedApplicationGraphicsGenerator_Generating(sender, null);
+        }
+
+        internal static void displayModelSettings_GraphicsGenerated(object sender, EventArgs e)
+        {
+            embeddedApplicationGraphicsGenerator_Generated(sender, null);
+        }
+
+        /// <summary>
+        /// The active drawing, in edit set or offline mode, is about to close: the enterprise application's state (job,
+        /// workspace, document, display model) is kept with its database so that it can be switched back, and its
+        /// layers no longer refresh the drawing.
+        /// </summary>
+        internal static void ActiveDocument_BeginDocumentClose(object sender, DocumentLockModeChangedEventArgs e)
+        {
+            IDMDocument document = DocumentManager.GetIDMDocument(e.Document);
+            if (ReferenceEquals(null, document) || !EditSetOfflineEditingCommand.IsInEditSetOrOfflineMode(e.Document))
+            {
+                return;
+            }
+            EditSetOfflineEditingHelper.SaveEnterpriseApplicationDataForBackgroundMode(DocumentManager.EnterpriseApplication as EnterpriseApplication, e.Document);
+            EditSetOfflineEditingHelper.DeregisterRefreshLayerEvents(document);
+        }
+
+        /// <summary>
+        /// A coordinate system description whose id (SRID) can be set apart from the described system's, e.g. to its
+        /// EPSG number.
+        /// </summary>
+        internal class CoordinateSystemWrapper : ICsDescription
+        {
+            private readonly ICsDescription description;
+
+            public CoordinateSystemWrapper(ICsDescription description)
+            {
+                this.description = description;
+                Id = description.Id;
+            }
+
+            public int Id { get; set; }
+
+            public string Wkt
+            {
+                get { return description.Wkt; }
+            }
+
+            public string GetCoordinateSystemCode()
+            {
+                return description.GetCoordinateSystemCode();
             }
         }
 

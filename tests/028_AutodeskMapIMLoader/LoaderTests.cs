@@ -106,7 +106,9 @@ namespace Tests.Loader
         }
 
         [Fact]
-        public void OpeningADrawingUnpacksItsDatabaseIntoAnEmbeddedApplication()
+        public void OpeningADrawingUnpacksItsDatabaseIntoAnEmbeddedApplication() => HostDomain.Run(typeof(LoaderTests), nameof(OpeningADrawingUnpacksItsDatabaseIntoAnEmbeddedApplicationInHost));
+
+        private static void OpeningADrawingUnpacksItsDatabaseIntoAnEmbeddedApplicationInHost()
         {
             Start();
             string drawing = EmbeddedDrawing("Main street", "Harbour");
@@ -123,7 +125,9 @@ namespace Tests.Loader
         }
 
         [Fact]
-        public void SavingADrawingPacksItsEditedDatabaseBackIntoIt()
+        public void SavingADrawingPacksItsEditedDatabaseBackIntoIt() => HostDomain.Run(typeof(LoaderTests), nameof(SavingADrawingPacksItsEditedDatabaseBackIntoItInHost));
+
+        private static void SavingADrawingPacksItsEditedDatabaseBackIntoItInHost()
         {
             Start();
             string drawing = EmbeddedDrawing("Main street", "Harbour");
@@ -173,7 +177,9 @@ namespace Tests.Loader
         }
 
         [Fact]
-        public void AnIndustryModelLayerKeepsTheMapOnlineAndItsEditSetUnsaved()
+        public void AnIndustryModelLayerKeepsTheMapOnlineAndItsEditSetUnsaved() => HostDomain.Run(typeof(LoaderTests), nameof(AnIndustryModelLayerKeepsTheMapOnlineAndItsEditSetUnsavedInHost));
+
+        private static void AnIndustryModelLayerKeepsTheMapOnlineAndItsEditSetUnsavedInHost()
         {
             Start();
             Run("OPEN\n" + EmbeddedDrawing("Main street") + "\n");
@@ -191,7 +197,9 @@ namespace Tests.Loader
         }
 
         [Fact]
-        public void ADrawingWithoutDatabasesGetsNoApplication()
+        public void ADrawingWithoutDatabasesGetsNoApplication() => HostDomain.Run(typeof(LoaderTests), nameof(ADrawingWithoutDatabasesGetsNoApplicationInHost));
+
+        private static void ADrawingWithoutDatabasesGetsNoApplicationInHost()
         {
             Start();
             Run("NEW\n");

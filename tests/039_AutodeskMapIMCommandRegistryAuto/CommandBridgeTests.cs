@@ -14,7 +14,7 @@ namespace Tests.CommandBridge
     /// </summary>
     public class CommandBridgeTests
     {
-        private readonly List<string> ran = new List<string>();
+        private static readonly List<string> ran = new List<string>();
 
         /// <summary>The registry of the application of a drawing with an embedded database, opened in the host.</summary>
         private static ICommandRegistry OpenEmbeddedDrawing()
@@ -26,11 +26,14 @@ namespace Tests.CommandBridge
         }
 
         [TBCommand("TBPIPECOUNT", "PIPECOUNT", TBCommandFlags.None, "", MapCommandFlags.None, false)]
-        private void PipeCount(params object[] args) => ran.Add("TBPIPECOUNT");
+        private static void PipeCount(params object[] args) => ran.Add("TBPIPECOUNT");
 
         [Fact]
-        public void TypedCommandsReachTheActiveDrawingsRegistryOrAreUnknownWithoutOne()
+        public void TypedCommandsReachTheActiveDrawingsRegistryOrAreUnknownWithoutOne() => HostDomain.Run(typeof(CommandBridgeTests), nameof(TypedCommandsReachTheActiveDrawingsRegistryOrAreUnknownWithoutOneInHost));
+
+        private static void TypedCommandsReachTheActiveDrawingsRegistryOrAreUnknownWithoutOneInHost()
         {
+            ran.Clear();
             ICommandRegistry registry = OpenEmbeddedDrawing();
             registry.Register("TBAPPOPTIONS", null, args => ran.Add("TBAPPOPTIONS " + args.Length));
             registry.Register("TBPLOT", null, args => ran.Add("TBPLOT " + string.Join(",", args)));
@@ -41,8 +44,11 @@ namespace Tests.CommandBridge
         }
 
         [Fact]
-        public void ThePlugInPutsTheHostRegistryAndAdapterInPlaceForPromptsAndMappedCommands()
+        public void ThePlugInPutsTheHostRegistryAndAdapterInPlaceForPromptsAndMappedCommands() => HostDomain.Run(typeof(CommandBridgeTests), nameof(ThePlugInPutsTheHostRegistryAndAdapterInPlaceForPromptsAndMappedCommandsInHost));
+
+        private static void ThePlugInPutsTheHostRegistryAndAdapterInPlaceForPromptsAndMappedCommandsInHost()
         {
+            ran.Clear();
             ICommandRegistry registry = OpenEmbeddedDrawing();
             Assert.Equal("Autodesk.Map.IM.CommandRegistry.AutoCAD.CommandRegistry", registry.GetType().FullName);
             var adapter = ServiceRegistry.GlobalServices.GetService<ICommandAdapter>();

@@ -31,6 +31,9 @@ using ProgressIndicator = Autodesk.Gis.Map.UI.ProgressIndicator;
 
 namespace Autodesk.Map.IM.Loader.EditSetOfflineEditing
 {
+    using Exception = Autodesk.AutoCAD.Runtime.Exception;
+    using Dialog = Autodesk.Map.IM.ExceptionDialog.Dialog;
+
     /// <summary>
     /// Drawing selector for <see cref="EditSetOfflineEditingCommand"/>.
     /// </summary>

@@ -24,7 +24,7 @@ namespace Autodesk.Map.IM.Loader.EditSetOfflineEditing
     using Autodesk.Map.IM.Data.Jobs3;
     using Autodesk.Map.IM.Data.MetaData;
     using Autodesk.Map.IM.Data.Provider;
-    using Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
+    using static Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
     using Autodesk.Map.IM.Data.Provider.FDO.FeatureServiceWrapper;
     using Autodesk.Map.IM.Data.Sys;
     using Autodesk.Map.IM.Data.UnitSupport;
@@ -55,8 +55,9 @@ namespace Autodesk.Map.IM.Loader.EditSetOfflineEditing
     using Application = Autodesk.Map.IM.Forms.Application;
     using Exception = System.Exception;
     using ISchemaTable = Autodesk.Map.IM.Data.DAL.Schema.ITable;
+    using ISchemaInfo = Autodesk.Map.IM.Data.DAL.Schema.ISchemaInfo;
     using log4net;
-    using CoordinateSystemFactory = Map.IM.CoordinateSystem.Factory.CoordinateSystemFactory;
+    using CoordinateSystemFactory = Autodesk.Map.IM.CoordinateSystem.Factory.CoordinateSystemFactory;
 
     internal class EditSetOfflineEditingHelper
     {

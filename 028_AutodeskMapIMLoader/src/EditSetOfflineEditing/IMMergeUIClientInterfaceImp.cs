@@ -10,7 +10,7 @@ using Autodesk.Map.IM.Data.Provider;
 using System.Windows;
 using Autodesk.Map.IM.Data.Util;
 using System.Windows.Threading;
-using AcDx = Autodesk.AutoCAD.ApplicationServices.Core;
+using AcDx = Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.Map.IM.Forms;
 using static Autodesk.Map.IM.Map.MapInterface;
 using Autodesk.Map.GeoSpatialManager.MergeTool;
@@ -34,6 +34,8 @@ using OSGeo.FDO.Expression;
 
 namespace Autodesk.Map.IM.Loader.EditSetOfflineEditing
 {
+  using Exception = System.Exception;
+
   /// <summary>
   /// This is the IMMergeToolInterface implementation for IndustryModel.
   /// </summary>
@@ -478,7 +480,7 @@ namespace Autodesk.Map.IM.Loader.EditSetOfflineEditing
         {
           long featureId = 0;
           long originalFeatureId = 0;
-          bool isNewAdded = reader.EditState == EditStateType.Insert;
+          bool isNewAdded = reader.EditState == EditStateType.New;
           if(!isConflicted && (reader.EditState == EditStateType.Conflict))
           {
             isConflicted = true;

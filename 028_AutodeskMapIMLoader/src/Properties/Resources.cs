@@ -10,6 +10,10 @@ namespace Autodesk.Map.IM.Loader.Properties
 
         internal static global::System.Globalization.CultureInfo Culture { get; set; }
 
+        /// <summary>Looks up a localized string similar to {0} changed features were checked in..</summary>
+        internal static string CheckedIn => ResourceManager.GetString("CheckedIn", Culture);
+        /// <summary>Looks up a localized string similar to {0} changed features are not checked in yet..</summary>
+        internal static string OutstandingCheckIns => ResourceManager.GetString("OutstandingCheckIns", Culture);
         /// <summary>Looks up a localized string similar to The data of the drawing and of the industry model may differ. Check the data before you go on..</summary>
         internal static string EditSetAndOfflineEditingDataIntegrity => ResourceManager.GetString("EditSetAndOfflineEditingDataIntegrity", Culture);
         /// <summary>Looks up a localized string similar to Data integrity.</summary>

@@ -199,7 +199,11 @@ namespace CadHost
                 return;
             }
             Document document = CoreApplication.DocumentManager.MdiActiveDocument;
-            if (document != null) document.CommandInProgress = globalNames[name].ToUpperInvariant();
+            if (document != null)
+            {
+                document.CommandInProgress = globalNames[name].ToUpperInvariant();
+                CoreApplication.DocumentManager.RaiseDocumentLockModeChanged(document, document.CommandInProgress);
+            }
             try { action(); }
             catch (System.Exception ex) { Report(ex); }
             finally { if (document != null) document.CommandInProgress = string.Empty; }

@@ -18,6 +18,15 @@ namespace Autodesk.Windows
 
         public string WindowTitle { get; set; }
 
+        /// <summary>The id under which a hideable dialog's choice is kept.</summary>
+        public string Id { get; set; }
+
+        /// <summary>The text of the check box that hides the dialog next time.</summary>
+        public string VerificationText { get; set; }
+
+        /// <summary>What the host's hideable dialog settings record of the dialog (feature, dialog, title, '|' between them).</summary>
+        public string VerificationHandlerData { get; set; }
+
         public string MainInstruction { get; set; }
 
         public string ContentText { get; set; }

@@ -16,6 +16,14 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public event DocumentCollectionEventHandler DocumentCreated;
 
+        /// <summary>Raised when the active drawing is locked for a command, before the command runs.</summary>
+        public event DocumentLockModeChangedEventHandler DocumentLockModeChanged;
+
+        internal void RaiseDocumentLockModeChanged(Document document, string globalCommandName)
+        {
+            DocumentLockModeChanged?.Invoke(this, new DocumentLockModeChangedEventArgs(document, globalCommandName));
+        }
+
         public event DocumentCollectionEventHandler DocumentToBeDestroyed;
 
         public event DocumentCollectionEventHandler DocumentActivated;

@@ -70,6 +70,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
+        /// <summary>Reads the drawing file into this database (the file is read at once, so the mode asks nothing more).</summary>
+        public void ReadDwgFile(string fileName, FileOpenMode mode, bool allowCPConversion, string password)
+        {
+            ReadDwgFile(fileName, FileShare.Read, allowCPConversion, password);
+        }
+
         /// <summary>Reads the drawing file into this database.</summary>
         public void ReadDwgFile(string fileName, FileShare fileSharing, bool allowCPConversion, string password)
         {

@@ -10,7 +10,7 @@ using Autodesk.IDM.Embedded.Schema;
 
 namespace Autodesk.IDM.AutoCADEmbedded
 {
-    public class AutoCADFileReader : IDisposable
+    public class AutoCADFileReader : Embedded.IEmbeddedFileReader
     {
         /// <summary>Record key of the schema; the databases are kept under <see cref="DatabasePrefix"/> and their id.</summary>
         internal const string SchemaKey = "IDM:Schema";

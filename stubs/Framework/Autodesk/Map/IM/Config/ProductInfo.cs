@@ -13,6 +13,12 @@ namespace Autodesk.Map.IM.Config
             get { return Regex.Replace(CurrentlyRunning.ToString().Replace('_', ' '), "(?<=[a-z])(?=[A-Z])", " "); }
         }
 
+        /// <summary>The name of the client product the user runs (the running product's).</summary>
+        public static string ClientProductName => CurrentProductName;
+
+        /// <summary>The name of the running product's administration program.</summary>
+        public static string AdminProductName => CurrentProductName + " Administrator";
+
         public static void SetCurrentlyRunningProduct(Product product)
         {
             CurrentlyRunning = product;

@@ -54,6 +54,23 @@ namespace Autodesk.Map.IM.Data
         }
 
         /// <summary>The text users see for the feature: its class caption and FID.</summary>
+        /// <summary>The labels of the feature: the rows of the connection's label classes whose FID_PARENT is its id.</summary>
+        public FeatureList LabelChildFeatures
+        {
+            get
+            {
+                var labels = new FeatureList();
+                foreach (FeatureClass labelClass in FeatureClass.Connection.FeatureClasses.Where(c => c.Type == FeatureClassType.Label))
+                {
+                    if (!new DBTable(FeatureClass.Connection, labelClass.Name).Attributes.Contains("FID_PARENT"))
+                        continue;
+                    labels.AddRange(FeatureClass.Connection.QueryRows("SELECT FID FROM " + labelClass.Name + " WHERE FID_PARENT = @P1", FID)
+                        .Select(r => labelClass.GetFeature(System.Convert.ToInt64(r["FID"]))));
+                }
+                return labels;
+            }
+        }
+
         public string GetStringForUser()
         {
             return (FeatureClass == null ? string.Empty : FeatureClass.Name + " ") + FID;

@@ -285,6 +285,52 @@ namespace Autodesk.Map.IM.Data
             return feature;
         }
 
+        /// <summary>As <see cref="GetFeature(long)"/>; features are plain objects here, read-only or cached or not.</summary>
+        public Feature GetFeature(long fid, bool readOnly, bool useCache) => GetFeature(fid);
+
+        /// <summary>The number of the class's features.</summary>
+        public long GetFeatureCount()
+        {
+            return Convert.ToInt64(Connection.QueryRows("SELECT COUNT(*) AS N FROM " + Name)[0]["N"], CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The text users know the feature by; the id itself when it has no row.</summary>
+        public string GetStringForUser(long fid)
+        {
+            Feature feature = GetFeature(fid);
+            return feature == null ? fid.ToString(CultureInfo.InvariantCulture) : feature.GetStringForUser();
+        }
+
+        /// <summary>
+        /// The features the feature is related to by the connection's relations: its parents (through the columns of
+        /// relations where this class is the child) and its children (rows of child tables pointing to it).
+        /// </summary>
+        public FeatureList GetRelatedFeatures(Feature feature)
+        {
+            var related = new FeatureList();
+            foreach (Relation relation in Connection.Relations)
+            {
+                if (string.Equals(relation.ChildTableName, Name, StringComparison.OrdinalIgnoreCase))
+                {
+                    FeatureClass parent = Connection.FeatureClasses[relation.ParentTableName];
+                    object parentId = Connection.QueryRows("SELECT " + relation.ChildColumnName + " AS P FROM " + Name + " WHERE FID = @P1", feature.FID)
+                        .Select(r => r["P"]).FirstOrDefault();
+                    if (parent != null && parentId != null && parentId != DBNull.Value)
+                        related.AddRange(Connection.QueryRows("SELECT FID FROM " + parent.Name + " WHERE " + relation.ParentColumnName + " = @P1", parentId)
+                            .Select(r => parent.GetFeature(Convert.ToInt64(r["FID"], CultureInfo.InvariantCulture))));
+                }
+                if (string.Equals(relation.ParentTableName, Name, StringComparison.OrdinalIgnoreCase))
+                {
+                    FeatureClass child = Connection.FeatureClasses[relation.ChildTableName];
+                    if (child != null)
+                        related.AddRange(Connection.QueryRows("SELECT FID FROM " + child.Name + " WHERE " + relation.ChildColumnName + " = @P1", feature.FID)
+                            .Select(r => child.GetFeature(Convert.ToInt64(r["FID"], CultureInfo.InvariantCulture))));
+                }
+            }
+            related.RemoveAll(f => f == null);
+            return related;
+        }
+
         /// <summary>The feature of the id, or null when the class's table has no row of it.</summary>
         public Feature GetFeature(long fid)
         {
@@ -292,7 +338,7 @@ namespace Autodesk.Map.IM.Data
         }
 
         /// <summary>The features of those ids that have a row, in the ids' order; features are plain objects here, read-only or not.</summary>
-        public FeatureList GetFeatures(bool readOnly, ICollection<long> fids)
+        public FeatureList GetFeatures(bool readOnly, IEnumerable<long> fids)
         {
             var features = new FeatureList();
             features.AddRange(fids.Select(GetFeature).Where(f => f != null));

@@ -37,6 +37,12 @@ namespace Autodesk.Map.IM.Data
 
         public bool Contains(string name) => this[name] != null;
 
+        public bool TryGet(string name, out FeatureClass featureClass)
+        {
+            featureClass = this[name];
+            return featureClass != null;
+        }
+
         /// <summary>The feature class of that name, or null.</summary>
         public FeatureClass Get(string name) => this[name];
 

@@ -34,8 +34,38 @@ namespace Autodesk.Map.IM.Data
             Variables = new Variables(this);
         }
 
+        /// <summary>A connection of the system connection's registry (it is not opened as a document's).</summary>
+        public TBConnection(Provider.ConnectionIdentifier identifier, bool isDocument, Sys.SysConnection sysConnection)
+            : this(identifier)
+        {
+        }
+
         /// <summary>The document's variables.</summary>
         public Variables Variables { get; }
+
+        /// <summary>The coordinate system the document's geometries are in; null until set.</summary>
+        public CoordinateSystem.API.ICsDescription DefaultCoordinateSystem { get; set; }
+
+        /// <summary>The utility classes of the document: each geometry class paired with an attribute class (TB_UTILITY_FEATURE_CLASS).</summary>
+        public IList<Autodesk.Map.IM.Utilities.UtilityFeatureClass> Utilities
+        {
+            get { return FeatureClasses.SelectMany(Autodesk.Map.IM.Utilities.UtilityFeatureClassFactory.GetInstances).ToList(); }
+        }
+
+        /// <summary>The document's feature templates.</summary>
+        public Doc.Templates.TemplateCollection Templates { get; } = new Doc.Templates.TemplateCollection();
+
+        /// <summary>The document's label definitions.</summary>
+        public LabelDefCollection LabelDefs { get; } = new LabelDefCollection();
+
+        /// <summary>The document's relations between tables.</summary>
+        public RelationCollection Relations { get; } = new RelationCollection();
+
+        /// <summary>The data model modules installed in the document.</summary>
+        public VersionCollection Versions { get; } = new VersionCollection();
+
+        /// <summary>The codes of the installed data model modules.</summary>
+        public DataModelCodeCollection DataModelCodes => new DataModelCodeCollection(Versions);
 
         /// <summary>The document's location definitions.</summary>
         public LocationDefs LocationDefs { get; } = new LocationDefs();

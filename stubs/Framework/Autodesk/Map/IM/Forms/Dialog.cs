@@ -20,6 +20,9 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>The feature class the dialog edits; null for a dialog of no class.</summary>
         public Data.FeatureClass FeatureClass { get; }
 
+        /// <summary>The ids of the features the dialog shows; none until opened on features.</summary>
+        public long[] Fids { get; set; } = new long[0];
+
         /// <summary>Shows the dialog.</summary>
         public void Show()
         {

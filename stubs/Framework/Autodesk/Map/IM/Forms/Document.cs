@@ -64,6 +64,24 @@ namespace Autodesk.Map.IM.Forms
         }
 
         /// <summary>True only in the administrator's preview of a document; the editor opens documents for real.</summary>
+        /// <summary>Whether the document is ready for use: its connection is open.</summary>
+        public bool IsInitialized
+        {
+            get { return Connection.IsOpen; }
+        }
+
+        /// <summary>Shows the form dialog of the class on the features (by their ids); false when the class has none.</summary>
+        public bool OpenDialog(string featureClassName, long[] fids, bool modal)
+        {
+            Data.FeatureClass featureClass = Connection.FeatureClasses[featureClassName];
+            Dialog dialog = featureClass == null ? null : Dialogs.Item(featureClass);
+            if (dialog == null)
+                return false;
+            dialog.Fids = fids;
+            dialog.Show();
+            return true;
+        }
+
         public bool IsAdminPreview
         {
             get { return false; }

@@ -78,6 +78,25 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>Whether a map shows the document; no CAD map is rebuilt here, so none does until the host's map is connected.</summary>
         public bool Connected { get; set; }
 
+        /// <summary>Highlights the features in the given mode (the map keeps one highlight).</summary>
+        public void HighlightFeatures(long[] fids, Utilities.DisplayManager.HighlightModes mode, bool zoom)
+        {
+            HighlightFeatures(fids, zoom);
+        }
+
+        public void UnhighlightFeatures()
+        {
+            HighlightedFeatures = new List<long>();
+        }
+
+        /// <summary>Shows the box around the features' geometries; features without geometry leave the view as it is.</summary>
+        public void ZoomGoTo(Map.MapLogic.MapFeatureClassFIDs features)
+        {
+            List<BoundingCube> bounds = features.Select(p => p.FeatureClass?.GetFeature(p.FID)?.Geometry?.Bounds).Where(b => b != null).ToList();
+            if (bounds.Count > 0)
+                View = new BoundingCube(bounds.Min(b => b.MinX), bounds.Min(b => b.MinY), bounds.Max(b => b.MaxX), bounds.Max(b => b.MaxY));
+        }
+
         /// <summary>The features selected in the map.</summary>
         public FeatureList Selection { get; } = new FeatureList();
 

@@ -7,6 +7,9 @@ namespace Autodesk.Map.IM.Settings
         FallbackStandard,
 
         /// <summary>The user of the desktop, for every document.</summary>
-        DesktopUser
+        DesktopUser,
+
+        /// <summary>The version of the document and the drawing it is open in.</summary>
+        VersionAndDrawing
     }
 }

@@ -10,6 +10,17 @@ namespace Autodesk.Map.IM.Utilities
     {
         internal const string UtilityTable = "TB_UTILITY_FEATURE_CLASS";
 
+        /// <summary>The utility class the attribute class belongs to; null when the database pairs it with no geometry class.</summary>
+        public static UtilityFeatureClass GetInstance(FeatureClass attributeFeatureClass)
+        {
+            TBConnection connection = attributeFeatureClass.Connection;
+            if (!new DBTable(connection, UtilityTable).Exists())
+                return null;
+            return connection.QueryRows("SELECT GEOM_F_CLASS_ID FROM " + UtilityTable + " WHERE ATTR_F_CLASS_ID = @P1 ORDER BY GEOM_F_CLASS_ID", attributeFeatureClass.ID)
+                .Select(r => connection.FeatureClasses[System.Convert.ToInt64(r["GEOM_F_CLASS_ID"], CultureInfo.InvariantCulture)])
+                .Where(c => c != null).Select(c => new UtilityFeatureClass(c, attributeFeatureClass)).FirstOrDefault();
+        }
+
         /// <summary>The utility classes of the geometry class, one per attribute class; none when the database lists none.</summary>
         public static UtilityFeatureClass[] GetInstances(FeatureClass geometryFeatureClass)
         {

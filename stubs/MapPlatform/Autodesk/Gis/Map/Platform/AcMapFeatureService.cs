@@ -113,6 +113,17 @@ namespace Autodesk.Gis.Map.Platform
             }
         }
 
+        /// <summary>The feature source's schemas of the name (any when empty); none for a source no schema was applied to.</summary>
+        public MgFeatureSchemaCollection DescribeSchema(MgResourceIdentifier featureSourceId, string schemaName)
+        {
+            lock (schemas)
+            {
+                if (!schemas.ContainsKey(featureSourceId.ToString()))
+                    return new MgFeatureSchemaCollection();
+            }
+            return DescribeSchema(featureSourceId, schemaName, null);
+        }
+
         /// <summary>
         /// The feature source's schemas of the name (any when empty) that hold at least one of the classes
         /// (any when none are named).

@@ -1,25 +1,26 @@
-// Stand-in for the map platform's progress indicator: the wait cursor while a long task runs.
+// Stand-in for the map platform's progress indicator: the wait cursor while a long task runs, with its title and current message.
 using System;
 using System.Windows.Forms;
 
 namespace Autodesk.Gis.Map.UI
 {
     /// <summary>
-    /// Shows that a long task runs: the wait cursor, from Start until End or disposal.
+    /// Shows that a long task runs: the wait cursor, from Start until End or disposal, with the task's title and
+    /// current message.
     /// </summary>
     public class ProgressIndicator : IDisposable
     {
         private Cursor _previousCursor;
         private bool _running;
 
+        /// <summary>The task's title, as the last start gave it.</summary>
+        public string Title { get; private set; }
+
+        /// <summary>What the task does now.</summary>
+        public string Message { get; set; }
+
         /// <summary>Whether the indicator offers to cancel the task.</summary>
         public bool ShowCancel { get; set; }
-
-        /// <summary>Starts the indicator of a task of that many steps, titled with the caption and message.</summary>
-        public void Start(string caption, string message, int steps)
-        {
-            Start();
-        }
 
         public void Start()
         {
@@ -29,6 +30,25 @@ namespace Autodesk.Gis.Map.UI
             Cursor.Current = Cursors.WaitCursor;
         }
 
+        /// <summary>Starts with a title and a first message; <paramref name="steps"/> is the number of steps (0 when not known).</summary>
+        public void Start(string title, string message, int steps)
+        {
+            Title = title;
+            Message = message;
+            Start();
+        }
+
+        public bool IsInProgress()
+        {
+            return _running;
+        }
+
+        /// <summary>Whether the user cancelled the task: the console host shows no cancel button, so never.</summary>
+        public bool IsCanceled()
+        {
+            return false;
+        }
+
         public void End()
         {
             if (!_running) return;
@@ -36,7 +56,7 @@ namespace Autodesk.Gis.Map.UI
             Cursor.Current = _previousCursor;
         }
 
-        void IDisposable.Dispose()
+        public void Dispose()
         {
             End();
         }

@@ -7,5 +7,14 @@ namespace Autodesk.Map.IM.CoordinateSystem.API
     {
         /// <summary>The system's code, or the name its WKT gives.</summary>
         string Name { get; }
+
+        /// <summary>The system's EPSG number; null when its code names none.</summary>
+        int? EpsgID { get; }
+
+        /// <summary>Whether the system is a plane (projected) one.</summary>
+        bool IsCartesian { get; }
+
+        /// <summary>The unit of the system's coordinates.</summary>
+        Data.UnitSupport.MeasuringUnit Unit { get; }
     }
 }

@@ -44,6 +44,21 @@ namespace Autodesk.Map.IM.CoordinateSystem.Factory
 
             public string Name { get; }
 
+            /// <summary>The number of an "EPSG:n" code.</summary>
+            public int? EpsgID
+            {
+                get
+                {
+                    Match match = Regex.Match(Name, "^EPSG:(\\d+)$", RegexOptions.IgnoreCase);
+                    return match.Success ? int.Parse(match.Groups[1].Value) : (int?)null;
+                }
+            }
+
+            /// <summary>No coordinate system library is here: a system's kind and unit are not known.</summary>
+            public bool IsCartesian => false;
+
+            public Data.UnitSupport.MeasuringUnit Unit => Data.UnitSupport.MeasuringUnit.NoUnits;
+
             public void Dispose()
             {
             }

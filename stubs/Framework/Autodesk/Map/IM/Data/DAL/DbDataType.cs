@@ -4,6 +4,9 @@ namespace Autodesk.Map.IM.Data.DAL
     public enum DbDataType
     {
         /// <summary>A polygon, with holes or not.</summary>
-        PolygonDonut
+        PolygonDonut,
+
+        /// <summary>A 64-bit integer.</summary>
+        Long
     }
 }

@@ -31,6 +31,9 @@ namespace Autodesk.Map.IM.Data.Provider
         /// <summary>True when both identifiers name the same database.</summary>
         public abstract bool EqualsDataSource(ConnectionIdentifier other);
 
+        /// <summary>Whether users log in through the system user and choose one of its industry models.</summary>
+        public virtual bool EnterpriseMode => false;
+
         /// <summary>The properties that name the database; the one marked as user identificator is the name users know it by.</summary>
         public abstract IList<ConnectionProperty> GetConnectionProperties();
 
@@ -59,6 +62,8 @@ namespace Autodesk.Map.IM.Data.Provider
         /// <summary>A database schema (user) on an Oracle service.</summary>
         public class Oracle : ConnectionIdentifier
         {
+            public override bool EnterpriseMode => true;
+
             public override string DatabaseType => "Oracle";
 
             public string UserName { get; set; }

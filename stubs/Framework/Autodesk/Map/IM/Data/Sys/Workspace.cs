@@ -17,6 +17,14 @@ namespace Autodesk.Map.IM.Data.Sys
 
         public string Name { get; set; }
 
+        public Guid ID { get; } = Guid.NewGuid();
+
+        /// <summary>The drawing template (a drawing holding the embedded databases) edit sets are made from; null when none is set.</summary>
+        public byte[] EditSetDrawingTemplate { get; set; }
+
+        /// <summary>The file name of the edit set drawing template; empty when none is set.</summary>
+        public string EditSetFileName { get; set; }
+
         /// <summary>The documents checked in to the workspace.</summary>
         public IList<Document> Documents
         {

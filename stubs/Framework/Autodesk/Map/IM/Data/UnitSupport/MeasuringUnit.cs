@@ -5,6 +5,7 @@ namespace Autodesk.Map.IM.Data.UnitSupport
     {
         /// <summary>No unit chosen.</summary>
         Undefined = 0,
+        NoUnits = Undefined,
 
         Meter = 1,
         distanceUnitMeter = Meter,

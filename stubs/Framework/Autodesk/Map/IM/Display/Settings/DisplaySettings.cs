@@ -10,6 +10,11 @@ namespace Autodesk.Map.IM.Display.Settings
 {
     public class DisplaySettings : ISettings
     {
+        /// <summary>Raised by the framework's own graphics generation with these settings (none runs here; the parts' generator raises its own events).</summary>
+        public event System.EventHandler GraphicsGenerating;
+
+        public event System.EventHandler GraphicsGenerated;
+
         public string RepositoryPath { get; set; } = Directory.CreateDirectory(StartSettings.ResolvePath(ConfigurationManager.AppSettings["DisplayModelRepository"] ?? "DisplayModels")).FullName;
 
         public string PathPointTemplate { get; set; } = string.Empty;

@@ -6,6 +6,11 @@ namespace Autodesk.Map.IM.Display.Settings
 {
     public interface ISettings : IService
     {
+        /// <summary>Raised before graphics are generated with these settings, and after.</summary>
+        event System.EventHandler GraphicsGenerating;
+
+        event System.EventHandler GraphicsGenerated;
+
         /// <summary>The folder of the display model repository.</summary>
         string RepositoryPath { get; set; }
 

@@ -41,6 +41,12 @@ namespace Autodesk.Map.IM.Forms.Desktop
         /// <summary>The values handed to the job; the job may write results back into them.</summary>
         public T[] Parameters { get; set; } = new T[0];
 
+        /// <summary>The values the job's work is handed.</summary>
+        public void SetParameters(params T[] parameters)
+        {
+            Parameters = parameters;
+        }
+
         public bool CancelButtonEnabled
         {
             get { return cancelButton.Enabled; }

@@ -1,0 +1,30 @@
+// Stand-in for the framework's relation of a document: a child table's column that refers to a parent table's column, with its kind (L, N association; D cascade; C, P composition).
+namespace Autodesk.Map.IM.Data
+{
+    public class Relation
+    {
+        public Relation(long id, string parentTableName, string parentColumnName, string childTableName, string childColumnName, string relationType)
+        {
+            ID = id;
+            ParentTableName = parentTableName;
+            ParentColumnName = parentColumnName;
+            ChildTableName = childTableName;
+            ChildColumnName = childColumnName;
+            RelationType = relationType;
+        }
+
+        public long ID { get; }
+
+        public string ParentTableName { get; }
+
+        public string ParentColumnName { get; }
+
+        public string ChildTableName { get; }
+
+        public string ChildColumnName { get; }
+
+        public string RelationType { get; }
+
+        public bool Active { get; set; } = true;
+    }
+}
