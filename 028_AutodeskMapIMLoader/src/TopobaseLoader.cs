@@ -165,12 +165,7 @@ namespace Autodesk.Map.IM.Loader
                     application.Connection.Documents.Add(name, new SQLite { FileName = file });
                 }
                 application.Documents.CheckIn(name);
-                Forms.Document document = application.Documents.Open(name);
-                if (!ReferenceEquals(null, drawing))
-                {
-                    // The drawing's map reads the workspace database through a feature source, as an embedded one's does.
-                    GwsDataConnect.ConnectFeatureSource(document.Connection, true);
-                }
+                application.Documents.Open(name);
             }
             application.Activate();
             if (!ReferenceEquals(null, drawing) && !DocumentManager.Contains(drawing))

@@ -61,6 +61,7 @@ namespace Tests.Loader
             Execute(file, "CREATE TABLE TB_DICTIONARY (ID INTEGER PRIMARY KEY, NAME TEXT, F_CLASS_TYPE TEXT);" +
                           "INSERT INTO TB_DICTIONARY VALUES (1, 'PIPE', 'Line');" +
                           "CREATE TABLE PIPE (FID INTEGER PRIMARY KEY, NAME TEXT, GEOM GEOMETRY);" +
+                          "CREATE TABLE TB_JOB (ID INTEGER PRIMARY KEY, NAME TEXT, FINAL_STATE INTEGER); INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);" +
                           string.Concat(pipes.Select((name, i) => $"INSERT INTO PIPE (FID, NAME) VALUES ({i + 1}, '{name}');")));
             var database = new Database(true, true);
             var writer = new AutoCADFileWriter(database);

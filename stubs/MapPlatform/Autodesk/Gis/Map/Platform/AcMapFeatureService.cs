@@ -113,14 +113,9 @@ namespace Autodesk.Gis.Map.Platform
             }
         }
 
-        /// <summary>The feature source's schemas of the name (any when empty); none for a source no schema was applied to.</summary>
+        /// <summary>The feature source's schemas of the name (any when empty).</summary>
         public MgFeatureSchemaCollection DescribeSchema(MgResourceIdentifier featureSourceId, string schemaName)
         {
-            lock (schemas)
-            {
-                if (!schemas.ContainsKey(featureSourceId.ToString()))
-                    return new MgFeatureSchemaCollection();
-            }
             return DescribeSchema(featureSourceId, schemaName, null);
         }
 
@@ -134,8 +129,9 @@ namespace Autodesk.Gis.Map.Platform
             lock (schemas)
             {
                 List<MgFeatureSchema> list;
+                // A feature source no schema was applied to describes none.
                 if (!schemas.TryGetValue(featureSourceId.ToString(), out list))
-                    throw new MgException("Feature source not found: " + featureSourceId);
+                    return result;
                 foreach (MgFeatureSchema schema in list)
                 {
                     if (!string.IsNullOrEmpty(schemaName) && schema.Name != schemaName)

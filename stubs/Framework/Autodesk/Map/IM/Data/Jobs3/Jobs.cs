@@ -18,8 +18,14 @@ namespace Autodesk.Map.IM.Data.Jobs3
             this.connection = connection;
         }
 
-        /// <summary>The job the user works in; none until one is chosen.</summary>
-        public Job Selected { get; set; }
+        private Job selected;
+
+        /// <summary>The job the user works in: the one chosen, else (as a document opens in one) the first job of TB_JOB not in its final state; none when there is no such job.</summary>
+        public Job Selected
+        {
+            get { return selected ?? (connection.IsOpen ? Read().FirstOrDefault(j => !j.IsInFinalState) : null); }
+            set { selected = value; }
+        }
 
         public void SetSelectedJob(Job job)
         {

@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.Gis.Map.Platform;
+using Autodesk.Map.IM.Data;
+using Autodesk.Map.IM.Display.DisplayModelManagement;
+using Autodesk.Map.IM.Display.GraphicsGeneration;
+using Autodesk.Map.IM.Display.Settings;
+using Autodesk.Map.IM.Forms;
+using Autodesk.Map.IM.Forms.Init;
+using Autodesk.Map.IM.Loader;
+using Xunit;
+using CadDocument = Autodesk.AutoCAD.ApplicationServices.Document;
+using CoreApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+
+namespace Tests.Loader
+{
+    /// <summary>
+    /// Edit set mode (job 4) as the loader's commands run it on a drawing connected to an enterprise workspace database
+    /// (SQLite here): the features in view are copied into the database of the workspace's edit set drawing template,
+    /// edited, checked in, and the drawing goes back to the enterprise database.
+    /// </summary>
+    public class EditSetTests
+    {
+        [Fact]
+        public void EditSetModeCopiesTheFeaturesInViewAndTheirChangesAreCheckedIn() => HostDomain.Run(typeof(EditSetTests), nameof(EditSetInHost));
+
+        private static void EditSetInHost()
+        {
+            LoaderTests.Start();
+            // The user's display choice: graphics are drawn into the drawings already open.
+            Autodesk.Map.IM.Forms.Application.ApplicationInitialized += (sender, e) => e.InitializedApplication.Services.GetService<ISettings>().DrawingOptions = DrawingOptionsTypes.ReuseExistingOpenMaps;
+            string enterpriseFile = Path.Combine(Path.GetDirectoryName(LoaderTests.EmbeddedDrawing()), "Water.sqlite");
+            LoaderTests.Execute(enterpriseFile, "CREATE TABLE TB_DICTIONARY (ID INTEGER PRIMARY KEY, NAME TEXT, F_CLASS_TYPE TEXT);" +
+                "INSERT INTO TB_DICTIONARY VALUES (1, 'PIPE', 'Line');" +
+                "CREATE TABLE PIPE (FID INTEGER PRIMARY KEY, NAME TEXT, GEOM GEOMETRY);" +
+                "INSERT INTO PIPE VALUES (1, 'Main street', 'LINESTRING (0 0, 10 0)'), (2, 'Harbour', 'LINESTRING (0 5, 10 5)'), (3, 'Far', 'LINESTRING (500 500, 510 500)');" +
+                "CREATE TABLE TB_JOB (ID INTEGER PRIMARY KEY, NAME TEXT, FINAL_STATE INTEGER); INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);");
+            StartSettings.DatabaseFile = enterpriseFile;
+            CoreApplication.SetSystemVariable("VIEWCTR", new Point3d(5, 2, 0));
+            CoreApplication.SetSystemVariable("VIEWSIZE", 20.0);
+            LoaderTests.Run("NEW\nMAPDBCONNECT\n\n");
+            CadDocument drawing = CoreApplication.DocumentManager.MdiActiveDocument;
+            var enterprise = (EnterpriseApplication)TopobaseLoader.DocumentManager.EnterpriseApplication;
+            TBConnection water = enterprise.Documents.Active.Connection;
+            enterprise.Workspace.EditSetDrawingTemplate = File.ReadAllBytes(LoaderTests.EmbeddedDrawing());
+
+            // The enterprise graphics: the workspace's display model drawn, its features as the map platform draws them.
+            IGraphicsGenerator generator = enterprise.Services.GetService<IGraphicsGenerator>();
+            generator.DisplayModel = DefaultDisplayModelCreator.Create(generator.Settings, enterprise.Workspace);
+            generator.ShowProgressBar = false;
+            generator.DrawMapToDwg(generator.DisplayModel.Maps[0], drawing);
+            AcMapLayer pipes = AcMapMap.GetMap(drawing.Database).GetLayers().OfType<AcMapLayer>().Single(l => l.Name == "PIPE");
+            pipes.FeatureEntities[1] = AddLine(drawing.Database, 0, 0, 10, 0);
+            pipes.FeatureEntities[2] = AddLine(drawing.Database, 0, 5, 10, 5);
+            pipes.FeatureEntities[3] = AddLine(drawing.Database, 500, 500, 510, 500);
+            // The enterprise connection's feature source, as its data provider names it: the one its layers read.
+            water.FeatureSource = pipes.FeatureSourceId;
+            enterprise.Documents.Active.Map.Connected = true;
+
+            Assert.DoesNotContain("Failed", LoaderTests.Run("IMEDITSETMODE\n"));
+            IDMDocument document = TopobaseLoader.DocumentManager.GetIDMDocument(drawing);
+            Assert.IsType<EmbeddedApplication>(document.Application);
+            TBConnection copy = document.Application.Documents.Active.Connection;
+            Assert.Equal("Main street,Harbour", Names(copy.Identifier));
+
+            copy.FeatureClasses["PIPE"].DeleteFeatures(new long[] { 1 });
+            Assert.Contains("1 changed features were checked in.", LoaderTests.Run("IMCHECKIN\n"));
+            Assert.Equal("Harbour,Far", LoaderTests.Execute(enterpriseFile, "SELECT GROUP_CONCAT(NAME) FROM PIPE"));
+
+            LoaderTests.Run("IMDIRECTUPDATEMODE\n");
+            Assert.Null(TopobaseLoader.DocumentManager.GetIDMDocument(drawing));
+            Assert.Same(enterprise, TopobaseLoader.DocumentManager.GetApplication(drawing));
+            LoaderTests.Run("CLOSE\nMAPDBDISCONNECT\n");
+        }
+
+        private static string Names(Autodesk.Map.IM.Data.Provider.ConnectionIdentifier identifier)
+        {
+            return (string)LoaderTests.Execute(((Autodesk.Map.IM.Data.Provider.ConnectionIdentifier.SQLite)identifier).FileName, "SELECT GROUP_CONCAT(NAME) FROM PIPE");
+        }
+
+        private static ObjectId AddLine(Database database, double x1, double y1, double x2, double y2)
+        {
+            var polyline = new Polyline();
+            polyline.AddVertexAt(0, new Point2d(x1, y1), 0, 0, 0);
+            polyline.AddVertexAt(1, new Point2d(x2, y2), 0, 0, 0);
+            return database.AddDBObject(polyline);
+        }
+    }
+}
