@@ -9,10 +9,12 @@ using Autodesk.Map.IM.Data.Sys;
 using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Display.Settings;
 using Doc = Autodesk.Map.IM.Data.Doc;
-using Sys = Autodesk.Map.IM.Data.Sys;
 
 namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic
 {
+	// Inside the namespace, so that Sys names the data layer's namespace, not Autodesk.Map.IM.Sys.
+	using Sys = Autodesk.Map.IM.Data.Sys;
+
 	/// <summary>
 	/// Wraps one document viewport; FormValues holds pending extent edits until Save or
 	/// CreateInTopobase writes them and moves them into InitialValues.

@@ -6,6 +6,7 @@ using Autodesk.Map.IM.Data.Sys;
 using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Map;
 using JetBrains.Annotations;
+using Document = Autodesk.Map.IM.Data.Sys.Document;
 
 namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic.Controls
 {

@@ -47,7 +47,7 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic.Exceptions
             
         }
 
-        internal InvalidPolygonException(String message, Exception baseException)
+        internal InvalidPolygonException(String message, System.Exception baseException)
             : base(message, baseException)
         {
         }

@@ -19,8 +19,8 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic.Forms
         private readonly Autodesk.Map.IM.Forms.Application application;
         private IContainer components;
 
-        private HashMap<Autodesk.Map.IM.Forms.Control, SpatialOperations> controlToSpatialOperation =
-            new HashMap<Autodesk.Map.IM.Forms.Control, SpatialOperations>();
+        private HashMap<System.Windows.Forms.Control, SpatialOperations> controlToSpatialOperation =
+            new HashMap<System.Windows.Forms.Control, SpatialOperations>();
 
         private GroupBox gbxGlobalSpatialMask;
         private RadioButton rbnGlobalSpatialMask;
@@ -129,7 +129,7 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic.Forms
 
             flowLayoutPanel.Controls.Add( anyinteract );
 
-            foreach( SpatialOperations spatialOperation in AdvancedSettings.LoadSpatialOperations( application.Connection ) ) {
+            foreach( SpatialOperations spatialOperation in AdvancedSettings.LoadSpatialOperations( application.Documents.Active.Connection ) ) {
                 flowLayoutPanel.Controls.Add( CreateRadioButton( spatialOperation ) );
             }
 
@@ -142,7 +142,7 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic.Forms
                 // envelope intersects selected. A numeric string parses to a value with no button,
                 // and the selection is left unchanged.
                 SpatialOperation = (SpatialOperations) Enum.Parse( typeof( SpatialOperations ), spatialOperationName );
-            } catch( Exception ) { }
+            } catch( System.Exception ) { }
         }
 
         private RadioButton CreateRadioButton( SpatialOperations spatialOperations )

@@ -37,7 +37,7 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic.Forms
                 throw new ArgumentNullException("application");
             }
             InitializeComponent();
-            // Must be assigned before LoadSpatialOperations, which reads application.Connection.
+            // Must be assigned before LoadSpatialOperations, which reads the active document's connection.
             this.application = application;
             LoadSpatialOperations(settings);
 
@@ -100,7 +100,7 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic.Forms
             rbStandard.Checked = true;
             flowLayoutPanel.Controls.Add(rbStandard);
             // The remaining buttons follow the enumeration order of the returned set.
-            foreach (var item in AdvancedSettings.LoadSpatialOperations(application.Connection))
+            foreach (var item in AdvancedSettings.LoadSpatialOperations(application.Documents.Active.Connection))
             {
                 var rb = CreateRadioButton(item);
                 flowLayoutPanel.Controls.Add(rb);
@@ -116,7 +116,7 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic.Forms
                 this.SpatialOperation = (SpatialOperations)Enum.Parse(typeof(SpatialOperations), so);
             }
             // ReSharper disable EmptyGeneralCatchClause
-            catch (Exception)
+            catch (System.Exception)
             {
                 // ignored
             }
@@ -163,6 +163,6 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic.Forms
         }
 
         private readonly Autodesk.Map.IM.Forms.Application application;
-        private Autodesk.Map.IM.Collections.Generic.HashMap<Autodesk.Map.IM.Forms.Control, SpatialOperations> controlToSpatialOperation = new Autodesk.Map.IM.Collections.Generic.HashMap<Autodesk.Map.IM.Forms.Control, SpatialOperations>();
+        private Autodesk.Map.IM.Collections.Generic.HashMap<System.Windows.Forms.Control, SpatialOperations> controlToSpatialOperation = new Autodesk.Map.IM.Collections.Generic.HashMap<System.Windows.Forms.Control, SpatialOperations>();
     }
 }

@@ -549,7 +549,7 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic.Forms
                 if (currentControl.IsCurrentViewportEmpty && currentControl.IsDefaultCoordinates) {
                     //We want to remove the currently selected viewport
                     Document document = selectedTab.Document;
-                    TextBaseConnection tbConnection = document.TBConnection;
+                    TBConnection tbConnection = document.TBConnection;
                     Autodesk.Map.IM.Data.Doc.Viewport viewport = null;
                     tbConnection.Viewports.SelectedViewport = viewport;
                     document.Update();
@@ -596,7 +596,7 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic.Forms
                             polygon.TestIntegrity();
                             allValuesValid = true;
                             Document document = selectedTab.Document;
-                            TextBaseConnection tbConnection = document.TBConnection;
+                            TBConnection tbConnection = document.TBConnection;
                             tbConnection.Viewports.SelectedViewport =
                                 currentViewport.SystemViewport;
                             document.Update();

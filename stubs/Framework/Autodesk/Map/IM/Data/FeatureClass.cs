@@ -43,6 +43,33 @@ namespace Autodesk.Map.IM.Data
 
         public long ID { get; }
 
+        /// <summary>The extent of the class's features; NaN while it has none (or no table, or no geometry).</summary>
+        public double MinX => Extent?.MinX ?? double.NaN;
+
+        public double MinY => Extent?.MinY ?? double.NaN;
+
+        public double MaxX => Extent?.MaxX ?? double.NaN;
+
+        public double MaxY => Extent?.MaxY ?? double.NaN;
+
+        private Graphic.BoundingCube Extent
+        {
+            get
+            {
+                if (IsAttributeTable || TableDoesNotExist)
+                    return null;
+                Graphic.BoundingCube extent = null;
+                foreach (Graphic.Geometry geometry in Rows(Name, "GEOM IS NOT NULL").Select(r => ToFeature(r).Geometry))
+                {
+                    if (extent == null)
+                        extent = geometry.Bounds;
+                    else
+                        extent.UpdateBounds(geometry.Bounds);
+                }
+                return extent;
+            }
+        }
+
         public FeatureClassType Type { get; set; }
 
         /// <summary>The topic the class is grouped under, or null.</summary>

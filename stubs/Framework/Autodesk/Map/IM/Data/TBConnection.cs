@@ -34,6 +34,15 @@ namespace Autodesk.Map.IM.Data
             Variables = new Variables(this);
         }
 
+        /// <summary>The document's coordinate system; null when none is set.</summary>
+        public CoordinateSystem.API.ICsDescription DefaultCoordinateSystem { get; set; }
+
+        /// <summary>The document's viewports (named areas), held in memory.</summary>
+        public Doc.Viewports Viewports { get; } = new Doc.Viewports();
+
+        /// <summary>The document's tree explorer: its groups of classes.</summary>
+        public Explorer.TreeExplorer TreeExplorer { get; } = new Explorer.TreeExplorer();
+
         /// <summary>The document's variables.</summary>
         public Variables Variables { get; }
 

@@ -129,6 +129,13 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>The id of the user running the program: the system's user name.</summary>
         public string UserId => Environment.UserName;
 
+        private User desktopUser;
+
+        /// <summary>The user logged in to the system connection, else the system's user (no administrator).</summary>
+        public User User => (User)Connection.SelectedUser ?? (desktopUser ?? (desktopUser = new User(UserId, false)));
+
+        public string Username => User.Name;
+
         /// <summary>The open form dialogs of the application.</summary>
         public IList<Dialog> Dialogs { get; } = new List<Dialog>();
 

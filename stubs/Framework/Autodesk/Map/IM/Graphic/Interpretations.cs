@@ -20,6 +20,10 @@ namespace Autodesk.Map.IM.Graphic
         ArcPointType1,
         ArcPointType2,
         FirstPointInIsolatedRingType,
-        FirstPointInPrimaryRingType
+        FirstPointInPrimaryRingType,
+        /// <summary>The ordinate interpretations of a straight line, of a circle, and of none given.</summary>
+        Line = None,
+        Undefined = None,
+        Circle
     }
 }

@@ -15,6 +15,17 @@ namespace Autodesk.Map.IM.Map
         Within = 64,
         COVEREDBY = 128,
         ANYINTERACT = 256,
-        OnBoundary = 512
+        OnBoundary = 512,
+
+        // The names of the spatial mask dialog (the database's relate masks); the same relation keeps the same bit.
+        AnyInteract = ANYINTERACT,
+        CoveredBy = COVEREDBY,
+        Touch = Touching,
+        Equal = Equals,
+        Inside = Within,
+        On = OnBoundary,
+        OverlapByDisjoint = 1024,
+        OverlapByIntersect = 2048,
+        Covers = 4096
     }
 }

@@ -8,5 +8,11 @@ namespace Autodesk.Map.IM.Math
         {
             return System.Math.Abs(value1 - value2) <= tolerance;
         }
+
+        /// <summary>The value rounded to the number of decimal places, halves away from zero.</summary>
+        public static double Round(double value, int decimals)
+        {
+            return System.Math.Round(value, decimals, System.MidpointRounding.AwayFromZero);
+        }
     }
 }

@@ -6,5 +6,15 @@ namespace Autodesk.Map.IM.CoordinateSystem.API
         public InvalidConversionException(string message) : base(message)
         {
         }
+
+        public InvalidConversionException(string message, string sourceCsName, string targetCsName) : base(message)
+        {
+            SourceCsName = sourceCsName;
+            TargetCsName = targetCsName;
+        }
+
+        public string SourceCsName { get; }
+
+        public string TargetCsName { get; }
     }
 }

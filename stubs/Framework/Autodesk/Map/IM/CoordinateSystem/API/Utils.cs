@@ -3,6 +3,12 @@ namespace Autodesk.Map.IM.CoordinateSystem.API
 {
     public static class Utils
     {
+        /// <summary>The document's coordinate system, made by the catalog from its WKT.</summary>
+        public static ICoordinateSystem CreateCsFromConnection(Data.TBConnection connection, ICoordinateSystems coordinateSystems)
+        {
+            return coordinateSystems.CreateFromWKT(connection.DefaultCoordinateSystem.Wkt);
+        }
+
         /// <summary>Transforms the easting and northing in place.</summary>
         public static void ConvertEastingNorthing(ref double easting, ref double northing, ITransformation transformation)
         {
