@@ -40,6 +40,9 @@ using TaskDialogIcon = Autodesk.Windows.TaskDialogIcon;
 
 namespace Autodesk.Map.IM.RibbonItems
 {
+	// The framework's namespace Autodesk.Map.IM.Exception would hide System.Exception here.
+	using Exception = System.Exception;
+
 	/// <summary>
 	/// Interaction logic for RibbonDisplayModelCtrl.xaml.
 	/// </summary>
@@ -138,7 +141,7 @@ namespace Autodesk.Map.IM.RibbonItems
 				IDisplayModel inputdDisplayModel = m_uiServices.CurrentDisplayModel;
 				if (inputdDisplayModel == null)
 				{
-					m_uiServices.ShowInfoMessageBox(Resources.NoDisplayModelLoaded);
+					m_uiServices.ShowInfoMessageBox(Properties.Resources.NoDisplayModelLoaded);
 					return;
 				}
 
@@ -363,12 +366,12 @@ namespace Autodesk.Map.IM.RibbonItems
 				UpdateComboBox(resourceId, openDisplayModelCommand.FileName);
 
 				Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage(
-					string.Format(Resources.OpenDMCommand_Succeeded, m_uiServices.CurrentDisplayModel.ResourceId));
+					string.Format(Properties.Resources.OpenDMCommand_Succeeded, m_uiServices.CurrentDisplayModel.ResourceId));
 			}
 			catch (RMFileNotReadableException ex)
 			{
 				string msg = FormatExceptionText(ex);
-				m_uiServices.ShowExceptionMessageBox(string.Format(Resources.DisplayModelCouldNotBeLoaded, msg));
+				m_uiServices.ShowExceptionMessageBox(string.Format(Properties.Resources.DisplayModelCouldNotBeLoaded, msg));
 			}
 			catch (Exception exception)
 			{
@@ -433,7 +436,7 @@ namespace Autodesk.Map.IM.RibbonItems
 
 			if (m_uiServices.CurrentWorkspace == null)
 			{
-				m_uiServices.ShowMessageBox(Resources.noWorkspaceOpen, Resources.titleInformation);
+				m_uiServices.ShowMessageBox(Properties.Resources.noWorkspaceOpen, Properties.Resources.titleInformation);
 				return;
 			}
 
@@ -509,7 +512,7 @@ namespace Autodesk.Map.IM.RibbonItems
 									// from its resource, so the user loses the layer changes.
 									if (displayModel == null || displayModel.Maps.Count == 0)
 									{
-										m_uiServices.ShowInfoMessageBox(Resources.NothingCouldBeImported);
+										m_uiServices.ShowInfoMessageBox(Properties.Resources.NothingCouldBeImported);
 										if (displayModel != null)
 										{
 											m_uiServices.DetachDisplayModelDocuments(displayModel);
@@ -532,7 +535,7 @@ namespace Autodesk.Map.IM.RibbonItems
 								{
 									// Passing back an null for the CurrentDM property result is perfectly fine here
 									string msg = FormatExceptionText(ex);
-									m_uiServices.ShowInfoMessageBox(string.Format(Resources.ImportOfDisplayModelFailed, msg));
+									m_uiServices.ShowInfoMessageBox(string.Format(Properties.Resources.ImportOfDisplayModelFailed, msg));
 									// Restores the model that was current before the import
 									// attempt.
 									m_uiServices.CurrentDisplayModel = oldDisplayModel;
@@ -672,27 +675,27 @@ namespace Autodesk.Map.IM.RibbonItems
 			}
 			catch (IsBlockedException)
 			{
-				m_uiServices.ShowExceptionMessageBox(Resources.AutoCADBusyTerminateFirst);
+				m_uiServices.ShowExceptionMessageBox(Properties.Resources.AutoCADBusyTerminateFirst);
 			}
 			catch (DrawingInMapFailedException ex)
 			{
 				string msg = FormatExceptionText(ex);
-				m_uiServices.ShowExceptionMessageBox(string.Format(Resources.DrawingOfDisplayModelFailed, msg));
+				m_uiServices.ShowExceptionMessageBox(string.Format(Properties.Resources.DrawingOfDisplayModelFailed, msg));
 			}
 			catch (GraphicsGenerationException ex)
 			{
 				string msg = FormatExceptionText(ex);
-				m_uiServices.ShowExceptionMessageBox(string.Format(Resources.GraphicsGenerationFailed, msg));
+				m_uiServices.ShowExceptionMessageBox(string.Format(Properties.Resources.GraphicsGenerationFailed, msg));
 			}
 			catch (ResourceDoesNotExistException ex)
 			{
 				string msg = FormatExceptionText(ex);
-				m_uiServices.ShowExceptionMessageBox(string.Format(Resources.DisplayModelCouldNotBeLoaded, msg));
+				m_uiServices.ShowExceptionMessageBox(string.Format(Properties.Resources.DisplayModelCouldNotBeLoaded, msg));
 			}
 			catch (RMFileNotReadableException ex)
 			{
 				string msg = FormatExceptionText(ex);
-				m_uiServices.ShowExceptionMessageBox(string.Format(Resources.DisplayModelCouldNotBeLoaded, msg));
+				m_uiServices.ShowExceptionMessageBox(string.Format(Properties.Resources.DisplayModelCouldNotBeLoaded, msg));
 			}
 			catch (DisplayModelException ex)
 			{
@@ -702,7 +705,7 @@ namespace Autodesk.Map.IM.RibbonItems
 			catch (SEHException ex)
 			{
 				string msg = FormatExceptionText(ex);
-				m_uiServices.ShowExceptionMessageBox(string.Format(Resources.GraphicsGenerationFailedUnknown, msg));
+				m_uiServices.ShowExceptionMessageBox(string.Format(Properties.Resources.GraphicsGenerationFailedUnknown, msg));
 			}
 			catch (Exception exception)
 			{
@@ -946,13 +949,13 @@ namespace Autodesk.Map.IM.RibbonItems
 				catch (RMFileNotReadableException ex)
 				{
 					string msg = FormatExceptionText(ex);
-					m_uiServices.ShowExceptionMessageBox(string.Format(Resources.DisplayModelCouldNotBeLoaded, msg));
+					m_uiServices.ShowExceptionMessageBox(string.Format(Properties.Resources.DisplayModelCouldNotBeLoaded, msg));
 					m_uiServices.RemoveFromUsedDisplayModels(selectedResourceId);
 				}
 				catch (DisplayModelException ex)
 				{
 					string msg = FormatExceptionText(ex);
-					m_uiServices.ShowExceptionMessageBox(string.Format(Resources.DisplayModelCouldNotBeLoaded, msg));
+					m_uiServices.ShowExceptionMessageBox(string.Format(Properties.Resources.DisplayModelCouldNotBeLoaded, msg));
 				}
 			}
 			catch (Exception exception)
@@ -1108,7 +1111,7 @@ namespace Autodesk.Map.IM.RibbonItems
 					}
 					else
 					{
-						m_uiServices.ShowInfoMessageBox(Resources.ErrorSelectedFileReadOnly);
+						m_uiServices.ShowInfoMessageBox(Properties.Resources.ErrorSelectedFileReadOnly);
 					}
 				}
 				else
@@ -1182,7 +1185,7 @@ namespace Autodesk.Map.IM.RibbonItems
 					cbi.ToolTip = resourceId;
 					// A trailing space makes a model that is really named like the placeholder
 					// differ from the placeholder text.
-					if (string.Compare(displayModelName, Resources.DefaultDisplayModelText, StringComparison.Ordinal) == 0)
+					if (string.Compare(displayModelName, Properties.Resources.DefaultDisplayModelText, StringComparison.Ordinal) == 0)
 					{
 						cbi.Content = displayModelName + " ";
 					}
@@ -1298,7 +1301,7 @@ namespace Autodesk.Map.IM.RibbonItems
 		private void ShowDefaultDisplayModelTextInComboBox()
 		{
 			cmbDM.SelectedIndex = -1;
-			cmbDM.Text = Resources.DefaultDisplayModelText;
+			cmbDM.Text = Properties.Resources.DefaultDisplayModelText;
 		}
 
 		/// <summary>
@@ -1359,7 +1362,7 @@ namespace Autodesk.Map.IM.RibbonItems
 
 			// Entries marked as not found carry the real id in the last used list. Their Tag is
 			// taken as the index into that list.
-			if (toolTip == Resources.DisplayModelFileNotFoundToolTip)
+			if (toolTip == Properties.Resources.DisplayModelFileNotFoundToolTip)
 			{
 				string secondChanceTag = cbxItem.Tag as string;
 				if (secondChanceTag == null)
@@ -1375,13 +1378,13 @@ namespace Autodesk.Map.IM.RibbonItems
 			}
 
 			// Nothing is removed when there is no name or no real id to show in the confirmation.
-			if (string.IsNullOrEmpty(content) || string.IsNullOrEmpty(toolTip) || toolTip == Resources.DisplayModelFileNotFoundToolTip)
+			if (string.IsNullOrEmpty(content) || string.IsNullOrEmpty(toolTip) || toolTip == Properties.Resources.DisplayModelFileNotFoundToolTip)
 			{
 				return;
 			}
 
-			string message = string.Format(CultureInfo.CurrentCulture, Resources.DeleteDisplayModelFromLastUsedList, content, toolTip);
-			System.Windows.Forms.DialogResult dr = System.Windows.Forms.MessageBox.Show(message, Resources.DeleteDisplayModelFromLastUsedMessageBoxCaption, System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Question);
+			string message = string.Format(CultureInfo.CurrentCulture, Properties.Resources.DeleteDisplayModelFromLastUsedList, content, toolTip);
+			System.Windows.Forms.DialogResult dr = System.Windows.Forms.MessageBox.Show(message, Properties.Resources.DeleteDisplayModelFromLastUsedMessageBoxCaption, System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Question);
 			if (dr == System.Windows.Forms.DialogResult.OK)
 			{
 				m_uiServices.RemoveFromUsedDisplayModels(toolTip);
@@ -1444,9 +1447,9 @@ namespace Autodesk.Map.IM.RibbonItems
 			Autodesk.Windows.TaskDialog dlg = new Autodesk.Windows.TaskDialog
 			{
 				AllowDialogCancellation = true,
-				WindowTitle = Resources.TaskDialogTitle_ConfigDMForWeb,
-				MainInstruction = Resources.TaskDialogInstruction_MustPublishToMapGuide,
-				ContentText = Resources.TaskDialogContent_NoMapDefinition,
+				WindowTitle = Properties.Resources.TaskDialogTitle_ConfigDMForWeb,
+				MainInstruction = Properties.Resources.TaskDialogInstruction_MustPublishToMapGuide,
+				ContentText = Properties.Resources.TaskDialogContent_NoMapDefinition,
 				CommonButtons = TaskDialogCommonButtons.Close,
 				MainIcon = TaskDialogIcon.Warning,
 			};
@@ -1461,8 +1464,8 @@ namespace Autodesk.Map.IM.RibbonItems
 			Autodesk.Windows.TaskDialog dlg = new Autodesk.Windows.TaskDialog
 			{
 				AllowDialogCancellation = true,
-				WindowTitle = Resources.TaskDialogTitle_ConfigDMForWeb,
-				MainInstruction = Resources.Exception_NotLogin,
+				WindowTitle = Properties.Resources.TaskDialogTitle_ConfigDMForWeb,
+				MainInstruction = Properties.Resources.Exception_NotLogin,
 				CommonButtons = TaskDialogCommonButtons.Close,
 				MainIcon = TaskDialogIcon.Warning,
 			};
@@ -1477,13 +1480,13 @@ namespace Autodesk.Map.IM.RibbonItems
 			Autodesk.Windows.TaskDialog dlg = new Autodesk.Windows.TaskDialog
 			{
 				AllowDialogCancellation = true,
-				WindowTitle = Resources.TaskDialogTitle_ConfigDMForWeb,
-				MainInstruction = Resources.TaskDialogInstruction_MustConfigTBWeb,
+				WindowTitle = Properties.Resources.TaskDialogTitle_ConfigDMForWeb,
+				MainInstruction = Properties.Resources.TaskDialogInstruction_MustConfigTBWeb,
 				CommonButtons = TaskDialogCommonButtons.Cancel,
 				MainIcon = TaskDialogIcon.Warning,
 				UseCommandLinks = true
 			};
-			dlg.Buttons.Add(new TaskDialogButton(BUTTON_ID_FOR_NO_MAPGUIDE_WARNING, Resources.TaskDialogButtonText_OpenTopobaseAdministrator));
+			dlg.Buttons.Add(new TaskDialogButton(BUTTON_ID_FOR_NO_MAPGUIDE_WARNING, Properties.Resources.TaskDialogButtonText_OpenTopobaseAdministrator));
 			int result = dlg.Show();
 			if (result == BUTTON_ID_FOR_NO_MAPGUIDE_WARNING)
 			{
@@ -1507,19 +1510,19 @@ namespace Autodesk.Map.IM.RibbonItems
 			if (RibbonDisplayModelUIService.UseCommandLine())
 			{
 				StringBuilder stringBuilder = new StringBuilder();
-				stringBuilder.AppendLine(Resources.TaskDialogContent_LayerSettingsModified);
-				stringBuilder.AppendLine(Resources.TaskDialogButtonText_LayerSettingsModifiedKeep);
-				stringBuilder.AppendLine(Resources.TaskDialogButtonText_LayerSettingsModifiedDiscard);
+				stringBuilder.AppendLine(Properties.Resources.TaskDialogContent_LayerSettingsModified);
+				stringBuilder.AppendLine(Properties.Resources.TaskDialogButtonText_LayerSettingsModifiedKeep);
+				stringBuilder.AppendLine(Properties.Resources.TaskDialogButtonText_LayerSettingsModifiedDiscard);
 				stringBuilder.AppendLine();
 
 				PromptKeywordOptions pkOpts = new PromptKeywordOptions(stringBuilder.ToString());
-				pkOpts.Keywords.Add(KEYWORD_KEEP, Resources.CommandGenerateGraphic_KeywordKeep);
-				pkOpts.Keywords.Add(KEYWORD_DISCARD, Resources.CommandGenerateGraphic_KeywordDiscard);
+				pkOpts.Keywords.Add(KEYWORD_KEEP, Properties.Resources.CommandGenerateGraphic_KeywordKeep);
+				pkOpts.Keywords.Add(KEYWORD_DISCARD, Properties.Resources.CommandGenerateGraphic_KeywordDiscard);
 				pkOpts.Keywords.Default = KEYWORD_DISCARD;
 				PromptResult pr = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor.GetKeywords(pkOpts);
 				if (pr.Status != PromptStatus.OK || pr.StringResult.IsNullOrEmpty())
 				{
-					Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage(Resources.GenerateGraphicCanceled);
+					Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage(Properties.Resources.GenerateGraphicCanceled);
 					return 0;
 				}
 
@@ -1534,15 +1537,15 @@ namespace Autodesk.Map.IM.RibbonItems
 			Autodesk.Windows.TaskDialog dlg = new Autodesk.Windows.TaskDialog
 			{
 				AllowDialogCancellation = true,
-				WindowTitle = Resources.TaskDialogTitle_LayerSettingsModified,
-				MainInstruction = Resources.TaskDialogContent_LayerSettingsModified,
+				WindowTitle = Properties.Resources.TaskDialogTitle_LayerSettingsModified,
+				MainInstruction = Properties.Resources.TaskDialogContent_LayerSettingsModified,
 				CommonButtons = TaskDialogCommonButtons.Cancel,
 				MainIcon = TaskDialogIcon.Warning,
 				UseCommandLinks = true
 			};
 
-			dlg.Buttons.Add(new TaskDialogButton(BUTTON_ID_FOR_KEEP_LAYER_SETTINGS, Resources.TaskDialogButtonText_LayerSettingsModifiedKeep));
-			dlg.Buttons.Add(new TaskDialogButton(BUTTON_ID_FOR_DISCARD_LAYER_SETTINGS, Resources.TaskDialogButtonText_LayerSettingsModifiedDiscard));
+			dlg.Buttons.Add(new TaskDialogButton(BUTTON_ID_FOR_KEEP_LAYER_SETTINGS, Properties.Resources.TaskDialogButtonText_LayerSettingsModifiedKeep));
+			dlg.Buttons.Add(new TaskDialogButton(BUTTON_ID_FOR_DISCARD_LAYER_SETTINGS, Properties.Resources.TaskDialogButtonText_LayerSettingsModifiedDiscard));
 			return dlg.Show(Autodesk.AutoCAD.ApplicationServices.Core.Application.MainWindow.Handle);
 		}
 
@@ -1555,16 +1558,16 @@ namespace Autodesk.Map.IM.RibbonItems
 			Autodesk.Windows.TaskDialog dlg = new Autodesk.Windows.TaskDialog
 			{
 				AllowDialogCancellation = true,
-				WindowTitle = Resources.TaskDialogTitle_CommandInProgress,
-				MainInstruction = Resources.TaskDialogInstruction_CommandInProgress,
-				ContentText = Resources.TaskDialogContent_CommandInProgress,
+				WindowTitle = Properties.Resources.TaskDialogTitle_CommandInProgress,
+				MainInstruction = Properties.Resources.TaskDialogInstruction_CommandInProgress,
+				ContentText = Properties.Resources.TaskDialogContent_CommandInProgress,
 				CommonButtons = TaskDialogCommonButtons.None,
 				MainIcon = TaskDialogIcon.Warning,
 				UseCommandLinks = true
 			};
 
-			dlg.Buttons.Add(new TaskDialogButton(BUTTON_ID_FOR_DONT_STOP_RUNNING_COMMAND, Resources.TaskDialogButtonText_CommandInProgressDontStop));
-			dlg.Buttons.Add(new TaskDialogButton(BUTTON_ID_FOR_STOP_RUNNING_COMMAND, Resources.TaskDialogButtonText_CommandInProgressStop));
+			dlg.Buttons.Add(new TaskDialogButton(BUTTON_ID_FOR_DONT_STOP_RUNNING_COMMAND, Properties.Resources.TaskDialogButtonText_CommandInProgressDontStop));
+			dlg.Buttons.Add(new TaskDialogButton(BUTTON_ID_FOR_STOP_RUNNING_COMMAND, Properties.Resources.TaskDialogButtonText_CommandInProgressStop));
 			return dlg.Show(Autodesk.AutoCAD.ApplicationServices.Core.Application.MainWindow.Handle);
 		}
 
@@ -1588,7 +1591,7 @@ namespace Autodesk.Map.IM.RibbonItems
 			{
 				// The indicator has no cancel button and is always ended in finally.
 				progInd = new ProgressIndicator { ShowCancel = false };
-				progInd.Start(Resources.DisplayModelLoadProgressIndicatorTitle, Resources.DisplayModelLoadProgressIndicatorMessage, 3);
+				progInd.Start(Properties.Resources.DisplayModelLoadProgressIndicatorTitle, Properties.Resources.DisplayModelLoadProgressIndicatorMessage, 3);
 				m_uiServices.CurrentDisplayModel = m_uiServices.DisplayModelRepository.Load(resourceId);
 			}
 			finally
@@ -1652,7 +1655,7 @@ namespace Autodesk.Map.IM.RibbonItems
 			ICommandRegistry registry = application.Services.GetService(typeof(ICommandRegistry)) as ICommandRegistry;
 			if (registry == null)
 			{
-				m_uiServices.WriteMessage(Resources.TopobaseNotLoaded);
+				m_uiServices.WriteMessage(Properties.Resources.TopobaseNotLoaded);
 				return false;
 			}
 
@@ -1666,7 +1669,7 @@ namespace Autodesk.Map.IM.RibbonItems
 			{
 				if (!registry.CheckPermission(globalCommandName))
 				{
-					adapter.WriteMessage(Resources.CommandNotPermitted);
+					adapter.WriteMessage(Properties.Resources.CommandNotPermitted);
 					return false;
 				}
 			}
@@ -1709,9 +1712,9 @@ namespace Autodesk.Map.IM.RibbonItems
 			Autodesk.Windows.TaskDialog dlg = new Autodesk.Windows.TaskDialog
 			{
 				AllowDialogCancellation = true,
-				WindowTitle = Resources.OpenDisplayModelFile,
-				MainInstruction = string.Format(Resources.CommandScriptingActive, "TBDMOPEN"),
-				ContentText = Resources.DeactivateCommandScripting,
+				WindowTitle = Properties.Resources.OpenDisplayModelFile,
+				MainInstruction = string.Format(Properties.Resources.CommandScriptingActive, "TBDMOPEN"),
+				ContentText = Properties.Resources.DeactivateCommandScripting,
 				CommonButtons = TaskDialogCommonButtons.Close,
 				MainIcon = TaskDialogIcon.Warning
 			};

@@ -17,6 +17,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using Autodesk.Map.IM.Data.MetaData;
+using MenuItem = System.Windows.Controls.MenuItem;
 
 namespace Autodesk.Map.IM.RibbonItems
 {

@@ -93,7 +93,22 @@ namespace Autodesk.Map.IM.RibbonItems
         /// <summary>
         /// Document is deactivated and the system is reset to launch state consecutively.
         /// </summary>
-        DocumentDeActivated
+        DocumentDeActivated,
+
+        /// <summary>
+        /// The list of last used display models changed.
+        /// </summary>
+        DisplayModelLastUsedListChanged,
+
+        /// <summary>
+        /// The display model repository path changed.
+        /// </summary>
+        DisplayModelSettingsRepositoryPathChanged,
+
+        /// <summary>
+        /// The graphics generator's display model changed.
+        /// </summary>
+        GraphicsGeneratorDisplayModelChanged
     }
 
     /// <summary>

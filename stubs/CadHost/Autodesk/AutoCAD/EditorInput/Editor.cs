@@ -163,6 +163,7 @@ namespace Autodesk.AutoCAD.EditorInput
                 line = line.Trim();
                 if (line.Length == 0)
                 {
+                    if (options.Keywords.Default != null) return new PromptResult(PromptStatus.OK, options.Keywords.Default);
                     if (options.AllowNone) return new PromptResult(PromptStatus.None, string.Empty);
                     continue;
                 }

@@ -13,6 +13,8 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             { "VIEWCTR", new Geometry.Point3d(0, 0, 0) },
             { "VIEWSIZE", 100.0 },
             { "SCREENSIZE", new Geometry.Point2d(1000, 750) },
+            // File names are asked in dialogs (0: on the command line, as scripts do).
+            { "FILEDIA", 1 },
         };
 
         protected Application() { }
@@ -48,6 +50,9 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         }
 
         internal static bool TryGetSystemVariable(string name, out object value) => systemVariables.TryGetValue(name, out value);
+
+        /// <summary>Shows the WPF window without waiting for it to close (WPF windows do not run under Mono).</summary>
+        public static void ShowModelessWindow(System.Windows.Window window) => window.Show();
 
         public static object GetSystemVariable(string name)
         {

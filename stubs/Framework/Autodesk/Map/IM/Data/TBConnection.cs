@@ -32,19 +32,47 @@ namespace Autodesk.Map.IM.Data
             FeatureClasses = new FeatureClassCollection(this);
             Jobs = new Jobs3.Jobs(this);
             Variables = new Variables(this);
+            LocationDefs = new LocationDefs(this);
         }
 
         /// <summary>The document's variables.</summary>
         public Variables Variables { get; }
 
         /// <summary>The document's location definitions.</summary>
-        public LocationDefs LocationDefs { get; } = new LocationDefs();
+        public LocationDefs LocationDefs { get; }
+
+        /// <summary>Raised when another location definition is selected.</summary>
+        public event EventHandler<Events.LocationEventArgs> LocationSelected;
+
+        internal void OnLocationSelected(Doc.LocationDef location)
+        {
+            LocationSelected?.Invoke(this, new Events.LocationEventArgs(location));
+        }
 
         /// <summary>The feature classes the database's dictionary describes.</summary>
         public FeatureClassCollection FeatureClasses { get; }
 
         /// <summary>The database's jobs.</summary>
         public Jobs3.Jobs Jobs { get; }
+
+        /// <summary>The states a job of the database can be in: open and final.</summary>
+        public IList<Jobs3.JobState> JobStates { get; } = new[] { Jobs3.JobState.Open, Jobs3.JobState.Final };
+
+        /// <summary>Raised when another job is selected.</summary>
+        public event EventHandler<Events.JobEventArgs> JobSelected;
+
+        public event EventHandler<Events.JobEventArgs> JobAdded;
+
+        public event EventHandler<Events.JobEventArgs> JobDeleted;
+
+        public event EventHandler<Events.JobEventArgs> JobUpdated;
+
+        public event EventHandler<Events.JobStateEventArgs> JobStateChanged;
+
+        internal void OnJobSelected(Jobs3.Job job)
+        {
+            JobSelected?.Invoke(this, new Events.JobEventArgs(job));
+        }
 
         /// <summary>The tolerance the database's geometries are compared and joined with.</summary>
         public double DefaultSpatialTolerance { get; set; } = 0.0005;
@@ -69,6 +97,17 @@ namespace Autodesk.Map.IM.Data
 
         /// <summary>Raised when the meta tables have been read, after the database was opened.</summary>
         public event EventHandler MetaTablesLoaded;
+
+        /// <summary>Raised when the meta tables read on opening are dropped, as the database is closed.</summary>
+        public event EventHandler MetaTablesCleared;
+
+        public override void Close()
+        {
+            bool open = IsOpen;
+            base.Close();
+            if (open)
+                MetaTablesCleared?.Invoke(this, EventArgs.Empty);
+        }
 
         /// <summary>The position finder's search entries of the database, read when it opens.</summary>
         public IList<PositionFinderEntry> PositionFinder

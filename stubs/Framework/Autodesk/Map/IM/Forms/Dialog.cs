@@ -20,6 +20,9 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>The feature class the dialog edits; null for a dialog of no class.</summary>
         public Data.FeatureClass FeatureClass { get; }
 
+        /// <summary>The condition on the class's records that the dialog shows; null shows all.</summary>
+        public string Filter { get; set; }
+
         /// <summary>Shows the dialog.</summary>
         public void Show()
         {

@@ -28,5 +28,12 @@ namespace Autodesk.Map.IM.Forms
 
             return dialog;
         }
+
+        /// <summary>The dialog of the document's feature class of that name; null when the document has no such class.</summary>
+        public Dialog Item(string featureClassName)
+        {
+            FeatureClass featureClass = document.Connection.FeatureClasses[featureClassName];
+            return featureClass == null ? null : Item(featureClass);
+        }
     }
 }

@@ -28,6 +28,14 @@ namespace Autodesk.Map.IM.Forms
             Activated?.Invoke(this, EventArgs.Empty);
         }
 
+        /// <summary>Raised when another document (or none) becomes the application's active document.</summary>
+        public event EventHandler DeActivated;
+
+        internal void RaiseDeActivated()
+        {
+            DeActivated?.Invoke(this, EventArgs.Empty);
+        }
+
         public Application Application { get; }
 
         public Application ApplicationObject

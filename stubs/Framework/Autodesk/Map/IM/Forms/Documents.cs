@@ -19,14 +19,19 @@ namespace Autodesk.Map.IM.Forms
 
         private Document active;
 
-        /// <summary>The document opened last and not closed since; a newly active document raises its Activated event.</summary>
+        /// <summary>
+        /// The document opened last and not closed since, or the one made active; the document left raises its
+        /// DeActivated event, the newly active one its Activated event.
+        /// </summary>
         public Document Active
         {
             get { return active; }
-            private set
+            set
             {
                 if (ReferenceEquals(active, value)) return;
+                Document left = active;
                 active = value;
+                left?.RaiseDeActivated();
                 value?.RaiseActivated();
             }
         }

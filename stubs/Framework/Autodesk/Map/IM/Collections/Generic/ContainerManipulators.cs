@@ -24,5 +24,25 @@ namespace Autodesk.Map.IM.Collections.Generic
                 container.Add(value);
             }
         }
+
+        /// <summary>Keeps the values of one key in a list.</summary>
+        public sealed class ListManipulator<T> : IContainerManipulator<T, List<T>>
+        {
+            public static readonly ListManipulator<T> Instance = new ListManipulator<T>();
+
+            private ListManipulator()
+            {
+            }
+
+            public List<T> Create()
+            {
+                return new List<T>();
+            }
+
+            public void Add(List<T> container, T value)
+            {
+                container.Add(value);
+            }
+        }
     }
 }

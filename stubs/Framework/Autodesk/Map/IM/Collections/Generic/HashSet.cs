@@ -12,6 +12,14 @@ namespace Autodesk.Map.IM.Collections.Generic
         {
         }
 
+        /// <summary>A new set of the same values.</summary>
+        public HashSet<T> Clone()
+        {
+            var clone = new HashSet<T>(Comparer);
+            clone.UnionWith(this);
+            return clone;
+        }
+
         /// <summary>Adds the value unless the set holds it already.</summary>
         public void Put(T value)
         {

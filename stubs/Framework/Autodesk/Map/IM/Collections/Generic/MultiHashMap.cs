@@ -39,5 +39,39 @@ namespace Autodesk.Map.IM.Collections.Generic
             }
             manipulator.Add(container, value);
         }
+
+        public void AddValue(TKey key, TValue value)
+        {
+            PutValue(key, value);
+        }
+
+        /// <summary>Removes the value from the key's values; a key left with none is removed.</summary>
+        public void RemoveValue(TKey key, TValue value)
+        {
+            TContainer container;
+            if (map.TryGetValue(key, out container) && container.Remove(value) && container.Count == 0)
+            {
+                map.Remove(key);
+            }
+        }
+
+        /// <summary>Removes the key with all its values.</summary>
+        public bool Remove(TKey key)
+        {
+            return map.Remove(key);
+        }
+
+        public void Clear()
+        {
+            map.Clear();
+        }
+
+        public bool TryGetValue(TKey key, out ICollection<TValue> values)
+        {
+            TContainer container;
+            bool found = map.TryGetValue(key, out container);
+            values = container;
+            return found;
+        }
     }
 }

@@ -18,8 +18,46 @@ namespace Autodesk.Map.IM.Data.Jobs3
             this.connection = connection;
         }
 
-        /// <summary>The job the user works in; none until one is chosen.</summary>
-        public Job Selected { get; set; }
+        private Job selected;
+
+        /// <summary>The job the user works in; none until one is chosen. A new selection is told through the connection's JobSelected event.</summary>
+        public Job Selected
+        {
+            get { return selected; }
+            set
+            {
+                if (ReferenceEquals(selected, value))
+                    return;
+                selected = value;
+                connection.OnJobSelected(value);
+            }
+        }
+
+        public void SetSelectedJob(Job job)
+        {
+            Selected = job;
+        }
+
+        /// <summary>Selects the job; <paramref name="message"/> tells why a selection is refused (the stand-in refuses none).</summary>
+        /// <exception cref="Exception.DbException.NoSuchJobFoundException">The job is no longer in the database.</exception>
+        public bool SetSelectedJob(Job job, out string message)
+        {
+            if (!Contains(job.ID))
+                throw new Exception.DbException.NoSuchJobFoundException("No job " + job.ID + " in the database.");
+            message = string.Empty;
+            Selected = job;
+            return true;
+        }
+
+        /// <summary>Reads the jobs anew from the database; the selection is kept when its job still exists.</summary>
+        public void Reset()
+        {
+            known.Clear();
+            Selected = selected == null ? null : this[selected.ID];
+        }
+
+        /// <summary>Raised when the state of a job's topic changed.</summary>
+        public event System.EventHandler<Events.JobTopicStateEventArgs> JobTopicStateChanged;
 
         public bool Contains(long id) => this[id] != null;
 

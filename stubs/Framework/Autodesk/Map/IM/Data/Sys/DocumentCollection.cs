@@ -40,6 +40,9 @@ namespace Autodesk.Map.IM.Data.Sys
             return null;
         }
 
+        /// <summary>Raised when a registered document has been updated.</summary>
+        public event EventHandler<Events.DocumentEventArgs> Updated;
+
         /// <summary>Files a renamed document under its new name.</summary>
         internal void Rename(Document document)
         {
@@ -47,6 +50,7 @@ namespace Autodesk.Map.IM.Data.Sys
                 if (entry.Value == document)
                     documents.Remove(entry.Key);
             documents[document.Name] = document;
+            Updated?.Invoke(this, new Events.DocumentEventArgs(document));
         }
 
         public bool Remove(string name)

@@ -26,6 +26,8 @@ namespace Autodesk.Map.IM.Display.Settings
 
         public bool Timing { get; set; }
 
+        public void WriteTiming(bool value) => Timing = value;
+
         public DrawingOptionsTypes DrawingOptions { get; set; } = DrawingOptionsTypes.NotSaved;
 
         private readonly List<KeyValuePair<string, string>> lastUsed = new List<KeyValuePair<string, string>>();
@@ -45,6 +47,8 @@ namespace Autodesk.Map.IM.Display.Settings
             lastUsed.RemoveAll(entry => entry.Key == resourceId);
             lastUsed.Insert(0, new KeyValuePair<string, string>(resourceId, name));
         }
+
+        public void RemoveLastUsedDisplayModel(string resourceId) => lastUsed.RemoveAll(entry => entry.Key == resourceId);
 
         public IDictionary<string, KeyValuePair<string, IDictionary<string, KeyValuePair<string, string>>>> DisplayModelMappingToMapDefinition { get; set; }
             = new Dictionary<string, KeyValuePair<string, IDictionary<string, KeyValuePair<string, string>>>>();

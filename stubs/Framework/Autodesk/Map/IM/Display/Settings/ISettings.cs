@@ -26,6 +26,8 @@ namespace Autodesk.Map.IM.Display.Settings
         /// <summary>Whether graphics generation writes the time each step took.</summary>
         bool Timing { get; set; }
 
+        void WriteTiming(bool value);
+
         /// <summary>How graphics generation treats the drawings already open.</summary>
         DrawingOptionsTypes DrawingOptions { get; set; }
 
@@ -44,6 +46,8 @@ namespace Autodesk.Map.IM.Display.Settings
 
         /// <summary>Puts the display model first in the last used list (once).</summary>
         void PushLastUsedDisplayModel(string resourceId, string name);
+
+        void RemoveLastUsedDisplayModel(string resourceId);
 
         /// <summary>Per display model resource id: its name and, per map resource id, the map's name and its published map definition.</summary>
         IDictionary<string, KeyValuePair<string, IDictionary<string, KeyValuePair<string, string>>>> DisplayModelMappingToMapDefinition { get; set; }
