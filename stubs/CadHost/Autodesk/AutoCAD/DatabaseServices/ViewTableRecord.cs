@@ -1,4 +1,4 @@
-// Stand-in for the CAD host's view record: the centre and size of a view, and the direction it looks from, its target and twist (a plan view until set).
+// Stand-in for the CAD host's view record: the centre and size of a view.
 using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.AutoCAD.DatabaseServices
@@ -11,11 +11,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public double Height { get; set; }
 
+        /// <summary>The view looks down the Z axis at the origin, untwisted, until set.</summary>
         public Vector3d ViewDirection { get; set; } = Vector3d.ZAxis;
 
-        public Point3d Target { get; set; } = Point3d.Origin;
+        public Point3d Target { get; set; }
 
-        /// <summary>The view's turn about its direction, in radians.</summary>
         public double ViewTwist { get; set; }
     }
 }
