@@ -67,30 +67,20 @@ namespace Autodesk.Map.IM.RibbonItems
             return Convert.ToInt32(CadApplication.GetSystemVariable("FILEDIA")) == 0;
         }
 
-        public Forms.Application ActiveApplication
-        {
-            get { return activeApplication; }
-        }
+        public Forms.Application ActiveApplication => activeApplication;
 
         /// <summary>The workspace of the active application; null while none is open.</summary>
-        public Workspace CurrentWorkspace
-        {
-            get { return activeApplication == null ? null : activeApplication.Workspace; }
-        }
+        public Workspace CurrentWorkspace => activeApplication?.Workspace;
 
         /// <summary>The graphics generator of the active application, or null.</summary>
-        public IGraphicsGenerator ActiveGraphicsGenerator
-        {
-            get { return activeApplication == null ? null : activeApplication.Services.GetService<IGraphicsGenerator>(); }
-        }
+        public IGraphicsGenerator ActiveGraphicsGenerator => activeApplication?.Services.GetService<IGraphicsGenerator>();
 
         /// <summary>The display model of the graphics generator; null without one.</summary>
         public IDisplayModel CurrentDisplayModel
         {
             get
             {
-                IGraphicsGenerator generator = ActiveGraphicsGenerator;
-                return generator == null ? null : generator.DisplayModel;
+                return ActiveGraphicsGenerator?.DisplayModel;
             }
 
             set
@@ -103,14 +93,7 @@ namespace Autodesk.Map.IM.RibbonItems
             }
         }
 
-        public IDisplayModel PreviousDisplayModel
-        {
-            get
-            {
-                IGraphicsGenerator generator = ActiveGraphicsGenerator;
-                return generator == null ? null : generator.PreviousDisplayModel;
-            }
-        }
+        public IDisplayModel PreviousDisplayModel => ActiveGraphicsGenerator?.PreviousDisplayModel;
 
         /// <summary>The resource id of the current display model; null without a model or for one with no file.</summary>
         public string CurrentDisplayModelResourceId
@@ -130,40 +113,16 @@ namespace Autodesk.Map.IM.RibbonItems
 
         public bool DisplayModelIsUnsaved { get; set; }
 
-        public IDisplayModelRepository DisplayModelRepository
-        {
-            get
-            {
-                IGraphicsGenerator generator = ActiveGraphicsGenerator;
-                return generator == null ? null : generator.DisplayModelRepository;
-            }
-        }
+        public IDisplayModelRepository DisplayModelRepository => ActiveGraphicsGenerator?.DisplayModelRepository;
 
         /// <summary>The display model repository folder of the display settings; null without settings.</summary>
-        public string RepositoryPath
-        {
-            get
-            {
-                ISettings settings = Settings;
-                return settings == null ? null : settings.RepositoryPath;
-            }
-        }
+        public string RepositoryPath => Settings?.RepositoryPath;
 
         /// <summary>The last used display models: resource id to name, the last used first.</summary>
-        public IDictionary<string, string> LastUsedDisplayModelsDictionary
-        {
-            get
-            {
-                ISettings settings = Settings;
-                return settings == null ? new Dictionary<string, string>() : settings.LastUsedDisplayModelDictionary;
-            }
-        }
+        public IDictionary<string, string> LastUsedDisplayModelsDictionary => Settings?.LastUsedDisplayModelDictionary ?? new Dictionary<string, string>();
 
         /// <summary>The resource ids of the last used display models, the last used first.</summary>
-        public IList<string> LastUsedDisplayModels
-        {
-            get { return LastUsedDisplayModelsDictionary.Keys.ToList(); }
-        }
+        public IList<string> LastUsedDisplayModels => LastUsedDisplayModelsDictionary.Keys.ToList();
 
         /// <summary>
         /// The web configuration of the open workspace (one per workspace); null while no workspace is open, that is
@@ -190,33 +149,19 @@ namespace Autodesk.Map.IM.RibbonItems
         }
 
         /// <summary>The number of drawings the graphics generator manages.</summary>
-        public int NumberOfManagedDocuments
-        {
-            get
-            {
-                IGraphicsGenerator generator = ActiveGraphicsGenerator;
-                return generator == null ? 0 : generator.DocumentManager.Count;
-            }
-        }
+        public int NumberOfManagedDocuments => ActiveGraphicsGenerator?.DocumentManager.Count ?? 0;
 
         /// <summary>Whether the drawings can be imported into a model: that needs the generator and an active drawing.</summary>
-        public bool CanImport
-        {
-            get { return ActiveGraphicsGenerator != null && CadApplication.DocumentManager.MdiActiveDocument != null; }
-        }
+        public bool CanImport => ActiveGraphicsGenerator != null && CadApplication.DocumentManager.MdiActiveDocument != null;
 
         /// <summary>Whether a command runs in the host.</summary>
-        public bool IsBusy
-        {
-            get { return !CadApplication.IsQuiescent; }
-        }
+        public bool IsBusy => !CadApplication.IsQuiescent;
 
         public bool ShowProgressBar
         {
             get
             {
-                IGraphicsGenerator generator = ActiveGraphicsGenerator;
-                return generator != null && generator.ShowProgressBar;
+                return ActiveGraphicsGenerator?.ShowProgressBar ?? false;
             }
 
             set
@@ -229,10 +174,7 @@ namespace Autodesk.Map.IM.RibbonItems
             }
         }
 
-        private ISettings Settings
-        {
-            get { return activeApplication == null ? null : activeApplication.Services.GetService<ISettings>(); }
-        }
+        private ISettings Settings => activeApplication?.Services.GetService<ISettings>();
 
         /// <summary>Draws the current display model with the display settings' drawing options.</summary>
         public void DrawDisplayModel()
@@ -287,11 +229,7 @@ namespace Autodesk.Map.IM.RibbonItems
 
         public void DetachDisplayModelDocuments(IDisplayModel displayModel)
         {
-            IGraphicsGenerator generator = ActiveGraphicsGenerator;
-            if (generator != null)
-            {
-                generator.DetachDisplayModelDocuments(displayModel);
-            }
+            ActiveGraphicsGenerator?.DetachDisplayModelDocuments(displayModel);
         }
 
         /// <summary>Writes the names of the model and its maps into their drawings, and with the flag the layer mapping too.</summary>
@@ -313,11 +251,7 @@ namespace Autodesk.Map.IM.RibbonItems
         /// <summary>Pushes the model onto the settings' last used list.</summary>
         public void PushLastUsedDisplayModel(string resourceId, string displayModelName)
         {
-            ISettings settings = Settings;
-            if (settings != null)
-            {
-                settings.PushLastUsedDisplayModel(resourceId, displayModelName);
-            }
+            Settings?.PushLastUsedDisplayModel(resourceId, displayModelName);
         }
 
         /// <summary>Takes the model off the settings' last used list and tells the listeners.</summary>
@@ -352,7 +286,7 @@ namespace Autodesk.Map.IM.RibbonItems
 
         public void ShowExceptionMessageBox(string text)
         {
-            MessageBox.Show(text, ProductInfoName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show(text, Config.ProductInfo.CurrentProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
         public void ShowInfoMessageBox(string text)
@@ -368,16 +302,7 @@ namespace Autodesk.Map.IM.RibbonItems
         /// <summary>Writes the text on a line of its own on the command line of the active drawing.</summary>
         public void WriteMessage(string text)
         {
-            var document = CadApplication.DocumentManager.MdiActiveDocument;
-            if (document != null)
-            {
-                document.Editor.WriteMessage("\n" + text);
-            }
-        }
-
-        private static string ProductInfoName
-        {
-            get { return Config.ProductInfo.CurrentProductName; }
+            CadApplication.DocumentManager.MdiActiveDocument?.Editor.WriteMessage("\n" + text);
         }
 
         private void OnApplicationActivated(object sender, ApplicationActivatedEventArgs e)
@@ -493,10 +418,7 @@ namespace Autodesk.Map.IM.RibbonItems
 
         private void FireStateChanged(StateChangeEvent id, object innerSender, EventArgs innerEventArgs)
         {
-            if (StateChanged != null)
-            {
-                StateChanged(this, new UiStateChangeEventArgs(id, innerSender, innerEventArgs));
-            }
+            StateChanged?.Invoke(this, new UiStateChangeEventArgs(id, innerSender, innerEventArgs));
         }
     }
 }
