@@ -65,6 +65,11 @@ namespace Autodesk.Map.IM.Data.DAL.Schema
 
             public bool IsView { get; }
 
+            /// <summary>SQLite has no synonyms.</summary>
+            public bool IsSynonym => false;
+
+            public ITable SynonymTarget => null;
+
             public ICollection<ITable> ViewTargets
             {
                 get

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace Autodesk.Map.IM.Data
 {
-    public class FeatureClassCollection : IEnumerable<FeatureClass>
+    public class FeatureClasses : IEnumerable<FeatureClass>
     {
         internal const string DictionaryTable = "TB_DICTIONARY";
 
@@ -14,7 +14,7 @@ namespace Autodesk.Map.IM.Data
         private readonly Dictionary<string, FeatureClass> classes = new Dictionary<string, FeatureClass>(StringComparer.OrdinalIgnoreCase);
         private bool dictionaryRead;
 
-        internal FeatureClassCollection(TBConnection connection)
+        internal FeatureClasses(TBConnection connection)
         {
             this.connection = connection;
         }
@@ -36,6 +36,9 @@ namespace Autodesk.Map.IM.Data
         }
 
         public bool Contains(string name) => this[name] != null;
+
+        /// <summary>The feature class of that name, or null.</summary>
+        public FeatureClass Get(string name) => this[name];
 
         public void Add(FeatureClass featureClass) => Classes[featureClass.Name] = featureClass;
 
