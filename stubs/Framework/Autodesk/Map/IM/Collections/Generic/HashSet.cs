@@ -12,10 +12,18 @@ namespace Autodesk.Map.IM.Collections.Generic
         {
         }
 
-        /// <summary>Adds the value unless the set holds it already.</summary>
-        public void Put(T value)
+        /// <summary>A new set of the same values.</summary>
+        public HashSet<T> Clone()
         {
-            Add(value);
+            var clone = new HashSet<T>(Comparer);
+            clone.UnionWith(this);
+            return clone;
+        }
+
+        /// <summary>Adds the value unless the set holds it already; true when it was added.</summary>
+        public bool Put(T value)
+        {
+            return Add(value);
         }
     }
 }
