@@ -604,6 +604,7 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic.Forms
                             // SRID 0 stands for a connection without a default coordinate system.
                             srid = (csDesc == null) ? 0 : csDesc.Id;
                             this.viewportPolygon = polygon;
+                            viewportUsedForGraphicGeneration = currentViewport;
                             this.DialogResult = DialogResult.OK;
                         }
                         catch (IndustryModelException)

@@ -43,12 +43,6 @@ namespace Autodesk.Map.IM.Graphic
 
         public LinePoint GetVertexAt(int index) => points[index];
 
-        /// <summary>Reverses the order of the points in place.</summary>
-        public void Reverse()
-        {
-            points.Reverse();
-        }
-
         public Line2D ToLine2D() => new Line2D(points);
 
         public SpaceGeometry.Line3D ToLine3D() => new SpaceGeometry.Line3D(points);

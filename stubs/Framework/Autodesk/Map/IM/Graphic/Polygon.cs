@@ -19,18 +19,6 @@ namespace Autodesk.Map.IM.Graphic
         /// <summary>Whether the ring ends where it starts (at least three points).</summary>
         public bool IsClosed => Count > 2 && StartPoint.X == EndPoint.X && StartPoint.Y == EndPoint.Y && StartPoint.Z == EndPoint.Z;
 
-        /// <summary>Whether the outer ring runs clockwise (negative area by the shoelace formula).</summary>
-        public bool IsClockwise
-        {
-            get
-            {
-                double area = 0;
-                for (int i = 0; i + 1 < Count; i++)
-                    area += this[i].X * this[i + 1].Y - this[i + 1].X * this[i].Y;
-                return area < 0;
-            }
-        }
-
         /// <summary>Throws when the outer ring is no closed ring of at least four points enclosing an area.</summary>
         public void TestIntegrity()
         {

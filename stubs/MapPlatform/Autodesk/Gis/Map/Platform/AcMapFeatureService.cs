@@ -123,8 +123,9 @@ namespace Autodesk.Gis.Map.Platform
             lock (schemas)
             {
                 List<MgFeatureSchema> list;
+                // A feature source that no schema was applied to (in any drawing) describes none.
                 if (!schemas.TryGetValue(featureSourceId.ToString(), out list))
-                    throw new MgException("Feature source not found: " + featureSourceId);
+                    return result;
                 foreach (MgFeatureSchema schema in list)
                 {
                     if (!string.IsNullOrEmpty(schemaName) && schema.Name != schemaName)
