@@ -29,7 +29,9 @@ namespace Tests.AdvancedGenerateGraphic
     /// </summary>
     internal sealed class AdvancedTown : IDisposable
     {
-        public AdvancedTown(bool admin = false)
+        /// <param name="admin">Whether the user logged in administers the workspaces.</param>
+        /// <param name="oracle">Whether the system connection is on Oracle (the document stays an SQLite file).</param>
+        public AdvancedTown(bool admin = false, bool oracle = false)
         {
             string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "agg" + Guid.NewGuid().ToString("N"))).FullName;
             string file = Path.Combine(folder, "Town.sqlite");
@@ -50,7 +52,7 @@ INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);";
                 }
             }
             ProductInfo.SetCurrentlyRunningProduct(Product.Desktop);
-            var sysConnection = new SysConnection(new SQLite { FileName = ":memory:" }) { SelectedUser = admin ? new SysUser("ann", true) : null };
+            var sysConnection = new SysConnection(oracle ? new Oracle { UserName = "TBSYS", ServiceName = "orcl" } : (Autodesk.Map.IM.Data.Provider.ConnectionIdentifier)new SQLite { FileName = ":memory:" }) { SelectedUser = admin ? new SysUser("ann", true) : null };
             Application = new EnterpriseApplication(sysConnection,
                 new[] { typeof(GraphicGeneratorPlugIn).Assembly, typeof(MapGWSInterface).Assembly, typeof(MapPlugIn).Assembly });
             Application.OpenWorkspace("Town");
@@ -74,16 +76,17 @@ INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);";
         public List<string> Messages { get; } = new List<string>();
 
         /// <summary>
-        /// Runs the command as the registry runs it. The steps act on its form one after the other; a message box is
-        /// answered with the next of <paramref name="answers"/> (Yes when none is left), an input box with the next of
-        /// <paramref name="inputs"/>.
+        /// Runs the command as the registry runs it. The steps act on its form one after the other (a step may run while
+        /// the one before waits for a window it opened); a message box is answered with the next of
+        /// <paramref name="answers"/> (Yes when none is left), an input box with the next of <paramref name="inputs"/>.
         /// </summary>
         public void Run(Action<Dialog>[] steps, DialogResult[] answers = null, string[] inputs = null)
         {
             var pendingSteps = new Queue<Action<Dialog>>(steps);
             var pendingAnswers = new Queue<DialogResult>(answers ?? new DialogResult[0]);
             var pendingInputs = new Queue<string>(inputs ?? new string[0]);
-            bool busy = false;
+            bool started = true;
+            Exception failure = null;
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
@@ -101,11 +104,27 @@ INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);";
                     input.Controls.Find("tbxValue", true).Single().Text = pendingInputs.Dequeue();
                     ((Button)input.Controls.Find("btnOK", true).Single()).PerformClick();
                 }
-                else if (form != null && !busy && pendingSteps.Count > 0)
+                else if (form != null && pendingSteps.Count > 0 && started)
                 {
-                    busy = true;
-                    pendingSteps.Dequeue()(new Dialog(form));
-                    busy = false;
+                    // Posted, not run in the tick: the timer ticks again while a step waits for a window.
+                    Action<Dialog> step = pendingSteps.Dequeue();
+                    started = false;
+                    form.BeginInvoke((Action)(() =>
+                    {
+                        started = true;
+                        try
+                        {
+                            step(new Dialog(form));
+                        }
+                        catch (Exception ex)
+                        {
+                            // A failed step ends the command: its windows are closed, and the failure is thrown below.
+                            failure = failure ?? ex;
+                            pendingSteps.Clear();
+                            foreach (Form shown in System.Windows.Forms.Application.OpenForms.Cast<Form>().Reverse().ToList())
+                                shown.Close();
+                        }
+                    }));
                 }
             };
             timer.Start();
@@ -118,6 +137,8 @@ INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);";
                 timer.Stop();
                 timer.Dispose();
             }
+            if (failure != null)
+                throw new InvalidOperationException("A step failed.", failure);
         }
 
         /// <summary>Runs the action with the host's command line written to a string, which is returned.</summary>
@@ -139,6 +160,8 @@ INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);";
 
         public void Dispose()
         {
+            // Runs what the commands left queued (the zoom after a generation).
+            CommandLine(() => CadHost.Host.Run(new StringReader(string.Empty)));
             Application.Dispose();
         }
     }
@@ -166,6 +189,12 @@ INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);";
             var menu = (ContextMenuStrip)control.GetType().GetField("contextMenuViewport", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(control);
             menu.Items[item].PerformClick();
         }
+
+        /// <summary>The settings window opened by Advanced.</summary>
+        public Form Settings => System.Windows.Forms.Application.OpenForms.Cast<Form>().Last(f => f.Visible && f != Form);
+
+        /// <summary>Easting, northing, width and height, as shown.</summary>
+        public string[] Fields => new[] { "tbxEasting", "tbxNorthing", "tbxWidth", "tbxHeight" }.Select(n => Find<TextBox>(n).Text).ToArray();
 
         /// <summary>The viewport entries of the selected document's list, as shown.</summary>
         public string[] Viewports => Find<ComboBox>("cbxViewport").Items.Cast<object>().Select(i => i.ToString()).ToArray();

@@ -738,7 +738,12 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic.Controls
             
             ViewportInformation viewportInformation = this.TestAndGetSelectedViewport(true);
 
-            this.AssignFormValues(viewportInformation, true);
+            // With no entry selected (the list's selection is cleared while an entry is replaced)
+            // only the textboxes are written.
+            if (viewportInformation != null)
+            {
+                this.AssignFormValues(viewportInformation, true);
+            }
 
             // defensive override
             if (!allowEmptyViewportInfo && viewportInformation == ViewportInformation.Empty)
@@ -1487,10 +1492,10 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic.Controls
         {
             // Values are rounded to as many decimals as the connection's spatial tolerance has.
             // Example: tolerance 0.001 gives "0.001", the text after the separator is "001", so 3
-            // places, and 1234.56789 becomes 1234.568. Both "." and "," are looked for because
-            // ToString() follows the current culture.
+            // places, and 1234.56789 becomes 1234.568. The tolerance is written in fixed-point
+            // notation, so 1E-06 counts as "0.000001" (6 places).
             double spatialTolerance = this.topobaseApplication.Documents.Active.Connection.DefaultSpatialTolerance;
-            string tolerance = spatialTolerance.ToString();
+            string tolerance = spatialTolerance.ToString("0.###################", CultureInfo.InvariantCulture);
             int decimalCount = 0;
             decimalCount = tolerance.IndexOf(".");
             if (decimalCount < 0)
