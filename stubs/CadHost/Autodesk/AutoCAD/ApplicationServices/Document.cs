@@ -22,6 +22,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public Database Database { get; }
 
+        /// <summary>The transaction manager of the drawing's database.</summary>
+        public TransactionManager TransactionManager => (TransactionManager)Database.TransactionManager;
+
         public Editor Editor { get; }
 
         public Window Window { get; }

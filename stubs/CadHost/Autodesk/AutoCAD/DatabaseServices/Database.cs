@@ -37,7 +37,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>The file the drawing was read from, or empty.</summary>
         public string OriginalFileName { get; private set; } = string.Empty;
 
-        public TransactionManager TransactionManager { get; } = new TransactionManager();
+        public TransactionManager TransactionManager { get; } = new ApplicationServices.TransactionManager();
 
         /// <summary>The drawing's block table, made when first asked for.</summary>
         public ObjectId BlockTableId

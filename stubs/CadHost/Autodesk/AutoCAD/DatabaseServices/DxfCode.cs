@@ -4,6 +4,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public enum DxfCode
     {
         Operator = -4,
-        Start = 0
+        Start = 0,
+        ExtendedDataAsciiString = 1000,
+        ExtendedDataRegAppName = 1001
     }
 }

@@ -26,7 +26,7 @@ namespace Autodesk.Map.IM.Plot.Api
 		/// <param name="innerException">
 		///   The inner exception that causes the one created.
 		/// </param>
-		public ExternalDwgNotReadableException( Exception innerException )
+		public ExternalDwgNotReadableException( System.Exception innerException )
 			: base( innerException )
 		{
 		}

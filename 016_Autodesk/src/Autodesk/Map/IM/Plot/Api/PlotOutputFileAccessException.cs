@@ -15,7 +15,7 @@ namespace Autodesk.Map.IM.Plot.Api
 		/// <param name="innerException">
 		///   The inner exception that causes the one created.
 		/// </param>
-		public PlotOutputFileAccessException( Exception innerException )
+		public PlotOutputFileAccessException( System.Exception innerException )
 			: base( innerException )
 		{
 		}

@@ -15,7 +15,6 @@ using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using Autodesk.Map.IM.Collections.Generic;
 using Autodesk.Map.IM.Plot.Api;
 using Autodesk.Map.IM.Plot.Data;
-using Autodesk.Map.IM.Plot.Entity;
 
 using Autodesk.Map.IM.PlaneGeometry;
 using Autodesk.Map.IM.CoordinateSystem.Factory;

@@ -16,7 +16,7 @@ namespace Autodesk.Map.IM.Plot.Api
 		/// <param name="innerException">
 		///   The inner exception that causes the one created.
 		/// </param>
-		public TemporaryFileAccessException( Exception innerException )
+		public TemporaryFileAccessException( System.Exception innerException )
 			: base( innerException )
 		{
 		}

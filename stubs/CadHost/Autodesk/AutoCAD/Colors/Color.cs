@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's colour.
+namespace Autodesk.AutoCAD.Colors
+{
+    public class Color
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's named object dictionary.
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public class DBDictionary
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's drawing layer.
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public class LayerTableRecord
+    {
+    }
+}

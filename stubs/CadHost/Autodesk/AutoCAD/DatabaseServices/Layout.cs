@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's paper space layout with its plot settings.
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public class Layout
+    {
+    }
+}

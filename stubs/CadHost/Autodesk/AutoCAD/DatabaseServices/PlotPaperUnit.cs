@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's paper unit.
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public enum PlotPaperUnit
+    {
+    }
+}

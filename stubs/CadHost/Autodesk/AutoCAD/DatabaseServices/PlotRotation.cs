@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's paper rotation.
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public enum PlotRotation
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's standard plot scales.
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public enum StdScaleType
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's extension record.
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public class Xrecord
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's plot device configuration.
+namespace Autodesk.AutoCAD.PlottingServices
+{
+    public class PlotConfig
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the drawing-layer source of a display manager element.
+namespace Autodesk.Gis.Map.DisplayManagement
+{
+    public class LayerDataSourceDescriptor
+    {
+    }
+}
