@@ -36,8 +36,20 @@ namespace Autodesk.Map.IM.Data
             bool exists = Exists();
             bool writable = exists && !new FileInfo(connection.Database).IsReadOnly;
             PrivilegeType[] missing = privileges.Where(p => p == PrivilegeType.PRIVILEGES_READ ? !exists : !writable).ToArray();
-            operation = missing.Length == 0 ? null : missing[0].ToString().Substring("PRIVILEGES_".Length);
+            operation = missing.Length == 0 ? null : OperationName(missing[0]);
             return missing.Length == 0;
+        }
+
+        /// <summary>The operation a privilege grants, as the database names it (READ, INSERT, UPDATE, DELETE).</summary>
+        private static string OperationName(PrivilegeType privilege)
+        {
+            switch (privilege)
+            {
+                case PrivilegeType.PRIVILEGES_READ: return "READ";
+                case PrivilegeType.PRIVILEGES_INSERT: return "INSERT";
+                case PrivilegeType.PRIVILEGES_UPDATE: return "UPDATE";
+                default: return "DELETE";
+            }
         }
 
         /// <summary>The columns as the database declares them: GEOMETRY, INTEGER and REAL types map to their data types, the rest are strings.</summary>

@@ -8,7 +8,7 @@ using OracleIdentifier = Autodesk.Map.IM.Data.Provider.ConnectionIdentifier.Orac
 
 namespace Autodesk.Map.IM.Data.Provider
 {
-    public class Connection : IDisposable
+    public class Connection : IDbConnection
     {
         private IDbConnection dbConnection;
 
@@ -57,6 +57,13 @@ namespace Autodesk.Map.IM.Data.Provider
             dbConnection = null;
         }
 
+        /// <summary>Starts a transaction on the open database.</summary>
+        public Transaction BeginTransaction()
+        {
+            if (!IsOpen) throw new InvalidOperationException("The connection is not open.");
+            return new Transaction(dbConnection.BeginTransaction());
+        }
+
         /// <summary>Raised before a command that changes data runs on the connection.</summary>
         public event EventHandler<Events.CommandExecuteEventArgs> ExecutingNonQuery;
 
@@ -64,6 +71,42 @@ namespace Autodesk.Map.IM.Data.Provider
         {
             if (!IsOpen) throw new InvalidOperationException("The connection is not open.");
             return new SqlDialectCommand(dbConnection.CreateCommand());
+        }
+
+        string IDbConnection.ConnectionString
+        {
+            get { return dbConnection == null ? null : dbConnection.ConnectionString; }
+            set { throw new NotSupportedException("The connection string follows from the connection identifier."); }
+        }
+
+        int IDbConnection.ConnectionTimeout
+        {
+            get { return dbConnection == null ? 0 : dbConnection.ConnectionTimeout; }
+        }
+
+        string IDbConnection.Database
+        {
+            get { return dbConnection == null ? null : dbConnection.Database; }
+        }
+
+        ConnectionState IDbConnection.State
+        {
+            get { return dbConnection == null ? ConnectionState.Closed : dbConnection.State; }
+        }
+
+        IDbTransaction IDbConnection.BeginTransaction()
+        {
+            return dbConnection.BeginTransaction();
+        }
+
+        IDbTransaction IDbConnection.BeginTransaction(IsolationLevel il)
+        {
+            return dbConnection.BeginTransaction(il);
+        }
+
+        void IDbConnection.ChangeDatabase(string databaseName)
+        {
+            dbConnection.ChangeDatabase(databaseName);
         }
 
         public void Dispose()

@@ -26,6 +26,21 @@ namespace Autodesk.Gis.UI.CoordinateSystem.Controls
             return new LibraryForm();
         }
 
+        /// <summary>The entry the user picks in the dialog; null when the user cancels or enters no code.</summary>
+        public static T SelectLibraryEntity<T>(DefinitionType type, bool allowNone) where T : class
+        {
+            using (var form = new LibraryForm { Text = "Select " + type })
+            {
+                if (form.ShowDialog() != DialogResult.OK)
+                {
+                    return null;
+                }
+
+                var selected = form.SelectedDefinition as OSGeo.MapGuide.MgCoordinateSystem;
+                return selected == null || string.IsNullOrWhiteSpace(selected.CsCode) ? null : form.SelectedDefinition as T;
+            }
+        }
+
         /// <summary>The dialog: OK makes the coordinate system from the code and text entered.</summary>
         public class LibraryForm : Form
         {
@@ -35,7 +50,7 @@ namespace Autodesk.Gis.UI.CoordinateSystem.Controls
             public LibraryForm()
             {
                 var okButton = new Button { Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
-                okButton.Click += (sender, e) => SelectedDefinition = new OSGeo.MapGuide.MgCoordinateSystem(codeBox.Text, wktBox.Text);
+                okButton.Click += (sender, e) => SelectedDefinition = new OSGeo.MapGuide.MgCoordinateSystem(codeBox.Text.Trim(), wktBox.Text);
                 Controls.AddRange(new Control[] { wktBox, codeBox, okButton });
                 AcceptButton = okButton;
             }

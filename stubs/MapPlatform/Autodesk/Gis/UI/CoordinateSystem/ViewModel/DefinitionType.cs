@@ -1,9 +1,14 @@
-// Stand-in for the map platform's coordinate system library scopes.
+// Stand-in for the map platform's coordinate system library scopes and kinds of entries.
 namespace Autodesk.Gis.UI.CoordinateSystem.ViewModel
 {
     public enum DefinitionType
     {
         Library,
-        Project
+        Project,
+        CoordinateSystem,
+        Projected,
+        Geographic,
+        Datum,
+        Ellipsoid
     }
 }
