@@ -20,7 +20,7 @@ namespace Autodesk.Map.IM.GwsInterface
         Autodesk.AutoCAD.DatabaseServices.SymbolUtilityServices.ValidateSymbolName(new string(symbolName), pipeAllowed != 0);
         return RTNORM;
       }
-      catch (ArgumentException)
+      catch (Autodesk.AutoCAD.Runtime.Exception)
       {
         return RTERROR;
       }

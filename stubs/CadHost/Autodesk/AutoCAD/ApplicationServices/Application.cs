@@ -16,6 +16,12 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public static void SetCurrentWorkspace(string name) => SetSystemVariable("WSCURRENT", name);
 
         /// <summary>Shows the form as a modal dialog over its owner (or the host).</summary>
+        /// <summary>Shows the form without waiting for it to close (the console host has no window to own it).</summary>
+        public static void ShowModelessDialog(System.Windows.Forms.IWin32Window owner, System.Windows.Forms.Form formToShow, bool persist)
+        {
+            formToShow.Show();
+        }
+
         public static System.Windows.Forms.DialogResult ShowModalDialog(System.Windows.Forms.IWin32Window owner, System.Windows.Forms.Form formToShow, bool persist)
             => owner == null ? formToShow.ShowDialog() : formToShow.ShowDialog(owner);
 

@@ -71,6 +71,14 @@ namespace Autodesk.AutoCAD.ApplicationServices
             return !args.IsVetoed;
         }
 
+        /// <summary>Raised when the drawing's current view changed.</summary>
+        public event EventHandler ViewChanged;
+
+        internal void OnViewChanged()
+        {
+            ViewChanged?.Invoke(this, EventArgs.Empty);
+        }
+
         internal void OnImpliedSelectionChanged()
         {
             ImpliedSelectionChanged?.Invoke(this, EventArgs.Empty);

@@ -11,6 +11,37 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Handle Handle => new Handle(ObjectId.OldIdPtr.ToInt64());
 
+        public bool IsErased { get; private set; }
+
+        /// <summary>Whether the object was opened for write.</summary>
+        public bool IsWriteEnabled { get; internal set; }
+
+        /// <summary>The id of the object's extension dictionary; null until one is made.</summary>
+        public ObjectId ExtensionDictionary { get; private set; }
+
+        /// <summary>Makes the object's extension dictionary unless it has one.</summary>
+        public void CreateExtensionDictionary()
+        {
+            if (ExtensionDictionary.IsNull)
+                ExtensionDictionary = Database.AddDBObject(new DBDictionary());
+        }
+
+        public void UpgradeOpen()
+        {
+            IsWriteEnabled = true;
+        }
+
+        public void Erase()
+        {
+            Erase(true);
+        }
+
+        /// <summary>Erases the object, or brings an erased one back.</summary>
+        public void Erase(bool erasing)
+        {
+            IsErased = erasing;
+        }
+
         private ResultBuffer xData;
 
         /// <summary>
@@ -62,6 +93,23 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     current.Add(value);
             }
             return runs;
+        }
+
+        /// <summary>A copy of the object that belongs to no drawing yet.</summary>
+        public override object Clone()
+        {
+            var copy = (DBObject)base.Clone();
+            copy.Detach();
+            return copy;
+        }
+
+        /// <summary>Forgets the drawing and id (for a copy that is to be added anew).</summary>
+        internal void Detach()
+        {
+            Database = null;
+            ObjectId = ObjectId.Null;
+            ExtensionDictionary = ObjectId.Null;
+            IsErased = false;
         }
 
         internal void SetOwner(Database database, ObjectId id)

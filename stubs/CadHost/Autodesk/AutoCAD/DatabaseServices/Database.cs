@@ -45,7 +45,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
             get
             {
                 if (blockTableId.IsNull)
+                {
                     blockTableId = AddDBObject(new BlockTable());
+                    var blockTable = (BlockTable)blockTableId.GetObject(OpenMode.ForWrite);
+                    blockTable.Add(new BlockTableRecord { Name = BlockTableRecord.ModelSpace });
+                    blockTable.Add(new BlockTableRecord { Name = BlockTableRecord.PaperSpace });
+                }
                 return blockTableId;
             }
         }
@@ -93,13 +98,180 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>Adds the object to this database and gives it an id and a handle.</summary>
         public ObjectId AddDBObject(DBObject dbObject)
         {
+            ObjectId id;
             lock (allObjects)
             {
-                ObjectId id = new ObjectId(new IntPtr(++lastId));
+                id = new ObjectId(new IntPtr(++lastId));
                 dbObject.SetOwner(this, id);
                 allObjects.Add(id, dbObject);
-                return id;
             }
+            ObjectAppended?.Invoke(this, new ObjectEventArgs(dbObject));
+            return id;
+        }
+
+        /// <summary>Raised when an object has been added to the drawing.</summary>
+        public event ObjectEventHandler ObjectAppended;
+
+        /// <summary>The objects of this drawing, in the order they were added.</summary>
+        internal IList<DBObject> Objects
+        {
+            get
+            {
+                lock (allObjects)
+                    return allObjects.Values.Where(o => o.Database == this).ToList();
+            }
+        }
+
+        private ObjectId layerTableId;
+        private ObjectId regAppTableId;
+        private ObjectId namedObjectsDictionaryId;
+
+        /// <summary>The drawing's layer table, made with layer 0 when first asked for.</summary>
+        public ObjectId LayerTableId
+        {
+            get
+            {
+                if (layerTableId.IsNull)
+                {
+                    layerTableId = AddDBObject(new LayerTable());
+                    ((LayerTable)layerTableId.GetObject(OpenMode.ForWrite)).Add(new LayerTableRecord { Name = "0" });
+                }
+                return layerTableId;
+            }
+        }
+
+        /// <summary>The layer 0 of the drawing.</summary>
+        public ObjectId LayerZero => ((LayerTable)LayerTableId.GetObject(OpenMode.ForRead))["0"];
+
+        /// <summary>The current layer; layer 0 until set.</summary>
+        public ObjectId Clayer
+        {
+            get { return clayer.IsNull ? LayerZero : clayer; }
+            set { clayer = value; }
+        }
+
+        private ObjectId clayer;
+
+        /// <summary>The table of the applications that wrote extended data.</summary>
+        public ObjectId RegAppTableId
+        {
+            get
+            {
+                if (regAppTableId.IsNull)
+                    regAppTableId = AddDBObject(new RegAppTable());
+                return regAppTableId;
+            }
+        }
+
+        /// <summary>The drawing's root dictionary, made with the layout dictionary when first asked for.</summary>
+        public ObjectId NamedObjectsDictionaryId
+        {
+            get
+            {
+                if (namedObjectsDictionaryId.IsNull)
+                    namedObjectsDictionaryId = AddDBObject(new DBDictionary());
+                return namedObjectsDictionaryId;
+            }
+        }
+
+        /// <summary>
+        /// The dictionary of the drawing's layouts, made when first asked for with the model layout and one
+        /// paper space layout (Layout1).
+        /// </summary>
+        public ObjectId LayoutDictionaryId
+        {
+            get
+            {
+                var root = (DBDictionary)NamedObjectsDictionaryId.GetObject(OpenMode.ForRead);
+                if (root.Contains("ACAD_LAYOUT"))
+                    return root.GetAt("ACAD_LAYOUT");
+                ObjectId dictionaryId = root.SetAt("ACAD_LAYOUT", new DBDictionary());
+                var blockTable = (BlockTable)BlockTableId.GetObject(OpenMode.ForRead);
+                Layout.Create(this, "Model", blockTable[BlockTableRecord.ModelSpace], 0);
+                Layout.Create(this, "Layout1", blockTable[BlockTableRecord.PaperSpace], 1);
+                return dictionaryId;
+            }
+        }
+
+        /// <summary>The paper space layout shown when TILEMODE is off.</summary>
+        internal string CurrentPaperLayout { get; set; }
+
+        /// <summary>TILEMODE: true while the model layout is the current one.</summary>
+        public bool TileMode { get; set; } = true;
+
+        /// <summary>The X direction of the model space user coordinate system.</summary>
+        public Geometry.Vector3d Ucsxdir { get; set; } = Geometry.Vector3d.XAxis;
+
+        public Geometry.Vector3d Ucsydir { get; set; } = Geometry.Vector3d.YAxis;
+
+        /// <summary>The elevation of new model space objects.</summary>
+        public double Elevation { get; set; }
+
+        /// <summary>The X direction of the paper space user coordinate system.</summary>
+        public Geometry.Vector3d Pucsxdir { get; set; } = Geometry.Vector3d.XAxis;
+
+        public Geometry.Vector3d Pucsydir { get; set; } = Geometry.Vector3d.YAxis;
+
+        public double Pelevation { get; set; }
+
+        /// <summary>Whether changes are recorded for undo.</summary>
+        public bool UndoRecording { get; private set; } = true;
+
+        public void DisableUndoRecording(bool disable)
+        {
+            UndoRecording = !disable;
+        }
+
+        /// <summary>
+        /// Makes a block of the name from the other drawing: its layers and blocks that this drawing lacks are
+        /// added (a layer or block of the same name here is used instead), and copies of its model space
+        /// entities fill the new block.
+        /// </summary>
+        public ObjectId Insert(string blockName, Database dataBase, bool preserveSourceDatabase)
+        {
+            var map = new Dictionary<ObjectId, ObjectId>();
+            var layers = (LayerTable)LayerTableId.GetObject(OpenMode.ForWrite);
+            foreach (ObjectId id in (LayerTable)dataBase.LayerTableId.GetObject(OpenMode.ForRead))
+            {
+                var layer = (LayerTableRecord)id.GetObject(OpenMode.ForRead);
+                if (layer.IsErased) continue;
+                map[id] = layers.Has(layer.Name) ? layers[layer.Name] : layers.Add(new LayerTableRecord { Name = layer.Name, IsFrozen = layer.IsFrozen, IsLocked = layer.IsLocked, IsOff = layer.IsOff });
+            }
+            var blocks = (BlockTable)BlockTableId.GetObject(OpenMode.ForWrite);
+            var sourceBlocks = (BlockTable)dataBase.BlockTableId.GetObject(OpenMode.ForRead);
+            var copies = new List<KeyValuePair<BlockTableRecord, BlockTableRecord>>();
+            foreach (ObjectId id in sourceBlocks)
+            {
+                var block = (BlockTableRecord)id.GetObject(OpenMode.ForRead);
+                if (block.IsErased || block.IsLayout) continue;
+                if (blocks.Has(block.Name))
+                {
+                    map[id] = blocks[block.Name];
+                    continue;
+                }
+                var copy = new BlockTableRecord { Name = block.Name, Units = block.Units };
+                map[id] = blocks.Add(copy);
+                copies.Add(new KeyValuePair<BlockTableRecord, BlockTableRecord>(block, copy));
+            }
+            var newBlock = new BlockTableRecord { Name = blockName };
+            ObjectId newBlockId = blocks.Add(newBlock);
+            copies.Add(new KeyValuePair<BlockTableRecord, BlockTableRecord>((BlockTableRecord)sourceBlocks[BlockTableRecord.ModelSpace].GetObject(OpenMode.ForRead), newBlock));
+            foreach (var pair in copies)
+            {
+                foreach (ObjectId id in pair.Key)
+                {
+                    var entity = (Entity)id.GetObject(OpenMode.ForRead);
+                    if (entity.IsErased) continue;
+                    Entity copy = entity.CopyDetached();
+                    ObjectId mapped;
+                    copy.LayerId = map.TryGetValue(entity.LayerId, out mapped) ? mapped : LayerZero;
+                    var reference = copy as BlockReference;
+                    if (reference != null && map.TryGetValue(reference.BlockTableRecord, out mapped))
+                        reference.BlockTableRecord = mapped;
+                    pair.Value.AppendEntity(copy);
+                }
+            }
+            return newBlockId;
         }
 
         /// <summary>The id of the object with the given handle, or ObjectId.Null.</summary>
@@ -147,7 +319,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             {
                 BlockTable blockTable = (BlockTable)BlockTableId.GetObject(OpenMode.ForWrite);
                 foreach (string name in Encoding.UTF8.GetString(blockNames).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
-                    blockTable.Add(new BlockTableRecord { Name = name });
+                    if (!blockTable.Has(name))
+                        blockTable.Add(new BlockTableRecord { Name = name });
             }
         }
 

@@ -4,5 +4,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public enum DwgVersion
     {
         AC1027 = 31,
+        Current = AC1027,
     }
 }

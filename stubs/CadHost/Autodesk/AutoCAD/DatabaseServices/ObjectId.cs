@@ -18,6 +18,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public bool IsNull => id == IntPtr.Zero;
 
+        /// <summary>The object's handle, the same number as the id here.</summary>
+        public Handle Handle => new Handle(id.ToInt64());
+
+        /// <summary>Whether the object is erased; false for an id that names no object.</summary>
+        public bool IsErased => Database.Find(this)?.IsErased ?? false;
+
+        /// <summary>Whether the object or the object owning it (a block's entity, a dictionary's record) is erased.</summary>
+        public bool IsEffectivelyErased => IsErased;
+
         /// <summary>The database holding the object, or null when the id names no object.</summary>
         public Database Database => Database.Owner(this);
 

@@ -5,5 +5,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public class ObjectIdCollection : Collection<ObjectId>
     {
+        public ObjectIdCollection()
+        {
+        }
+
+        public ObjectIdCollection(ObjectId[] ids)
+        {
+            foreach (ObjectId id in ids)
+                Add(id);
+        }
     }
 }

@@ -1,7 +1,13 @@
-// Stand-in for the CAD host's plot area type.
+// Stand-in for the CAD host's plot area kinds.
 namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum PlotType
     {
+        Display = 0,
+        Extents = 1,
+        Limits = 2,
+        View = 3,
+        Window = 4,
+        Layout = 5
     }
 }

@@ -1,7 +1,7 @@
-// Stand-in for the CAD host's region entity.
+// Stand-in for the CAD host's region entity (a closed planar area).
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public class Region
+    public class Region : Entity
     {
     }
 }

@@ -1,7 +1,9 @@
-// Stand-in for the CAD host's standard plot scales.
+// Stand-in for the CAD host's standard plot scales (those the plot code uses).
 namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum StdScaleType
     {
+        ScaleToFit = 0,
+        StdScale1To1 = 16
     }
 }

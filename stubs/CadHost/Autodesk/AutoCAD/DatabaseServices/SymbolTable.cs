@@ -32,7 +32,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         internal void Remove(ObjectId id) => records.Remove(id);
 
-        public IEnumerator<ObjectId> GetEnumerator() => records.GetEnumerator();
+        /// <summary>Enumerates the ids of the records, erased ones included.</summary>
+        public SymbolTableEnumerator GetEnumerator() => new SymbolTableEnumerator(records.ToArray());
+
+        IEnumerator<ObjectId> IEnumerable<ObjectId>.GetEnumerator() => GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 

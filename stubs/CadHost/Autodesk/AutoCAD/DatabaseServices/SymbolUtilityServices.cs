@@ -5,6 +5,19 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public static class SymbolUtilityServices
     {
+        public static ObjectId GetBlockModelSpaceId(Database database) => ((BlockTable)database.BlockTableId.GetObject(OpenMode.ForRead))[BlockTableRecord.ModelSpace];
+
+        public static ObjectId GetBlockPaperSpaceId(Database database) => ((BlockTable)database.BlockTableId.GetObject(OpenMode.ForRead))[BlockTableRecord.PaperSpace];
+
+        public static ObjectId GetLayerZeroId(Database database) => database.LayerZero;
+
+        /// <summary>The drawing's Defpoints layer; null when the drawing has none.</summary>
+        public static ObjectId GetLayerDefpointsId(Database database)
+        {
+            var layers = (LayerTable)database.LayerTableId.GetObject(OpenMode.ForRead);
+            return layers.Has("Defpoints") ? layers["Defpoints"] : ObjectId.Null;
+        }
+
         private const string ForbiddenCharacters = "<>/\\\":;?*=,`";
 
         /// <summary>
@@ -14,11 +27,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public static void ValidateSymbolName(string name, bool allowVerticalBar)
         {
             if (string.IsNullOrEmpty(name) || name.Length > 255 || name.Trim() != name)
-                throw new ArgumentException("Invalid symbol name length or blanks: \"" + name + "\"", nameof(name));
+                throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "Invalid symbol name length or blanks: \"" + name + "\"");
             foreach (char c in name)
             {
                 if (ForbiddenCharacters.IndexOf(c) >= 0 || char.IsControl(c) || (c == '|' && !allowVerticalBar))
-                    throw new ArgumentException("Invalid character '" + c + "' in symbol name \"" + name + "\"", nameof(name));
+                    throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "Invalid character '" + c + "' in symbol name \"" + name + "\"");
             }
         }
     }

@@ -10,5 +10,24 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Width { get; set; }
 
         public double Height { get; set; }
+
+        /// <summary>The turn of the view (radians).</summary>
+        public double ViewTwist { get; set; }
+
+        /// <summary>The direction the view looks from (towards the target).</summary>
+        public Vector3d ViewDirection { get; set; } = Vector3d.ZAxis;
+
+        public void SetViewDirection(OrthographicView view)
+        {
+            switch (view)
+            {
+                case OrthographicView.BottomView: ViewDirection = new Vector3d(0, 0, -1); break;
+                case OrthographicView.FrontView: ViewDirection = new Vector3d(0, -1, 0); break;
+                case OrthographicView.BackView: ViewDirection = new Vector3d(0, 1, 0); break;
+                case OrthographicView.LeftView: ViewDirection = new Vector3d(-1, 0, 0); break;
+                case OrthographicView.RightView: ViewDirection = new Vector3d(1, 0, 0); break;
+                default: ViewDirection = Vector3d.ZAxis; break;
+            }
+        }
     }
 }

@@ -39,7 +39,48 @@ namespace Autodesk.AutoCAD.EditorInput
             var center = (Point3d)ApplicationServices.Core.Application.GetSystemVariable("VIEWCTR");
             var height = Convert.ToDouble(ApplicationServices.Core.Application.GetSystemVariable("VIEWSIZE"), CultureInfo.InvariantCulture);
             var screen = (Point2d)ApplicationServices.Core.Application.GetSystemVariable("SCREENSIZE");
-            return new ViewTableRecord { CenterPoint = new Point2d(center.X, center.Y), Height = height, Width = height * screen.X / screen.Y };
+            return new ViewTableRecord { CenterPoint = new Point2d(center.X, center.Y), Height = height, Width = height * screen.X / screen.Y, ViewTwist = viewTwist, ViewDirection = viewDirection };
+        }
+
+        private double viewTwist;
+        private Vector3d viewDirection = Vector3d.ZAxis;
+
+        /// <summary>Makes the view current (its twist and direction are kept) and raises the document's ViewChanged.</summary>
+        public void SetCurrentView(ViewTableRecord value)
+        {
+            viewTwist = value.ViewTwist;
+            viewDirection = value.ViewDirection;
+            Document.OnViewChanged();
+        }
+
+        /// <summary>
+        /// The viewport being worked in: null in model space (TILEMODE on), the active viewport of the current
+        /// paper space layout (CVPORT: 1 is the paper space viewport) otherwise.
+        /// </summary>
+        public ObjectId CurrentViewportObjectId
+        {
+            get
+            {
+                Database database = Document.Database;
+                if (database.TileMode)
+                    return ObjectId.Null;
+                var layout = (Layout)LayoutManager.Current.GetLayoutId(LayoutManager.Current.CurrentLayout).GetObject(OpenMode.ForRead);
+                ObjectIdCollection viewports = layout.GetViewports();
+                int number = Convert.ToInt32(ApplicationServices.Core.Application.GetSystemVariable("CVPORT"), CultureInfo.InvariantCulture);
+                return number >= 1 && number <= viewports.Count ? viewports[number - 1] : ObjectId.Null;
+            }
+        }
+
+        /// <summary>Leaves a floating viewport: the paper space viewport (CVPORT 1) becomes the active one.</summary>
+        public void SwitchToPaperSpace()
+        {
+            ApplicationServices.Core.Application.SetSystemVariable("CVPORT", 1);
+        }
+
+        /// <summary>Enters the first floating viewport of the current layout (CVPORT 2).</summary>
+        public void SwitchToModelSpace()
+        {
+            ApplicationServices.Core.Application.SetSystemVariable("CVPORT", 2);
         }
 
         /// <summary>The pick-first set: Error with no value when nothing is selected.</summary>
@@ -53,7 +94,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public void SetImpliedSelection(ObjectId[] selectedObjects)
         {
             List<SelectedObject> objects = new List<SelectedObject>();
-            foreach (ObjectId id in selectedObjects)
+            foreach (ObjectId id in selectedObjects ?? new ObjectId[0])
                 objects.Add(new SelectedObject(id, null));
             impliedSelection = new SelectionSet(objects);
             Document.OnImpliedSelectionChanged();

@@ -19,6 +19,47 @@ namespace Autodesk.AutoCAD.Geometry
         /// <summary>Moves by the vector (x, y, z).</summary>
         public static Matrix3d Displacement(double x, double y, double z) => new Matrix3d(new double[] { 1, 0, 0, x, 0, 1, 0, y, 0, 0, 1, z, 0, 0, 0, 1 });
 
+        /// <summary>Turns by the angle (radians) counter-clockwise around the axis through the centre.</summary>
+        public static Matrix3d Rotation(double angle, Vector3d axis, Point3d center)
+        {
+            double length = axis.Length;
+            double x = axis.X / length, y = axis.Y / length, z = axis.Z / length;
+            double c = Math.Cos(angle), s = Math.Sin(angle), t = 1 - c;
+            double[] r =
+            {
+                t * x * x + c, t * x * y - s * z, t * x * z + s * y,
+                t * x * y + s * z, t * y * y + c, t * y * z - s * x,
+                t * x * z - s * y, t * y * z + s * x, t * z * z + c
+            };
+            return Around(r, center);
+        }
+
+        /// <summary>Scales by the factor around the centre.</summary>
+        public static Matrix3d Scaling(double scaleAll, Point3d center)
+        {
+            return Around(new[] { scaleAll, 0, 0, 0, scaleAll, 0, 0, 0, scaleAll }, center);
+        }
+
+        private static Matrix3d Around(double[] r, Point3d center)
+        {
+            var m = new double[16];
+            for (int row = 0; row < 3; row++)
+            {
+                for (int column = 0; column < 3; column++)
+                    m[row * 4 + column] = r[row * 3 + column];
+                m[row * 4 + 3] = (row == 0 ? center.X : row == 1 ? center.Y : center.Z)
+                    - (r[row * 3] * center.X + r[row * 3 + 1] * center.Y + r[row * 3 + 2] * center.Z);
+            }
+            m[15] = 1;
+            return new Matrix3d(m);
+        }
+
+        /// <summary>The coordinate system the matrix maps the world axes to.</summary>
+        public CoordinateSystem3d CoordinateSystem3d => new CoordinateSystem3d(
+            new Point3d(this[0, 3], this[1, 3], this[2, 3]),
+            new Vector3d(this[0, 0], this[1, 0], this[2, 0]),
+            new Vector3d(this[0, 1], this[1, 1], this[2, 1]));
+
         public double this[int row, int column] => (values ?? Identity.values)[row * 4 + column];
 
         /// <summary>The inverse, by Gauss-Jordan elimination; a singular matrix throws.</summary>
@@ -67,6 +108,16 @@ namespace Autodesk.AutoCAD.Geometry
         public override bool Equals(object obj) => obj is Matrix3d other && Equals(other);
 
         public override int GetHashCode() => (values ?? Identity.values).Aggregate(17, (h, v) => h * 31 + v.GetHashCode());
+
+        public static Matrix3d operator *(Matrix3d a, Matrix3d b)
+        {
+            var m = new double[16];
+            for (int row = 0; row < 4; row++)
+                for (int column = 0; column < 4; column++)
+                    for (int k = 0; k < 4; k++)
+                        m[row * 4 + column] += a[row, k] * b[k, column];
+            return new Matrix3d(m);
+        }
 
         public static bool operator ==(Matrix3d left, Matrix3d right) => left.Equals(right);
 

@@ -16,6 +16,12 @@ namespace Autodesk.AutoCAD.Geometry
 
         public double Z { get; }
 
+        public static Point3d Origin => new Point3d(0, 0, 0);
+
+        public Vector3d GetAsVector() => new Vector3d(X, Y, Z);
+
+        public static Point3d operator -(Point3d p, Vector3d v) => new Point3d(p.X - v.X, p.Y - v.Y, p.Z - v.Z);
+
         public Point3d TransformBy(Matrix3d m) => new Point3d(
             m[0, 0] * X + m[0, 1] * Y + m[0, 2] * Z + m[0, 3],
             m[1, 0] * X + m[1, 1] * Y + m[1, 2] * Z + m[1, 3],

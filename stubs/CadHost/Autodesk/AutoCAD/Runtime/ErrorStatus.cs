@@ -7,5 +7,12 @@ namespace Autodesk.AutoCAD.Runtime
         InvalidInput,
         KeyNotFound,
         FileNotFound,
+        NoDatabase,
+        UnknownObject,
+        WasErased,
+        NotApplicable,
+        NoActiveTransactions,
+        DuplicateRecordName,
+        InvalidLayout,
     }
 }

@@ -3,6 +3,12 @@ namespace Autodesk.AutoCAD.Runtime
 {
     public abstract class RXObject : DisposableWrapper
     {
+        /// <summary>A copy of the object.</summary>
+        public virtual object Clone()
+        {
+            return MemberwiseClone();
+        }
+
         private static readonly System.Collections.Generic.Dictionary<System.Type, RXClass> classes = new System.Collections.Generic.Dictionary<System.Type, RXClass>();
 
         /// <summary>The runtime class of the managed type, one instance per type.</summary>

@@ -13,6 +13,7 @@ namespace OSGeo.FDO.Filter
         SpatialOperations_Within,
         SpatialOperations_CoveredBy,
         SpatialOperations_Inside,
-        SpatialOperations_EnvelopeIntersects
+        SpatialOperations_EnvelopeIntersects,
+        Intersects = SpatialOperations_Intersects
     }
 }

@@ -13,6 +13,8 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             { "VIEWCTR", new Geometry.Point3d(0, 0, 0) },
             { "VIEWSIZE", 100.0 },
             { "SCREENSIZE", new Geometry.Point2d(1000, 750) },
+            // The active viewport's number: 1 is a layout's paper space viewport.
+            { "CVPORT", 2 },
         };
 
         protected Application() { }
@@ -41,6 +43,12 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static void SetSystemVariable(string name, object value)
         {
+            // TILEMODE is the active drawing's: 1 shows the model, 0 the current paper space layout.
+            if (string.Equals(name, "TILEMODE", StringComparison.OrdinalIgnoreCase) && DocumentManager.MdiActiveDocument != null)
+            {
+                DocumentManager.MdiActiveDocument.Database.TileMode = Convert.ToInt32(value) == 1;
+                return;
+            }
             object old;
             bool known = systemVariables.TryGetValue(name, out old);
             systemVariables[name] = value;
@@ -51,6 +59,8 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static object GetSystemVariable(string name)
         {
+            if (string.Equals(name, "TILEMODE", StringComparison.OrdinalIgnoreCase) && DocumentManager.MdiActiveDocument != null)
+                return (short)(DocumentManager.MdiActiveDocument.Database.TileMode ? 1 : 0);
             object value;
             if (!TryGetSystemVariable(name, out value))
                 throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "Unknown system variable " + name);

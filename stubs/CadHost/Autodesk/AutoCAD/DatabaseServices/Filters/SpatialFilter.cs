@@ -1,7 +1,8 @@
-// Stand-in for the CAD host's spatial clip filter of a block reference.
+// Stand-in for the CAD host's spatial clip filter of a block reference: its clip boundary.
 namespace Autodesk.AutoCAD.DatabaseServices.Filters
 {
-    public class SpatialFilter
+    public class SpatialFilter : DBObject
     {
+        public SpatialFilterDefinition Definition { get; set; }
     }
 }

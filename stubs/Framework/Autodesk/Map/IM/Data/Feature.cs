@@ -1,4 +1,5 @@
 // Stand-in for the framework's feature: one row of a feature class, with its id and geometry.
+using System.Collections.Generic;
 using Autodesk.Map.IM.Graphic;
 
 namespace Autodesk.Map.IM.Data
@@ -17,6 +18,9 @@ namespace Autodesk.Map.IM.Data
         public long FID { get; }
 
         public Geometry Geometry { get; set; }
+
+        /// <summary>The features related to this one as its children.</summary>
+        public IList<Feature> ChildFeatures { get; } = new List<Feature>();
 
         /// <summary>The feature's attribute values; none when the feature was made from its geometry only.</summary>
         public Attributes Attributes { get; set; } = new Attributes(new Attribute[0], null);

@@ -34,6 +34,12 @@ namespace Autodesk.Map.IM.Data
             Variables = new Variables(this);
         }
 
+        /// <summary>The document's coordinate system; null when none is set.</summary>
+        public CoordinateSystem.API.ICsDescription DefaultCoordinateSystem { get; set; }
+
+        /// <summary>The relations between the document's feature classes.</summary>
+        public RelationCollection Relations { get; } = new RelationCollection();
+
         /// <summary>The document's variables.</summary>
         public Variables Variables { get; }
 

@@ -20,6 +20,18 @@ namespace Autodesk.Map.IM.Graphic
             return new PlaneGeometry.Point2D(X, Y);
         }
 
+        /// <summary>The point in space.</summary>
+        public SpaceGeometry.Point3D ToPoint3D()
+        {
+            return new SpaceGeometry.Point3D(X, Y, Z);
+        }
+
+        /// <summary>The distance to the other point in the plane (heights left out).</summary>
+        public double Distance2D(Point other)
+        {
+            return System.Math.Sqrt((X - other.X) * (X - other.X) + (Y - other.Y) * (Y - other.Y));
+        }
+
         public double X { get; set; }
 
         public double Y { get; set; }

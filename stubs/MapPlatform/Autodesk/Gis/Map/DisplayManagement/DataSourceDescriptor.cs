@@ -1,7 +1,9 @@
 // Stand-in for the source of a display manager element.
+using Autodesk.AutoCAD.DatabaseServices;
+
 namespace Autodesk.Gis.Map.DisplayManagement
 {
-    public class DataSourceDescriptor
+    public abstract class DataSourceDescriptor : DBObject
     {
     }
 }

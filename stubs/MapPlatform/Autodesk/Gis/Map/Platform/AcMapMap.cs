@@ -17,6 +17,12 @@ namespace Autodesk.Gis.Map.Platform
         {
         }
 
+        /// <summary>The drawing the map belongs to.</summary>
+        internal Database Database { get; set; }
+
+        /// <summary>The id of the map's display management map in its drawing; null until asked for.</summary>
+        internal ObjectId DisplayManagementMapId { get; set; }
+
         /// <summary>Raised after a layer has been taken out of the map.</summary>
         public event LayerRemovedHandler LayerRemoved;
 
@@ -67,7 +73,7 @@ namespace Autodesk.Gis.Map.Platform
             {
                 AcMapMap map;
                 if (!maps.TryGetValue(database, out map))
-                    maps.Add(database, map = new AcMapMap { Name = "Map1" });
+                    maps.Add(database, map = new AcMapMap { Name = "Map1", Database = database });
                 return map;
             }
         }

@@ -25,23 +25,33 @@ namespace Autodesk.Gis.Map.Platform
         public AcMapMap CurrentMap => AcMapMap.GetMap(database);
 
         /// <summary>The drawing's maps; it has one from the start.</summary>
-        public AcMapMapCollection Maps => new AcMapMapCollection(maps);
+        public AcMapMapCollection Maps => new AcMapMapCollection(maps, this);
 
         public AcMapMapCollection GetMaps() => Maps;
 
         public AcMapMap GetCurrentMap() => CurrentMap;
 
         /// <summary>Raised when a map has been added to the drawing.</summary>
-        public event EventHandler<AcMapMapChangeEventArgs> MapAdded;
+        public event MapAddedHandler MapAdded;
 
         /// <summary>Adds a new empty map of the name to the drawing and makes it current.</summary>
         public AcMapMap CreateMap(string name)
         {
-            var map = new AcMapMap { Name = name };
-            maps.Add(map);
-            MapAdded?.Invoke(this, new AcMapMapChangeEventArgs(map));
+            var map = CreateNewMap(name);
+            Maps.Add(map);
             SetCurrentMap(map);
             return map;
+        }
+
+        /// <summary>A new empty map of the drawing, not yet among its maps (see <see cref="AcMapMapCollection.Add"/>).</summary>
+        public AcMapMap CreateNewMap(string name)
+        {
+            return new AcMapMap { Name = name, Database = database };
+        }
+
+        internal void OnMapAdded(AcMapMap map)
+        {
+            MapAdded?.Invoke(this, new AcMapMappingEventArgs(map));
         }
 
         /// <summary>Makes one of the drawing's maps the current one.</summary>

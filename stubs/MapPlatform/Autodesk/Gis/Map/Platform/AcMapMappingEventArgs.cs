@@ -10,6 +10,15 @@ namespace Autodesk.Gis.Map.Platform
             Name = name;
         }
 
+        public AcMapMappingEventArgs(AcMapMap map)
+            : this(map.Name)
+        {
+            Map = map;
+        }
+
         public string Name { get; }
+
+        /// <summary>The map concerned, for events about a whole map.</summary>
+        public AcMapMap Map { get; }
     }
 }

@@ -473,7 +473,7 @@ namespace Autodesk.Map.IM.Plot.Api
             try
             {
                 strResult = filename;
-                if(Path.GetExtension(filename) != plotFileExtension)
+                if(System.IO.Path.GetExtension(filename) != plotFileExtension)
                 {
                     strResult = filename + plotFileExtension;
                 }

@@ -1134,6 +1134,142 @@ namespace Autodesk.Map.IM.Plot.Api
             return RemoveDwgFromCreatedList(plotDwg.AcadDocument, false);
         }
 
+        /// <summary>
+        /// The connectors are kept by the name of their design document; the lock guards the map.
+        /// </summary>
+        static PltAutoCadConnector()
+        {
+            currentConnectors = new Dictionary<string, PltAutoCadConnector>(StringComparer.OrdinalIgnoreCase);
+            connectorsLockObject = new object();
+        }
+
+//         <summary>
+//         Retrieves the PltPlotDwg watched by this connector that shows the given AutoCAD document.
+//         </summary>
+//         <param name="acadDocument"> The document to look for. </param>
+//         <returns> The PltPlotDwg of the document, or null if this connector watches none. </returns>
+        public PltPlotDwg GetPlotDwg(Document acadDocument)
+        {
+            if (null == acadDocument)
+            {
+                throw new ArgumentNullException("acadDocument");
+            }
+
+            foreach (ICollection<PltPlotDwg> dwgCollection in createdDocuments.Values)
+            {
+                foreach (PltPlotDwg plotDwg in dwgCollection)
+                {
+                    if (!plotDwg.IsDisposed && object.ReferenceEquals(plotDwg.AcadDocument, acadDocument))
+                    {
+                        return plotDwg;
+                    }
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Stops watching the drawings of the document; with disposePlotDwgs (the document is being
+        /// destroyed) they are disposed too. Returns whether a drawing was watched.
+        /// </summary>
+        private bool RemoveDwgFromCreatedList(Document acadDocument, bool disposePlotDwgs)
+        {
+            if (null == createdDocuments)
+            {
+                return false;
+            }
+
+            bool removed = false;
+            List<long> emptyFids = new List<long>();
+            foreach (KeyValuePair<long, ICollection<PltPlotDwg>> pair in createdDocuments)
+            {
+                List<PltPlotDwg> toRemove = new List<PltPlotDwg>();
+                foreach (PltPlotDwg plotDwg in pair.Value)
+                {
+                    if (plotDwg.IsDisposed || object.ReferenceEquals(plotDwg.AcadDocument, acadDocument))
+                    {
+                        toRemove.Add(plotDwg);
+                    }
+                }
+                foreach (PltPlotDwg plotDwg in toRemove)
+                {
+                    pair.Value.Remove(plotDwg);
+                    removed |= !plotDwg.IsDisposed;
+                    if (disposePlotDwgs)
+                    {
+                        plotDwg.Dispose();
+                    }
+                }
+                if (0 == pair.Value.Count)
+                {
+                    emptyFids.Add(pair.Key);
+                }
+            }
+            foreach (long fid in emptyFids)
+            {
+                createdDocuments.Remove(fid);
+            }
+            return removed;
+        }
+
+        /// <summary>
+        /// The first listener of ViewChanged installs the editor reactor: from then on a view change of any
+        /// open drawing calls ViewChangedCallback.
+        /// </summary>
+        private static unsafe void IncrementViewChangedListenersCount()
+        {
+            if (1 != ++viewChangedListeners)
+            {
+                return;
+            }
+
+            gch = GCHandle.Alloc(new Action(ViewChangedCallback));
+            editorReactor = (EditorReactor*)Marshal.AllocHGlobal(sizeof(EditorReactor));
+            editorReactor->Callback = GCHandle.ToIntPtr(gch);
+
+            foreach (Document document in Application.DocumentManager)
+            {
+                document.ViewChanged += OnDocumentViewChanged;
+            }
+            Application.DocumentManager.DocumentCreated += OnDocumentCreatedWatchView;
+        }
+
+        /// <summary>
+        /// The last listener leaving ViewChanged removes the editor reactor again.
+        /// </summary>
+        private static unsafe void DecrementViewChangedListenersCount()
+        {
+            if (0 != --viewChangedListeners || null == editorReactor)
+            {
+                return;
+            }
+
+            foreach (Document document in Application.DocumentManager)
+            {
+                document.ViewChanged -= OnDocumentViewChanged;
+            }
+            Application.DocumentManager.DocumentCreated -= OnDocumentCreatedWatchView;
+
+            Marshal.FreeHGlobal((IntPtr)editorReactor);
+            editorReactor = null;
+            gch.Free();
+        }
+
+        private static void OnDocumentCreatedWatchView(object sender, DocumentCollectionEventArgs e)
+        {
+            e.Document.ViewChanged += OnDocumentViewChanged;
+        }
+
+        private static unsafe void OnDocumentViewChanged(object sender, EventArgs e)
+        {
+            // The reactor's callback handle leads back to the managed callback.
+            if (null != editorReactor)
+            {
+                ((Action)GCHandle.FromIntPtr(editorReactor->Callback).Target)();
+            }
+        }
+
 //         <summary>
 //         Displays the AutoCAD plot dialog of the AutoCAD document currently being represented by
 //         the PltAutoCadConnector.

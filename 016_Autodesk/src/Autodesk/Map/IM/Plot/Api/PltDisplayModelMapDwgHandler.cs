@@ -97,6 +97,10 @@ namespace Autodesk.Map.IM.Plot.Api {
 			if (null != (ltr = DBObj as LayerTableRecord)) {
 				this.appendedLayers.Put(ltr);
 			}
+			BlockTableRecord btr;
+			if (null != (btr = DBObj as BlockTableRecord)) {
+				this.appendedBlockRecords.Put(btr);
+			}
 		}
 
 		/// <summary>
@@ -107,6 +111,34 @@ namespace Autodesk.Map.IM.Plot.Api {
 			[MarshalAs(UnmanagedType.U1)] bool useMapToAcad) {
 			this.useMapToAcad = useMapToAcad;
 		}
+		/// <summary>
+		/// Exports the display model map into a new temporary drawing file: the map is drawn into a new
+		/// (temporary) drawing, whose map is then exported to the file with its entities on the given layer.
+		/// Returns the file name; the caller deletes the file.
+		/// </summary>
+		public string ExportToDwg(Autodesk.Map.IM.Display.DisplayModelManagement.IDisplayModelMap displayModelMap, string exportAcadLayerName) {
+			if (null == displayModelMap) {
+				throw new ArgumentNullException("displayModelMap");
+			}
+			string dwgFilename = GetTempDwgFilename();
+			Document callingDoc = Application.DocumentManager.MdiActiveDocument;
+			Document exportDoc = Application.DocumentManager.Add(string.Empty);
+			try {
+				Autodesk.Map.IM.Display.GraphicsGeneration.GraphicsGeneratorFactory.Instance.DrawMapToDwg(displayModelMap, exportDoc);
+				new PltMapToDwgExporter(exportDoc).ExportDatabase(dwgFilename, exportAcadLayerName, this.useMapToAcad);
+			}
+			catch (Autodesk.AutoCAD.Runtime.Exception) {
+				throw new PlotMapDwgExportException(displayModelMap);
+			}
+			finally {
+				exportDoc.CloseAndDiscard();
+				if (null != callingDoc && Application.DocumentManager.MdiActiveDocument != callingDoc) {
+					Application.DocumentManager.MdiActiveDocument = callingDoc;
+				}
+			}
+			return dwgFilename;
+		}
+
 
 		/// <summary>
 		/// Imports the DWG as a <see cref="BlockTableRecord"/> into a passed document.
@@ -203,6 +235,7 @@ namespace Autodesk.Map.IM.Plot.Api {
 					btrXDW.AddValue("JALRANIX_TOPOBASE_PLOT_BLOCK", blockId);
 					btrXDW.AddValue("JALRANIX_TOPOBASE_PLOT_BLOCK_TYPE", 1L);
 					btrXDW.AddValue("JALRANIX_TOPOBASE_PLOT_BLOCK_MAP_FID", mapFid);
+					btrXDW.WriteXDataStack();
 
 					// Explicitly enumerate the appended layers and write the topobase XData record
 					ObjectIdCollection layerIds = new ObjectIdCollection();
@@ -237,8 +270,8 @@ namespace Autodesk.Map.IM.Plot.Api {
 						ta.op_MemberSelection().GetObject(oid, OpenMode.ForWrite, true, true);
 						if (!btr_.IsErased && !btr_.IsLayout) {
 							PltXDataWriter btrXDWRef = new PltXDataWriter(btr_);
-							btrXDW.AddValue("JALRANIX_TOPOBASE_PLOT_BLOCK", oid);
-							btrXDW.AddValue("JALRANIX_TOPOBASE_PLOT_BLOCK_TYPE", 2L);
+							btrXDWRef.AddValue("JALRANIX_TOPOBASE_PLOT_BLOCK", oid);
+							btrXDWRef.AddValue("JALRANIX_TOPOBASE_PLOT_BLOCK_TYPE", 2L);
 							btrXDWRef.WriteXDataStack();
 						}
 					}

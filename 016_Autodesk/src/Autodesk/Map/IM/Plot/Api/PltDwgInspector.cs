@@ -37,6 +37,103 @@ namespace Autodesk.Map.IM.Plot.Api {
         }
         #endregion
 
+        #region Plot records
+        /// <summary>The name of a plot layout's record in the layout's extension dictionary.</summary>
+        internal const string PlotLayoutRecordName = "JALRANIX_TOPOBASE_PLOT_MAIN_LAYOUT";
+
+        /// <summary>The plot record of the layout (carrying the plot's data), or null when it is no plot's layout.</summary>
+        internal static Xrecord GetPlotRecord(Layout openLayout, Autodesk.AutoCAD.DatabaseServices.TransactionManager tm) {
+            ObjectId extensionId = openLayout.ExtensionDictionary;
+            if (extensionId.IsNull) {
+                return null;
+            }
+            DBDictionary extension = (DBDictionary)tm.GetObject(extensionId, OpenMode.ForRead);
+            if (!extension.Contains(PlotLayoutRecordName)) {
+                return null;
+            }
+            Xrecord record = tm.GetObject(extension.GetAt(PlotLayoutRecordName), OpenMode.ForRead) as Xrecord;
+            return (null != record && new PltXDataReader(record).IsTbPlot) ? record : null;
+        }
+
+        /// <summary>
+        /// The plot layout of the drawing (the first layout with a plot record) and its record; null (and no
+        /// record) when the drawing has none.
+        /// </summary>
+        public Layout GetLayout(ref Xrecord plotRecord) {
+            plotRecord = null;
+            using (PltDocumentLocker ltk = new PltDocumentLocker(acadDocument, /*dirty*/false)) {
+                var tm = acadDocument.TransactionManager;
+                using (TransactionHandle usrTransaction = new TransactionHandle()) {
+                    if (null == tm.TopTransaction) {
+                        usrTransaction.reset(tm.StartTransaction());
+                    }
+                    Layout found = null;
+                    DBDictionary layouts = (DBDictionary)tm.GetObject(acadDocument.Database.LayoutDictionaryId, OpenMode.ForRead);
+                    foreach (DBDictionaryEntry entry in layouts) {
+                        Layout layout = (Layout)tm.GetObject(entry.Value, OpenMode.ForRead);
+                        Xrecord record = GetPlotRecord(layout, tm);
+                        if (null != record) {
+                            found = layout;
+                            plotRecord = record;
+                            break;
+                        }
+                    }
+                    if (null != usrTransaction.GetHandle()) {
+                        usrTransaction.op_MemberSelection().Commit();
+                    }
+                    return found;
+                }
+            }
+        }
+
+        /// <summary>Removes the given maps from the drawing; null removes every map the plot owns.</summary>
+        internal void DeletePlotOwnedMaps(ICollection<AcMapMap> toDelete) {
+            if (null == toDelete) {
+                toDelete = GetPlotOwnedMaps();
+            }
+            using (PltDocumentLocker ltk = new PltDocumentLocker(acadDocument, /*dirty*/false)) {
+                AcMapMapManagementService mms = AcMapMapManagementService.GetInstance(acadDocument.Database);
+                foreach (AcMapMap map in toDelete) {
+                    mms.GetMaps().Remove(map);
+                }
+            }
+        }
+
+        /// <summary>The blocks the plot owns (marked with plot data), each with the references that insert it.</summary>
+        internal IDictionary<BlockTableRecord, ICollection<BlockReference>> GetPlotOwnedBlockReferences() {
+            var tm = acadDocument.TransactionManager;
+            IDictionary<BlockTableRecord, ICollection<BlockReference>> result = new Dictionary<BlockTableRecord, ICollection<BlockReference>>();
+            foreach (BlockTableRecord btr in PltApiUtils.GetAllBlocks(acadDocument.Database)) {
+                if (!new PltXDataReader(btr).IsTbPlot) {
+                    continue;
+                }
+                List<BlockReference> references = new List<BlockReference>();
+                foreach (ObjectId referenceId in btr.GetBlockReferenceIds(true, false)) {
+                    BlockReference reference = (BlockReference)tm.GetObject(referenceId, OpenMode.ForRead);
+                    if (!reference.IsErased) {
+                        references.Add(reference);
+                    }
+                }
+                result.Add(btr, references);
+            }
+            return result;
+        }
+
+        /// <summary>The layers the plot owns (marked with plot data).</summary>
+        internal ICollection<LayerTableRecord> GetPlotOwnedLayers() {
+            var tm = acadDocument.TransactionManager;
+            List<LayerTableRecord> result = new List<LayerTableRecord>();
+            LayerTable lt = (LayerTable)tm.GetObject(acadDocument.Database.LayerTableId, OpenMode.ForRead);
+            foreach (ObjectId id in lt) {
+                LayerTableRecord ltr = (LayerTableRecord)tm.GetObject(id, OpenMode.ForRead);
+                if (!ltr.IsErased && new PltXDataReader(ltr).IsTbPlot) {
+                    result.Add(ltr);
+                }
+            }
+            return result;
+        }
+        #endregion
+
         #region Interface
         /// <summary>
         /// Gets the <see cref="Layout"/> that was last written into the DWG, or <code>null</code>.

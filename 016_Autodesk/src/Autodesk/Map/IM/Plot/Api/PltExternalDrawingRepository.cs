@@ -856,6 +856,36 @@ namespace Autodesk.Map.IM.Plot.Api
 		}//function ApplyClippingArea
 
 		/// <summary>
+		/// Attaches the spatial filter to the block reference (both given by their host pointers): the filter
+		/// is stored in the reference's extension dictionary, under ACAD_FILTER/SPATIAL, where the host reads
+		/// a reference's clip from.
+		/// </summary>
+		private static Autodesk.AutoCAD.Runtime.ErrorStatus AddIndexFilter(IntPtr blockReference, IntPtr spatialFilter)
+		{
+			BlockReference reference = Autodesk.AutoCAD.Runtime.DisposableWrapper.FromUnmanagedObject(blockReference) as BlockReference;
+			SpatialFilter filter = Autodesk.AutoCAD.Runtime.DisposableWrapper.FromUnmanagedObject(spatialFilter) as SpatialFilter;
+			if (null == reference || null == filter || null == reference.Database)
+			{
+				return Autodesk.AutoCAD.Runtime.ErrorStatus.InvalidInput;
+			}
+			Database db = reference.Database;
+			reference.CreateExtensionDictionary();
+			DBDictionary extension = (DBDictionary)db.TransactionManager.GetObject(reference.ExtensionDictionary, OpenMode.ForWrite);
+			DBDictionary filters;
+			if (extension.Contains("ACAD_FILTER"))
+			{
+				filters = (DBDictionary)db.TransactionManager.GetObject(extension.GetAt("ACAD_FILTER"), OpenMode.ForWrite);
+			}
+			else
+			{
+				filters = new DBDictionary();
+				extension.SetAt("ACAD_FILTER", filters);
+			}
+			filters.SetAt("SPATIAL", filter);
+			return Autodesk.AutoCAD.Runtime.ErrorStatus.OK;
+		}
+
+		/// <summary>
 		/// This method adds a newly created layer to the AutoCad Map 3D display manager so switching it on and off at runtime works as expected
 		/// </summary>
 		/// <param name="layerId">the newly created AutoCAD layer by CreateAutoCadLayer</param>

@@ -278,6 +278,29 @@ namespace Autodesk.Map.IM.Plot.Api
         /// </summary>
         private PltMapBlockOverrule() {}
 
+        /// <summary>
+        /// Whether the block reference is a plot map block of the document; if so, whether it shows in
+        /// model space and in which viewports (null: in any).
+        /// </summary>
+        private static bool IsPlotMapBlock(AcAp.Document targetDocument, AcDb.BlockReference blockReference,
+            ref bool visibleInModelSpace, ref ICollection<AcDb.ObjectId> visibleArea)
+        {
+            using (PltSyncLock syncLock = new PltSyncLock(lockObject))
+            {
+                AcDb.ObjectId refId = blockReference.ObjectId;
+                if (!knownRefs.ContainsValue(targetDocument, refId))
+                {
+                    return false;
+                }
+                visibleInModelSpace = modelSpaceVisible.ContainsValue(targetDocument, refId);
+                MdImCol.Generic.MultiHashMap<AcDb.ObjectId, AcDb.ObjectId, MdImCol.Generic.HashSet<AcDb.ObjectId>> vPortMap;
+                visibleArea = (vportVisibility.TryGetValue(targetDocument, out vPortMap) && vPortMap.ContainsKey(refId))
+                    ? vPortMap[refId]
+                    : null;
+                return true;
+            }
+        }
+
         private static bool IsPlotMapBlock(AcAp.Document targetDocument, AcDb.BlockReference blockReference)
         {
             using (PltSyncLock syncLock = new PltSyncLock(lockObject))

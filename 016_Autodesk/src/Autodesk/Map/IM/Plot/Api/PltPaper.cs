@@ -195,6 +195,33 @@ namespace Autodesk.Map.IM.Plot.Api
         /// <summary>
         /// Gets the plotter of the paper size
         /// </summary>
+        /// <summary>
+        /// Reads the paper's size (millimetres, as the medium lies) from the plotter's configuration. A paper
+        /// measured in pixels is not supported; a paper the plotter lacks is not found.
+        /// </summary>
+        private void ReadPaperSizeSettings()
+        {
+            PlotSettingsValidator psv = PlotSettingsValidator.Current;
+            try
+            {
+                psv.SetPlotConfigurationName(plotSettings, plotter.PlotterName, paperName);
+            }
+            catch (Autodesk.AutoCAD.Runtime.Exception ese)
+            {
+                if (ErrorStatus.InvalidInput == ese.ErrorStatus)
+                {
+                    throw new PaperNotFoundException();
+                }
+                throw;
+            }
+
+            VerifyUnitSupported(plotSettings.PlotPaperUnits);
+
+            Point2d paperSize = plotSettings.PlotPaperSize;
+            paperWidth = paperSize.X;
+            paperHeight = paperSize.Y;
+        }
+
         public PltPlotter Plotter
         {
             get

@@ -153,6 +153,17 @@ namespace Autodesk.Map.IM.Plot.Api
 			xDataWriter.WriteXDataStack();
 		}
 
+		/// <summary>
+		/// Refreshes the plot when the features regenerated in the drawing include the plot's own feature.
+		/// </summary>
+		private void HandleReneratingFeatures(object sender, GwsInterface.GwsRegeneratingFeaturesEventArgs e)
+		{
+			if (null != dbPlot && null != e.Fids && e.Fids.Contains(dbPlot.Feature.FID))
+			{
+				dbPlot.Refresh();
+			}
+		}
+
 		#endregion
 
 		#region Properties
@@ -361,6 +372,75 @@ namespace Autodesk.Map.IM.Plot.Api
 				Application.SetSystemVariable(variableName, newVariableValue);
 			}
 		}
+		/// <summary>
+		/// Gets the paper space layout of this plot in the drawing: the layout whose plot record names the
+		/// plot's feature. When there is none and createIfMissing is set, a new layout is made (named after
+		/// the plot) with its plot record; a given paper sets the layout's plotter and paper and is stored in
+		/// the record. Returns null when there is no layout and none is to be made.
+		/// </summary>
+		public PltPlotLayout GetPlotLayout(Boolean createIfMissing, PltPaper plotPaper)
+		{
+			if (disposed)
+				throw new ObjectDisposedException("PltPlotDwg");
+
+			if (Application.DocumentManager.MdiActiveDocument != document)
+				Application.DocumentManager.MdiActiveDocument = document;
+
+			using (PltDocumentLocker docLock = new PltDocumentLocker(document))
+			{
+				Database db = document.Database;
+				TransactionManager trMgr = db.TransactionManager;
+				using (Transaction tr = trMgr.StartTransaction())
+				{
+					Layout layout = null;
+					Xrecord record = null;
+					DBDictionary layouts = (DBDictionary)trMgr.GetObject(db.LayoutDictionaryId, OpenMode.ForRead);
+					foreach (DBDictionaryEntry entry in layouts)
+					{
+						Layout candidate = (Layout)trMgr.GetObject(entry.Value, OpenMode.ForRead);
+						Xrecord candidateRecord = PltDwgInspector.GetPlotRecord(candidate, trMgr);
+						long fid = 0;
+						if (null != candidateRecord && new PltXDataReader(candidateRecord).TryGetLong("ADSK_TOPOBASE_PLOT_FID", ref fid) && fid == dbPlot.Feature.FID)
+						{
+							layout = candidate;
+							record = candidateRecord;
+							break;
+						}
+					}
+
+					if (null == layout)
+					{
+						if (!createIfMissing)
+						{
+							tr.Commit();
+							return null;
+						}
+
+						string layoutName = PltApiUtils.IsSymbolNameValid(dbPlot.Name ?? "x") && !String.IsNullOrEmpty(dbPlot.Name) ? dbPlot.Name : "Plot " + dbPlot.Feature.FID;
+						string uniqueName = layoutName;
+						for (int index = 1; LayoutManager.Current.LayoutExists(uniqueName); index++)
+							uniqueName = layoutName + "_" + index;
+						layout = (Layout)trMgr.GetObject(LayoutManager.Current.CreateLayout(uniqueName), OpenMode.ForWrite);
+						layout.CreateExtensionDictionary();
+						DBDictionary extension = (DBDictionary)trMgr.GetObject(layout.ExtensionDictionary, OpenMode.ForWrite);
+						record = new Xrecord();
+						extension.SetAt(PltDwgInspector.PlotLayoutRecordName, record);
+						trMgr.AddNewlyCreatedDBObject(record, true);
+					}
+
+					if (null != plotPaper)
+					{
+						layout.UpgradeOpen();
+						PlotSettingsValidator.Current.SetPlotConfigurationName(layout, plotPaper.Plotter.PlotterName, plotPaper.PaperName);
+					}
+					SetLayoutMetaData(record, layout, plotPaper);
+
+					tr.Commit();
+					return new PltPlotLayout(dbPlot, document, layout);
+				}
+			}
+		}
+
 		#endregion
 
 		#region System.Object overrides

@@ -968,6 +968,134 @@ namespace Autodesk.Map.IM.Plot.Api
             return SendToPlotter(showProgressDialog, nbrCopies, true);
         }
 
+        /// <summary>
+        /// Sends this plot to the plotter of its layout.
+        /// </summary>
+        /// <param name="showProgressDialog">TRUE to show the host's plot progress (the console host has none to show).</param>
+        /// <param name="nbrCopies">The number of copies to print.</param>
+        /// <param name="honorPrintToFile">TRUE to plot to the file the plot's output settings name, where the plotter can.</param>
+        /// <returns>TRUE when the plot was sent.</returns>
+        public bool SendToPlotter(bool showProgressDialog, int nbrCopies, bool honorPrintToFile)
+        {
+            if (nbrCopies < 1)
+            {
+                throw new ArgumentException("At least one copy must be plotted", "nbrCopies");
+            }
+            if (!PlottingServiceAvailable)
+            {
+                throw new PlotEngineBussyException();
+            }
+
+            string plotterName;
+            using (PltDocumentLocker lock1 = new PltDocumentLocker(document, false))
+            using (Transaction tr = document.TransactionManager.StartTransaction())
+            {
+                plotterName = OpenLayout(OpenMode.ForRead, true, true).PlotConfigurationName;
+                tr.Commit();
+            }
+
+            string plotToFileName;
+            bool mustPlotToFile;
+            PltApiUtils.VerifyAndSetPlottedFileName(plotterName, dbPlot.PlotInfo, honorPrintToFile, false, out plotToFileName, out mustPlotToFile);
+
+            using (PltDocumentLocker lock2 = new PltDocumentLocker(document, false))
+            using (Autodesk.AutoCAD.PlottingServices.PlotInfo plotInfo = new Autodesk.AutoCAD.PlottingServices.PlotInfo())
+            using (PlotPageInfo pageInfo = new PlotPageInfo())
+            using (PlotEngine engine = PlotFactory.CreatePublishEngine())
+            {
+                plotInfo.Layout = layoutObjectId;
+                try
+                {
+                    engine.BeginPlot(null, null);
+                    engine.BeginDocument(plotInfo, document.Name, null, nbrCopies, mustPlotToFile, plotToFileName);
+                    engine.BeginPage(pageInfo, plotInfo, true, null);
+                    engine.BeginGenerateGraphics(null);
+                    engine.EndGenerateGraphics(null);
+                    engine.EndPage(null);
+                    engine.EndDocument(null);
+                    engine.EndPlot(null);
+                }
+                catch (Autodesk.AutoCAD.Runtime.Exception)
+                {
+                    throw new PlotConfigurationInvalidException();
+                }
+                catch (System.IO.IOException ioEx)
+                {
+                    throw new PlotOutputFileAccessException(ioEx);
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Reads the paper settings of the open layout: its rotation, its unit, and the top and left printable
+        /// margins (millimetres).
+        /// </summary>
+        private void GetPaperSizeSettings(Layout openLayout, ref PlotRotation paperRotation, ref MeasuringUnit paperUnit, ref double paperMarginTop, ref double paperMargin)
+        {
+            paperRotation = openLayout.PlotRotation;
+            paperUnit = (PlotPaperUnit.Inches == openLayout.PlotPaperUnits) ? MeasuringUnit.Inch : MeasuringUnit.Millimeter;
+            Extents2d margins = openLayout.PlotPaperMargins;
+            paperMarginTop = margins.MaxPoint.Y;
+            paperMargin = margins.MinPoint.X;
+        }
+
+        /// <summary>
+        /// Draws the layout again after its plot settings changed.
+        /// </summary>
+        private void UpdateLayout()
+        {
+            document.Editor.Regen();
+        }
+
+        /// <summary>
+        /// Creates the viewport of this plot's layout: it covers the plot's paper (at the plot's scale, less
+        /// the printable margin) and shows the plot's paper cover in model space, turned by the plot's
+        /// rotation. The viewport is stored under the key -1.
+        /// </summary>
+        internal PltPlotViewport CreateLayoutViewport(AcMapMap layoutMap, LayerTableRecord viewportLayer)
+        {
+            using (PltDocumentLocker lock1 = new PltDocumentLocker(document))
+            using (Transaction tran = document.TransactionManager.StartTransaction())
+            {
+                MeasuringUnit paperUnit = default(MeasuringUnit);
+                double paperMargin = 0, paperMarginTop = 0;
+                PlotRotation paperRotation = default(PlotRotation);
+
+                Layout layoutWrite = OpenLayout(OpenMode.ForWrite, true, true);
+                Extents2d paperMargins = layoutWrite.PlotPaperMargins;
+                GetPaperSizeSettings(layoutWrite, ref paperRotation, ref paperUnit, ref paperMarginTop, ref paperMargin);
+
+                GraphicPolygon cover = dbPlot.PaperCover;
+                TBConnection conn = dbPlot.Connection.Connection;
+                MeasuringUnit physicalUnit = conn.GetUnit(MeasuringUnitType.Length);
+                MeasuringUnit angleUnit = conn.GetUnit(MeasuringUnitType.Angle);
+                double widthModel = cover[1].Distance2D(cover[0]);
+                double heightModel = cover[2].Distance2D(cover[1]);
+                Scale plotScale = dbPlot.PlotScale;
+                double width = plotScale.GetPaperLength(widthModel, physicalUnit, paperUnit);
+                double height = plotScale.GetPaperLength(heightModel, physicalUnit, paperUnit);
+
+                Point3d center = (PlotRotation.Degrees000 != paperRotation)
+                    ? new Point3d((width * 0.5) - paperMargins.MaxPoint.Y, (height * 0.5) - paperMargins.MinPoint.X, 0)
+                    : new Point3d((width * 0.5) - paperMargins.MinPoint.X, (height * 0.5) - paperMargins.MinPoint.Y, 0);
+                Viewport viewport = CreateFloatingViewport(layoutWrite, viewportLayer, -1, width, height, center);
+
+                viewport.ViewCenter = new Point2d((cover[0].X + cover[2].X) * 0.5, (cover[0].Y + cover[2].Y) * 0.5);
+                viewport.ViewHeight = heightModel;
+                viewport.TwistAngle = Conversion.FromUnitToUnit(dbPlot.Rotation, angleUnit, MeasuringUnit.DecimalDegree);
+                viewport.On = true;
+
+                Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor.SwitchToPaperSpace();
+                viewport.UpdateDisplay();
+
+                tran.Commit();
+                PltPlotViewport result = new PltPlotViewport(dbPlot, document, layoutWrite, viewport.ObjectId);
+                result.DmMap = layoutMap;
+                return result;
+            }
+        }
+
         #region PlottingServiceAvailable
         /// <summary>
         /// Gets a value indicating whether the AutoCAD printing service is available.

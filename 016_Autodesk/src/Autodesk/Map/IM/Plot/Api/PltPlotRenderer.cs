@@ -1191,6 +1191,102 @@ namespace Autodesk.Map.IM.Plot.Api
             return save_LastMapChoice;
         }
 
+        /// <summary>
+        /// Loads the display models of the plot's map place holders and draws those the drawing can show as
+        /// maps (in the document's coordinate system) into the plot drawing; the others are handed back to be
+        /// inserted as blocks. Returns the AutoCAD map of each plot map (by FID) and of the plot itself: the
+        /// plot's map is the one drawn for its cover map (or the one the cover map was merged into), else a
+        /// new empty map.
+        /// </summary>
+        private IDictionary<long, AcMapMap> LoadAllDisplayModels(ref IList<KeyValuePair<IPlotMap, IDisplayModelMap>> unhandledDisplayModelMaps)
+        {
+            IDictionary<long, AcMapMap> plotOrMapFidToAcMap = new Dictionary<long, AcMapMap>();
+            List<KeyValuePair<IDisplayModelMap, long>> orderedDisplayModelMaps = new List<KeyValuePair<IDisplayModelMap, long>>();
+            unhandledDisplayModelMaps = new List<KeyValuePair<IPlotMap, IDisplayModelMap>>();
+            long plotFid = this.plotBase.Feature.FID;
+
+            AcMapMap emptyMap = null;
+            Boolean currentMapIsAssociated = ConfigurePlotMapRendering(emptyMap, plotOrMapFidToAcMap, orderedDisplayModelMaps, unhandledDisplayModelMaps);
+            ValidateDmMapsCs(plotOrMapFidToAcMap);
+
+            if (0 != orderedDisplayModelMaps.Count)
+            {
+                // The first display model goes into the current map only when that map is empty and no
+                // associated map of this plot.
+                Boolean startDrawingInCurrentMap;
+                using (PltDocumentLocker locker = new PltDocumentLocker(plotDwg.AcadDocument, false, false))
+                {
+                    AcMapMap currentMap = AcMapMapManagementService.GetInstance(plotDwg.AcadDocument.Database).CurrentMap;
+                    startDrawingInCurrentMap = !currentMapIsAssociated && (0 == currentMap.GetLayers().Count);
+                }
+                RenderIntoDwg(startDrawingInCurrentMap, plotOrMapFidToAcMap, orderedDisplayModelMaps, unhandledDisplayModelMaps);
+            }
+
+            AcMapMap plotMap;
+            if (!plotOrMapFidToAcMap.TryGetValue(plotFid, out plotMap) || null == plotMap)
+            {
+                AcMapMap coverMap = null;
+                foreach (IPlotMap map in this.plotBase.Maps)
+                {
+                    if (0L == map.DrawIndex)
+                    {
+                        plotOrMapFidToAcMap.TryGetValue(map.Feature.FID, out coverMap);
+                        break;
+                    }
+                }
+                if (null != coverMap)
+                {
+                    plotOrMapFidToAcMap[plotFid] = coverMap;
+                }
+                else
+                {
+                    AssignMap(plotOrMapFidToAcMap, plotFid, ref emptyMap, false);
+                }
+            }
+            return plotOrMapFidToAcMap;
+        }
+
+        /// <summary>
+        /// Puts a solid background hatch behind each viewport of the layout: the hatch covers the model area
+        /// the viewport shows and is marked with the viewport's handle, so that the background hatch overrule
+        /// draws it in that viewport only.
+        /// </summary>
+        private void CreateViewportBackgrounds(PltPlotLayout layout)
+        {
+            if (null == layout)
+                throw new ArgumentNullException("layout");
+
+            Document acadDoc = plotDwg.AcadDocument;
+            foreach (PltPlotViewport viewport in layout.Viewports)
+            {
+                Polygon area = viewport.ModelSpaceViewExtents;
+                using (PltDocumentLocker locker = new PltDocumentLocker(acadDoc))
+                using (Transaction tr = acadDoc.TransactionManager.StartTransaction())
+                {
+                    Polyline outline = new Polyline();
+                    int index = 0;
+                    foreach (LinePoint point in area)
+                    {
+                        outline.AddVertexAt(index++, new Autodesk.AutoCAD.Geometry.Point2d(point.X, point.Y), 0, 0, 0);
+                    }
+                    outline.Closed = true;
+                    ObjectId outlineId = PltApiUtils.AddToDatabase(outline, acadDoc.Database);
+
+                    Hatch hatch = new Hatch();
+                    hatch.SetHatchPattern(HatchPatternType.PreDefined, "SOLID");
+                    PltApiUtils.AddToDatabase(hatch, acadDoc.Database);
+                    ObjectIdCollection loop = new ObjectIdCollection();
+                    loop.Add(outlineId);
+                    hatch.AppendLoop(HatchLoopTypes.Outermost, loop);
+
+                    PltXDataWriter writer = new PltXDataWriter(hatch);
+                    writer.AddValue("ADSK_TOPOBASE_PLOT_ENTITY_TARGET_VIEWPORT_ID", viewport.ViewportObjectId.Handle.Value);
+                    writer.WriteXDataStack();
+                    tr.Commit();
+                }
+            }
+        }
+
         private void ValidateDmMapsCs(IDictionary<long, AcMapMap> associatedMaps)
         {
             AcMapMap layoutCenteredMap = null;

@@ -343,6 +343,57 @@ namespace Autodesk.Map.IM.Plot.Api
 						return result;
 					}
 				}
+			}			set
+			{
+				using (PltDocumentLockerHandle locker = new PltDocumentLockerHandle(new PltDocumentLocker(document)))
+				{
+					using (TransactionHandle trx =
+						new TransactionHandle(document.TransactionManager.StartTransaction()))
+					{
+						Layout aclayout = new PltPlotLayout(dbPlot, document, this.layout).OpenLayout(OpenMode.ForRead);
+						if (null == aclayout)
+						{
+							throw new PlotLayoutNotFoundException();
+						}
+						Viewport viewport = GetOpenViewport(aclayout, true);
+						viewport.UpgradeOpen();
+						viewport.Locked = value;
+						trx.GetHandle().Commit();
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Whether the viewport is the active one of its layout (the layout's model space is worked in
+		/// through it). Setting true activates it; false goes back to the layout's paper space.
+		/// </summary>
+		public bool ModelSpaceActive
+		{
+			get
+			{
+				return document.Editor.CurrentViewportObjectId == viewportObjectId;
+			}
+			set
+			{
+				int number;
+				using (PltDocumentLocker locker = new PltDocumentLocker(document, false))
+				{
+					using (TransactionHandle trx = new TransactionHandle(document.TransactionManager.StartTransaction()))
+					{
+						Layout aclayout = new PltPlotLayout(dbPlot, document, this.layout).OpenLayout(OpenMode.ForRead, true);
+						number = GetOpenViewport(aclayout, true).Number;
+						trx.GetHandle().Commit();
+					}
+				}
+				if (value)
+				{
+					Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("CVPORT", number);
+				}
+				else
+				{
+					document.Editor.SwitchToPaperSpace();
+				}
 			}
 		}
 

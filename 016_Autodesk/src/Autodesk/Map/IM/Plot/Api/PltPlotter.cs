@@ -248,6 +248,20 @@ namespace Autodesk.Map.IM.Plot.Api
         /// <returns>paper which is similar to the given paper size or null, if paper size
         ///          is not available.
         /// </returns>
+        /// <summary>
+        /// Reads from the plotter's configuration whether it can plot to a file and whether to paper: a
+        /// device that must plot to a file can not plot to paper.
+        /// </summary>
+        private void ReadPlotToFileSettings()
+        {
+            using (Autodesk.AutoCAD.PlottingServices.PlotConfig config = Autodesk.AutoCAD.PlottingServices.PlotConfigManager.SetCurrentConfig(plotterName))
+            {
+                Autodesk.AutoCAD.PlottingServices.PlotToFileCapability capability = config.PlotToFileCapability;
+                supportsPlotToFile = (Autodesk.AutoCAD.PlottingServices.PlotToFileCapability.NoPlotToFile != capability);
+                supportsPlotToPaper = (Autodesk.AutoCAD.PlottingServices.PlotToFileCapability.MustPlotToFile != capability);
+            }
+        }
+
         public PltPaper GetPaper(double width, double height, double tolerance)
         {
             if (Double.IsNaN(width) || Double.IsInfinity(width) || width <= 0) throw new ArgumentException("Parameter has to be a valid double number greater than 0", "width");

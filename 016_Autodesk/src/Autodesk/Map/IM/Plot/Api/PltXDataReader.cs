@@ -46,6 +46,32 @@ namespace Autodesk.Map.IM.Plot.Api
       return long.TryParse(val, NumberStyles.Integer, CultureInfo.InvariantCulture, out longValue);
 		}
 
+		/// <summary>
+		/// Reads the plot's extended data of the object: name and value pairs, written by PltXDataWriter.
+		/// An object without such data is no plot object and has no values.
+		/// </summary>
+		private void CtorInit(DBObject dbObject)
+		{
+			if (null == dbObject)
+			{
+				throw new ArgumentNullException("dbObject");
+			}
+			parameters = new Dictionary<string, string>(StringComparer.Ordinal);
+			ResultBuffer data = dbObject.GetXDataForApplication(PltXDataWriter.ApplicationName);
+			isTbPlot = (null != data);
+			if (!isTbPlot)
+			{
+				return;
+			}
+			TypedValue[] values = data.AsArray();
+			// The first value is the application name; the rest come in pairs. A later pair of the same
+			// name wins.
+			for (int i = 1; i + 1 < values.Length; i += 2)
+			{
+				parameters[Convert.ToString(values[i].Value, CultureInfo.InvariantCulture)] = Convert.ToString(values[i + 1].Value, CultureInfo.InvariantCulture);
+			}
+		}
+
 		public bool IsTbPlot
 		{
 			get

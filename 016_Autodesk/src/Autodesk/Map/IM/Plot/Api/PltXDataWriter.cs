@@ -92,5 +92,60 @@ namespace Autodesk.Map.IM.Plot.Api
 			RegisterXData();
 			InitXDataBuffer();
 		}
+
+		/// <summary>
+		/// The name the plot's extended data is written under; readers take an object as a plot's own when
+		/// it carries data of this name.
+		/// </summary>
+		internal const string ApplicationName = "TbPlotXData";
+
+		public void AddValue(String parameterName, String parameterValue)
+		{
+			if (null == parameterName)
+			{
+				throw new ArgumentNullException("parameterName");
+			}
+			if (parameterName.Length == 0)
+			{
+				throw new ArgumentException("Parameter must not be an empty string", "parameterName");
+			}
+			// Each value is a name and a text, read back by PltXDataReader in pairs.
+			xData.Add(new TypedValue((int)DxfCode.ExtendedDataAsciiString, parameterName));
+			xData.Add(new TypedValue((int)DxfCode.ExtendedDataAsciiString, parameterValue ?? string.Empty));
+		}
+
+		/// <summary>
+		/// Registers the application name in the drawing (the one given, else the object's own), as the
+		/// host requires before extended data of that name can be written.
+		/// </summary>
+		private void RegisterXData()
+		{
+			Database db = (null != database) ? database : dbObject.Database;
+			if (null == db)
+			{
+				return;
+			}
+			using (Transaction trans = db.TransactionManager.StartTransaction())
+			{
+				RegAppTable table = (RegAppTable)trans.GetObject(db.RegAppTableId, OpenMode.ForRead);
+				if (!table.Has(ApplicationName))
+				{
+					table.UpgradeOpen();
+					RegAppTableRecord record = new RegAppTableRecord();
+					record.Name = ApplicationName;
+					table.Add(record);
+					trans.AddNewlyCreatedDBObject(record, true);
+				}
+				trans.Commit();
+			}
+		}
+
+		/// <summary>
+		/// Starts the value stack with the application name: written alone, it clears the object's plot data.
+		/// </summary>
+		private void InitXDataBuffer()
+		{
+			xData = new ResultBuffer(new TypedValue((int)DxfCode.ExtendedDataRegAppName, ApplicationName));
+		}
 	}
 }

@@ -24,5 +24,25 @@ namespace Autodesk.Map.IM.Collections.Generic
                 container.Add(value);
             }
         }
+
+        /// <summary>Collects the values of one key in a set: each value once.</summary>
+        public sealed class HashSetManipulator<T> : IContainerManipulator<T, HashSet<T>>
+        {
+            public static readonly HashSetManipulator<T> Instance = new HashSetManipulator<T>();
+
+            private HashSetManipulator()
+            {
+            }
+
+            public HashSet<T> Create()
+            {
+                return new HashSet<T>();
+            }
+
+            public void Add(HashSet<T> container, T value)
+            {
+                container.Put(value);
+            }
+        }
     }
 }

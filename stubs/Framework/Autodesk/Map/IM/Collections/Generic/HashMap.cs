@@ -5,10 +5,22 @@ namespace Autodesk.Map.IM.Collections.Generic
 {
     public class HashMap<TKey, TValue> : Dictionary<TKey, TValue>
     {
-        /// <summary>Sets the value of the key, replacing one it had.</summary>
-        public void Put(TKey key, TValue value)
+        public HashMap()
         {
-            this[key] = value;
+        }
+
+        public HashMap(IEqualityComparer<TKey> comparer)
+            : base(comparer)
+        {
+        }
+
+        /// <summary>Adds the key with the value when the map lacks it; false (and the old value kept) when it has it.</summary>
+        public bool Put(TKey key, TValue value)
+        {
+            if (ContainsKey(key))
+                return false;
+            Add(key, value);
+            return true;
         }
 
         /// <summary>The value of the key; false (and no value) for a key it lacks, null among them.</summary>

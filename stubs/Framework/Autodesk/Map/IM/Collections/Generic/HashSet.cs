@@ -12,10 +12,10 @@ namespace Autodesk.Map.IM.Collections.Generic
         {
         }
 
-        /// <summary>Adds the value unless the set holds it already.</summary>
-        public void Put(T value)
+        /// <summary>Adds the value unless the set holds it already; false when it did.</summary>
+        public bool Put(T value)
         {
-            Add(value);
+            return Add(value);
         }
     }
 }

@@ -7,5 +7,8 @@ namespace Autodesk.Map.IM.CoordinateSystem.API
     {
         /// <summary>The system's code, or the name its WKT gives.</summary>
         string Name { get; }
+
+        /// <summary>The unit of the system's coordinates; a system whose unit is not known throws CoordinateSystemException.</summary>
+        Data.UnitSupport.MeasuringUnit Unit { get; }
     }
 }

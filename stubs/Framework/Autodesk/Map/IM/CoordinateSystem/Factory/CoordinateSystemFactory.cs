@@ -1,8 +1,10 @@
 // Stand-in for the framework's coordinate system factory: systems are known by code or by the name their WKT gives;
 // the only transformation known is the one between a system and itself (no coordinate system library is here).
 using System;
+using System.IO;
 using System.Text.RegularExpressions;
 using Autodesk.Map.IM.CoordinateSystem.API;
+using Autodesk.Map.IM.Data.UnitSupport;
 
 namespace Autodesk.Map.IM.CoordinateSystem.Factory
 {
@@ -43,6 +45,27 @@ namespace Autodesk.Map.IM.CoordinateSystem.Factory
             }
 
             public string Name { get; }
+
+            /// <summary>The unit the catalogue (coordsys.csv beside the program: code;EPSG;unit;description) gives for the code.</summary>
+            public MeasuringUnit Unit
+            {
+                get
+                {
+                    string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "coordsys.csv");
+                    if (File.Exists(file))
+                    {
+                        foreach (string line in File.ReadAllLines(file))
+                        {
+                            string[] fields = line.Split(';');
+                            MeasuringUnit unit;
+                            if (!line.StartsWith("#", StringComparison.Ordinal) && fields.Length > 2 && string.Equals(fields[0], Name, StringComparison.OrdinalIgnoreCase)
+                                && Enum.TryParse(fields[2], out unit))
+                                return unit;
+                        }
+                    }
+                    throw new CoordinateSystemException("The unit of the coordinate system " + Name + " is not known");
+                }
+            }
 
             public void Dispose()
             {

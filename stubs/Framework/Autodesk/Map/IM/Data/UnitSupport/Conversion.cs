@@ -11,6 +11,8 @@ namespace Autodesk.Map.IM.Data.UnitSupport
         {
             { MeasuringUnit.Meter, Unit(MeasuringUnitType.Length, 1.0) },
             { MeasuringUnit.distanceUnitFeet, Unit(MeasuringUnitType.Length, 0.3048) },
+            { MeasuringUnit.Millimeter, Unit(MeasuringUnitType.Length, 0.001) },
+            { MeasuringUnit.Inch, Unit(MeasuringUnitType.Length, 0.0254) },
             { MeasuringUnit.Radian, Unit(MeasuringUnitType.Angle, 1.0) },
             { MeasuringUnit.Gon, Unit(MeasuringUnitType.Angle, Math.PI / 200.0) },
             { MeasuringUnit.Degree, Unit(MeasuringUnitType.Angle, Math.PI / 180.0) },

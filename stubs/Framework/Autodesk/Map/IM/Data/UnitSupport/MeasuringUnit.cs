@@ -5,10 +5,15 @@ namespace Autodesk.Map.IM.Data.UnitSupport
     {
         /// <summary>No unit chosen.</summary>
         Undefined = 0,
+        None = Undefined,
+        NotSpecified = Undefined,
+        Unitless = Undefined,
 
         Meter = 1,
         distanceUnitMeter = Meter,
         distanceUnitFeet = 2,
+        Millimeter = 3,
+        Inch = 4,
 
         Radian = 10,
         SxAngleRadian = Radian,
@@ -20,6 +25,8 @@ namespace Autodesk.Map.IM.Data.UnitSupport
         Degree = 12,
         SxAngleDegree = Degree,
         angleUnitDegree360 = Degree,
+        AngleDegree = Degree,
+        DecimalDegree = Degree,
 
         angleUnitMil6400 = 13,
         angleUnitMil6000 = 14,

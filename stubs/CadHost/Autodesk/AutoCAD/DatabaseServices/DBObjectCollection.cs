@@ -1,0 +1,9 @@
+// Stand-in for the CAD host's list of database objects.
+using System.Collections.ObjectModel;
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public class DBObjectCollection : Collection<DBObject>
+    {
+    }
+}

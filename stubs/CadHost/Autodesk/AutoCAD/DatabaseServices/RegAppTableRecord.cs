@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's registered application (the name extended data is written under).
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public class RegAppTableRecord : SymbolTableRecord
+    {
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the CAD host's coordinate system: origin and axes, read from a transformation matrix.
+namespace Autodesk.AutoCAD.Geometry
+{
+    public struct CoordinateSystem3d
+    {
+        public CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis)
+        {
+            Origin = origin;
+            Xaxis = xAxis;
+            Yaxis = yAxis;
+        }
+
+        public Point3d Origin { get; }
+
+        public Vector3d Xaxis { get; }
+
+        public Vector3d Yaxis { get; }
+    }
+}
