@@ -116,7 +116,7 @@ namespace Autodesk.Map.IM.SpatialExportTool
             }
 		}
 
-        private void OnClosing_MainForm(object sender, CancelEventArgs e)
+        private void OnClosing_MainForm(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // Clearing the field here lets the next call create a new form.
             _theForm = null;

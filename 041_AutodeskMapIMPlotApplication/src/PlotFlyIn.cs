@@ -410,7 +410,7 @@ namespace Autodesk.Map.IM.Plot.Application
 
         PltQuickPlotHandler.DeleteTemporaryPlots();
       }
-      catch( Exception ex )
+      catch( System.Exception ex )
       {
         // Errors the handler does not accept are rethrown unchanged; accepted errors are gathered
         // and shown together under one message instead.
@@ -530,7 +530,7 @@ namespace Autodesk.Map.IM.Plot.Application
           return true;
 
         }
-        catch( Exception ex )
+        catch( System.Exception ex )
         {
           PltGlobalExceptionHandler errorHandler = new PltGlobalExceptionHandler( true, false );
           if( !errorHandler.Handle( ex ) )
@@ -586,7 +586,7 @@ namespace Autodesk.Map.IM.Plot.Application
           {
             plotConnection.Library.DeleteTemporaryInstances();
           }
-          catch( Exception ex )
+          catch( System.Exception ex )
           {
             PltGlobalExceptionHandler errorHandler = new PltGlobalExceptionHandler( true, false );
             if( !errorHandler.Handle( ex ) )
@@ -1013,12 +1013,12 @@ namespace Autodesk.Map.IM.Plot.Application
           if (commandRegistry == null)
             throw new InvalidOperationException("No CommandRegistry service found");
 
-          // Only four of the six registered commands are unregistered here; TBPLOTIMPORT and
-          // TBPLOTEXPORT are not touched by this block.
           commandRegistry.Unregister("TBBATCHPLOT", locDoc.Name );
           commandRegistry.Unregister("TBPLOT", locDoc.Name );
           commandRegistry.Unregister("TBPLOTNEW", locDoc.Name );
           commandRegistry.Unregister("TBPLOTTEMPLATENEW", locDoc.Name );
+          commandRegistry.Unregister("TBPLOTIMPORT", locDoc.Name );
+          commandRegistry.Unregister("TBPLOTEXPORT", locDoc.Name );
         }
 
         #endregion

@@ -25,7 +25,7 @@ namespace Tests.DisplayModelManagement
         private static string[] BlockNames(Database database)
         {
             var blockTable = (BlockTable)database.BlockTableId.GetObject(OpenMode.ForRead);
-            return blockTable.Select(id => ((BlockTableRecord)id.GetObject(OpenMode.ForRead)).Name).ToArray();
+            return blockTable.Select(id => (BlockTableRecord)id.GetObject(OpenMode.ForRead)).Where(b => !b.IsLayout).Select(b => b.Name).ToArray();
         }
 
         [Fact]

@@ -203,6 +203,8 @@ namespace CadHost
             try { action(); }
             catch (System.Exception ex) { Report(ex); }
             finally { if (document != null) document.CommandInProgress = string.Empty; }
+            try { CoreApplication.DocumentManager.RunApplicationContextCallbacks(); }
+            catch (System.Exception ex) { Report(ex); }
         }
 
         static string NextLine()

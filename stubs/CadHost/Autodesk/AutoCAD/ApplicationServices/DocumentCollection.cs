@@ -37,6 +37,26 @@ namespace Autodesk.AutoCAD.ApplicationServices
         /// <summary>True while no command runs in the active drawing: code then runs in the application's context.</summary>
         public bool IsApplicationContext => active == null || string.IsNullOrEmpty(active.CommandInProgress);
 
+        private readonly Queue<KeyValuePair<ExecuteInApplicationContextCallback, object>> pending = new Queue<KeyValuePair<ExecuteInApplicationContextCallback, object>>();
+
+        /// <summary>Runs the callback in the application's context: now when no command runs, else when the running command has ended.</summary>
+        public void ExecuteInApplicationContext(ExecuteInApplicationContextCallback callback, object data)
+        {
+            pending.Enqueue(new KeyValuePair<ExecuteInApplicationContextCallback, object>(callback, data));
+            if (IsApplicationContext)
+                RunApplicationContextCallbacks();
+        }
+
+        /// <summary>Runs the callbacks waiting for the application's context, first come first.</summary>
+        internal void RunApplicationContextCallbacks()
+        {
+            while (pending.Count > 0 && IsApplicationContext)
+            {
+                var next = pending.Dequeue();
+                next.Key(next.Value);
+            }
+        }
+
         public Document MdiActiveDocument
         {
             get { return active; }

@@ -19,6 +19,7 @@ namespace Autodesk.Map.IM.Forms
         private static readonly ILog log = LogManager.GetLogger(typeof(Application));
         private readonly List<Type> plugInTypes;
         private readonly List<ApplicationPlugIn> plugIns;
+        private readonly List<Type> flyInTypes;
 
         /// <summary>Starts an application on the local system connection with the plug-ins of the parts the settings name.</summary>
         public Application()
@@ -43,6 +44,9 @@ namespace Autodesk.Map.IM.Forms
             Services.RegisterService(new Data.SpatialQueryService.DefaultSpatialQueryService());
             plugInTypes = plugInAssemblies.SelectMany(GetLoadableTypes)
                 .Where(IsPlugInType)
+                .ToList();
+            flyInTypes = plugInAssemblies.SelectMany(GetLoadableTypes)
+                .Where(t => typeof(Desktop.DocumentFlyIn).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
                 .ToList();
             plugIns = CreatePlugIns<ApplicationPlugIn>(p => p.Application = this);
             RunStep(plugIns, p => p.OnPreLoad(this, EventArgs.Empty));
@@ -89,6 +93,26 @@ namespace Autodesk.Map.IM.Forms
         public event EventHandler WorkspaceOpened;
 
         public event EventHandler WorkspaceRefreshed;
+
+        /// <summary>Raised before the workspace is closed; a handler may cancel the close.</summary>
+        public event EventHandler<Events.CancelEventArgs> WorkspaceClosing;
+
+        /// <summary>
+        /// Closes the workspace unless a WorkspaceClosing handler cancels: WorkspaceClose, then every
+        /// document closes, then WorkspaceClosed. Returns whether it closed.
+        /// </summary>
+        public bool CloseWorkspace()
+        {
+            var closing = new Events.CancelEventArgs();
+            WorkspaceClosing?.Invoke(this, closing);
+            if (closing.Cancel)
+                return false;
+            WorkspaceClose?.Invoke(this, EventArgs.Empty);
+            foreach (Document document in Documents.ToList())
+                Documents.CheckOut(document.Name);
+            WorkspaceClosed?.Invoke(this, EventArgs.Empty);
+            return true;
+        }
 
         /// <summary>Raised before the workspace's documents are closed.</summary>
         public event EventHandler WorkspaceClose;
@@ -172,6 +196,71 @@ namespace Autodesk.Map.IM.Forms
                 }
             }
             return result;
+        }
+
+        /// <summary>
+        /// Makes the document's fly-ins (one of each found class) and runs their start: PreLoad for all, then
+        /// InitComplete for all; each is put on the document's desktop. One that fails is logged and dropped.
+        /// </summary>
+        internal void LoadFlyIns(Document document)
+        {
+            var flyIns = new List<Desktop.DocumentFlyIn>();
+            foreach (Type type in flyInTypes)
+            {
+                try
+                {
+                    var flyIn = (Desktop.DocumentFlyIn)Activator.CreateInstance(type);
+                    flyIn.Document = document;
+                    flyIns.Add(flyIn);
+                }
+                catch (System.Exception ex)
+                {
+                    log.Error("Fly-in " + type.FullName + " could not be created.", ex);
+                }
+            }
+            foreach (Action<Desktop.DocumentFlyIn> step in new Action<Desktop.DocumentFlyIn>[] { f => f.OnPreLoad(document, EventArgs.Empty), f => f.OnFlyInInitComplete(document, EventArgs.Empty) })
+            {
+                foreach (Desktop.DocumentFlyIn flyIn in flyIns.ToList())
+                {
+                    try
+                    {
+                        step(flyIn);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        log.Error("Fly-in " + flyIn.GetType().FullName + " failed and is unloaded.", ex);
+                        flyIns.Remove(flyIn);
+                    }
+                }
+            }
+            foreach (Desktop.DocumentFlyIn flyIn in flyIns)
+            {
+                if (flyIn.Category() == DocumentFlyInCategory.Documents)
+                    document.Desktop.SwitchFlyIns.FlyIns.Add(flyIn);
+                else
+                    document.Desktop.AddOnFlyIns.FlyIns.Add(flyIn);
+            }
+        }
+
+        /// <summary>Unloads the document's fly-ins and takes them off its desktop.</summary>
+        internal static void UnloadFlyIns(Document document)
+        {
+            foreach (Desktop.FlyInContainer container in new[] { document.Desktop.SwitchFlyIns, document.Desktop.AddOnFlyIns })
+            {
+                foreach (Desktop.DocumentFlyIn flyIn in container.FlyIns.OfType<Desktop.DocumentFlyIn>().ToList())
+                {
+                    try
+                    {
+                        flyIn.OnUnload(document, EventArgs.Empty);
+                        flyIn.Dispose();
+                    }
+                    catch (System.Exception ex)
+                    {
+                        log.Error("Fly-in " + flyIn.GetType().FullName + " failed to unload.", ex);
+                    }
+                    container.FlyIns.Remove(flyIn);
+                }
+            }
         }
 
         /// <summary>Runs one lifecycle step on every plug-in; one that fails is logged and dropped.</summary>

@@ -7,6 +7,12 @@ namespace Autodesk.Map.IM.Forms
 
         public Desktop.DialogDesktop Desktop { get; } = new Desktop.DialogDesktop();
 
+        /// <summary>The dialog's toolbar.</summary>
+        public ToolBar ToolBar { get; } = new ToolBar();
+
+        /// <summary>The dialog's context menu.</summary>
+        public Menu ContextMenu { get; } = new Menu();
+
         public Dialog()
         {
         }

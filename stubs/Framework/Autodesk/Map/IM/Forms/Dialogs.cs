@@ -15,6 +15,9 @@ namespace Autodesk.Map.IM.Forms
             this.document = document;
         }
 
+        /// <summary>Raised when a dialog of the document has been made.</summary>
+        public event System.EventHandler<Events.DialogInitializedEventArgs> DialogInitialized;
+
         /// <summary>The dialog of the feature class; made (and added to the application's dialogs) on first use.</summary>
         public Dialog Item(FeatureClass featureClass)
         {
@@ -24,6 +27,7 @@ namespace Autodesk.Map.IM.Forms
                 dialog = new Dialog(featureClass);
                 dialogs.Add(featureClass.Name, dialog);
                 document.Application.Dialogs.Add(dialog);
+                DialogInitialized?.Invoke(this, new Events.DialogInitializedEventArgs(dialog));
             }
 
             return dialog;

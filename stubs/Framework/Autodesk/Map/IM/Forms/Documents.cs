@@ -68,7 +68,7 @@ namespace Autodesk.Map.IM.Forms
 
         /// <summary>
         /// Opens the database of a checked-in document, makes it the active one and loads the
-        /// document plug-ins that serve it: PreLoad, Load, InitMenus, InitToolBars, InitComplete.
+        /// document plug-ins that serve it (PreLoad, Load, InitMenus, InitToolBars, InitComplete), then its fly-ins.
         /// </summary>
         public Document Open(string name)
         {
@@ -89,6 +89,7 @@ namespace Autodesk.Map.IM.Forms
             Application.RunStep(plugIns, p => p.OnInitComplete(document, EventArgs.Empty));
             foreach (DocumentPlugIn plugIn in plugIns)
                 document.PlugIns.Add(plugIn);
+            application.LoadFlyIns(document);
             application.RaiseWorkspaceOpened();
             return document;
         }
@@ -99,6 +100,7 @@ namespace Autodesk.Map.IM.Forms
             Document document = Find(name);
             if (document == null || !opened.Remove(document))
                 return;
+            Application.UnloadFlyIns(document);
             var reversed = document.PlugIns.Reverse().ToList();
             Application.RunStep(reversed, p => p.OnUnload(document, EventArgs.Empty));
             document.PlugIns.Clear();

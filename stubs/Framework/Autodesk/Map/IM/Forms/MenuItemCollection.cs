@@ -23,6 +23,15 @@ namespace Autodesk.Map.IM.Forms
             return items.FirstOrDefault(i => i.Name == type.ToString());
         }
 
+        /// <summary>The names of the entries not to be shown; empty until a filter is set.</summary>
+        public ICollection<string> Filter { get; private set; } = new List<string>();
+
+        /// <summary>Sets the names of the entries not to be shown.</summary>
+        public void SetFilter(ICollection<string> hiddenNames)
+        {
+            Filter = new List<string>(hiddenNames ?? new string[0]);
+        }
+
         public IEnumerator<MenuItem> GetEnumerator() => items.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -3,6 +3,6 @@ namespace Autodesk.Map.IM.Forms
 {
     public class ToolBar
     {
-        public ToolBarButtonCollection Buttons { get; } = new ToolBarButtonCollection();
+        public ToolBarButtons Buttons { get; } = new ToolBarButtons();
     }
 }

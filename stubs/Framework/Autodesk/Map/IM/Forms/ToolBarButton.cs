@@ -9,6 +9,17 @@ namespace Autodesk.Map.IM.Forms
 
         public string ImageName { get; set; }
 
+        /// <summary>The name the button is known by.</summary>
+        public string Key { get; set; }
+
+        public bool Visible { get; set; } = true;
+
+        /// <summary>Hides the button.</summary>
+        public void SetInvisible()
+        {
+            Visible = false;
+        }
+
         public event EventHandler Click;
 
         public void PerformClick()

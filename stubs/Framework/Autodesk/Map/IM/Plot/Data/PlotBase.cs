@@ -56,7 +56,7 @@ namespace Autodesk.Map.IM.Plot.Data
         }
 
         /// <summary>Takes the other plot's values and copies of its map place holders.</summary>
-        internal void CopyFrom(PlotBase other)
+        public void CopyFrom(PlotBase other)
         {
             PaperCover = other.PaperCover;
             PlotScale = other.PlotScale;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Autodesk.Map.IM.Forms
 {
-    public class ToolBarButtonCollection : IEnumerable<ToolBarButton>
+    public class ToolBarButtons : IEnumerable<ToolBarButton>
     {
         private readonly List<ToolBarButton> buttons = new List<ToolBarButton>();
 
