@@ -46,7 +46,7 @@ namespace Autodesk.AutoCAD.PlottingServices
             get
             {
                 if (instance == null)
-                    instance = Read(Path.Combine(Path.GetDirectoryName(typeof(PlotDevices).Assembly.Location), "CadHost.plotters.xml"));
+                    instance = Read(Path.Combine(Path.GetDirectoryName(new Uri(typeof(PlotDevices).Assembly.CodeBase).LocalPath), "CadHost.plotters.xml"));
                 return instance;
             }
         }

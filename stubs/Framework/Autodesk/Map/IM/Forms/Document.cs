@@ -14,6 +14,7 @@ namespace Autodesk.Map.IM.Forms
             Application = application;
             this.sysDocument = sysDocument;
             sysDocument.TBConnection.Document = this;
+            sysDocument.TBConnection.DocumentName = sysDocument.Name;
             ReportEngine = new Report.ReportEngine(sysDocument.TBConnection);
         }
 

@@ -135,8 +135,8 @@ namespace Autodesk.Map.IM.Plot.Api
                     ObjectId layerTableId = acadDatabase.LayerTableId;
                     LayerTable layerTable = (LayerTable)transMgr.GetObject(layerTableId, OpenMode.ForRead);
 
-                    // The indexer throws for a missing name. The catch turns UnknownObject into a
-                    // null result.
+                    // The indexer throws for a missing name. The catch turns KeyNotFound (and
+                    // UnknownObject) into a null result.
                     var layerId = layerTable[layerName];
                     var layerTableRecord = transMgr.GetObject(layerId, OpenMode.ForRead, false, false);
                     if(null != (object)docTransaction)
@@ -166,7 +166,7 @@ namespace Autodesk.Map.IM.Plot.Api
                     }
 
                     ErrorStatus errStatus = ae.ErrorStatus;
-                    if((ErrorStatus.NoDatabase == errStatus) || (ErrorStatus.UnknownObject == errStatus))
+                    if((ErrorStatus.NoDatabase == errStatus) || (ErrorStatus.UnknownObject == errStatus) || (ErrorStatus.KeyNotFound == errStatus))
                     {
                         return null;
                     }

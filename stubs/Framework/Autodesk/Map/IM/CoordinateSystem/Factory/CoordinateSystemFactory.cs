@@ -51,7 +51,7 @@ namespace Autodesk.Map.IM.CoordinateSystem.Factory
             {
                 get
                 {
-                    string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "coordsys.csv");
+                    string file = Path.Combine(Path.GetDirectoryName(new Uri(typeof(CoordinateSystemFactory).Assembly.CodeBase).LocalPath), "coordsys.csv");
                     if (File.Exists(file))
                     {
                         foreach (string line in File.ReadAllLines(file))
