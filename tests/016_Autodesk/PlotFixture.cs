@@ -28,7 +28,9 @@ CREATE TABLE TB_DICTIONARY (ID INTEGER PRIMARY KEY, NAME TEXT, F_CLASS_TYPE TEXT
 INSERT INTO TB_DICTIONARY VALUES (1, 'PLT_PLOT', 'Area', 'PLOT', 'Plot'), (2, 'PLT_PLOT_MAP', 'Area', 'PLOT', 'Plot'), (3, 'ROAD', 'Line', 'TRAFFIC', 'Traffic');
 CREATE TABLE PLT_PLOT (FID INTEGER PRIMARY KEY, GEOM GEOMETRY);
 CREATE TABLE PLT_PLOT_MAP (FID INTEGER PRIMARY KEY, GEOM GEOMETRY);
-CREATE TABLE ROAD (FID INTEGER PRIMARY KEY, GEOM GEOMETRY);";
+CREATE TABLE ROAD (FID INTEGER PRIMARY KEY, GEOM GEOMETRY);
+CREATE TABLE TB_JOB (ID INTEGER PRIMARY KEY, NAME TEXT, FINAL_STATE INTEGER);
+INSERT INTO TB_JOB VALUES (1, 'Plotting', 0);";
 
         public const string PdfPlotter = "DWG To PDF.pc3";
         public const string A4 = "ISO_full_bleed_A4_(210.00_x_297.00_MM)";
@@ -58,6 +60,7 @@ CREATE TABLE ROAD (FID INTEGER PRIMARY KEY, GEOM GEOMETRY);";
             sysConnection.Documents.Add("Plots", new SQLite { FileName = file });
             Application.Documents.CheckIn("Plots");
             Document = Application.Documents.Open("Plots");
+            Document.Connection.Jobs.Selected = Document.Connection.Jobs[1];
             Application.Services.GetService<ISettings>().RepositoryPath = Directory.CreateDirectory(Path.Combine(Folder, "Repository")).FullName;
             if (!withPlotDataModel)
                 return;
@@ -94,6 +97,19 @@ CREATE TABLE ROAD (FID INTEGER PRIMARY KEY, GEOM GEOMETRY);";
         public PlotGroup Plots { get; }
 
         public PlotTemplate Template { get; }
+
+        /// <summary>
+        /// Saves the workspace's default display model (a map with a layer per class) in the repository under
+        /// the name, its map set to the coordinate system; returns the map's name.
+        /// </summary>
+        public string SaveDisplayModel(string resourceId, string coordinateSystem)
+        {
+            var settings = Application.Services.GetService<ISettings>();
+            Autodesk.Map.IM.Display.DisplayModelManagement.IDisplayModel model = Autodesk.Map.IM.Display.DisplayModelManagement.DefaultDisplayModelCreator.Create(settings, Application.Workspace);
+            model.Maps[0].Definition.CoordinateSystem = coordinateSystem;
+            Autodesk.Map.IM.Display.DisplayModelManagement.DisplayModelsRepositoryFactory.Create(settings).SaveAs(model, resourceId, true);
+            return model.Maps[0].Definition.Name;
+        }
 
         /// <summary>A new plot of the A4 template in the plot group.</summary>
         public PlotInstance NewPlot(string name) => Template.CreatePlot(name, Plots, false);

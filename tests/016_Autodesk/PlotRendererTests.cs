@@ -1,5 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.Gis.Map.Platform;
+using Autodesk.Map.IM.CoordinateSystem.API;
+using Autodesk.Map.IM.Graphic;
 using Autodesk.Map.IM.Plot.Api;
 using Autodesk.Map.IM.Plot.Data;
 using Xunit;
@@ -27,6 +31,65 @@ namespace Tests.Plot
                 Assert.NotNull(layout);
                 Assert.Equal("Sheet 1", PlotTBVariableHelper.GetTbVariables(fixture.Document.Connection)["PLOT_NAME"]);
                 Assert.Single(layout.Viewports);
+            }
+        }
+    
+        private sealed class CsDescription : ICsDescription
+        {
+            public string Wkt { get; set; }
+        }
+
+        [Fact]
+        public void MapsInTheDocumentsSystemAreDrawnAsMapsOthersAreInsertedAsTaggedBlocks()
+        {
+            using (var fixture = new PlotFixture())
+            {
+                fixture.Document.Connection.DefaultCoordinateSystem = new CsDescription { Wkt = "PROJCS[\"UTM84-32N\",GEOGCS[\"WGS 84\"]]" };
+                string coverMapName = fixture.SaveDisplayModel("/Cover.tbdm", "UTM84-32N");
+                string overviewMapName = fixture.SaveDisplayModel("/Overview.tbdm", "LL84");
+                PlotMap cover = fixture.Template.AddMap(0);
+                cover.PlotCapture = GeomUtils.BuildPolygon(new Point(1000, 2000), 105, 148.5);
+                cover.WorldCapture = new Point(1000, 2000);
+                cover.PlotMapScale = new Scale(1, 500);
+                cover.DisplayModel = new PlotDisplayModelInfo("/Cover.tbdm", coverMapName);
+                PlotMap overview = fixture.Template.AddMap(1);
+                overview.PlotCapture = GeomUtils.BuildPolygon(new Point(1010, 2010), 20, 20);
+                overview.WorldCapture = new Point(7, 47);
+                overview.PlotMapScale = new Scale(1, 5000);
+                overview.DisplayModel = new PlotDisplayModelInfo("/Overview.tbdm", overviewMapName);
+                PlotInstance plot = fixture.NewPlot("Sheet 2");
+                IPlotMap plotOverview = plot.Maps.Single(m => m.DrawIndex == 1);
+
+                PltPlotDwg plotDwg;
+                using (var renderer = new PltPlotRenderer(plot))
+                {
+                    renderer.ShowProgressBar = false;
+                    renderer.Render();
+                    plotDwg = renderer.PlotDwg;
+                }
+
+                Database drawing = plotDwg.AcadDocument.Database;
+                using (Transaction tr = drawing.TransactionManager.StartTransaction())
+                {
+                    var blocks = (BlockTable)tr.GetObject(drawing.BlockTableId, OpenMode.ForRead);
+                    string blockName = "PLT_MAP_" + plotOverview.Feature.FID;
+                    Assert.True(blocks.Has(blockName));
+                    var block = (BlockTableRecord)tr.GetObject(blocks[blockName], OpenMode.ForRead);
+                    long mapFid = 0;
+                    Assert.True(new PltXDataReader(block).TryGetLong("JALRANIX_TOPOBASE_PLOT_BLOCK_MAP_FID", ref mapFid));
+                    Assert.Equal(plotOverview.Feature.FID, mapFid);
+                    var reference = (BlockReference)tr.GetObject(block.GetBlockReferenceIds(true, false)[0], OpenMode.ForRead);
+                    long referenceType = 0;
+                    Assert.True(new PltXDataReader(reference).TryGetLong("ADSK_TOPOBASE_PLOT_BLOCK_REFERENCE_TYPE", ref referenceType));
+                    Assert.Equal((long)PltBlockReferenceType.DimDXFView, referenceType);
+                    tr.Commit();
+                }
+                // The layout's viewports show the plot (through its cover map, drawn as a map) and the cover map.
+                List<PltPlotViewport> viewports = plotDwg.GetPlotLayout(false, null).Viewports.ToList();
+                Assert.Equal(2, viewports.Count);
+                AcMapMap shown = Autodesk.Gis.Map.Platform.Internal.AcMapMapViewport.GetInstance(viewports[0].ViewportObjectId).AssociatedMap;
+                Assert.Contains("ROAD", shown.GetLayers().Select(l => l.Name));
+                Assert.True(viewports.All(v => v.Locked));
             }
         }
     }

@@ -55,8 +55,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         internal IList<ObjectId> Entities => entities;
 
-        /// <summary>Enumerates the ids of the block's entities, erased ones included.</summary>
-        public BlockTableRecordEnumerator GetEnumerator() => new BlockTableRecordEnumerator(entities.ToArray());
+        /// <summary>Enumerates the ids of the block's entities that are not erased.</summary>
+        public BlockTableRecordEnumerator GetEnumerator() => new BlockTableRecordEnumerator(entities.FindAll(id => !id.IsErased).ToArray());
 
         IEnumerator<ObjectId> IEnumerable<ObjectId>.GetEnumerator() => GetEnumerator();
 

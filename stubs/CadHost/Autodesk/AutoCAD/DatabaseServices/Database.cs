@@ -1,4 +1,4 @@
-// Stand-in for the CAD host's drawing database: its objects in memory under ids and handles, its block table, and named binary records (with the block names) written to and read from a plain file on save and open.
+// Stand-in for the CAD host's drawing database: its objects in memory under ids and handles, its block table, and named binary records (with the block names) written to and read from a plain file on save and open; the layers, blocks and entities of a drawing written in this session are kept in memory and read back with its file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -229,6 +229,19 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// </summary>
         public ObjectId Insert(string blockName, Database dataBase, bool preserveSourceDatabase)
         {
+            var blocks = (BlockTable)BlockTableId.GetObject(OpenMode.ForWrite);
+            var newBlock = new BlockTableRecord { Name = blockName };
+            ObjectId newBlockId = blocks.Add(newBlock);
+            CopyContent(dataBase, newBlock);
+            return newBlockId;
+        }
+
+        /// <summary>
+        /// Copies the other drawing's layers and blocks that this drawing lacks (one of the same name here is
+        /// used instead), and copies of its model space entities into the target block of this drawing.
+        /// </summary>
+        private void CopyContent(Database dataBase, BlockTableRecord target)
+        {
             var map = new Dictionary<ObjectId, ObjectId>();
             var layers = (LayerTable)LayerTableId.GetObject(OpenMode.ForWrite);
             foreach (ObjectId id in (LayerTable)dataBase.LayerTableId.GetObject(OpenMode.ForRead))
@@ -253,9 +266,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 map[id] = blocks.Add(copy);
                 copies.Add(new KeyValuePair<BlockTableRecord, BlockTableRecord>(block, copy));
             }
-            var newBlock = new BlockTableRecord { Name = blockName };
-            ObjectId newBlockId = blocks.Add(newBlock);
-            copies.Add(new KeyValuePair<BlockTableRecord, BlockTableRecord>((BlockTableRecord)sourceBlocks[BlockTableRecord.ModelSpace].GetObject(OpenMode.ForRead), newBlock));
+            copies.Add(new KeyValuePair<BlockTableRecord, BlockTableRecord>((BlockTableRecord)sourceBlocks[BlockTableRecord.ModelSpace].GetObject(OpenMode.ForRead), target));
             foreach (var pair in copies)
             {
                 foreach (ObjectId id in pair.Key)
@@ -271,8 +282,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     pair.Value.AppendEntity(copy);
                 }
             }
-            return newBlockId;
         }
+
+        /// <summary>The content (layers, blocks, model space entities) of the drawings written in this session, by file.</summary>
+        private static readonly Dictionary<string, Database> written = new Dictionary<string, Database>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>The id of the object with the given handle, or ObjectId.Null.</summary>
         public ObjectId GetObjectId(bool createIfNotFound, Handle objHandle, int identifier)
@@ -314,6 +327,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     Records[key] = reader.ReadBytes(reader.ReadInt32());
                 }
             }
+            Database content;
+            lock (written)
+                written.TryGetValue(Path.GetFullPath(fileName), out content);
+            if (content != null)
+                CopyContent(content, (BlockTableRecord)SymbolUtilityServices.GetBlockModelSpaceId(this).GetObject(OpenMode.ForWrite));
             byte[] blockNames;
             if (Records.TryGetValue(BlockNamesRecord, out blockNames))
             {
@@ -363,6 +381,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 throw;
             }
             Filename = fileName;
+            var snapshot = new Database();
+            snapshot.CopyContent(this, (BlockTableRecord)SymbolUtilityServices.GetBlockModelSpaceId(snapshot).GetObject(OpenMode.ForWrite));
+            lock (written)
+                written[Path.GetFullPath(fileName)] = snapshot;
             SaveComplete?.Invoke(this, new DatabaseIOEventArgs(fileName));
         }
     }

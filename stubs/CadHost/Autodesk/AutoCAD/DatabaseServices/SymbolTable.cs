@@ -32,8 +32,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         internal void Remove(ObjectId id) => records.Remove(id);
 
-        /// <summary>Enumerates the ids of the records, erased ones included.</summary>
-        public SymbolTableEnumerator GetEnumerator() => new SymbolTableEnumerator(records.ToArray());
+        /// <summary>Enumerates the ids of the records that are not erased.</summary>
+        public SymbolTableEnumerator GetEnumerator() => new SymbolTableEnumerator(records.FindAll(id => !id.IsErased).ToArray());
 
         IEnumerator<ObjectId> IEnumerable<ObjectId>.GetEnumerator() => GetEnumerator();
 

@@ -261,8 +261,8 @@ namespace Autodesk.Map.IM.Plot.Api {
 
 					foreach (BlockTableRecord btr_ in blockRecords) {
 						ObjectId oid = btr_.ObjectId;
-						// Model space and paper space are never tagged as plot blocks.
-						if ((oid == id) || (oid == id2)) {
+						// Model space, paper space and the imported block itself (tagged above) are not tagged as its nested blocks.
+						if ((oid == id) || (oid == id2) || (oid == blockId)) {
 							continue;
 						}
 						// Erased records are opened too, so the erased check below can skip them
