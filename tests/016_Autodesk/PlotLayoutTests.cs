@@ -1,0 +1,80 @@
+using System.IO;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.Map.IM.Plot.Api;
+using Autodesk.Map.IM.Plot.Data;
+using Xunit;
+
+namespace Tests.Plot
+{
+    [Collection("Framework start")]
+    public class PlotLayoutTests
+    {
+        private static PltPlotDwg Render(PlotInstance plot)
+        {
+            using (var renderer = new PltPlotRenderer(plot))
+            {
+                renderer.ShowProgressBar = false;
+                renderer.Render();
+                return renderer.PlotDwg;
+            }
+        }
+
+        [Fact]
+        public void PlotterGivesTheFirstPaperWithinTheToleranceAndSkipsPapersInPixels()
+        {
+            using (var fixture = new PlotFixture())
+            {
+                PltAutoCadConnector connector = PltAutoCadConnector.GetCurrent(fixture.PlotConnection);
+                PltPlotter pdf = connector.GetPlotter(PlotFixture.PdfPlotter, true);
+
+                Assert.Equal(PlotFixture.A4, pdf.GetPaper(211, 296, 1.5).PaperName);
+                Assert.Equal("ANSI_full_bleed_A_(8.50_x_11.00_Inches)", pdf.GetPaper(216, 279, 1).PaperName);
+                Assert.Null(pdf.GetPaper(211, 296, 0.5));
+                Assert.Null(connector.GetPlotter("PublishToWeb PNG.pc3", false).GetPaper(640, 480, 1));
+            }
+        }
+
+        [Fact]
+        public void ResetPaperTurnsALandscapePlotOnUprightPaperAndTakesTheMargins()
+        {
+            using (var fixture = new PlotFixture())
+            {
+                PlotInstance plot = fixture.NewPlot("Sheet 5");
+                ((PlotOutputInfo)plot.PlotInfo).IsLandscape = true;
+                ((PlotOutputInfo)plot.PlotInfo).PlotMarginOffsetX = 5;
+                PltPlotDwg plotDwg = Render(plot);
+
+                PltPlotLayout layout = plotDwg.GetPlotLayout(false, null);
+                layout.ResetPaper(null, 3);
+
+                using (var transaction = plotDwg.AcadDocument.TransactionManager.StartTransaction())
+                {
+                    Layout acadLayout = new PltDwgInspector(plotDwg.AcadDocument).GetLayout();
+                    Assert.Equal(PlotRotation.Degrees090, acadLayout.PlotRotation);
+                    Assert.Equal(5, acadLayout.PlotOrigin.X);
+                    Assert.Equal(3, acadLayout.PlotOrigin.Y);
+                    Assert.Equal(PlotFixture.A4, acadLayout.CanonicalMediaName);
+                    transaction.Commit();
+                }
+            }
+        }
+
+        [Fact]
+        public void SendToPlotterWritesThePlotFileWithTheDevicesExtensionAndKeepsAnExistingOne()
+        {
+            using (var fixture = new PlotFixture())
+            {
+                PlotInstance plot = fixture.NewPlot("Sheet 6");
+                PltPlotLayout layout = Render(plot).GetPlotLayout(false, null);
+
+                Assert.True(layout.SendToPlotter(false, 1));
+                string sheet = File.ReadAllText(Path.Combine(fixture.Folder, "Sheet.pdf"));
+                Assert.Contains("Device: " + PlotFixture.PdfPlotter, sheet);
+                Assert.Contains("Viewport: ", sheet);
+
+                ((PlotOutputInfo)plot.PlotInfo).PlotToFileOverwrite = false;
+                Assert.Throws<PlotOutputFileExistsException>(() => layout.SendToPlotter(false, 1));
+            }
+        }
+    }
+}
