@@ -18,10 +18,17 @@ namespace Autodesk.Map.IM.Plot.Components
         /// <summary>The plot connection of the edited plots.</summary>
         public IPlotConnection Connection { get; set; }
 
+        private bool isVisible = true;
+
+        /// <summary>Whether the pane is to be shown (kept while its fly-in itself is hidden).</summary>
         public bool IsVisible
         {
-            get { return Visible; }
-            set { Visible = value; }
+            get { return isVisible; }
+            set
+            {
+                isVisible = value;
+                Visible = value;
+            }
         }
 
         /// <summary>Whether the pane was made ready for editing.</summary>

@@ -31,10 +31,17 @@ namespace Autodesk.Map.IM.Plot.Components.PlotLibrary
             }
         }
 
+        private bool isVisible = true;
+
+        /// <summary>Whether the pane is to be shown (kept while its fly-in itself is hidden).</summary>
         public bool IsVisible
         {
-            get { return Visible; }
-            set { Visible = value; }
+            get { return isVisible; }
+            set
+            {
+                isVisible = value;
+                Visible = value;
+            }
         }
 
         public bool ShowContextMenu { get; set; }
