@@ -3,14 +3,18 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public class Entity : DBObject
     {
-        /// <summary>The id of the entity's layer; null until set.</summary>
-        public ObjectId LayerId { get; set; }
+        private ObjectId layerId;
 
-        /// <summary>The name of the entity's layer, through its id.</summary>
-        public string Layer
+        /// <summary>The id of the entity's layer; null until set. Setting it sets the layer's name too.</summary>
+        public ObjectId LayerId
         {
-            get { return LayerId.IsNull ? string.Empty : ((LayerTableRecord)LayerId.GetObject(OpenMode.ForRead)).Name; }
-            set { LayerId = ((LayerTable)Database.LayerTableId.GetObject(OpenMode.ForRead))[value]; }
+            get { return layerId; }
+            set
+            {
+                layerId = value;
+                if (!value.IsNull)
+                    Layer = ((LayerTableRecord)value.GetObject(OpenMode.ForRead)).Name;
+            }
         }
 
         public bool Visible { get; set; } = true;
@@ -33,6 +37,22 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         /// <summary>True between Highlight and Unhighlight.</summary>
         public bool IsHighlighted { get; private set; }
+
+        public string Layer { get; set; } = "0";
+
+        /// <summary>The colour's index; 256 (by layer) until set.</summary>
+        public int ColorIndex { get; set; } = 256;
+
+        public Colors.Color Color { get; set; }
+
+        public Colors.Transparency Transparency { get; set; }
+
+        /// <summary>Layer "0", colour by layer.</summary>
+        public void SetDatabaseDefaults()
+        {
+            Layer = "0";
+            ColorIndex = 256;
+        }
 
         public void Highlight()
         {

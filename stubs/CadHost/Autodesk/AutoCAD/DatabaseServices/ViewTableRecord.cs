@@ -11,11 +11,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public double Height { get; set; }
 
-        /// <summary>The turn of the view (radians).</summary>
-        public double ViewTwist { get; set; }
-
-        /// <summary>The direction the view looks from (towards the target).</summary>
+        /// <summary>The view looks down the Z axis at the origin, untwisted, until set.</summary>
         public Vector3d ViewDirection { get; set; } = Vector3d.ZAxis;
+
+        public Point3d Target { get; set; }
+
+        public double ViewTwist { get; set; }
 
         public void SetViewDirection(OrthographicView view)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the CAD host's coordinate system: origin and axes, read from a transformation matrix.
+// Stand-in for the CAD host's coordinate system: an origin and three axes.
 namespace Autodesk.AutoCAD.Geometry
 {
     public struct CoordinateSystem3d
@@ -15,5 +15,7 @@ namespace Autodesk.AutoCAD.Geometry
         public Vector3d Xaxis { get; }
 
         public Vector3d Yaxis { get; }
+
+        public Vector3d Zaxis => Xaxis.CrossProduct(Yaxis);
     }
 }

@@ -1,17 +1,8 @@
-// Stand-in for the map application services of the host: the project of the active drawing.
-using Autodesk.Gis.Map.Project;
-
+// Stand-in for the map platform's host services: the map application of the host.
 namespace Autodesk.Gis.Map
 {
-    public sealed class HostMapApplicationServices
+    public static class HostMapApplicationServices
     {
-        private HostMapApplicationServices()
-        {
-        }
-
-        public static HostMapApplicationServices Application { get; } = new HostMapApplicationServices();
-
-        /// <summary>The project of the active drawing.</summary>
-        public ProjectModel ActiveProject => new ProjectModel(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database);
+        public static MapApplication Application { get; } = new MapApplication();
     }
 }

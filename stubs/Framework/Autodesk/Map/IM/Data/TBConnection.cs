@@ -29,9 +29,10 @@ namespace Autodesk.Map.IM.Data
         public TBConnection(Provider.ConnectionIdentifier identifier)
             : base(identifier)
         {
-            FeatureClasses = new FeatureClassCollection(this);
+            FeatureClasses = new FeatureClasses(this);
             Jobs = new Jobs3.Jobs(this);
             Variables = new Variables(this);
+            LocationDefs = new LocationDefs(this);
         }
 
         /// <summary>The document's coordinate system; null when none is set.</summary>
@@ -44,13 +45,40 @@ namespace Autodesk.Map.IM.Data
         public Variables Variables { get; }
 
         /// <summary>The document's location definitions.</summary>
-        public LocationDefs LocationDefs { get; } = new LocationDefs();
+        public LocationDefs LocationDefs { get; }
+
+        /// <summary>Raised when another location definition is selected.</summary>
+        public event EventHandler<Events.LocationEventArgs> LocationSelected;
+
+        internal void OnLocationSelected(Doc.LocationDef location)
+        {
+            LocationSelected?.Invoke(this, new Events.LocationEventArgs(location));
+        }
 
         /// <summary>The feature classes the database's dictionary describes.</summary>
-        public FeatureClassCollection FeatureClasses { get; }
+        public FeatureClasses FeatureClasses { get; }
 
         /// <summary>The database's jobs.</summary>
         public Jobs3.Jobs Jobs { get; }
+
+        /// <summary>The states a job of the database can be in: open and final.</summary>
+        public IList<Jobs3.JobState> JobStates { get; } = new[] { Jobs3.JobState.Open, Jobs3.JobState.Final };
+
+        /// <summary>Raised when another job is selected.</summary>
+        public event EventHandler<Events.JobEventArgs> JobSelected;
+
+        public event EventHandler<Events.JobEventArgs> JobAdded;
+
+        public event EventHandler<Events.JobEventArgs> JobDeleted;
+
+        public event EventHandler<Events.JobEventArgs> JobUpdated;
+
+        public event EventHandler<Events.JobStateEventArgs> JobStateChanged;
+
+        internal void OnJobSelected(Jobs3.Job job)
+        {
+            JobSelected?.Invoke(this, new Events.JobEventArgs(job));
+        }
 
         /// <summary>The tolerance the database's geometries are compared and joined with.</summary>
         public double DefaultSpatialTolerance { get; set; } = 0.0005;
@@ -75,6 +103,17 @@ namespace Autodesk.Map.IM.Data
 
         /// <summary>Raised when the meta tables have been read, after the database was opened.</summary>
         public event EventHandler MetaTablesLoaded;
+
+        /// <summary>Raised when the meta tables read on opening are dropped, as the database is closed.</summary>
+        public event EventHandler MetaTablesCleared;
+
+        public override void Close()
+        {
+            bool open = IsOpen;
+            base.Close();
+            if (open)
+                MetaTablesCleared?.Invoke(this, EventArgs.Empty);
+        }
 
         /// <summary>The position finder's search entries of the database, read when it opens.</summary>
         public IList<PositionFinderEntry> PositionFinder
@@ -101,7 +140,10 @@ namespace Autodesk.Map.IM.Data
                 var oracle = Identifier as ConnectionIdentifier.Oracle;
                 var parameters = new Dictionary<string, string>();
                 if (sqlite != null)
+                {
                     parameters.Add("File", sqlite.FileName);
+                    parameters.Add("UseFdoMetadata", "true");
+                }
                 if (oracle != null)
                 {
                     parameters.Add("Username", oracle.UserName);
@@ -176,6 +218,27 @@ namespace Autodesk.Map.IM.Data
             return Query(sql, out columns, values).Select(row => Enumerable.Range(0, columns.Length)
                 .ToDictionary(i => columns[i], i => row[i] is DBNull ? null : row[i], StringComparer.OrdinalIgnoreCase)).ToList();
         }
+
+        /// <summary>Raised before features of the document are cloned.</summary>
+        public event System.EventHandler<Events.FeatureCloneCancelHandledEventArgs> FeatureCloning;
+
+        /// <summary>The topology bursts open on the connection.</summary>
+        public IList<ITopologyBurst> TopologyBursts { get; } = new List<ITopologyBurst>();
+
+        /// <summary>Holds the topology updates of the class until the result is disposed.</summary>
+        public ITopologyBurst StartTopologyBurst(FeatureClass featureClass)
+        {
+            return new TopologyBurst(featureClass, TopologyBursts);
+        }
+
+        internal void OnFeatureInserted(Events.FeatureEventArgs e) => FeatureInserted?.Invoke(this, e);
+
+        internal void OnFeatureUpdated(Events.FeatureEventArgs e) => FeatureUpdated?.Invoke(this, e);
+
+        internal void OnFeatureDeleted(Events.FidEventArgs e) => FeatureDeleted?.Invoke(this, e);
+
+        /// <summary>Raises <see cref="FeatureCloning"/> for features about to be cloned.</summary>
+        public void OnFeatureCloning(Events.FeatureCloneCancelHandledEventArgs e) => FeatureCloning?.Invoke(this, e);
 
         public event System.EventHandler<Events.FeatureEventArgs> FeatureInserted;
 

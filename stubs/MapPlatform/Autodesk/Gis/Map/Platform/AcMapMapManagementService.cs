@@ -31,6 +31,9 @@ namespace Autodesk.Gis.Map.Platform
 
         public AcMapMap GetCurrentMap() => CurrentMap;
 
+        /// <summary>Raised when a map has been taken out of the drawing.</summary>
+        public event EventHandler<AcMapMapChangeEventArgs> MapRemoved;
+
         /// <summary>Raised when a map has been added to the drawing.</summary>
         public event MapAddedHandler MapAdded;
 
@@ -51,7 +54,7 @@ namespace Autodesk.Gis.Map.Platform
 
         internal void OnMapAdded(AcMapMap map)
         {
-            MapAdded?.Invoke(this, new AcMapMappingEventArgs(map));
+            MapAdded?.Invoke(this, new AcMapMappingEventArgs(map, map.Name));
         }
 
         /// <summary>Makes one of the drawing's maps the current one.</summary>

@@ -12,7 +12,15 @@ namespace Autodesk.Map.IM.Collections.Generic
         {
         }
 
-        /// <summary>Adds the value unless the set holds it already; false when it did.</summary>
+        /// <summary>A new set of the same values.</summary>
+        public HashSet<T> Clone()
+        {
+            var clone = new HashSet<T>(Comparer);
+            clone.UnionWith(this);
+            return clone;
+        }
+
+        /// <summary>Adds the value unless the set holds it already; true when it was added.</summary>
         public bool Put(T value)
         {
             return Add(value);

@@ -1,9 +1,10 @@
-// Stand-in for the framework's multi-map: each key holds a collection of values.
+// Stand-in for the framework's multi-map: each key holds a collection of values; a key whose values are all taken out is dropped.
+using System.Collections;
 using System.Collections.Generic;
 
 namespace Autodesk.Map.IM.Collections.Generic
 {
-    public class MultiHashMap<TKey, TValue, TContainer> where TContainer : ICollection<TValue>
+    public class MultiHashMap<TKey, TValue, TContainer> : IEnumerable<KeyValuePair<TKey, ICollection<TValue>>> where TContainer : ICollection<TValue>
     {
         private readonly Dictionary<TKey, TContainer> map = new Dictionary<TKey, TContainer>();
         private readonly IContainerManipulator<TValue, TContainer> manipulator;
@@ -24,15 +25,35 @@ namespace Autodesk.Map.IM.Collections.Generic
             get { return map[key]; }
         }
 
+        /// <summary>The number of keys.</summary>
+        public int Count
+        {
+            get { return map.Count; }
+        }
+
+        /// <summary>Takes the values out of the key's collection.</summary>
+        public void RemoveValues(TKey key, IEnumerable<TValue> values)
+        {
+            TContainer container;
+            if (!map.TryGetValue(key, out container))
+                return;
+            foreach (TValue value in values)
+                container.Remove(value);
+            if (container.Count == 0)
+                map.Remove(key);
+        }
+
+        public IEnumerator<KeyValuePair<TKey, ICollection<TValue>>> GetEnumerator()
+        {
+            foreach (KeyValuePair<TKey, TContainer> entry in map)
+                yield return new KeyValuePair<TKey, ICollection<TValue>>(entry.Key, entry.Value);
+        }
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
         public bool ContainsKey(TKey key)
         {
             return map.ContainsKey(key);
-        }
-
-        /// <summary>Takes the key with all its values out; false when it had none.</summary>
-        public bool Remove(TKey key)
-        {
-            return map.Remove(key);
         }
 
         /// <summary>Adds each of the values to the key's values.</summary>
@@ -42,21 +63,12 @@ namespace Autodesk.Map.IM.Collections.Generic
                 PutValue(key, value);
         }
 
-        /// <summary>Takes one value out of the key's values (the key goes when none is left); false when it was not there.</summary>
-        public bool RemoveValue(TKey key, TValue value)
-        {
-            TContainer container;
-            if (!map.TryGetValue(key, out container) || !container.Remove(value))
-                return false;
-            if (container.Count == 0)
-                map.Remove(key);
-            return true;
-        }
-
-        /// <summary>Takes one value out of the key's values; the same as <see cref="RemoveValue"/>.</summary>
+        /// <summary>Takes one value out of the key's values (see <see cref="RemoveValue"/>); false when it was not there.</summary>
         public bool DeleteValue(TKey key, TValue value)
         {
-            return RemoveValue(key, value);
+            bool had = ContainsValue(key, value);
+            RemoveValue(key, value);
+            return had;
         }
 
         public bool ContainsValue(TKey key, TValue value)
@@ -65,7 +77,8 @@ namespace Autodesk.Map.IM.Collections.Generic
             return map.TryGetValue(key, out container) && container.Contains(value);
         }
 
-        public void PutValue(TKey key, TValue value)
+        /// <summary>Adds the value to the key's collection; true when the collection grew (a set keeps a value once).</summary>
+        public bool PutValue(TKey key, TValue value)
         {
             TContainer container;
             if (!map.TryGetValue(key, out container))
@@ -73,7 +86,43 @@ namespace Autodesk.Map.IM.Collections.Generic
                 container = manipulator.Create();
                 map.Add(key, container);
             }
+            int count = container.Count;
             manipulator.Add(container, value);
+            return container.Count > count;
+        }
+
+        public void AddValue(TKey key, TValue value)
+        {
+            PutValue(key, value);
+        }
+
+        /// <summary>Removes the value from the key's values; a key left with none is removed.</summary>
+        public void RemoveValue(TKey key, TValue value)
+        {
+            TContainer container;
+            if (map.TryGetValue(key, out container) && container.Remove(value) && container.Count == 0)
+            {
+                map.Remove(key);
+            }
+        }
+
+        /// <summary>Removes the key with all its values.</summary>
+        public bool Remove(TKey key)
+        {
+            return map.Remove(key);
+        }
+
+        public void Clear()
+        {
+            map.Clear();
+        }
+
+        public bool TryGetValue(TKey key, out ICollection<TValue> values)
+        {
+            TContainer container;
+            bool found = map.TryGetValue(key, out container);
+            values = container;
+            return found;
         }
     }
 }

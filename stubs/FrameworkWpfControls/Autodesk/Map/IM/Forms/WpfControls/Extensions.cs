@@ -1,4 +1,4 @@
-// Stand-in for the framework's WPF window helpers: let pending dispatcher work run, show a window modal to its owner only, step a window aside while the user works in the map.
+// Stand-in for the framework's WPF window helpers: find an element below another, let pending dispatcher work run, show a window modal to its owner only, step a window aside while the user works in the map.
 using System;
 using System.Windows;
 using System.Windows.Threading;
@@ -7,6 +7,11 @@ namespace Autodesk.Map.IM.Forms.WpfControls
 {
     public static class Extensions
     {
+        public static T FindVisualDescendantByType<T>(this DependencyObject element) where T : DependencyObject
+        {
+            return UIHelper.FindVisualDescendantByType<T>(element);
+        }
+
         /// <summary>Runs the dispatcher work queued before this call (input, rendering).</summary>
         public static void DoEvents(this DispatcherObject element)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the map platform's display management service: whether the host draws enhanced (composite) styles (this host draws standard ones), and the display management map of a map.
+// Stand-in for the map platform's display management service: whether the host draws enhanced (composite) styles (this host draws standard ones), and the display management map each map has in its drawing.
 namespace Autodesk.Gis.Map.Platform.Interop
 {
     public static class AcMapDisplayManagementService
