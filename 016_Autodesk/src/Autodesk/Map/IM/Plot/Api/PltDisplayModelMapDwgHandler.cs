@@ -123,14 +123,19 @@ namespace Autodesk.Map.IM.Plot.Api {
 			string dwgFilename = GetTempDwgFilename();
 			Document callingDoc = Application.DocumentManager.MdiActiveDocument;
 			Document exportDoc = Application.DocumentManager.Add(string.Empty);
+			Autodesk.Map.IM.Display.GraphicsGeneration.IGraphicsGenerator gg = Autodesk.Map.IM.Display.GraphicsGeneration.GraphicsGeneratorFactory.Instance;
+			bool zoomAfterDraw = gg.ZoomAfterDraw;
 			try {
-				Autodesk.Map.IM.Display.GraphicsGeneration.GraphicsGeneratorFactory.Instance.DrawMapToDwg(displayModelMap, exportDoc);
+				// The temporary drawing is not shown, so it is not zoomed to its content.
+				gg.ZoomAfterDraw = false;
+				gg.DrawMapToDwg(displayModelMap, exportDoc);
 				new PltMapToDwgExporter(exportDoc).ExportDatabase(dwgFilename, exportAcadLayerName, this.useMapToAcad);
 			}
 			catch (Autodesk.AutoCAD.Runtime.Exception) {
 				throw new PlotMapDwgExportException(displayModelMap);
 			}
 			finally {
+				gg.ZoomAfterDraw = zoomAfterDraw;
 				exportDoc.CloseAndDiscard();
 				if (null != callingDoc && Application.DocumentManager.MdiActiveDocument != callingDoc) {
 					Application.DocumentManager.MdiActiveDocument = callingDoc;
