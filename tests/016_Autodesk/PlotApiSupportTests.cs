@@ -16,16 +16,6 @@ namespace Tests.Plot
     [Collection("Framework start")]
     public class PlotApiSupportTests
     {
-        private static PltPlotDwg Render(PlotInstance plot)
-        {
-            using (var renderer = new PltPlotRenderer(plot))
-            {
-                renderer.ShowProgressBar = false;
-                renderer.Render();
-                return renderer.PlotDwg;
-            }
-        }
-
         [Fact]
         public void ExceptionHandlerTurnsPlotAndDisplayModelErrorsIntoMessages()
         {
@@ -93,7 +83,7 @@ namespace Tests.Plot
                 overview.PlotMapScale = new Scale(1, 5000);
                 overview.DisplayModel = new PlotDisplayModelInfo("/Overview.tbdm", fixture.SaveDisplayModel("/Overview.tbdm", "LL84"));
                 PlotInstance plot = fixture.NewPlot("Sheet 9");
-                PltPlotDwg plotDwg = Render(plot);
+                PltPlotDwg plotDwg = PlotFixture.Render(plot);
                 Database drawing = plotDwg.AcadDocument.Database;
                 var inspector = new PltDwgInspector(plotDwg.AcadDocument);
 

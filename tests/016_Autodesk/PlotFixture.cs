@@ -111,6 +111,17 @@ INSERT INTO TB_JOB VALUES (1, 'Plotting', 0);";
             return model.Maps[0].Definition.Name;
         }
 
+        /// <summary>Renders the plot into a new drawing (without a progress bar); gives the plot drawing.</summary>
+        public static Autodesk.Map.IM.Plot.Api.PltPlotDwg Render(IPlotBase plot)
+        {
+            using (var renderer = new Autodesk.Map.IM.Plot.Api.PltPlotRenderer(plot))
+            {
+                renderer.ShowProgressBar = false;
+                renderer.Render();
+                return renderer.PlotDwg;
+            }
+        }
+
         /// <summary>A new plot of the A4 template in the plot group.</summary>
         public PlotInstance NewPlot(string name) => Template.CreatePlot(name, Plots, false);
 

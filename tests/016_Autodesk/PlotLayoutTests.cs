@@ -9,16 +9,6 @@ namespace Tests.Plot
     [Collection("Framework start")]
     public class PlotLayoutTests
     {
-        private static PltPlotDwg Render(PlotInstance plot)
-        {
-            using (var renderer = new PltPlotRenderer(plot))
-            {
-                renderer.ShowProgressBar = false;
-                renderer.Render();
-                return renderer.PlotDwg;
-            }
-        }
-
         [Fact]
         public void PlotterGivesTheFirstPaperWithinTheToleranceAndSkipsPapersInPixels()
         {
@@ -42,7 +32,7 @@ namespace Tests.Plot
                 PlotInstance plot = fixture.NewPlot("Sheet 5");
                 ((PlotOutputInfo)plot.PlotInfo).IsLandscape = true;
                 ((PlotOutputInfo)plot.PlotInfo).PlotMarginOffsetX = 5;
-                PltPlotDwg plotDwg = Render(plot);
+                PltPlotDwg plotDwg = PlotFixture.Render(plot);
 
                 PltPlotLayout layout = plotDwg.GetPlotLayout(false, null);
                 layout.ResetPaper(null, 3);
@@ -65,7 +55,7 @@ namespace Tests.Plot
             using (var fixture = new PlotFixture())
             {
                 PlotInstance plot = fixture.NewPlot("Sheet 6");
-                PltPlotLayout layout = Render(plot).GetPlotLayout(false, null);
+                PltPlotLayout layout = PlotFixture.Render(plot).GetPlotLayout(false, null);
 
                 Assert.True(layout.SendToPlotter(false, 1));
                 string sheet = File.ReadAllText(Path.Combine(fixture.Folder, "Sheet.pdf"));

@@ -19,13 +19,7 @@ namespace Tests.Plot
             using (var fixture = new PlotFixture())
             {
                 PlotInstance plot = fixture.NewPlot("Sheet 1");
-                PltPlotDwg plotDwg;
-                using (var renderer = new PltPlotRenderer(plot))
-                {
-                    renderer.ShowProgressBar = false;
-                    renderer.Render();
-                    plotDwg = renderer.PlotDwg;
-                }
+                PltPlotDwg plotDwg = PlotFixture.Render(plot);
 
                 PltPlotLayout layout = plotDwg.GetPlotLayout(false, null);
                 Assert.NotNull(layout);
@@ -60,13 +54,7 @@ namespace Tests.Plot
                 PlotInstance plot = fixture.NewPlot("Sheet 2");
                 IPlotMap plotOverview = plot.Maps.Single(m => m.DrawIndex == 1);
 
-                PltPlotDwg plotDwg;
-                using (var renderer = new PltPlotRenderer(plot))
-                {
-                    renderer.ShowProgressBar = false;
-                    renderer.Render();
-                    plotDwg = renderer.PlotDwg;
-                }
+                PltPlotDwg plotDwg = PlotFixture.Render(plot);
 
                 Database drawing = plotDwg.AcadDocument.Database;
                 using (Transaction tr = drawing.TransactionManager.StartTransaction())

@@ -1,28 +1,10 @@
 // Stand-in for the CAD host's enumerator over the entity ids of a block table record.
-using System.Collections;
-using System.Collections.Generic;
-
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public sealed class BlockTableRecordEnumerator : IEnumerator<ObjectId>
+    public sealed class BlockTableRecordEnumerator : ObjectIdEnumerator
     {
-        private readonly ObjectId[] ids;
-        private int index = -1;
-
         internal BlockTableRecordEnumerator(ObjectId[] ids)
-        {
-            this.ids = ids;
-        }
-
-        public ObjectId Current => ids[index];
-
-        object IEnumerator.Current => Current;
-
-        public bool MoveNext() => ++index < ids.Length;
-
-        public void Reset() => index = -1;
-
-        public void Dispose()
+            : base(ids)
         {
         }
     }
