@@ -17,6 +17,7 @@ using OSGeo.FDO.Schema;
 using OSGeo.MapGuide;
 using ITable = Autodesk.Map.IM.Data.DAL.Schema.ITable;
 using IConnection = OSGeo.FDO.Connections.IConnection;
+using FeatureClass = Autodesk.Map.IM.Data.FeatureClass;
 
 namespace Autodesk.Map.IM.ModelEnabling
 {

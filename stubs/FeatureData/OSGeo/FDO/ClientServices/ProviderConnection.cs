@@ -15,7 +15,7 @@ using OSGeo.FDO.Schema;
 
 namespace OSGeo.FDO.ClientServices
 {
-    public class ProviderConnection : IConnection, ICommandCapabilities, IExpressionCapabilities, IFilterCapabilities
+    public class ProviderConnection : IConnection, ICommandCapabilities, IExpressionCapabilities, IFilterCapabilities, ISchemaCapabilities
     {
         private static readonly Dictionary<string, List<string>> statementsBySource = new Dictionary<string, List<string>>();
         private static readonly Dictionary<string, FeatureSchemaCollection> schemasBySource = new Dictionary<string, FeatureSchemaCollection>();
@@ -55,6 +55,11 @@ namespace OSGeo.FDO.ClientServices
         public IExpressionCapabilities ExpressionCapabilities => this;
 
         public IFilterCapabilities FilterCapabilities => this;
+
+        public ISchemaCapabilities SchemaCapabilities => this;
+
+        /// <summary>The store keeps schemas by name, so it holds several.</summary>
+        public bool SupportsMultipleSchemas => true;
 
         public int[] Commands => new[] { (int)CommandType.SQLCommand, (int)CommandType.CommandType_DescribeSchema, (int)CommandType.CommandType_ApplySchema };
 
@@ -246,7 +251,34 @@ namespace OSGeo.FDO.ClientServices
 
             public FeatureSchema FeatureSchema { get; set; }
 
-            public FeatureSchemaCollection Execute() => connection.DescribeSchema();
+            public string SchemaName { get; set; }
+
+            public Common.StringCollection ClassNames { get; } = new Common.StringCollection();
+
+            /// <summary>The schemas (only the one named, when a name is set), each with only the named classes when classes are named; a schema without them is left out.</summary>
+            public FeatureSchemaCollection Execute()
+            {
+                FeatureSchemaCollection all = connection.DescribeSchema();
+                var schemas = new FeatureSchemaCollection();
+                foreach (FeatureSchema schema in all)
+                {
+                    if (!string.IsNullOrEmpty(SchemaName) && schema.Name != SchemaName)
+                        continue;
+                    if (ClassNames.Count == 0)
+                    {
+                        schemas.Add(schema);
+                        continue;
+                    }
+                    var named = new FeatureSchema(schema.Name, schema.Description);
+                    foreach (ClassDefinition definition in schema.Classes)
+                        foreach (Common.StringElement className in ClassNames)
+                            if (definition.Name == className.String)
+                                named.Classes.Add(definition);
+                    if (named.Classes.Count > 0)
+                        schemas.Add(named);
+                }
+                return schemas;
+            }
 
             void IApplySchema.Execute() => connection.ApplySchema(FeatureSchema);
 

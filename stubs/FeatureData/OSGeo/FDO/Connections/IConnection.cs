@@ -16,6 +16,8 @@ namespace OSGeo.FDO.Connections
 
         IFilterCapabilities FilterCapabilities { get; }
 
+        ISchemaCapabilities SchemaCapabilities { get; }
+
         /// <summary>The connection properties as "name=value" pairs separated by ';'.</summary>
         string ConnectionString { get; set; }
 

@@ -4,12 +4,22 @@ using System.Windows.Forms;
 namespace Autodesk.Gis.Map.UI
 {
     /// <summary>
-    /// Shows that a long task runs: the wait cursor, from Start until End or disposal.
+    /// Shows that a long task runs: the wait cursor, from Start until End or disposal, with the task's title and
+    /// current message.
     /// </summary>
     public class ProgressIndicator : IDisposable
     {
         private Cursor _previousCursor;
         private bool _running;
+
+        /// <summary>The task's title, as the last start gave it.</summary>
+        public string Title { get; private set; }
+
+        /// <summary>What the task does now.</summary>
+        public string Message { get; set; }
+
+        /// <summary>Whether the user may cancel the task.</summary>
+        public bool ShowCancel { get; set; } = true;
 
         public void Start()
         {
@@ -19,6 +29,19 @@ namespace Autodesk.Gis.Map.UI
             Cursor.Current = Cursors.WaitCursor;
         }
 
+        /// <summary>Starts with a title and a first message; <paramref name="steps"/> is the number of steps (0 when not known).</summary>
+        public void Start(string title, string message, int steps)
+        {
+            Title = title;
+            Message = message;
+            Start();
+        }
+
+        public bool IsInProgress()
+        {
+            return _running;
+        }
+
         public void End()
         {
             if (!_running) return;
@@ -26,7 +49,7 @@ namespace Autodesk.Gis.Map.UI
             Cursor.Current = _previousCursor;
         }
 
-        void IDisposable.Dispose()
+        public void Dispose()
         {
             End();
         }

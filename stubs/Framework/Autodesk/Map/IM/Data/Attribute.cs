@@ -1,4 +1,4 @@
-// Stand-in for the framework's attribute (column) of a table: its name and data type.
+// Stand-in for the framework's attribute (column) of a table: its name, caption and data type.
 namespace Autodesk.Map.IM.Data
 {
     public class Attribute : DAL.Schema.IAttribute
@@ -7,9 +7,13 @@ namespace Autodesk.Map.IM.Data
         {
             Name = name;
             Type = type;
+            Caption = name;
         }
 
         public string Name { get; }
+
+        /// <summary>The name shown to users; the column's name unless set.</summary>
+        public string Caption { get; set; }
 
         public DataType Type { get; }
     }

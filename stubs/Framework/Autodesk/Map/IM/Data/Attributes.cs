@@ -30,6 +30,12 @@ namespace Autodesk.Map.IM.Data
         }
 
         /// <summary>The attribute of that name, or null.</summary>
+        public Attribute Get(string name)
+        {
+            return this[name];
+        }
+
+        /// <summary>The attribute of that name, or null.</summary>
         public Attribute this[string name]
         {
             get { return items.FirstOrDefault(a => string.Equals(a.Name, name, StringComparison.OrdinalIgnoreCase)); }

@@ -15,15 +15,18 @@ namespace Autodesk.Map.IM.Data
         {
             Connection = connection;
             Name = name;
+            Caption = name;
         }
 
-        /// <summary>A class of the dictionary: ID, NAME, F_CLASS_TYPE, and optional DIMENSION (2 when missing), JOB_ENABLED (0/1), JOB_BUFFER and TOPIC_NAME with TOPIC_CAPTION.</summary>
+        /// <summary>A class of the dictionary: ID, NAME, F_CLASS_TYPE, and optional CAPTION (the name when missing), DIMENSION (2 when missing), JOB_ENABLED (0/1), JOB_BUFFER and TOPIC_NAME with TOPIC_CAPTION.</summary>
         internal FeatureClass(TBConnection connection, IDictionary<string, object> row)
             : this(connection, Convert.ToString(row["NAME"], CultureInfo.InvariantCulture))
         {
             object value;
             ID = Convert.ToInt64(row["ID"], CultureInfo.InvariantCulture);
             Type = GetFeatureClassType(Convert.ToString(row["F_CLASS_TYPE"], CultureInfo.InvariantCulture));
+            if (row.TryGetValue("CAPTION", out value) && value != null)
+                Caption = Convert.ToString(value, CultureInfo.InvariantCulture);
             if (row.TryGetValue("DIMENSION", out value) && value != null)
                 Dimensions = Convert.ToInt32(value, CultureInfo.InvariantCulture);
             IsJobEnabled = row.TryGetValue("JOB_ENABLED", out value) && value != null && Convert.ToInt64(value, CultureInfo.InvariantCulture) != 0;
@@ -42,6 +45,9 @@ namespace Autodesk.Map.IM.Data
         public string Name { get; }
 
         public long ID { get; }
+
+        /// <summary>The name shown to users.</summary>
+        public string Caption { get; }
 
         public FeatureClassType Type { get; set; }
 

@@ -18,6 +18,8 @@ namespace Autodesk.Map.IM.Data
         AreaCOGO,
         LineStringLayer,
         PolygonLayer,
-        UtilityNetwork
+        UtilityNetwork,
+        UtilityLine,
+        UtilityPoint
     }
 }

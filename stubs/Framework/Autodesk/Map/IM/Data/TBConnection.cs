@@ -51,6 +51,15 @@ namespace Autodesk.Map.IM.Data
         /// <summary>The document's topologies, held in memory.</summary>
         public IList<Topology> Topologies { get; } = new List<Topology>();
 
+        /// <summary>The document's relations between tables, held in memory.</summary>
+        public IList<Relation> Relations { get; } = new List<Relation>();
+
+        /// <summary>The document's utilities (networks), held in memory.</summary>
+        public IList<Utility> Utilities { get; } = new List<Utility>();
+
+        /// <summary>The document's compounds, held in memory.</summary>
+        public IList<Compound> Compounds { get; } = new List<Compound>();
+
         /// <summary>Whether the database keeps jobs (has the job table).</summary>
         public bool SupportsJobs
         {

@@ -27,6 +27,17 @@ namespace Autodesk.Map.IM.Exception
         {
         }
 
+        /// <summary>The answer this kind of exception always gets, whatever the user would choose; null when the user chooses.</summary>
+        protected virtual Response? FixedResponse
+        {
+            get { return null; }
+        }
+
+        internal Response? GetFixedResponse()
+        {
+            return FixedResponse;
+        }
+
         private static string Format(string message, string[] parameters)
         {
             if (message == null || parameters == null || parameters.Length == 0)

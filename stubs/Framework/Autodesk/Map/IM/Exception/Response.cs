@@ -5,5 +5,6 @@ namespace Autodesk.Map.IM.Exception
     {
         None,
         Ok,
+        ExitProcess,
     }
 }

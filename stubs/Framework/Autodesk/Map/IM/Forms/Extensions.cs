@@ -12,7 +12,7 @@ namespace Autodesk.Map.IM.Forms
         public static bool HandleException(this System.Exception ex, Application application, string title = null, CustomExceptionHandler handler = null)
         {
             CanHandleExceptionResult result = ex is IndustryModelException ? CanHandleExceptionResult.Yes : CanHandleExceptionResult.No;
-            if (handler != null && handler(ex, result, Response.None, title))
+            if (handler != null && handler(ex, result, (ex as IndustryModelException)?.GetFixedResponse() ?? Response.None, title))
                 return true;
             if (result == CanHandleExceptionResult.No)
                 return false;

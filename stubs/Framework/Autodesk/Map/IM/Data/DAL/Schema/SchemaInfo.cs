@@ -1,9 +1,13 @@
-// Stand-in for the framework's schema information of a connection: the columns of its tables, read when first used.
+// Stand-in for the framework's schema information of a connection: its tables and views and their columns, read when first used.
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Autodesk.Map.IM.Tools.Delegates;
 
 namespace Autodesk.Map.IM.Data.DAL.Schema
 {
-    public class SchemaInfo
+    public class SchemaInfo : ISchemaInfo
     {
         private readonly TBConnection connection;
 
@@ -16,6 +20,60 @@ namespace Autodesk.Map.IM.Data.DAL.Schema
         public Lazy<IAttribute> GetLazyAttribute(string tableName, string attributeName)
         {
             return new Lazy<IAttribute>(() => new DBTable(connection, tableName).Attributes[attributeName]);
+        }
+    
+        /// <summary>The table or view of the name as the database holds it (any case); a view reads the tables named after its FROM and JOINs.</summary>
+        public bool TryGetTable(string name, out ITable table)
+        {
+            table = null;
+            using (IDbCommand command = connection.CreateCommand())
+            {
+                command.CommandText = "SELECT name, type, sql FROM sqlite_master WHERE type IN ('table', 'view') AND name = @name COLLATE NOCASE";
+                IDbDataParameter parameter = command.CreateParameter();
+                parameter.ParameterName = "@name";
+                parameter.Value = name;
+                command.Parameters.Add(parameter);
+                using (IDataReader reader = command.ExecuteReader())
+                {
+                    if (reader.Read())
+                        table = new SchemaTable(this, reader.GetString(0), reader.GetString(1) == "view", reader.IsDBNull(2) ? string.Empty : reader.GetString(2));
+                }
+            }
+            return table != null;
+        }
+
+        private class SchemaTable : ITable
+        {
+            private readonly SchemaInfo schemaInfo;
+            private readonly string sql;
+
+            public SchemaTable(SchemaInfo schemaInfo, string name, bool isView, string sql)
+            {
+                this.schemaInfo = schemaInfo;
+                Name = name;
+                IsView = isView;
+                this.sql = sql;
+            }
+
+            public string Name { get; }
+
+            public bool IsView { get; }
+
+            public ICollection<ITable> ViewTargets
+            {
+                get
+                {
+                    var targets = new List<ITable>();
+                    if (!IsView) return targets;
+                    foreach (Match match in Regex.Matches(sql, @"\b(?:FROM|JOIN)\s+([A-Za-z_][A-Za-z0-9_]*)", RegexOptions.IgnoreCase))
+                    {
+                        ITable target;
+                        if (schemaInfo.TryGetTable(match.Groups[1].Value, out target) && targets.All(t => t.Name != target.Name))
+                            targets.Add(target);
+                    }
+                    return targets;
+                }
+            }
         }
     }
 }

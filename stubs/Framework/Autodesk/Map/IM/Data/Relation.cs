@@ -1,0 +1,42 @@
+// Stand-in for the framework's relation of a document: a child table's column that refers to a parent table's column, with its kind (L, N association; D cascade; C, P composition).
+namespace Autodesk.Map.IM.Data
+{
+    public class Relation
+    {
+        private readonly TBConnection connection;
+
+        public Relation(TBConnection connection, long id, string parentTableName, string parentColumnName, string childTableName, string childColumnName, string relationType)
+        {
+            this.connection = connection;
+            ID = id;
+            ParentTableName = parentTableName;
+            ParentColumnName = parentColumnName;
+            ChildTableName = childTableName;
+            ChildColumnName = childColumnName;
+            RelationType = relationType;
+        }
+
+        public long ID { get; }
+
+        public string ParentTableName { get; }
+
+        public string ParentColumnName { get; }
+
+        public string ChildTableName { get; }
+
+        public string ChildColumnName { get; }
+
+        public string RelationType { get; }
+
+        public bool Active { get; set; } = true;
+
+        /// <summary>Whether the parent table is a domain (a value list).</summary>
+        public bool RelationToDomain { get; set; }
+
+        /// <summary>Whether both tables are feature classes of the document.</summary>
+        public bool RelationBetweenFeatureClasses
+        {
+            get { return connection.FeatureClasses.Contains(ParentTableName) && connection.FeatureClasses.Contains(ChildTableName); }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the map platform's modeling lookup table: a feature data class of values, by its id property.
+namespace Autodesk.Gis.Map.Platform.ModelingService
+{
+    public class ILookupTable
+    {
+        internal ILookupTable(string schemaName, string className, string idPropertyName)
+        {
+            SchemaName = schemaName;
+            ClassName = className;
+            IdPropertyName = idPropertyName;
+        }
+
+        public string SchemaName { get; }
+
+        public string ClassName { get; }
+
+        public string IdPropertyName { get; }
+    }
+}
