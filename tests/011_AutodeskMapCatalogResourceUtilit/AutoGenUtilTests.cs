@@ -137,6 +137,10 @@ namespace Tests.CatalogResourceUtility
 
             FeatureSchemaCollection IDescribeSchema.Execute() { return Schemas; }
 
+            public OSGeo.FDO.Common.StringCollection ClassNames { get; set; }
+
+            public string SchemaName { get; set; }
+
             public void SetFeatureClassName(string value) { className = value; }
 
             IFeatureReader ISelect.Execute() { return new Reader { Left = Rows[className] }; }
@@ -148,6 +152,8 @@ namespace Tests.CatalogResourceUtility
             public OSGeo.FDO.Connections.Capabilities.IExpressionCapabilities ExpressionCapabilities { get { return null; } }
 
             public OSGeo.FDO.Connections.Capabilities.IFilterCapabilities FilterCapabilities { get { return null; } }
+
+            public OSGeo.FDO.Connections.Capabilities.ISchemaCapabilities SchemaCapabilities { get { return null; } }
 
             public string ConnectionString { get; set; }
 

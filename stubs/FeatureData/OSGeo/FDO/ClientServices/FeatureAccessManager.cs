@@ -12,9 +12,9 @@ namespace OSGeo.FDO.ClientServices
         private static Registry providerRegistry;
 
         /// <summary>The installed providers: read from providers.xml beside this assembly, then kept in memory.</summary>
-        public static IProviderRegistry GetProviderRegistry() => providerRegistry ?? (providerRegistry = new Registry());
+        public static OSGeo.FDO.IProviderRegistry GetProviderRegistry() => providerRegistry ?? (providerRegistry = new Registry());
 
-        private class Registry : IProviderRegistry
+        private class Registry : OSGeo.FDO.IProviderRegistry
         {
             private readonly System.Collections.Generic.List<Provider> providers = new System.Collections.Generic.List<Provider>();
 

@@ -126,6 +126,8 @@ namespace OSGeo.FDO.ClientServices
         {
             if (commandType == CommandType.CommandType_DescribeSchema || commandType == CommandType.CommandType_ApplySchema)
                 return new SchemaCommand(this);
+            if (commandType == CommandType.CommandType_GetSpatialContexts)
+                return new SpatialContextsCommand();
             if (commandType != CommandType.SQLCommand)
                 throw new NotSupportedException("Command " + commandType + " is not supported by " + info.ProviderName);
             return new SqlCommand(this);
@@ -253,9 +255,9 @@ namespace OSGeo.FDO.ClientServices
 
             public string SchemaName { get; set; }
 
-            public Common.StringCollection ClassNames { get; } = new Common.StringCollection();
+            public Common.StringCollection ClassNames { get; set; } = new Common.StringCollection();
 
-            /// <summary>The schemas (only the one named, when a name is set), each with only the named classes when classes are named; a schema without them is left out.</summary>
+            /// <summary>The schemas (only the one named, when a name is set), each with only the named classes (by name or "Schema:Class") when classes are named; a schema without them is left out.</summary>
             public FeatureSchemaCollection Execute()
             {
                 FeatureSchemaCollection all = connection.DescribeSchema();
@@ -264,7 +266,7 @@ namespace OSGeo.FDO.ClientServices
                 {
                     if (!string.IsNullOrEmpty(SchemaName) && schema.Name != SchemaName)
                         continue;
-                    if (ClassNames.Count == 0)
+                    if (ClassNames == null || ClassNames.Count == 0)
                     {
                         schemas.Add(schema);
                         continue;
@@ -272,7 +274,7 @@ namespace OSGeo.FDO.ClientServices
                     var named = new FeatureSchema(schema.Name, schema.Description);
                     foreach (ClassDefinition definition in schema.Classes)
                         foreach (Common.StringElement className in ClassNames)
-                            if (definition.Name == className.String)
+                            if (definition.Name == className.String || schema.Name + ":" + definition.Name == className.String)
                                 named.Classes.Add(definition);
                     if (named.Classes.Count > 0)
                         schemas.Add(named);
@@ -284,6 +286,29 @@ namespace OSGeo.FDO.ClientServices
 
             public void Dispose()
             {
+            }
+        }
+
+        /// <summary>No provider here stores spatial contexts, so the reader reads none.</summary>
+        private class SpatialContextsCommand : Commands.SpatialContext.IGetSpatialContexts
+        {
+            public Commands.SpatialContext.ISpatialContextReader Execute() => new Reader();
+
+            public void Dispose()
+            {
+            }
+
+            private class Reader : Commands.SpatialContext.ISpatialContextReader
+            {
+                public bool ReadNext() => false;
+
+                public string GetName() => throw new InvalidOperationException("No spatial context was read");
+
+                public string GetCoordinateSystemWkt() => throw new InvalidOperationException("No spatial context was read");
+
+                public void Dispose()
+                {
+                }
             }
         }
 

@@ -10,5 +10,8 @@ namespace OSGeo.FDO.Connections
         string GetProperty(string name);
 
         string[] EnumeratePropertyValues(string name);
+
+        /// <summary>The names of the properties set.</summary>
+        string[] PropertyNames { get; }
     }
 }

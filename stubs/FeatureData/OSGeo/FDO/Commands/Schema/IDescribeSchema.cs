@@ -6,8 +6,8 @@ namespace OSGeo.FDO.Commands.Schema
         /// <summary>The schema to describe; null for all.</summary>
         string SchemaName { get; set; }
 
-        /// <summary>The classes to describe; empty for all.</summary>
-        OSGeo.FDO.Common.StringCollection ClassNames { get; }
+        /// <summary>The classes to describe, by name or qualified ("Schema:Class"); all when none are named.</summary>
+        OSGeo.FDO.Common.StringCollection ClassNames { get; set; }
 
         OSGeo.FDO.Schema.FeatureSchemaCollection Execute();
     }

@@ -20,6 +20,7 @@ namespace Autodesk.Map.IM.Data
         PolygonLayer,
         UtilityNetwork,
         UtilityLine,
-        UtilityPoint
+        UtilityPoint,
+        LineworkTransientGeometries
     }
 }

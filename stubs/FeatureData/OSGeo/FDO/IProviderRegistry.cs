@@ -1,5 +1,7 @@
 // Stand-in for the feature data objects provider registry: lists and registers providers.
-namespace OSGeo.FDO.ClientServices
+using OSGeo.FDO.ClientServices;
+
+namespace OSGeo.FDO
 {
     public interface IProviderRegistry
     {
