@@ -3,11 +3,8 @@ namespace Autodesk.Map.IM.Data
 {
     public class Relation
     {
-        private readonly TBConnection connection;
-
-        public Relation(TBConnection connection, long id, string parentTableName, string parentColumnName, string childTableName, string childColumnName, string relationType)
+        public Relation(long id, string parentTableName, string parentColumnName, string childTableName, string childColumnName, string relationType)
         {
-            this.connection = connection;
             ID = id;
             ParentTableName = parentTableName;
             ParentColumnName = parentColumnName;
@@ -33,10 +30,7 @@ namespace Autodesk.Map.IM.Data
         /// <summary>Whether the parent table is a domain (a value list).</summary>
         public bool RelationToDomain { get; set; }
 
-        /// <summary>Whether both tables are feature classes of the document.</summary>
-        public bool RelationBetweenFeatureClasses
-        {
-            get { return connection.FeatureClasses.Contains(ParentTableName) && connection.FeatureClasses.Contains(ChildTableName); }
-        }
+        /// <summary>Whether both tables hold features (false for a relation to a system table).</summary>
+        public bool RelationBetweenFeatureClasses { get; set; } = true;
     }
 }

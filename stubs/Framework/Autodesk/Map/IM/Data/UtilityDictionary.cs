@@ -1,4 +1,4 @@
-// Stand-in for the framework's utility dictionary: the utility classes of a utility, each a geometry class with its attribute class.
+// Stand-in for the framework's utility dictionary: the structure type classes of a utility, each with its geometry and attribute class.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -6,17 +6,24 @@ namespace Autodesk.Map.IM.Data
 {
     public class UtilityDictionary
     {
-        private readonly List<UtilityEntity> entities = new List<UtilityEntity>();
+        private readonly Dictionary<FeatureClass, UtilityEntity> entities = new Dictionary<FeatureClass, UtilityEntity>();
 
-        public void Add(UtilityEntity entity) => entities.Add(entity);
+        public void Add(FeatureClass structureType, UtilityEntity entity) => entities.Add(structureType, entity);
 
-        /// <summary>The geometry classes of the kind.</summary>
+        /// <summary>The structure type classes of the kind.</summary>
         public IList<FeatureClass> GetFeatureClasses(FeatureClassType type)
         {
-            return entities.Select(e => e.GeomFeatureClass).Where(c => c.Type == type).ToList();
+            return entities.Keys.Where(c => c.Type == type).ToList();
         }
 
-        /// <summary>The utility class of the geometry class, or null.</summary>
-        public UtilityEntity this[FeatureClass geomFeatureClass] => entities.FirstOrDefault(e => e.GeomFeatureClass == geomFeatureClass);
+        /// <summary>The geometry and attribute class of the structure type, or null.</summary>
+        public UtilityEntity this[FeatureClass structureType]
+        {
+            get
+            {
+                UtilityEntity entity;
+                return entities.TryGetValue(structureType, out entity) ? entity : null;
+            }
+        }
     }
 }
