@@ -143,6 +143,14 @@ namespace Tests.CatalogResourceUtility
 
             public void SetFeatureClassName(string value) { className = value; }
 
+            public OSGeo.FDO.Expression.IdentifierCollection PropertyNames { get; } = new OSGeo.FDO.Expression.IdentifierCollection();
+
+            public OSGeo.FDO.Filter.Filter Filter { get; set; }
+
+            public void SetFilter(string value) { }
+
+            public void Prepare() { }
+
             IFeatureReader ISelect.Execute() { return new Reader { Left = Rows[className] }; }
 
             public IConnectionInfo ConnectionInfo { get { return null; } }
@@ -175,6 +183,32 @@ namespace Tests.CatalogResourceUtility
             public bool ReadNext() { return Left-- > 0; }
 
             public void Close() { }
+
+            public void Dispose() { }
+
+            public ClassDefinition GetClassDefinition() { throw new NotSupportedException(); }
+
+            public bool IsNull(string name) { throw new NotSupportedException(); }
+
+            public byte[] GetLOB(string name) { throw new NotSupportedException(); }
+
+            public bool GetBoolean(string name) { throw new NotSupportedException(); }
+
+            public byte GetByte(string name) { throw new NotSupportedException(); }
+
+            public DateTime GetDateTime(string name) { throw new NotSupportedException(); }
+
+            public double GetDouble(string name) { throw new NotSupportedException(); }
+
+            public short GetInt16(string name) { throw new NotSupportedException(); }
+
+            public int GetInt32(string name) { throw new NotSupportedException(); }
+
+            public long GetInt64(string name) { throw new NotSupportedException(); }
+
+            public float GetSingle(string name) { throw new NotSupportedException(); }
+
+            public string GetString(string name) { throw new NotSupportedException(); }
         }
     }
 }

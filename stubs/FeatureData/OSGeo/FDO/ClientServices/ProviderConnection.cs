@@ -1,7 +1,9 @@
-// Stand-in for a provider's connection (no provider is here): properties and state; the SQL run and the schemas applied are kept per data source, and a configuration document renames and picks what a describe shows.
+// Stand-in for a provider's connection (no provider is here): properties and state; the SQL run and the schemas applied are kept per data source, and a configuration document renames and picks what a describe shows; the SQLite provider reads the schema and rows of its file.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using OSGeo.FDO.Commands.Feature;
 using System.Xml;
 using OSGeo.FDO.Commands;
 using OSGeo.FDO.Commands.SQL;
@@ -61,7 +63,7 @@ namespace OSGeo.FDO.ClientServices
         /// <summary>The store keeps schemas by name, so it holds several.</summary>
         public bool SupportsMultipleSchemas => true;
 
-        public int[] Commands => new[] { (int)CommandType.SQLCommand, (int)CommandType.CommandType_DescribeSchema, (int)CommandType.CommandType_ApplySchema };
+        public int[] Commands => new[] { (int)CommandType.SQLCommand, (int)CommandType.CommandType_DescribeSchema, (int)CommandType.CommandType_ApplySchema, (int)CommandType.CommandType_Select, (int)CommandType.CommandType_SelectAggregates, (int)CommandType.CommandType_GetSpatialContexts };
 
         /// <summary>Plain values only: the parse checks quotes and parentheses, and no function is known.</summary>
         public ExpressionType[] ExpressionTypes => new[] { ExpressionType.ExpressionType_Basic };
@@ -126,8 +128,10 @@ namespace OSGeo.FDO.ClientServices
         {
             if (commandType == CommandType.CommandType_DescribeSchema || commandType == CommandType.CommandType_ApplySchema)
                 return new SchemaCommand(this);
+            if (commandType == CommandType.CommandType_Select || commandType == CommandType.CommandType_SelectAggregates)
+                return new SelectCommand(this);
             if (commandType == CommandType.CommandType_GetSpatialContexts)
-                return new SpatialContextsCommand();
+                return new SpatialContextsCommand(SqliteFile == null ? new List<string[]>() : SqliteStore.SpatialContexts(SqliteFile));
             if (commandType != CommandType.SQLCommand)
                 throw new NotSupportedException("Command " + commandType + " is not supported by " + info.ProviderName);
             return new SqlCommand(this);
@@ -139,6 +143,13 @@ namespace OSGeo.FDO.ClientServices
             if (ConnectionState != ConnectionState.ConnectionState_Open)
                 throw new InvalidOperationException("Connection is not open");
             FeatureSchemaCollection stored = StoredSchemas;
+            if (SqliteFile != null && !stored.Contains("Default"))
+            {
+                stored = new FeatureSchemaCollection();
+                foreach (FeatureSchema schema in StoredSchemas)
+                    stored.Add(schema);
+                stored.Add(SqliteStore.Describe(SqliteFile));
+            }
             if (configuration == null)
                 return stored;
             var schemas = new FeatureSchemaCollection();
@@ -181,6 +192,30 @@ namespace OSGeo.FDO.ClientServices
             return mapping.HasAttribute("NewName") ? mapping.GetAttribute("NewName") : mapping.GetAttribute("Name");
         }
 
+        /// <summary>The existing file an SQLite provider's connection reads, else null.</summary>
+        private string SqliteFile
+        {
+            get
+            {
+                string[] parts = info.ProviderName.Split('.');
+                string file = info.GetProperty("File");
+                return parts.Length > 1 && parts[1] == "SQLite" && file != null && System.IO.File.Exists(file) ? file : null;
+            }
+        }
+
+        /// <summary>The class of the name ("Schema:Class" or "Class") and its rows (those of the SQLite file's table; none otherwise).</summary>
+        private ClassDefinition FindClass(string className, out List<Dictionary<string, object>> rows)
+        {
+            foreach (FeatureSchema schema in DescribeSchema())
+                foreach (ClassDefinition definition in schema.Classes)
+                    if (definition.Name == className || schema.Name + ":" + definition.Name == className)
+                    {
+                        rows = SqliteFile != null && schema.Name == "Default" ? SqliteStore.Rows(SqliteFile, definition.Name) : new List<Dictionary<string, object>>();
+                        return definition;
+                    }
+            throw new Common.Exception("The class " + className + " does not exist");
+        }
+
         /// <summary>Puts the schema in the store in place of the one of the same name.</summary>
         private void ApplySchema(FeatureSchema schema)
         {
@@ -216,6 +251,18 @@ namespace OSGeo.FDO.ClientServices
             public string ProviderName { get; }
 
             public IConnectionPropertyDictionary ConnectionProperties => this;
+
+            /// <summary>Files for the file providers, a web server for WFS and WMS, a database server for the rest.</summary>
+            public ProviderDatastoreType ProviderDatastoreType
+            {
+                get
+                {
+                    string kind = ProviderName.Split('.').Length > 1 ? ProviderName.Split('.')[1] : string.Empty;
+                    if (kind == "SDF" || kind == "SHP" || kind == "SQLite" || kind == "Raster" || kind == "DWG")
+                        return ProviderDatastoreType.ProviderDatastoreType_File;
+                    return kind == "WFS" || kind == "WMS" ? ProviderDatastoreType.ProviderDatastoreType_WebServer : ProviderDatastoreType.ProviderDatastoreType_RDBMS;
+                }
+            }
 
             public string[] PropertyNames => new List<string>(properties.Keys).ToArray();
 
@@ -289,26 +336,125 @@ namespace OSGeo.FDO.ClientServices
             }
         }
 
-        /// <summary>No provider here stores spatial contexts, so the reader reads none.</summary>
+        /// <summary>The spatial contexts of the SQLite provider's file (its spatial_ref_sys rows); other providers here store none.</summary>
         private class SpatialContextsCommand : Commands.SpatialContext.IGetSpatialContexts
         {
-            public Commands.SpatialContext.ISpatialContextReader Execute() => new Reader();
+            private readonly IList<string[]> contexts;
+
+            public SpatialContextsCommand(IList<string[]> contexts)
+            {
+                this.contexts = contexts;
+            }
+
+            public Commands.SpatialContext.ISpatialContextReader Execute() => new Reader(contexts);
 
             public void Dispose()
             {
             }
 
+            /// <summary>Reads (name, coordinate system name, WKT) rows.</summary>
             private class Reader : Commands.SpatialContext.ISpatialContextReader
             {
-                public bool ReadNext() => false;
+                private readonly IList<string[]> contexts;
+                private int position = -1;
 
-                public string GetName() => throw new InvalidOperationException("No spatial context was read");
+                public Reader(IList<string[]> contexts)
+                {
+                    this.contexts = contexts;
+                }
 
-                public string GetCoordinateSystemWkt() => throw new InvalidOperationException("No spatial context was read");
+                public bool ReadNext() => ++position < contexts.Count;
+
+                private string[] Current
+                {
+                    get
+                    {
+                        if (position < 0 || position >= contexts.Count)
+                            throw new InvalidOperationException("No spatial context was read");
+                        return contexts[position];
+                    }
+                }
+
+                public string GetName() => Current[0];
+
+                public string GetCoordinateSystem() => Current[1];
+
+                public string GetCoordinateSystemWkt() => Current[2];
 
                 public void Dispose()
                 {
                 }
+            }
+        }
+
+        /// <summary>A select of a class's rows that meet the filter; as an aggregate select, the distinct values of the named properties, or COUNT values.</summary>
+        private class SelectCommand : ISelect, ISelectAggregates
+        {
+            private readonly ProviderConnection connection;
+            private string className;
+
+            public SelectCommand(ProviderConnection connection)
+            {
+                this.connection = connection;
+            }
+
+            public Expression.IdentifierCollection PropertyNames { get; } = new Expression.IdentifierCollection();
+
+            public Filter.Filter Filter { get; set; }
+
+            public bool Distinct { get; set; }
+
+            public void SetFeatureClassName(string value) => className = value;
+
+            public void SetFilter(string value) => Filter = string.IsNullOrEmpty(value) ? null : OSGeo.FDO.Filter.Filter.Parse(value);
+
+            public void Prepare()
+            {
+            }
+
+            private ClassDefinition Select(out List<Dictionary<string, object>> rows)
+            {
+                if (connection.ConnectionState != ConnectionState.ConnectionState_Open)
+                    throw new InvalidOperationException("Connection is not open");
+                ClassDefinition definition = connection.FindClass(className, out rows);
+                rows = rows.Where(row => OSGeo.FDO.Filter.FilterEvaluator.Matches(Filter, name => row.TryGetValue(name, out object value) ? value : null)).ToList();
+                return definition;
+            }
+
+            IFeatureReader ISelect.Execute()
+            {
+                List<Dictionary<string, object>> rows;
+                return new RowReader(Select(out rows), rows);
+            }
+
+            IDataReader ISelectAggregates.Execute()
+            {
+                List<Dictionary<string, object>> rows;
+                ClassDefinition definition = Select(out rows);
+                var computed = PropertyNames.OfType<Expression.ComputedIdentifier>().ToList();
+                if (computed.Count > 0)
+                {
+                    var row = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+                    foreach (Expression.ComputedIdentifier identifier in computed)
+                    {
+                        var function = identifier.Expression as Expression.Function;
+                        if (function == null || !string.Equals(function.Name, "COUNT", StringComparison.OrdinalIgnoreCase))
+                            throw new Common.Exception("Only COUNT is computed here: " + identifier.Expression);
+                        string counted = function.Arguments.Count > 0 ? (function.Arguments[0] as Expression.Identifier)?.Name : null;
+                        row[identifier.Name] = (long)rows.Count(r => counted == null || (r.TryGetValue(counted, out object v) && v != null));
+                    }
+                    return new RowReader(null, new List<Dictionary<string, object>> { row });
+                }
+                var names = PropertyNames.Select(p => p.Name).ToList();
+                var values = rows.Select(r => names.ToDictionary(n => n, n => r.TryGetValue(n, out object v) ? v : null, StringComparer.OrdinalIgnoreCase)).ToList();
+                if (Distinct)
+                    values = values.GroupBy(v => string.Join("\n", names.Select(n => Convert.ToString(v[n], System.Globalization.CultureInfo.InvariantCulture))))
+                        .Select(g => g.First()).ToList();
+                return new RowReader(definition, values);
+            }
+
+            public void Dispose()
+            {
             }
         }
 

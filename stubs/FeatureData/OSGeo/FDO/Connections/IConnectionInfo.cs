@@ -7,6 +7,8 @@ namespace OSGeo.FDO.Connections
     {
         string ProviderName { get; }
 
+        ProviderDatastoreType ProviderDatastoreType { get; }
+
         IConnectionPropertyDictionary ConnectionProperties { get; }
     }
 }

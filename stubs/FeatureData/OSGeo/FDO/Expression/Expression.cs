@@ -40,6 +40,21 @@ namespace OSGeo.FDO.Expression
                 throw new Common.Exception("Unbalanced quotes or parentheses in: " + text);
         }
 
+        /// <summary>The kind of expression.</summary>
+        public ExpressionItemType ExpressionType
+        {
+            get
+            {
+                if (this is ComputedIdentifier) return ExpressionItemType.ComputedIdentifier;
+                if (this is Identifier) return ExpressionItemType.Identifier;
+                if (this is Function) return ExpressionItemType.Function;
+                if (this is BinaryExpression) return ExpressionItemType.BinaryExpression;
+                if (this is UnaryExpression) return ExpressionItemType.UnaryExpression;
+                if (this is GeometryValue) return ExpressionItemType.GeometryValue;
+                return ExpressionItemType.DataValue;
+            }
+        }
+
         public void Dispose()
         {
         }

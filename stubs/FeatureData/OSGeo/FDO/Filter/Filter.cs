@@ -11,8 +11,17 @@ namespace OSGeo.FDO.Filter
             return new FilterParser(filterText).ParseFilterText();
         }
 
+        /// <summary>"(lhs) AND (rhs)" or "(lhs) OR (rhs)", the right side given as filter text.</summary>
+        public Filter Combine(Filter lhs, BinaryLogicalOperations operation, string rhs)
+        {
+            return new BinaryLogicalOperator(lhs, operation, Parse(rhs));
+        }
+
+        public bool Disposed { get; private set; }
+
         public void Dispose()
         {
+            Disposed = true;
         }
     }
 }

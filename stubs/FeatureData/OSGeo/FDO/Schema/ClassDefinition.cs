@@ -11,5 +11,24 @@ namespace OSGeo.FDO.Schema
 
         /// <summary>The properties whose values identify an object of the class.</summary>
         public DataPropertyDefinitionCollection IdentityProperties { get; } = new DataPropertyDefinitionCollection();
+
+        /// <summary>The class this one derives from, or null.</summary>
+        public ClassDefinition BaseClass { get; set; }
+
+        /// <summary>The schema the class belongs to, or null.</summary>
+        public FeatureSchema FeatureSchema => Parent as FeatureSchema;
+
+        /// <summary>"Schema:Class", or the class name when the class belongs to no schema.</summary>
+        public string QualifiedName => FeatureSchema == null ? Name : FeatureSchema.Name + ":" + Name;
+
+        /// <summary>The properties the class takes from its base classes, the nearest base's last.</summary>
+        public PropertyDefinitionCollection GetBaseProperties()
+        {
+            var properties = new PropertyDefinitionCollection();
+            for (ClassDefinition baseClass = BaseClass; baseClass != null; baseClass = baseClass.BaseClass)
+                for (int i = 0; i < baseClass.Properties.Count; i++)
+                    properties.Insert(i, baseClass.Properties[i]);
+            return properties;
+        }
     }
 }

@@ -8,5 +8,8 @@ namespace OSGeo.FDO.Schema
         }
 
         public DataType DataType { get; set; }
+
+        /// <summary>Whether the property may hold no value.</summary>
+        public bool Nullable { get; set; }
     }
 }

@@ -5,8 +5,9 @@ namespace OSGeo.FDO.Schema
     {
         public FeatureSchema(string name, string description) : base(name, description)
         {
+            Classes = new ClassCollection(this);
         }
 
-        public ClassCollection Classes { get; } = new ClassCollection();
+        public ClassCollection Classes { get; }
     }
 }

@@ -10,6 +10,8 @@ namespace OSGeo.FDO.Schema
         /// <summary>Bit flags of the allowed geometric types: point 1, curve 2, surface 4, solid 8.</summary>
         public int GeometryTypes { get; set; }
 
+        public override PropertyType PropertyType => PropertyType.PropertyType_GeometricProperty;
+
         /// <summary>The name of the spatial context the geometry's coordinates belong to.</summary>
         public string SpatialContextAssociation { get; set; }
     }

@@ -6,5 +6,10 @@ namespace OSGeo.FDO.Schema
         protected PropertyDefinition(string name, string description) : base(name, description)
         {
         }
+
+        public virtual PropertyType PropertyType => PropertyType.PropertyType_DataProperty;
+
+        /// <summary>Whether the provider keeps the property for its own use (not user data).</summary>
+        public bool IsSystem { get; set; }
     }
 }

@@ -3,5 +3,16 @@ namespace OSGeo.FDO.Schema
 {
     public class PropertyDefinitionCollection : System.Collections.ObjectModel.Collection<PropertyDefinition>
     {
+        /// <summary>The property of the name, or null.</summary>
+        public PropertyDefinition this[string name]
+        {
+            get
+            {
+                foreach (PropertyDefinition definition in this)
+                    if (definition.Name == name)
+                        return definition;
+                return null;
+            }
+        }
     }
 }

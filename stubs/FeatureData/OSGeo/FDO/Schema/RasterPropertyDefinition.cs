@@ -6,5 +6,7 @@ namespace OSGeo.FDO.Schema
         public RasterPropertyDefinition(string name, string description) : base(name, description)
         {
         }
+
+        public override PropertyType PropertyType => PropertyType.PropertyType_RasterProperty;
     }
 }

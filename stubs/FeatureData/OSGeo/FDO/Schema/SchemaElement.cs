@@ -13,6 +13,9 @@ namespace OSGeo.FDO.Schema
 
         public string Description { get; set; }
 
+        /// <summary>The element this one belongs to (a class's schema); null when it belongs to none.</summary>
+        public SchemaElement Parent { get; internal set; }
+
         /// <summary>A copy of this element under another name.</summary>
         internal T CopyAs<T>(string name) where T : SchemaElement
         {

@@ -1,10 +1,8 @@
-// Stand-in for the feature data objects API's IFeatureReader: steps through selected features.
+// Stand-in for the feature data objects API's IFeatureReader: steps through selected features of a class.
 namespace OSGeo.FDO.Commands.Feature
 {
-    public interface IFeatureReader
+    public interface IFeatureReader : IReader
     {
-        bool ReadNext();
-
-        void Close();
+        OSGeo.FDO.Schema.ClassDefinition GetClassDefinition();
     }
 }

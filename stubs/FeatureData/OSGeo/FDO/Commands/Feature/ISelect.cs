@@ -1,10 +1,8 @@
 // Stand-in for the feature data objects API's ISelect: reads the features of one class.
 namespace OSGeo.FDO.Commands.Feature
 {
-    public interface ISelect : ICommand
+    public interface ISelect : IBaseSelect
     {
-        void SetFeatureClassName(string value);
-
         IFeatureReader Execute();
     }
 }

@@ -1,17 +1,9 @@
-// Stand-in for the feature data objects API's ISelectAggregates: reads (distinct) property values of one class.
-using OSGeo.FDO.Expression;
-
+// Stand-in for the feature data objects API's ISelectAggregates: reads (distinct) property values of one class, or values computed over it.
 namespace OSGeo.FDO.Commands.Feature
 {
-    public interface ISelectAggregates : ICommand
+    public interface ISelectAggregates : IBaseSelect
     {
         bool Distinct { get; set; }
-
-        IdentifierCollection PropertyNames { get; }
-
-        void SetFeatureClassName(string value);
-
-        void SetFilter(string value);
 
         IDataReader Execute();
     }

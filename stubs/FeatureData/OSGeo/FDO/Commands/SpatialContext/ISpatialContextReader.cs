@@ -10,5 +10,8 @@ namespace OSGeo.FDO.Commands.SpatialContext
         string GetName();
 
         string GetCoordinateSystemWkt();
+
+        /// <summary>The name of the coordinate system.</summary>
+        string GetCoordinateSystem();
     }
 }

@@ -20,6 +20,15 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>Whether a map shows the document; no CAD map is rebuilt here, so none does until the host's map is connected.</summary>
         public bool Connected { get; set; }
 
+        /// <summary>The number of draw bursts open: while above zero the map holds its redraw.</summary>
+        public int DrawBurstCount { get; internal set; }
+
+        /// <summary>Holds the map's redraw until the returned burst is disposed.</summary>
+        public Map.MapDrawBurst InitiateDrawBurst()
+        {
+            return new Map.MapDrawBurst(this);
+        }
+
         /// <summary>The features selected in the map.</summary>
         public FeatureList Selection { get; } = new FeatureList();
 

@@ -9,6 +9,12 @@ namespace Autodesk.Map.IM.Forms
         /// True when the exception was dealt with: by <paramref name="handler"/>, or, for the framework's own
         /// <see cref="IndustryModelException"/>, by a message of the application; false leaves it to the caller.
         /// </summary>
+        /// <summary>As for the document's application.</summary>
+        public static bool HandleException(this System.Exception ex, Document document, string title = null, CustomExceptionHandler handler = null)
+        {
+            return ex.HandleException(document.Application, title, handler);
+        }
+
         public static bool HandleException(this System.Exception ex, Application application, string title = null, CustomExceptionHandler handler = null)
         {
             CanHandleExceptionResult result = ex is IndustryModelException ? CanHandleExceptionResult.Yes : CanHandleExceptionResult.No;

@@ -31,6 +31,10 @@ namespace Autodesk.Map.IM.Graphic
             MaxY = Math.Max(MaxY, other.MaxY);
         }
 
+        public double Width => MaxX - MinX;
+
+        public double Height => MaxY - MinY;
+
         public Point CenterPoint => new Point((MinX + MaxX) / 2, (MinY + MaxY) / 2);
     }
 }

@@ -9,6 +9,11 @@ namespace Autodesk.Map.IM.Settings
             return null;
         }
 
+        public bool ReadBoolean(string thema, string key, Dependency dependency)
+        {
+            return false;
+        }
+
         public int ReadInt32(string thema, string key, Dependency dependency, int defaultValue)
         {
             return defaultValue;

@@ -4,6 +4,12 @@ namespace Autodesk.Map.IM.Settings
     public enum Dependency
     {
         /// <summary>The setting's own level, else the standard one.</summary>
-        FallbackStandard
+        FallbackStandard,
+
+        /// <summary>Kept for the whole machine.</summary>
+        Global,
+
+        /// <summary>Kept with the database.</summary>
+        Database
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the map platform's feature service: the schemas of each feature source, held in memory, and one feature data connection per feature source, made from its stored document (provider and parameters).
+// Stand-in for the map platform's feature service: the schemas of each feature source, held in memory, and one feature data connection per feature source, made from its stored document (provider and parameters) or from the drawing's feature source of that id.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +25,23 @@ namespace Autodesk.Gis.Map.Platform
                 if (connections.TryGetValue(featureSourceId.ToString(), out connection))
                     return connection;
                 var resources = (MgResourceService)AcMapServiceFactory.GetService(MgServiceType.ResourceService);
-                XElement source = XDocument.Parse(resources.GetResourceContent(featureSourceId).ToString()).Root;
+                MgByteReader content;
+                try
+                {
+                    content = resources.GetResourceContent(featureSourceId);
+                }
+                catch (MgResourceNotFoundException)
+                {
+                    // A feature source the drawing's feature source manager holds instead.
+                    var drawing = AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+                    IGWSFeatureSource featureSource = drawing == null ? null : AcMapFeatureSourceManager.GetInstance(drawing.Database).Find(featureSourceId.ToString());
+                    if (featureSource == null)
+                        throw;
+                    connection = featureSource.CreateFdoConnection();
+                    connections.Add(featureSourceId.ToString(), connection);
+                    return connection;
+                }
+                XElement source = XDocument.Parse(content.ToString()).Root;
                 connection = OSGeo.FDO.ClientServices.FeatureAccessManager.GetConnectionManager()
                     .CreateConnection((string)source.Elements().FirstOrDefault(e => e.Name.LocalName == "Provider"));
                 foreach (XElement parameter in source.Elements().Where(e => e.Name.LocalName == "Parameter"))

@@ -4,6 +4,14 @@ namespace Autodesk.Gis.UI.ExpressionEditor
     public enum BoundaryType
     {
         Polygon,
-        Window
+        Window,
+        Rectangle,
+        Circle,
+        Line,
+        Feature,
+        Polyline,
+        Segment,
+        Spline,
+        NearestIntersection
     }
 }

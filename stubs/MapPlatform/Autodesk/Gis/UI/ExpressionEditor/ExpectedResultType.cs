@@ -5,6 +5,9 @@ namespace Autodesk.Gis.UI.ExpressionEditor
     {
         Any,
         Boolean,
-        SpatialCmp
+        SpatialCmp,
+        Logical,
+        LogicalOnly,
+        String
     }
 }

@@ -17,5 +17,8 @@ namespace Autodesk.Gis.UI.ExpressionEditor
         public List<DistanceOperations> DistanceOperations { get; } = new List<DistanceOperations>();
 
         public List<SpatialOperations> SpatialOperations { get; } = new List<SpatialOperations>();
+
+        /// <summary>The ways of selecting by a boundary that the class's provider supports.</summary>
+        public List<SpatialOperationDefinition> DefinedSpatialOperations { get; } = new List<SpatialOperationDefinition>();
     }
 }

@@ -4,6 +4,8 @@ namespace Autodesk.Gis.UI.ExpressionEditor
     public enum SelectionType
     {
         Inside,
-        Crossing
+        Crossing,
+        Regular,
+        Fence
     }
 }

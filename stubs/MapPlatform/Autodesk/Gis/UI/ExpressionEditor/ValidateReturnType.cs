@@ -4,6 +4,8 @@ namespace Autodesk.Gis.UI.ExpressionEditor
     public enum ValidateReturnType
     {
         ReturnType_NoError,
-        ReturnType_Error
+        ReturnType_Error,
+        Success = ReturnType_NoError,
+        Error = ReturnType_Error
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the framework's collection extensions: Put adds an item that the collection does not hold yet.
+// Stand-in for the framework's collection extensions: Put adds an item that the collection does not hold yet, or sets a dictionary's value of a key.
 using System.Collections.Generic;
 
 namespace Autodesk.Map.IM.Tools.Extensions
@@ -15,6 +15,12 @@ namespace Autodesk.Map.IM.Tools.Extensions
 
             collection.Add(item);
             return true;
+        }
+
+        /// <summary>Sets the key's value, adding the key when it is not there yet.</summary>
+        public static void Put<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)
+        {
+            dictionary[key] = value;
         }
     }
 }

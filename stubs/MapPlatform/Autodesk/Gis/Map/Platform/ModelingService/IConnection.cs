@@ -1,4 +1,4 @@
-// Stand-in for the map platform's modeling connection: the modeling schemas over one feature data connection, whose classes it builds from that connection's classes.
+// Stand-in for the map platform's modeling connection: the modeling schemas over one feature data connection, whose classes it builds from that connection's classes; as a feature data connection it is the inner one, except that a describe shows the modeling schemas.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +8,7 @@ using OSGeo.FDO.Schema;
 
 namespace Autodesk.Gis.Map.Platform.ModelingService
 {
-    public class IConnection : IDisposable
+    public class IConnection : OSGeo.FDO.Connections.IConnection
     {
         private readonly bool ownsFdoConnection;
 
@@ -45,7 +45,13 @@ namespace Autodesk.Gis.Map.Platform.ModelingService
             ClassDefinition second = FindFdoClass(schemaName, className2);
             if (first.Properties.All(p => p.Name != joinProperty1) || second.Properties.All(p => p.Name != joinProperty2))
                 throw new InvalidOperationException("The classes " + className1 + " and " + className2 + " have no join properties " + joinProperty1 + " and " + joinProperty2);
-            var msClass = new IMsClass(name, false) { LogicalClass = true, ExtractMode = extractMode, ExtractBackwardsMode = extractBackwardsMode };
+            var msClass = new IMsClass(name, false)
+            {
+                LogicalClass = true,
+                ExtractMode = extractMode,
+                ExtractBackwardsMode = extractBackwardsMode,
+                LogicalJoin = new[] { className1, joinProperty1, className2, joinProperty2 }
+            };
             if (createProperties)
             {
                 msClass.AddProperties(first, property => second.Properties.Any(p => p.Name == property) ? className1 + "_" + property : property);
@@ -82,6 +88,90 @@ namespace Autodesk.Gis.Map.Platform.ModelingService
                                 return definition;
             }
             throw new OSGeo.FDO.Common.Exception("The feature data schema " + schemaName + " has no class " + className);
+        }
+
+        public OSGeo.FDO.Connections.IConnectionInfo ConnectionInfo => InternalFdoConnection.ConnectionInfo;
+
+        public OSGeo.FDO.Connections.Capabilities.ICommandCapabilities CommandCapabilities => InternalFdoConnection.CommandCapabilities;
+
+        public OSGeo.FDO.Connections.Capabilities.IExpressionCapabilities ExpressionCapabilities => InternalFdoConnection.ExpressionCapabilities;
+
+        public OSGeo.FDO.Connections.Capabilities.IFilterCapabilities FilterCapabilities => InternalFdoConnection.FilterCapabilities;
+
+        public OSGeo.FDO.Connections.Capabilities.ISchemaCapabilities SchemaCapabilities => InternalFdoConnection.SchemaCapabilities;
+
+        public string ConnectionString
+        {
+            get { return InternalFdoConnection.ConnectionString; }
+            set { InternalFdoConnection.ConnectionString = value; }
+        }
+
+        public OSGeo.FDO.Common.Io.IoStream Configuration
+        {
+            set { InternalFdoConnection.Configuration = value; }
+        }
+
+        public OSGeo.FDO.Connections.ConnectionState ConnectionState => InternalFdoConnection.ConnectionState;
+
+        public OSGeo.FDO.Connections.ConnectionState Open() => InternalFdoConnection.Open();
+
+        public void Close() => InternalFdoConnection.Close();
+
+        /// <summary>A describe shows the modeling schemas; every other command is the inner connection's.</summary>
+        public ICommand CreateCommand(CommandType commandType)
+        {
+            return commandType == CommandType.CommandType_DescribeSchema ? new DescribeModelingSchemas(this) : InternalFdoConnection.CreateCommand(commandType);
+        }
+
+        /// <summary>Each modeling schema as a feature data schema: its classes with their properties under their modeling names and descriptions.</summary>
+        private class DescribeModelingSchemas : IDescribeSchema
+        {
+            private readonly IConnection connection;
+
+            public DescribeModelingSchemas(IConnection connection)
+            {
+                this.connection = connection;
+            }
+
+            public string SchemaName { get; set; }
+
+            public OSGeo.FDO.Common.StringCollection ClassNames { get; set; }
+
+            public FeatureSchemaCollection Execute()
+            {
+                var schemas = new FeatureSchemaCollection();
+                foreach (ISchema schema in connection.SchemaCollection.Schemas)
+                {
+                    if (!string.IsNullOrEmpty(SchemaName) && schema.Name != SchemaName)
+                        continue;
+                    var fdoSchema = new FeatureSchema(schema.Name, schema.Description);
+                    for (int i = 0; i < schema.ClassCollection.Count; i++)
+                        fdoSchema.Classes.Add(ToFdoClass(schema.ClassCollection[i]));
+                    schemas.Add(fdoSchema);
+                }
+                return schemas;
+            }
+
+            private static ClassDefinition ToFdoClass(IMsClass msClass)
+            {
+                ClassDefinition definition = msClass.Spatial ? (ClassDefinition)new FeatureClass(msClass.Name, msClass.Description) : new Class(msClass.Name, msClass.Description);
+                foreach (IProperty property in msClass.PropertyCollection)
+                {
+                    PropertyDefinition fdoProperty = property.IsGeometry
+                        ? (PropertyDefinition)new GeometricPropertyDefinition(property.Name, property.Description)
+                        : new DataPropertyDefinition(property.Name, property.Description) { DataType = property.DataType };
+                    definition.Properties.Add(fdoProperty);
+                    if (msClass.IdentityProperties.Contains(property))
+                        definition.IdentityProperties.Add((DataPropertyDefinition)fdoProperty);
+                    if (fdoProperty is GeometricPropertyDefinition geometry && definition is FeatureClass featureClass)
+                        featureClass.GeometryProperty = geometry;
+                }
+                return definition;
+            }
+
+            public void Dispose()
+            {
+            }
         }
 
         public void Dispose()

@@ -37,6 +37,9 @@ namespace Autodesk.Gis.Map.Platform.ModelingService
 
         public ExtractBackwardsMode ExtractBackwardsMode { get; internal set; }
 
+        /// <summary>Of a logical class: the first class, its join property, the second class and its join property (first.property = second.property).</summary>
+        public string[] LogicalJoin { get; internal set; }
+
         /// <summary>Of a view based class: the one spatial class it shows, or null.</summary>
         public IMsClass SpatialQueryClass { get; internal set; }
 
@@ -70,7 +73,10 @@ namespace Autodesk.Gis.Map.Platform.ModelingService
         {
             foreach (PropertyDefinition definition in fdoClass.Properties)
             {
-                var property = new IProperty(nameOf(definition.Name), fdoClass.Name, definition.Name, LogicalClass, definition is GeometricPropertyDefinition);
+                var property = new IProperty(nameOf(definition.Name), fdoClass.Name, definition.Name, LogicalClass, definition is GeometricPropertyDefinition)
+                {
+                    DataType = (definition as DataPropertyDefinition)?.DataType ?? DataType.DataType_String
+                };
                 PropertyCollection.Add(property);
                 if (fdoClass.IdentityProperties.Any(p => p.Name == definition.Name))
                     IdentityProperties.Add(property);

@@ -23,5 +23,8 @@ namespace Autodesk.Gis.Map.Platform.ModelingService
         public string OriginalName { get; }
 
         public bool IsGeometry { get; }
+
+        /// <summary>The data type of a data property.</summary>
+        public OSGeo.FDO.Schema.DataType DataType { get; internal set; }
     }
 }

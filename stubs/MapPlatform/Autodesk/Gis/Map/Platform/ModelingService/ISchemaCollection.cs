@@ -9,6 +9,8 @@ namespace Autodesk.Gis.Map.Platform.ModelingService
 
         public int Count => schemas.Count;
 
+        public IList<ISchema> Schemas => schemas.AsReadOnly();
+
         /// <summary>The schema of the name; an error when there is none.</summary>
         public ISchema this[string name] => FindItem(name) ?? throw new KeyNotFoundException("No modeling schema " + name);
 

@@ -1,4 +1,4 @@
-// Stand-in for the map platform's coordinate system library: its options, and a dialog that takes a coordinate system's code and well known text.
+// Stand-in for the map platform's coordinate system library: its options, and a dialog that takes a coordinate system's code and well known text (also as a plain choice of a code).
 using System.Windows.Forms;
 using Autodesk.Gis.UI.CoordinateSystem.ViewModel;
 
@@ -26,6 +26,16 @@ namespace Autodesk.Gis.UI.CoordinateSystem.Controls
             return new LibraryForm();
         }
 
+        /// <summary>The code of the coordinate system chosen in the dialog (the current one shown first); null when cancelled.</summary>
+        public static string SelectCoordinateSystem(object owner, string currentCode)
+        {
+            using (LibraryForm form = CreateDefaultWinForm(new CoordinateSystemLibrary(1)))
+            {
+                form.Code = currentCode;
+                return form.ShowDialog() == DialogResult.OK ? form.Code : null;
+            }
+        }
+
         /// <summary>The dialog: OK makes the coordinate system from the code and text entered.</summary>
         public class LibraryForm : Form
         {
@@ -41,6 +51,13 @@ namespace Autodesk.Gis.UI.CoordinateSystem.Controls
             }
 
             public object SelectedDefinition { get; private set; }
+
+            /// <summary>The code entered.</summary>
+            public string Code
+            {
+                get { return codeBox.Text; }
+                set { codeBox.Text = value ?? string.Empty; }
+            }
         }
     }
 }

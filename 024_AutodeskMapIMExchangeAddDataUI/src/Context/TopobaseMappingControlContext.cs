@@ -1,0 +1,6 @@
+namespace Autodesk.Map.IM.Exchange.AddData.UI.Context
+{
+    public class TopobaseMappingControlContext
+    {
+    }
+}

@@ -1,0 +1,128 @@
+// Stand-in for the SQLite provider's data store: the schema ("Default": a class per table or view, GEOMETRY columns as geometry) and the rows of an SQLite file.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Mono.Data.Sqlite;
+using OSGeo.FDO.Schema;
+
+namespace OSGeo.FDO.ClientServices
+{
+    internal static class SqliteStore
+    {
+        public static FeatureSchema Describe(string file)
+        {
+            var schema = new FeatureSchema("Default", null);
+            using (var connection = Open(file))
+            {
+                var tables = new List<string>();
+                using (IDbCommand command = connection.CreateCommand())
+                {
+                    command.CommandText = "SELECT name FROM sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite_%' ORDER BY name";
+                    using (IDataReader reader = command.ExecuteReader())
+                        while (reader.Read())
+                            tables.Add(reader.GetString(0));
+                }
+                foreach (string table in tables)
+                    schema.Classes.Add(DescribeTable(connection, table));
+            }
+            return schema;
+        }
+
+        private static ClassDefinition DescribeTable(SqliteConnection connection, string table)
+        {
+            var properties = new List<PropertyDefinition>();
+            var identity = new List<DataPropertyDefinition>();
+            GeometricPropertyDefinition geometry = null;
+            using (IDbCommand command = connection.CreateCommand())
+            {
+                command.CommandText = "SELECT name, type, pk, \"notnull\" FROM pragma_table_info(@table)";
+                var parameter = command.CreateParameter();
+                parameter.ParameterName = "@table";
+                parameter.Value = table;
+                command.Parameters.Add(parameter);
+                using (IDataReader reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        string name = reader.GetString(0);
+                        string type = Convert.ToString(reader.GetValue(1)).ToUpperInvariant();
+                        if (type.Contains("GEOMETRY"))
+                        {
+                            properties.Add(geometry = new GeometricPropertyDefinition(name, name));
+                            continue;
+                        }
+                        var data = new DataPropertyDefinition(name, name)
+                        {
+                            DataType = type.Contains("INT") ? DataType.DataType_Int64
+                                : type.Contains("REAL") || type.Contains("DOUB") || type.Contains("FLOA") ? DataType.DataType_Double
+                                : type.Contains("BLOB") ? DataType.DataType_BLOB : DataType.DataType_String,
+                            Nullable = Convert.ToInt64(reader.GetValue(2)) == 0 && Convert.ToInt64(reader.GetValue(3)) == 0
+                        };
+                        properties.Add(data);
+                        if (Convert.ToInt64(reader.GetValue(2)) > 0)
+                            identity.Add(data);
+                    }
+                }
+            }
+            ClassDefinition definition = geometry == null ? (ClassDefinition)new Class(table, table) : new FeatureClass(table, table) { GeometryProperty = geometry };
+            foreach (PropertyDefinition property in properties)
+                definition.Properties.Add(property);
+            foreach (DataPropertyDefinition property in identity)
+                definition.IdentityProperties.Add(property);
+            return definition;
+        }
+
+        /// <summary>The rows of the table, each a map of column name (any case) to value (null for NULL).</summary>
+        public static List<Dictionary<string, object>> Rows(string file, string table)
+        {
+            var rows = new List<Dictionary<string, object>>();
+            using (var connection = Open(file))
+            using (IDbCommand command = connection.CreateCommand())
+            {
+                command.CommandText = "SELECT * FROM \"" + table.Replace("\"", "\"\"") + "\"";
+                using (IDataReader reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        var row = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+                        for (int i = 0; i < reader.FieldCount; i++)
+                            row[reader.GetName(i)] = reader.IsDBNull(i) ? null : reader.GetValue(i);
+                        rows.Add(row);
+                    }
+                }
+            }
+            return rows;
+        }
+
+        /// <summary>The spatial contexts of the file: (srid, coordinate system name, WKT) of each spatial_ref_sys row; none without that table.</summary>
+        public static List<string[]> SpatialContexts(string file)
+        {
+            var contexts = new List<string[]>();
+            using (var connection = Open(file))
+            using (IDbCommand command = connection.CreateCommand())
+            {
+                command.CommandText = "SELECT COUNT(*) FROM sqlite_master WHERE type = 'table' AND name = 'spatial_ref_sys'";
+                if (Convert.ToInt64(command.ExecuteScalar()) == 0)
+                    return contexts;
+                command.CommandText = "SELECT srid, srtext FROM spatial_ref_sys ORDER BY srid";
+                using (IDataReader reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        string wkt = reader.IsDBNull(1) ? string.Empty : reader.GetString(1);
+                        var name = System.Text.RegularExpressions.Regex.Match(wkt, "^\\s*[A-Z_]+\\s*\\[\\s*\"([^\"]*)\"");
+                        contexts.Add(new[] { Convert.ToString(reader.GetValue(0), System.Globalization.CultureInfo.InvariantCulture), name.Success ? name.Groups[1].Value : wkt, wkt });
+                    }
+                }
+            }
+            return contexts;
+        }
+
+        private static SqliteConnection Open(string file)
+        {
+            var connection = new SqliteConnection("Data Source=" + file + ";Read Only=True");
+            connection.Open();
+            return connection;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the feature data objects API's property kinds.
+namespace OSGeo.FDO.Schema
+{
+    public enum PropertyType
+    {
+        PropertyType_DataProperty,
+        PropertyType_ObjectProperty,
+        PropertyType_GeometricProperty,
+        PropertyType_AssociationProperty,
+        PropertyType_RasterProperty
+    }
+}
