@@ -270,9 +270,9 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
             return DocumentManager.DetachDisplayModelDocuments(displayModel);
         }
 
-        public IDisposable TemporarilyDrawToRemoveExistingLayers()
+        public IDisposable TemporarilyDrawToRemoveExistingLayers(bool prepareRedraw = true)
         {
-            return new TemporarilyDrawToRemoveExistingLayersObject(this, true);
+            return new TemporarilyDrawToRemoveExistingLayersObject(this, prepareRedraw);
         }
 
         public void RegenerateFeatures(FeatureClass featureClass, ICollection<long> fids, bool regenDrawing, IGwsReport report)

@@ -71,8 +71,8 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
 
         bool DetachDisplayModelDocuments(IDisplayModel displayModel);
 
-        /// <summary>Sets <see cref="DrawToRemoveExistingLayers"/> until the result is disposed.</summary>
-        IDisposable TemporarilyDrawToRemoveExistingLayers();
+        /// <summary>Sets <see cref="DrawToRemoveExistingLayers"/> to <paramref name="prepareRedraw"/> (the drawing is reset before it is drawn) until the result is disposed.</summary>
+        IDisposable TemporarilyDrawToRemoveExistingLayers(bool prepareRedraw = true);
 
         void RegenerateFeatures(FeatureClass featureClass, ICollection<long> fids, bool regenDrawing, IGwsReport report);
 

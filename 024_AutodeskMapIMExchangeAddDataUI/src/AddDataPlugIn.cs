@@ -547,7 +547,7 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
         {
             System.Collections.Generic.List<IAddDataSource> sources = new System.Collections.Generic.List<IAddDataSource>();
 
-            Context.ImportFdoConnectionContext source = new Context.ImportFdoConnectionContext();
+            AddData.Context.ImportFdoConnectionContext source = new AddData.Context.ImportFdoConnectionContext();
 
             // "SingleMode" is honoured only when its value equals "TRUE", ignoring case.
             if (parms != null && parms.ContainsKey(SingleMode) && string.Compare(parms[SingleMode], "TRUE", true) == 0)

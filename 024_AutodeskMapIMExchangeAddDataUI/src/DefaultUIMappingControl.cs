@@ -14,6 +14,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using Expression = OSGeo.FDO.Expression.Expression;
 
 namespace Autodesk.Map.IM.Exchange.AddData.UI
 {
@@ -532,7 +533,7 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
                     }
                 }
             }
-            catch (Exception)
+            catch (System.Exception)
             {
                 fdoExpression = string.Empty;
             }

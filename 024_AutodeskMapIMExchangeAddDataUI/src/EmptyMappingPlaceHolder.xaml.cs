@@ -45,14 +45,14 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
             }
 
             // IsSingleMode chooses between the two templates, looked up by key from the view's
-            // resources; a missing key yields null.
+            // resources.
             if (ctx.IsSingleMode)
             {
-                return view.FindResource("singleModeTemplate") as DataTemplate;
+                return view.FindResource("SingleSelectionTemplate") as DataTemplate;
             }
             else
             {
-                return view.FindResource("multiModeTemplate") as DataTemplate;
+                return view.FindResource("MultipleSelectionTemplate") as DataTemplate;
             }
         }
 

@@ -239,7 +239,7 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
             catch (System.Exception ex)
             {
                 MessageBox.Show(ex.Message,
-                                Resources.ConvertToIndustryModel,
+                                Properties.Resources.ConvertToIndustryModel,
                                 MessageBoxButton.OK,
                                 MessageBoxImage.Error);
             }
@@ -355,7 +355,7 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
             catch (System.Exception ex)
             {
                 MessageBox.Show(ex.Message,
-                                Resources.ConvertToIndustryModel,
+                                Properties.Resources.ConvertToIndustryModel,
                                 MessageBoxButton.OK,
                                 MessageBoxImage.Error);
             }
@@ -614,8 +614,8 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
             }
             else
             {
-                MessageBox.Show(Resources.CannotAddNewClassMapping,
-                                Resources.Error,
+                MessageBox.Show(Properties.Resources.CannotAddNewClassMapping,
+                                Properties.Resources.Error,
                                 MessageBoxButton.OK,
                                 MessageBoxImage.Error);
             }
@@ -922,7 +922,7 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
                 List<ExtendedFdoClass> extFdoClasses = new List<ExtendedFdoClass>();
                 #region Loading
                 ProgressIndicator indicator = new ProgressIndicator();
-                indicator.Start(Resources.Loading, Resources.CreatingNewSources, 1);
+                indicator.Start(Properties.Resources.Loading, Properties.Resources.CreatingNewSources, 1);
                 indicator.Message = string.Empty;
                 try
                 {

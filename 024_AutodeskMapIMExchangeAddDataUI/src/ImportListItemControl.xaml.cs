@@ -260,7 +260,7 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
                 // of being thrown; exceptions with a blank message are dropped silently.
                 if (e != null && !string.IsNullOrWhiteSpace(e.Message))
                 {
-                    ErrorStackWrapper.ErrorStack.Push(e.Message);
+                    ManagedInternal.ErrorStackWrapper.ErrorStack.Push(e.Message);
                 }
             }
             finally

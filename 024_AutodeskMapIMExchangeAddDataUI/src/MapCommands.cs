@@ -16,6 +16,7 @@ using System.Windows;
 using Autodesk.Map.IM.ExceptionDialog;
 using System.Windows.Forms;
 using Application = Autodesk.Map.IM.Forms.Application;
+using Dialog = Autodesk.Map.IM.ExceptionDialog.Dialog;
 
 namespace Autodesk.Map.IM.Exchange.AddData.UI
 {
@@ -75,11 +76,11 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
             }
             catch (XamlParseException)
             {
-                ErrorStackWrapper.ErrorStack.Push(Resources.FailureInitializingConvertToDataModelUI);
+                ManagedInternal.ErrorStackWrapper.ErrorStack.Push(Resources.FailureInitializingConvertToDataModelUI);
             }
             catch (System.Exception exception)
             {
-                ErrorStackWrapper.ErrorStack.Push(exception.Message);
+                ManagedInternal.ErrorStackWrapper.ErrorStack.Push(exception.Message);
             }
             finally
             {

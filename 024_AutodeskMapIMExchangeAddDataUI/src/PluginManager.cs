@@ -257,8 +257,7 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
 
         public void CleanupSources()
         {
-            // Goes through Instance, the active document's manager, not necessarily this one.
-            foreach (AddDataSourcePlugIn plugIn in Instance.SourcePlugIns)
+            foreach (AddDataSourcePlugIn plugIn in SourcePlugIns)
             {
                 plugIn.RemoveDataSources(null);
             }

@@ -15,6 +15,8 @@ using OSGeo.FDO.Expression;
 using OSGeo.FDO.ClientServices;
 using Autodesk.Gis.Map.Platform.ModelingService;
 using Autodesk.Map.IM.Exchange.AddData.UI.CustomControls;
+using DataType = OSGeo.FDO.Schema.DataType;
+using Expression = OSGeo.FDO.Expression.Expression;
 
 namespace Autodesk.Map.IM.Exchange.AddData.UI
 {

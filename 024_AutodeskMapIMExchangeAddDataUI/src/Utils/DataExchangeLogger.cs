@@ -29,7 +29,7 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI.Utils
             // The base logger records the message first, and then it is also pushed onto the host
             // application's error stack.
             base.LogError(errorMessage);
-            ErrorStackWrapper.ErrorStack.Push(errorMessage);
+            ManagedInternal.ErrorStackWrapper.ErrorStack.Push(errorMessage);
         }
     }
 }

@@ -49,6 +49,18 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         internal static bool TryGetSystemVariable(string name, out object value) => systemVariables.TryGetValue(name, out value);
 
+        /// <summary>Shows the WPF window modally, as its own dialog (WPF does not run in this console host).</summary>
+        public static bool? ShowModalWindow(System.Windows.Window window)
+        {
+            return window.ShowDialog();
+        }
+
+        /// <summary>Shows the WPF window modally over the owner window.</summary>
+        public static bool? ShowModalWindow(IntPtr owner, System.Windows.Window window)
+        {
+            return window.ShowDialog();
+        }
+
         public static object GetSystemVariable(string name)
         {
             object value;

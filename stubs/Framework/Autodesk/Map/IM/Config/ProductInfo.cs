@@ -13,6 +13,9 @@ namespace Autodesk.Map.IM.Config
             get { return Regex.Replace(CurrentlyRunning.ToString().Replace('_', ' '), "(?<=[a-z])(?=[A-Z])", " "); }
         }
 
+        /// <summary>The user name an enterprise login starts with: the user's own.</summary>
+        public static string DefaultEnterpriseUserName => System.Environment.UserName;
+
         public static void SetCurrentlyRunningProduct(Product product)
         {
             CurrentlyRunning = product;

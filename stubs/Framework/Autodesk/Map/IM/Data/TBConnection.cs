@@ -33,6 +33,19 @@ namespace Autodesk.Map.IM.Data
             Jobs = new Jobs3.Jobs(this);
         }
 
+        /// <summary>A connection opened through a system connection (a login), read-only or not.</summary>
+        public TBConnection(Provider.ConnectionIdentifier identifier, bool readOnly, Sys.SysConnection sysConnection)
+            : this(identifier)
+        {
+            ReadOnly = readOnly;
+            SysConnection = sysConnection;
+        }
+
+        public bool ReadOnly { get; }
+
+        /// <summary>The system connection the connection was opened through, or null.</summary>
+        public Sys.SysConnection SysConnection { get; }
+
         /// <summary>The feature classes the database's dictionary describes.</summary>
         public FeatureClassCollection FeatureClasses { get; }
 

@@ -146,6 +146,17 @@ namespace Autodesk.Map.IM.Forms
             System.Windows.Forms.MessageBox.Show(text, title, System.Windows.Forms.MessageBoxButtons.OK, icon);
         }
 
+        public void MsgBox(string text)
+        {
+            MessageBox(text);
+        }
+
+        /// <summary>Shows the message of an error.</summary>
+        public void ShowErrorMessage(System.Exception exception, System.Windows.Forms.IWin32Window owner, string message)
+        {
+            MessageBox(message ?? exception.Message, ProductInfo.CurrentProductName, System.Windows.Forms.MessageBoxIcon.Error);
+        }
+
         public void ShowHelp(string topic)
         {
             Util.Help.HelpUtility.ShowDesktopHelp(null, topic);

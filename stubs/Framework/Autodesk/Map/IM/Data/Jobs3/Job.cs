@@ -1,4 +1,4 @@
-// Stand-in for the framework's job: a row of TB_JOB (ID, NAME, FINAL_STATE 0/1), with its perimeters in TB_JOB_PERIMETER (ID, JOB_ID, TYPE, GEOM as WKT text).
+// Stand-in for the framework's job: a row of TB_JOB (ID, NAME, FINAL_STATE 0/1, optional USE_STATE), with its perimeters in TB_JOB_PERIMETER (ID, JOB_ID, TYPE, GEOM as WKT text).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,7 +19,19 @@ namespace Autodesk.Map.IM.Data.Jobs3
             Name = Convert.ToString(row["NAME"], CultureInfo.InvariantCulture);
             object final;
             IsInFinalState = row.TryGetValue("FINAL_STATE", out final) && final != null && Convert.ToInt64(final, CultureInfo.InvariantCulture) != 0;
+            object useState;
+            UseState = row.TryGetValue("USE_STATE", out useState) ? useState : null;
+            JobTopics = new List<JobTopic> { new JobTopic(new JobState(IsInFinalState)) };
         }
+
+        /// <summary>How the job is used (its USE_STATE value), or null when it is not.</summary>
+        public object UseState { get; }
+
+        /// <summary>SQLite keeps no per-user rights: every user may select any job.</summary>
+        public bool CanBeSelectedByCurrentUser => true;
+
+        /// <summary>The job's one topic, in the state its FINAL_STATE gives.</summary>
+        public IList<JobTopic> JobTopics { get; }
 
         public long ID { get; }
 

@@ -21,6 +21,11 @@ namespace Autodesk.Map.IM.Data.Jobs3
         /// <summary>The job the user works in; none until one is chosen.</summary>
         public Job Selected { get; set; }
 
+        public void SetSelectedJob(Job job)
+        {
+            Selected = job;
+        }
+
         public bool Contains(long id) => this[id] != null;
 
         /// <summary>The job of the given id, or null.</summary>

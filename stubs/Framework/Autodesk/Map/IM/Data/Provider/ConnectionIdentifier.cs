@@ -19,6 +19,38 @@ namespace Autodesk.Map.IM.Data.Provider
             return new T();
         }
 
+        /// <summary>A new identifier of the kind of database; false for a kind the framework does not connect to.</summary>
+        public static bool TryCreate(string databaseType, out ConnectionIdentifier identifier)
+        {
+            identifier = CreateConnectionIdentifiers().FirstOrDefault(i => string.Equals(i.DatabaseType, databaseType, StringComparison.OrdinalIgnoreCase));
+            return identifier != null;
+        }
+
+        /// <summary>Whether users log in through the system user and choose one of its industry models.</summary>
+        public virtual bool EnterpriseMode => false;
+
+        /// <summary>The "name=value" pairs that name the database, without password; setting them sets the identifier's values.</summary>
+        public abstract string SafeConnectionString { get; set; }
+
+        /// <summary>The pairs that name the database and log in to it.</summary>
+        public virtual string FullConnectionString => SafeConnectionString;
+
+        /// <summary>What users know the database by.</summary>
+        public string ShortConnectionString => GetConnectionProperties().FirstOrDefault(p => p.Attributes.UserIdentificator)?.Value;
+
+        /// <summary>The value of each "name=value" pair of the text.</summary>
+        protected static Dictionary<string, string> Pairs(string text)
+        {
+            var pairs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string pair in (text ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int equals = pair.IndexOf('=');
+                if (equals > 0)
+                    pairs[pair.Substring(0, equals).Trim()] = pair.Substring(equals + 1);
+            }
+            return pairs;
+        }
+
         /// <summary>One identifier of each kind of database the framework connects to.</summary>
         public static IList<ConnectionIdentifier> CreateConnectionIdentifiers()
         {
@@ -37,6 +69,17 @@ namespace Autodesk.Map.IM.Data.Provider
             public override string DatabaseType => "SQLite";
 
             public string FileName { get; set; }
+
+            public override string SafeConnectionString
+            {
+                get { return "File=" + FileName; }
+                set
+                {
+                    string file;
+                    Pairs(value).TryGetValue("File", out file);
+                    FileName = file;
+                }
+            }
 
             /// <summary>The file; users know the database by the file's name without its folder and extension.</summary>
             public override IList<ConnectionProperty> GetConnectionProperties() => new List<ConnectionProperty>
@@ -63,6 +106,24 @@ namespace Autodesk.Map.IM.Data.Provider
             public string Password { get; set; }
 
             public string ServiceName { get; set; }
+
+            public override bool EnterpriseMode => true;
+
+            public override string SafeConnectionString
+            {
+                get { return "Service=" + ServiceName + ";Username=" + UserName; }
+                set
+                {
+                    Dictionary<string, string> pairs = Pairs(value);
+                    string service, user;
+                    pairs.TryGetValue("Service", out service);
+                    pairs.TryGetValue("Username", out user);
+                    ServiceName = service;
+                    UserName = user;
+                }
+            }
+
+            public override string FullConnectionString => SafeConnectionString + ";Password=" + Password;
 
             /// <summary>The service and the user (schema); users know the database by the user.</summary>
             public override IList<ConnectionProperty> GetConnectionProperties() => new List<ConnectionProperty>

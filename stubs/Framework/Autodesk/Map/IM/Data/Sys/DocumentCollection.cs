@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Autodesk.Map.IM.Data.Sys
 {
-    public class DocumentCollection
+    public class DocumentCollection : IEnumerable<Document>
     {
         private readonly Dictionary<string, Document> documents = new Dictionary<string, Document>(StringComparer.OrdinalIgnoreCase);
 
@@ -53,5 +53,11 @@ namespace Autodesk.Map.IM.Data.Sys
         {
             return documents.Remove(name);
         }
+
+        public int Count => documents.Count;
+
+        public IEnumerator<Document> GetEnumerator() => documents.Values.GetEnumerator();
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

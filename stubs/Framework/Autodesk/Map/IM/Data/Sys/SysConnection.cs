@@ -19,5 +19,33 @@ namespace Autodesk.Map.IM.Data.Sys
 
         /// <summary>The ids of the documents checked in to the workspace.</summary>
         public IList<Guid> WorkspaceDocumentList { get; } = new List<Guid>();
+
+        /// <summary>The registry here is the system user's own.</summary>
+        public bool IsTopobaseSystemUser => IsOpen;
+
+        /// <summary>The user logged in with, or null.</summary>
+        public string SelectedUser { get; private set; }
+
+        public bool HasMetaTablesLoaded { get; private set; }
+
+        /// <summary>The registry is kept in memory in the structure this version reads: 0, and no error.</summary>
+        public int CheckStructureVersion(out string errorMessage)
+        {
+            errorMessage = string.Empty;
+            return 0;
+        }
+
+        /// <summary>Logs the user in; a user without name is refused. No passwords are kept here.</summary>
+        public void SetSelectedUser(string userName, string password)
+        {
+            if (string.IsNullOrWhiteSpace(userName))
+                throw new Exception.InvalidUsernameException("No user name is given.");
+            SelectedUser = userName;
+        }
+
+        public void LoadMetaTables()
+        {
+            HasMetaTablesLoaded = true;
+        }
     }
 }
