@@ -8,6 +8,7 @@ using Autodesk.Gis.Map.UI;
 using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Graphic;
 using Autodesk.Map.IM.Map;
+using Autodesk.Map.IM.Forms.Desktop;
 using Autodesk.Map.IM.TopologyExplorer;
 using Autodesk.Map.IM.EmbeddedServices;
 using Autodesk.Map.IM.TopologyExplorer.Util;

@@ -11,6 +11,7 @@ using Autodesk.Map.IM.Modules.Survey.API.Exceptions;
 
 namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Implements the processing for distribute coordinate elements dialog window.
     /// </summary>
@@ -21,7 +22,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
         /// <summary>
         /// Data exception. (<see cref="Exception"/>)
         /// </summary>
- 	    private Exception dataException;
+ 	    private System.Exception dataException;
 
         /// <summary>
         /// Point distribution data. (<see cref="SurveyPointDistributionInfo"/>)
@@ -115,7 +116,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
         /// <summary>
         /// Gets the stored data exception.
         /// </summary>
-        internal Exception DataException
+        internal System.Exception DataException
         {
             get
             {
@@ -210,7 +211,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
 
                 // set the status form parameters and status
                 progressForm.Parameters = new SurveyDistributions[1];
-                progressForm.Status = Resources.WaitForLoadingData;
+                progressForm.Status = Properties.Resources.WaitForLoadingData;
                 // ShowDialog blocks until the worker finishes or is cancelled; the result is read
                 // from Parameters[0] only after this returns.
                 progressForm.ShowDialog();
@@ -247,7 +248,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
                 }
 
                 // expected exception, probably cancelled by the user
-                string message = Resources.ErrorLoadingDataForGrid;
+                string message = Properties.Resources.ErrorLoadingDataForGrid;
                 ExceptionHandlingManager.ShowDataDialog(ex, message);
             }
         }
@@ -306,7 +307,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
         /// Handles the data exception.
         /// </summary>
         /// <param name="dataException">The exception.</param>
-        private void HandleDataException(Exception dataException)
+        private void HandleDataException(System.Exception dataException)
         {
             // The exception is kept rather than shown so the caller can read DataException and
             // HasError after the dialog closes.
@@ -418,7 +419,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
                 }
 
                 // expected exception, probably cancelled by the user
-                string message = Resources.ErrorDistributingPoints;
+                string message = Properties.Resources.ErrorDistributingPoints;
                 ExceptionHandlingManager.ShowDataDialog(ex, message);
 
                 // Distribution was not succesfuly.
@@ -471,7 +472,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
                 parameters[1] as API.BusinessLayer.SurveyDistributionUnits;
 
             // now point renumber
-            progressForm.Status = Resources.WaitWhileDistributingCoordinatesElements;
+            progressForm.Status = Properties.Resources.WaitWhileDistributingCoordinatesElements;
 
             // The status form is passed into the logic so it can report progress through
             // IStatusDisplay.
@@ -559,7 +560,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Dialogs
         {
             try
             {
-                WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Resources.Help_SurveyDistributeCofigure);
+                WeakSingleton<SurveyApplication>.Instance.Document.Application.ShowHelp(Properties.Resources.Help_SurveyDistributeCofigure);
             }
             catch (Exception ex)
             {

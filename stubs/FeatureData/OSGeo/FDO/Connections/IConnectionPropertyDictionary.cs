@@ -5,13 +5,14 @@ namespace OSGeo.FDO.Connections
 {
     public interface IConnectionPropertyDictionary : IDisposable
     {
+        string[] PropertyNames { get; }
+
         void SetProperty(string name, string value);
 
         string GetProperty(string name);
 
-        string[] EnumeratePropertyValues(string name);
+        string GetPropertyDefault(string name);
 
-        /// <summary>The names of the properties set.</summary>
-        string[] PropertyNames { get; }
+        string[] EnumeratePropertyValues(string name);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the namespace OSGeo.MapGuide.Geometry: part 008 imports it but calls none of its types.
+// Stand-in for the namespace OSGeo.MapGuide.Geometry: parts 008 and 029 import it but call none of its types.
 namespace OSGeo.MapGuide.Geometry
 {
     /// <summary>

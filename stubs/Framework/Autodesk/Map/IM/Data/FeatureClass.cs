@@ -87,6 +87,12 @@ namespace Autodesk.Map.IM.Data
         /// <summary>The kind of job perimeter the class's features are bounded by.</summary>
         public PerimeterType PerimeterFeatureClass { get; } = PerimeterType.MainPerimeter;
 
+        /// <summary>Whether the database allows the operations on the class's table (see <see cref="DBTable.IsDatabaseOperationAllowed"/>).</summary>
+        public bool IsDatabaseOperationAllowed(PrivilegeType[] privileges, out string operation)
+        {
+            return new DBTable(Connection, Name).IsDatabaseOperationAllowed(privileges, out operation);
+        }
+
         /// <summary>The kind named by the text (any case); Attribute when the text names none.</summary>
         public static FeatureClassType GetFeatureClassType(string featureClassType)
         {

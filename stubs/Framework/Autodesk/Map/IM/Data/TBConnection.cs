@@ -31,6 +31,7 @@ namespace Autodesk.Map.IM.Data
         {
             FeatureClasses = new FeatureClassCollection(this);
             Jobs = new Jobs3.Jobs(this);
+            Variables = new Variables(this);
         }
 
         /// <summary>A connection opened through a system connection (a login), read-only or not.</summary>
@@ -45,6 +46,12 @@ namespace Autodesk.Map.IM.Data
 
         /// <summary>The system connection the connection was opened through, or null.</summary>
         public Sys.SysConnection SysConnection { get; }
+
+        /// <summary>The document's variables.</summary>
+        public Variables Variables { get; }
+
+        /// <summary>The document's location definitions.</summary>
+        public LocationDefs LocationDefs { get; } = new LocationDefs();
 
         /// <summary>The feature classes the database's dictionary describes.</summary>
         public FeatureClassCollection FeatureClasses { get; }

@@ -1,4 +1,4 @@
-// Stand-in for the framework's settings dependency: where a setting is looked up.
+// Stand-in for the framework's settings dependency: where a setting is looked up, and whose settings a saved value belongs to.
 namespace Autodesk.Map.IM.Settings
 {
     public enum Dependency
@@ -10,6 +10,9 @@ namespace Autodesk.Map.IM.Settings
         Global,
 
         /// <summary>Kept with the database.</summary>
-        Database
+        Database,
+
+        /// <summary>The user of the desktop, for every document.</summary>
+        DesktopUser
     }
 }

@@ -17,14 +17,14 @@ namespace Autodesk.Map.IM.Data.Sys
 
         public WorkspaceCollection Workspaces { get; }
 
+        /// <summary>The user logged in to the system connection; null while nobody is.</summary>
+        public SysUser SelectedUser { get; set; }
+
         /// <summary>The ids of the documents checked in to the workspace.</summary>
         public IList<Guid> WorkspaceDocumentList { get; } = new List<Guid>();
 
         /// <summary>The registry here is the system user's own.</summary>
         public bool IsTopobaseSystemUser => IsOpen;
-
-        /// <summary>The user logged in with, or null.</summary>
-        public string SelectedUser { get; private set; }
 
         public bool HasMetaTablesLoaded { get; private set; }
 
@@ -40,7 +40,7 @@ namespace Autodesk.Map.IM.Data.Sys
         {
             if (string.IsNullOrWhiteSpace(userName))
                 throw new Exception.InvalidUsernameException("No user name is given.");
-            SelectedUser = userName;
+            SelectedUser = new SysUser(userName, false);
         }
 
         public void LoadMetaTables()

@@ -14,6 +14,8 @@ namespace Autodesk.Map.IM.Forms.Report
             this.reports = reports;
         }
 
+        public int Count => reports.Count;
+
         /// <summary>The report of the given name, or null.</summary>
         public Report Item(string name) => reports.FirstOrDefault(r => r.Name == name);
 

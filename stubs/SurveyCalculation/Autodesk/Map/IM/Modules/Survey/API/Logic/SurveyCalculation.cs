@@ -3,9 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
 using Autodesk.Map.IM.Data;
 using Autodesk.Map.IM.Data.UnitSupport;
+using Autodesk.Map.IM.Data.Util;
 using Autodesk.Map.IM.Forms;
+using Autodesk.Map.IM.Modules.Survey.API.BusinessLayer;
 using Autodesk.Map.IM.Modules.Survey.API.DataLayer;
 using Autodesk.Map.IM.Modules.Survey.API.Exceptions;
 using Autodesk.Map.IM.Modules.Survey.PointCalculation;
@@ -22,15 +25,18 @@ namespace Autodesk.Map.IM.Modules.Survey.API.Logic
 
         private readonly TBConnection connection;
 
+        private readonly Documents documents;
+
         /// <summary>The field points of the last built calculation, by FID.</summary>
         private readonly Dictionary<long, SurveyFieldPoint> fieldPoints = new Dictionary<long, SurveyFieldPoint>();
 
         /// <param name="project">The calculation project, in its document's connection.</param>
         /// <param name="documents">The open documents: the point searches look through them; the calculation reads only the project's own.</param>
-        public SurveyCalculation(SurveyCalculationProject project, DocumentCollection documents)
+        public SurveyCalculation(SurveyCalculationProject project, Documents documents)
         {
             this.project = project;
             connection = project.Connection;
+            this.documents = documents;
         }
 
         /// <summary>Approximate positions and heights of the project's new points, written onto their field points.</summary>
@@ -39,6 +45,7 @@ namespace Autodesk.Map.IM.Modules.Survey.API.Logic
             ProProject calculation = Build();
             Run(calculation, () => Approximate(calculation));
             WriteBack(calculation, c => c.EastingApproximation, c => c.NorthingApproximation, c => c.HeightApproximation);
+            Reach(CalculationSteps.ApproximationSucceed);
         }
 
         /// <summary>
@@ -48,17 +55,18 @@ namespace Autodesk.Map.IM.Modules.Survey.API.Logic
         public void CalculateCompensation()
         {
             ProProject calculation = Build();
+            ResCompensation planimetry = null, altimetry = null;
             Run(calculation, () =>
             {
                 Approximate(calculation);
                 if (project.CalculatePlanimetry)
                 {
-                    calculation.Compensate(true);
+                    planimetry = calculation.Compensate(true);
                 }
 
                 if (project.CalculateHeights)
                 {
-                    calculation.Compensate(false);
+                    altimetry = calculation.Compensate(false);
                 }
             });
             WriteBack(calculation, c => c.EastingCompensation, c => c.NorthingCompensation, c => c.HeightCompensation);
@@ -71,6 +79,330 @@ namespace Autodesk.Map.IM.Modules.Survey.API.Logic
             }
 
             calculation.Save(connection);
+            KeepResults(calculation, planimetry, altimetry);
+            Reach(CalculationSteps.CalculationSucceed);
+        }
+
+        /// <summary>
+        /// Searches the reference points of the project's measured points: a point is connected
+        /// when its position is known (given, or calculated in another calculation project of the
+        /// document under the same identifier); connected points become fix points.
+        /// </summary>
+        /// <param name="totalDetailPoints">The number of points connected.</param>
+        /// <param name="connectingPoints">The points no reference was found for.</param>
+        public void FindConnectingPoints(out int totalDetailPoints, out ICollection<SurveyConnectingPointMeta> connectingPoints)
+        {
+            totalDetailPoints = 0;
+            var unconnected = new List<SurveyConnectingPointMeta>();
+            foreach (SurveyFieldPoint point in new SurveyFieldPoints(connection, project))
+            {
+                if (!point.IsPlaniReferenceCompatible)
+                {
+                    SurveyCalculationPoint known = KnownPoint(point.Identifier);
+                    if (known != null)
+                    {
+                        point.E = known.E;
+                        point.N = known.N;
+                        point.H = known.H;
+                    }
+                }
+
+                if (point.IsPlaniReferenceCompatible)
+                {
+                    point.PlaniType = PointCalcType.FixPoint;
+                    if (point.IsAltiReferenceCompatible)
+                    {
+                        point.AltiType = PointCalcType.FixPoint;
+                    }
+
+                    point.Save();
+                    totalDetailPoints++;
+                }
+                else
+                {
+                    if (point.PlaniType == 0)
+                    {
+                        point.PlaniType = PointCalcType.NewPoint;
+                        point.AltiType = PointCalcType.NewPoint;
+                        point.Save();
+                    }
+
+                    unconnected.Add(new SurveyConnectingPointMeta(point, false));
+                }
+            }
+
+            connectingPoints = unconnected;
+            project.ResetFieldPointCache();
+            Reach(totalDetailPoints > 0 ? CalculationSteps.ConnectionPointsFound : CalculationSteps.ImportMeasurementsFinished);
+        }
+
+        /// <summary>
+        /// Joins the project's measured points that are the same point: points with the same
+        /// identifier become one main point with the others as its children. When their field codes
+        /// differ the handler decides; points whose positions lie further apart than the field
+        /// code's tolerance are reported as critical pairs.
+        /// </summary>
+        public void FindIdenticalPoints(FieldCodeDiffersHandler fieldCodeDiffers, AddCriticalPointPairHandler addCriticalPointPair)
+        {
+            List<SurveyFieldPoint> points = new SurveyFieldPoints(connection, project).Where(p => p.IsMainPoint && p.Identifier != null).ToList();
+            foreach (IGrouping<string, SurveyFieldPoint> same in points.GroupBy(p => p.Identifier).Where(g => g.Count() > 1))
+            {
+                SurveyFieldPoint main = same.First();
+                foreach (SurveyFieldPoint child in same.Skip(1))
+                {
+                    if (main.FieldCode != child.FieldCode)
+                    {
+                        switch (fieldCodeDiffers(main.FID, main.Identifier, main.FieldCode, child.FID, child.Identifier, child.FieldCode))
+                        {
+                            case ConnectWhenFieldCodesAreNotIdentical.Abort:
+                                throw new FindIdenticalPointsAbortException();
+                            case ConnectWhenFieldCodesAreNotIdentical.NotIdentical:
+                                continue;
+                            case ConnectWhenFieldCodesAreNotIdentical.UseSecondPoint:
+                                main.FieldCode = child.FieldCode;
+                                break;
+                        }
+                    }
+
+                    child.MainPointFID = main.FID;
+                    child.Save();
+                    if (TooFarApart(main, child))
+                    {
+                        addCriticalPointPair(new SurveyIdenticalPointPair(Measured(main), Measured(child), false));
+                    }
+                }
+
+                main.Save();
+            }
+
+            project.ResetFieldPointCache();
+            Reach(CalculationSteps.FindConnectingPoints);
+        }
+
+        /// <summary>
+        /// Matches the project's new points with the existing points of the document (points
+        /// calculated in other calculation projects) by identifier: a matched point takes the
+        /// existing position; one further away than its field code's tolerance is a critical pair.
+        /// </summary>
+        public void FindExistingPoints(AddCriticalPointPairHandler addCriticalPointPair)
+        {
+            foreach (SurveyFieldPoint point in new SurveyFieldPoints(connection, project).Where(p => p.IsMainPoint && p.PlaniType == PointCalcType.NewPoint))
+            {
+                SurveyCalculationPoint existing = KnownPoint(point.Identifier);
+                if (existing == null)
+                {
+                    continue;
+                }
+
+                SurveyFieldPoint existingPoint = existing.MainPoint;
+                if (existingPoint != null && point.IsPlaniReferenceCompatible && TooFarApart(existingPoint, point))
+                {
+                    addCriticalPointPair(new SurveyIdenticalPointPair(new SurveyIdenticalPointPair.MeasuredPoint(existingPoint, null), Measured(point), true));
+                }
+
+                point.E = existing.E;
+                point.N = existing.N;
+                point.H = existing.H;
+                point.Save();
+            }
+
+            project.ResetFieldPointCache();
+            Reach(CalculationSteps.ConnectionPointsFixed);
+        }
+
+        /// <summary>The net plan: a line from the station to the target of each polar measurement whose two positions are known.</summary>
+        public void BuildNetPlan(IStatusDisplay progress)
+        {
+            foreach (SurveySession session in SurveyDataObject.Select<SurveySession>(connection, s => s.ProjectFID == project.FID))
+            {
+                SurveyFieldPoint station = session.FieldPoint;
+                if (station == null || !station.MainPoint.IsPlaniReferenceCompatible)
+                {
+                    continue;
+                }
+
+                foreach (SurveyMeasure measure in SurveyDataObject.Select<SurveyMeasure>(connection, m => m.SessionFID == session.FID))
+                {
+                    SurveyFieldPoint target = measure.FieldPoint.MainPoint;
+                    SurveyNetplanLine existing = measure.NetplanLine;
+                    if (existing != null)
+                    {
+                        existing.Delete();
+                    }
+
+                    if (target.IsPlaniReferenceCompatible)
+                    {
+                        SurveyNetplanLine.Create(connection, measure, station.MainPoint.E, station.MainPoint.N, target.E, target.N).Save();
+                    }
+                }
+            }
+
+            Reach(CalculationSteps.BuildNetPlan);
+        }
+
+        /// <summary>Moves the project on to the step, never back.</summary>
+        private void Reach(CalculationSteps step)
+        {
+            if (project.CurrentCalculationStep < step)
+            {
+                project.CurrentCalculationStep = step;
+            }
+
+            project.Save();
+        }
+
+        /// <summary>The point calculated under the identifier in another calculation project of the document; null when none is.</summary>
+        private SurveyCalculationPoint KnownPoint(string identifier)
+        {
+            return identifier == null ? null : SurveyDataObject.Select<SurveyCalculationPoint>(connection, p => p.ProjectFID != project.FID && p.Identifier == identifier).FirstOrDefault();
+        }
+
+        /// <summary>True when the field code's identical point tolerance is set and the two known positions lie further apart.</summary>
+        private bool TooFarApart(SurveyFieldPoint first, SurveyFieldPoint second)
+        {
+            if (!first.IsPlaniReferenceCompatible || !second.IsPlaniReferenceCompatible)
+            {
+                return false;
+            }
+
+            SurveyProject surveyProject = Exists<SurveyProject>(project.ProjectFID) ? new SurveyProject(connection, project.ProjectFID) : null;
+            SurveyFieldCodeList list = surveyProject == null ? null : surveyProject.FieldCodeList;
+            SurveyFieldCode fieldCode = list == null ? null : list.SurveyFieldCodes[second.FieldCode];
+            double tolerance = fieldCode == null ? 0.0 : fieldCode.IdenticalPointSearchTolerance;
+            double distance = System.Math.Sqrt(System.Math.Pow(first.E - second.E, 2) + System.Math.Pow(first.N - second.N, 2));
+            return tolerance > 0.0 && distance > tolerance;
+        }
+
+        private bool Exists<T>(long fid) where T : SurveyDataObject
+        {
+            return SurveyDataObject.Exists<T>(connection, fid);
+        }
+
+        /// <summary>The point with the first measurement that determines it (null when none does).</summary>
+        private SurveyIdenticalPointPair.MeasuredPoint Measured(SurveyFieldPoint point)
+        {
+            return new SurveyIdenticalPointPair.MeasuredPoint(point, SurveyDataObject.Select<SurveyMeasure>(connection, m => m.FieldPointFID == point.FID).FirstOrDefault());
+        }
+
+        /// <summary>Keeps the results of the adjustment on the project: observation counts, calculated points, observation results and quality verdicts.</summary>
+        private void KeepResults(ProProject calculation, ResCompensation planimetry, ResCompensation altimetry)
+        {
+            foreach (SurveyCalculationPoint old in new SurveyCalculationPoints(connection, project.FID))
+            {
+                old.Delete();
+            }
+
+            var measureResults = new Dictionary<long, SurveyMeasureBaseElement>();
+            var pointResults = new Dictionary<long, SurveyCalculationPoint>();
+            foreach (ResCompensation result in new[] { planimetry, altimetry }.Where(r => r != null))
+            {
+                foreach (ResCoordinate coordinate in result.ResultCoordinates)
+                {
+                    SurveyFieldPoint point;
+                    if (!fieldPoints.TryGetValue(coordinate.Coordinate.ID, out point))
+                    {
+                        continue;
+                    }
+
+                    SurveyCalculationPoint calculated;
+                    if (!pointResults.TryGetValue(point.FID, out calculated))
+                    {
+                        calculated = SurveyCalculationPoint.Create(connection, project, point);
+                        pointResults.Add(point.FID, calculated);
+                    }
+
+                    if (result.IsHorizontal)
+                    {
+                        calculated.EMA = coordinate.EMA;
+                        calculated.EMB = coordinate.EMB;
+                        calculated.EMBEARING = coordinate.EllipseBearing;
+                        calculated.NA = coordinate.NA;
+                        calculated.NB = coordinate.NB;
+                        calculated.NBEARING = coordinate.ReliabilityBearing;
+                    }
+                    else
+                    {
+                        calculated.EMH = coordinate.EMH;
+                        calculated.NH = coordinate.NH;
+                    }
+                }
+
+                foreach (ResMeasure measure in result.ResultMeasures)
+                {
+                    if (!SurveyDataObject.Exists<SurveyMeasureElement>(connection, measure.ID))
+                    {
+                        continue;
+                    }
+
+                    SurveyMeasureBaseElement element;
+                    if (!measureResults.TryGetValue(measure.ID, out element))
+                    {
+                        element = SurveyDataObject.Select<SurveyMeasureBaseElement>(connection, e => e.FidMeasureElement == measure.ID).FirstOrDefault()
+                                  ?? SurveyMeasureBaseElement.Create(connection, new SurveyMeasureElement(connection, measure.ID));
+                        measureResults.Add(measure.ID, element);
+                    }
+
+                    element.VI = measure.VI;
+                    element.NABLA = measure.NABLAI;
+                    element.GI = measure.GI;
+                    element.WI = measure.WI;
+                    element.ZI = measure.ZI;
+                }
+            }
+
+            foreach (SurveyCalculationPoint point in pointResults.Values)
+            {
+                point.Save();
+            }
+
+            foreach (SurveyMeasureBaseElement element in measureResults.Values)
+            {
+                element.Save();
+            }
+
+            double maxWi = calculation.Parameters.MaxWi;
+            project.NumberOfObservationsPlan = planimetry == null ? 0 : (int)planimetry.MeasureCount;
+            project.NumberOfObservationsAlt = altimetry == null ? 0 : (int)altimetry.MeasureCount;
+            project.CompensationResultPlanimetry = planimetry == null ? null : Verdicts(new SurveyCompensationResultPlanimetry(), planimetry, maxWi, measureResults.Values, pointResults.Values, true);
+            project.CompensationResultAltimetry = altimetry == null ? null : Verdicts(new SurveyCompensationResultAltimetry(), altimetry, maxWi, measureResults.Values, pointResults.Values, false);
+        }
+
+        /// <summary>
+        /// The verdicts of an adjustment: the global test passes at 5 % significance; normalized
+        /// residuals must stay within the parameters' maximum; an observation without redundancy
+        /// (local reliability 0) is uncontrolled; a coordinate with an infinite reliability is not
+        /// controlled. No tolerance is given for the precision of coordinates.
+        /// </summary>
+        private static T Verdicts<T>(T indicators, ResCompensation result, double maxWi, IEnumerable<SurveyMeasureBaseElement> measures,
+                                       IEnumerable<SurveyCalculationPoint> points, bool horizontal) where T : SurveyCompensationIndicators
+        {
+            List<SurveyMeasureBaseElement> elements = measures.Where(m => m.WI != double.MinValue).ToList();
+            indicators.Chi2Test = double.IsNaN(result.Chi2Test) ? SurveyCompensationResult.NoMeasurementsFound
+                : result.Chi2Test >= 0.05 ? SurveyCompensationResult.SpecifiedCriterionNotMissed : SurveyCompensationResult.SpecifiedCriterionMissed;
+            List<SurveyMeasureBaseElement> bad = elements.Where(m => System.Math.Abs(m.WI) > maxWi).OrderByDescending(m => System.Math.Abs(m.WI)).ToList();
+            indicators.NormalizedResidual = elements.Count == 0 ? SurveyCompensationResult.NoMeasurementsFound
+                : bad.Count > 0 ? SurveyCompensationResult.SpecifiedCriterionMissed : SurveyCompensationResult.SpecifiedCriterionNotMissed;
+            foreach (SurveyMeasureBaseElement element in bad)
+            {
+                indicators.NormalizedResidualMaxList.Add(element);
+            }
+
+            List<SurveyMeasureBaseElement> uncontrolled = elements.Where(m => m.ZI == 0.0).ToList();
+            indicators.LocalReliability = elements.Count == 0 ? SurveyCompensationResult.NoMeasurementsFound
+                : uncontrolled.Count > 0 ? SurveyCompensationResult.SpecifiedCriterionMissed : SurveyCompensationResult.SpecifiedCriterionNotMissed;
+            foreach (SurveyMeasureBaseElement element in uncontrolled)
+            {
+                indicators.LocalReliabilityMaxList.Add(element);
+            }
+
+            List<SurveyCalculationPoint> calculated = points.ToList();
+            indicators.CoordPrecision = calculated.Count == 0 ? SurveyCompensationResult.NoMeasurementsFound : SurveyCompensationResult.SpecifiedCriterionNotMissed;
+            indicators.CoordReliabilityNoTolerance = true;
+            bool infinite = calculated.Any(p => horizontal ? double.IsInfinity(p.NA) || double.IsNaN(p.NA) : double.IsInfinity(p.NH) || double.IsNaN(p.NH));
+            indicators.CoordReliabilityInfinite = infinite;
+            indicators.CoordReliability = calculated.Count == 0 ? SurveyCompensationResult.NoMeasurementsFound
+                : infinite ? SurveyCompensationResult.SpecifiedCriterionMissed : SurveyCompensationResult.SpecifiedCriterionNotMissed;
+            return indicators;
         }
 
         private void Approximate(ProProject calculation)

@@ -1,13 +1,13 @@
 // Stand-in for the framework's map draw burst: holds the map's redraw while bulk changes run.
 using System;
 
-namespace Autodesk.Map.IM.Map
+namespace Autodesk.Map.IM.Forms.Desktop
 {
     public class MapDrawBurst : IDisposable
     {
-        private Forms.DocumentMap map;
+        private DocumentMap map;
 
-        internal MapDrawBurst(Forms.DocumentMap map)
+        internal MapDrawBurst(DocumentMap map)
         {
             this.map = map;
             map.DrawBurstCount++;

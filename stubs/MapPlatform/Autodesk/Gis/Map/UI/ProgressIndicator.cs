@@ -1,3 +1,4 @@
+// Stand-in for the map platform's progress indicator: the wait cursor while a long task runs, with its title and current message.
 using System;
 using System.Windows.Forms;
 
@@ -18,8 +19,8 @@ namespace Autodesk.Gis.Map.UI
         /// <summary>What the task does now.</summary>
         public string Message { get; set; }
 
-        /// <summary>Whether the user may cancel the task.</summary>
-        public bool ShowCancel { get; set; } = true;
+        /// <summary>Whether the indicator offers to cancel the task.</summary>
+        public bool ShowCancel { get; set; }
 
         public void Start()
         {

@@ -1,0 +1,17 @@
+using Autodesk.Map.IM.Modules.Survey.API.DataLayer;
+
+namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.SimpleLayer
+{
+    /// <summary>The name of a project while the rename dialog edits it.</summary>
+    public class ProjectProxy : NameProxy
+    {
+        public ProjectProxy(SurveyProject target)
+            : base(target.Name, name =>
+            {
+                target.Name = name;
+                target.Save();
+            })
+        {
+        }
+    }
+}
