@@ -3,17 +3,19 @@ using System.Data;
 using System.IO;
 using Autodesk.Map.IM.Config;
 using Autodesk.Map.IM.Data;
-using Autodesk.Map.IM.Exchange.AddData.UI;
+using Autodesk.Map.IM.Exchange.AddData;
 using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Sys;
 using static Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
 using Application = Autodesk.Map.IM.Forms.Application;
+using CadApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace Tests.AddDataUI
 {
     /// <summary>
-    /// A started desktop application with part 024's plug-ins and the document "Water" open: pipes (with a material domain
-    /// and a model name), valves in a pipe topology, owners; and a source file of the SQLite provider with pipes and owners.
+    /// A started desktop application (with the plug-ins of the given assemblies) and the document "Water" open in it and
+    /// in the CAD host: pipes (with a material domain and a model name) in a pipe topology, valves, owners; and a source
+    /// file of the SQLite provider with pipes and owners.
     /// </summary>
     internal sealed class WaterFixture : IDisposable
     {
@@ -38,7 +40,7 @@ INSERT INTO OWNER (NAME) VALUES ('City'), ('Utility');
 CREATE TABLE spatial_ref_sys (srid INTEGER PRIMARY KEY, srtext TEXT);
 INSERT INTO spatial_ref_sys VALUES (4326, 'GEOGCS[""WGS84""]');";
 
-        public WaterFixture()
+        public WaterFixture(params System.Reflection.Assembly[] plugInAssemblies)
         {
             ProductInfo.SetCurrentlyRunningProduct(Product.Desktop);
             Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "water" + Guid.NewGuid().ToString("N"))).FullName;
@@ -46,7 +48,9 @@ INSERT INTO spatial_ref_sys VALUES (4326, 'GEOGCS[""WGS84""]');";
             Run(model, Model);
             SourceFile = Path.Combine(Folder, "Survey.sqlite");
             Run(SourceFile, Source);
-            Application = new Application(LocalSysConnectionManager.Instance.LocalSysConnection, new[] { typeof(MapCommands).Assembly });
+            Application = new Application(LocalSysConnectionManager.Instance.LocalSysConnection, plugInAssemblies);
+            if (CadApplication.DocumentManager.MdiActiveDocument == null)
+                CadApplication.DocumentManager.Add(null);
             Application.Connection.Documents.Add("Water" + Guid.NewGuid().ToString("N"), new SQLite { FileName = model });
             string name = null;
             foreach (Autodesk.Map.IM.Data.Sys.Document document in Application.Connection.Documents)
@@ -69,7 +73,27 @@ INSERT INTO spatial_ref_sys VALUES (4326, 'GEOGCS[""WGS84""]');";
 
         public Document Document { get; }
 
-        public PluginManager PluginManager => PluginManager.GetPluginManager(Document);
+        /// <summary>The source file as the file plug-in opens it.</summary>
+        public GisFileSource OpenSource()
+        {
+            var source = new GisFileSource();
+            source.ValidateAndInitialize(SourceFile, "OSGeo.SQLite");
+            return source;
+        }
+
+        /// <summary>The values of a column of the model's table, by FID.</summary>
+        public System.Collections.Generic.List<object> Column(string table, string column)
+        {
+            var values = new System.Collections.Generic.List<object>();
+            using (IDbCommand command = Document.Connection.CreateCommand())
+            {
+                command.CommandText = "SELECT " + column + " FROM " + table + " ORDER BY FID";
+                using (IDataReader reader = command.ExecuteReader())
+                    while (reader.Read())
+                        values.Add(reader.IsDBNull(0) ? null : reader.GetValue(0));
+            }
+            return values;
+        }
 
         private static void Run(string file, string sql)
         {
