@@ -6,7 +6,6 @@ using AcApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace AcMapExpressionUI
 {
-    [System.CLSCompliant(false)]
     public abstract class AcMapEvaluatorContextImp : EvaluatorContextBase
     {
         public ExpressionBuilderPurpose Purpose { get; set; }

@@ -118,10 +118,24 @@ namespace OSGeo.FDO.ClientServices
             return contexts;
         }
 
+        /// <summary>The file opened to read; a file SQLite cannot read is a provider error.</summary>
         private static SqliteConnection Open(string file)
         {
             var connection = new SqliteConnection("Data Source=" + file + ";Read Only=True");
-            connection.Open();
+            try
+            {
+                connection.Open();
+                using (IDbCommand command = connection.CreateCommand())
+                {
+                    command.CommandText = "SELECT COUNT(*) FROM sqlite_master";
+                    command.ExecuteScalar();
+                }
+            }
+            catch (SqliteException ex)
+            {
+                connection.Dispose();
+                throw new Common.Exception("'" + file + "' is no SQLite file: " + ex.Message);
+            }
             return connection;
         }
     }

@@ -142,8 +142,8 @@ namespace Autodesk.Map.IM.Exchange.AddData
             long fid;
             using (IDbCommand command = TBConnection.CreateCommand())
             {
-                command.CommandText = "INSERT INTO " + table + " (" + string.Join(", ", names) + ") VALUES ("
-                    + string.Join(", ", names.Select((n, i) => "@P" + (i + 1))) + ")";
+                command.CommandText = names.Count == 0 ? "INSERT INTO " + table + " DEFAULT VALUES"
+                    : "INSERT INTO " + table + " (" + string.Join(", ", names) + ") VALUES (" + string.Join(", ", names.Select((n, i) => "@P" + (i + 1))) + ")";
                 for (int i = 0; i < names.Count; i++)
                 {
                     IDbDataParameter parameter = command.CreateParameter();
