@@ -79,7 +79,27 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         /// <summary>The drawing's DBMOD flags: bit 1 marks changes not saved yet.</summary>
+        /// <summary>The model space block, made on first use.</summary>
+        public ObjectId CurrentSpaceId
+        {
+            get
+            {
+                var blockTable = (BlockTable)BlockTableId.GetObject(OpenMode.ForWrite);
+                if (!blockTable.Has(BlockTableRecord.ModelSpace))
+                    blockTable.Add(new BlockTableRecord { Name = BlockTableRecord.ModelSpace });
+                return blockTable[BlockTableRecord.ModelSpace];
+            }
+        }
+
         public int Dbmod { get; set; }
+
+        /// <summary>Whether the drawing records its changes for undo; on until switched off.</summary>
+        public bool UndoRecording { get; private set; } = true;
+
+        public void DisableUndoRecording(bool disable)
+        {
+            UndoRecording = !disable;
+        }
 
         /// <summary>The drawing's units (INSUNITS).</summary>
         public UnitsValue Insunits { get; set; }

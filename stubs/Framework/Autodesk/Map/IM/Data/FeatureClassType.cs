@@ -21,6 +21,10 @@ namespace Autodesk.Map.IM.Data
         UtilityNetwork,
         UtilityLine,
         UtilityPoint,
-        LineworkTransientGeometries
+        LineworkTransientGeometries,
+        CompoundLine,
+        CompoundPolygon,
+        VertexSimpleEdge,
+        VertexSimpleNode
     }
 }

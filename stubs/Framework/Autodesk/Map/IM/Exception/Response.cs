@@ -1,4 +1,4 @@
-// Stand-in for the framework's answer to a reported exception.
+// Stand-in for the framework's answer to a reported exception, and how the operation goes on after it.
 namespace Autodesk.Map.IM.Exception
 {
     public enum Response
@@ -6,5 +6,9 @@ namespace Autodesk.Map.IM.Exception
         None,
         Ok,
         ExitProcess,
+        CanContinue,
+        Ignore,
+        Stop,
+        Abort,
     }
 }

@@ -41,6 +41,7 @@ namespace Autodesk.Map.IM.Forms
             Services.RegisterService(new UndoService());
             Services.RegisterService(new Display.Settings.DisplaySettings());
             Services.RegisterService(new Data.SpatialQueryService.DefaultSpatialQueryService());
+            Services.RegisterService(new SpatialService.DefaultSpatialService());
             plugInTypes = plugInAssemblies.SelectMany(GetLoadableTypes)
                 .Where(IsPlugInType)
                 .ToList();
@@ -101,6 +102,9 @@ namespace Autodesk.Map.IM.Forms
 
         public ServiceRegistry Services { get; }
 
+        /// <summary>The map the application works in: that of the registered map interface service, else null.</summary>
+        public Map.MapInterface MapInterface => Services.GetService<Map.MapServices.MapInterfaceService.IMapInterfaceService>()?.MapInterface;
+
         public Documents Documents { get; }
 
         public SysConnection Connection { get; }
@@ -151,10 +155,11 @@ namespace Autodesk.Map.IM.Forms
             MessageBox(text);
         }
 
-        /// <summary>Shows the message of an error.</summary>
-        public void ShowErrorMessage(System.Exception exception, System.Windows.Forms.IWin32Window owner, string message)
+        /// <summary>Logs the error and shows the message under the title (the product's name when none).</summary>
+        public void ShowErrorMessage(System.Exception ex, string title, string message)
         {
-            MessageBox(message ?? exception.Message, ProductInfo.CurrentProductName, System.Windows.Forms.MessageBoxIcon.Error);
+            log.Error(message, ex);
+            MessageBox(message, title ?? ProductInfo.CurrentProductName, System.Windows.Forms.MessageBoxIcon.Error);
         }
 
         public void ShowHelp(string topic)

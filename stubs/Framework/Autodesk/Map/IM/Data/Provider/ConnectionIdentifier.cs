@@ -32,9 +32,6 @@ namespace Autodesk.Map.IM.Data.Provider
         /// <summary>The "name=value" pairs that name the database, without password; setting them sets the identifier's values.</summary>
         public abstract string SafeConnectionString { get; set; }
 
-        /// <summary>The pairs that name the database and log in to it.</summary>
-        public virtual string FullConnectionString => SafeConnectionString;
-
         /// <summary>What users know the database by.</summary>
         public string ShortConnectionString => GetConnectionProperties().FirstOrDefault(p => p.Attributes.UserIdentificator)?.Value;
 
@@ -56,6 +53,9 @@ namespace Autodesk.Map.IM.Data.Provider
         {
             return new List<ConnectionIdentifier> { new SQLite(), new Oracle() };
         }
+
+        /// <summary>The properties that name the database as "Name=Value" pairs joined by ';'.</summary>
+        public string FullConnectionString => string.Join(";", GetConnectionProperties().Select(p => p.Name + "=" + p.Value));
 
         /// <summary>True when both identifiers name the same database.</summary>
         public abstract bool EqualsDataSource(ConnectionIdentifier other);
@@ -122,8 +122,6 @@ namespace Autodesk.Map.IM.Data.Provider
                     UserName = user;
                 }
             }
-
-            public override string FullConnectionString => SafeConnectionString + ";Password=" + Password;
 
             /// <summary>The service and the user (schema); users know the database by the user.</summary>
             public override IList<ConnectionProperty> GetConnectionProperties() => new List<ConnectionProperty>
