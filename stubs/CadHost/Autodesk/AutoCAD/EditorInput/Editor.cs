@@ -238,8 +238,8 @@ namespace Autodesk.AutoCAD.EditorInput
 
         /// <summary>
         /// Reads word answers until one names a keyword (global or local, any case; a leading '_' names a global one; the
-        /// global name is returned), or is taken as it is when arbitrary input is allowed. An empty answer gives None
-        /// where allowed; end of input cancels.
+        /// global name is returned), or is taken as it is when arbitrary input is allowed. An empty answer gives the default
+        /// keyword, else None where allowed; end of input cancels.
         /// </summary>
         public PromptResult GetKeywords(PromptKeywordOptions options)
         {
@@ -250,6 +250,7 @@ namespace Autodesk.AutoCAD.EditorInput
                 line = line.Trim();
                 if (line.Length == 0)
                 {
+                    if (options.Keywords.Default != null) return new PromptResult(PromptStatus.OK, options.Keywords.Default);
                     if (options.AllowNone) return new PromptResult(PromptStatus.None, string.Empty);
                     continue;
                 }

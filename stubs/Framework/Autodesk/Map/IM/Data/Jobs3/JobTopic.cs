@@ -9,5 +9,8 @@ namespace Autodesk.Map.IM.Data.Jobs3
         }
 
         public JobState CurrentJobState { get; }
+
+        /// <summary>The job the topic belongs to.</summary>
+        public Job Job { get; internal set; }
     }
 }
