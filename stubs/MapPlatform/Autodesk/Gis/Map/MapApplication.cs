@@ -1,4 +1,4 @@
-// Stand-in for the map platform's application object: the project of the active drawing.
+// Stand-in for the map platform's application object: its error stack and the project of the active drawing.
 namespace Autodesk.Gis.Map
 {
     public class MapApplication
@@ -6,6 +6,8 @@ namespace Autodesk.Gis.Map
         internal MapApplication()
         {
         }
+
+        public Utilities.ErrorStack ErrorStack { get; } = new Utilities.ErrorStack();
 
         /// <summary>The project of the active drawing; null when no drawing is open.</summary>
         public Project.ProjectModel ActiveProject

@@ -3,7 +3,10 @@ namespace OSGeo.FDO.Commands.Schema
 {
     public interface IDescribeSchema : ICommand
     {
-        /// <summary>The qualified classes ("Schema:Class") to describe; all when none are named.</summary>
+        /// <summary>The schema to describe; null for all.</summary>
+        string SchemaName { get; set; }
+
+        /// <summary>The classes to describe, by name or qualified ("Schema:Class"); all when none are named.</summary>
         OSGeo.FDO.Common.StringCollection ClassNames { get; set; }
 
         OSGeo.FDO.Schema.FeatureSchemaCollection Execute();

@@ -19,6 +19,8 @@ namespace Autodesk.Map.IM.Data
         LineStringLayer,
         PolygonLayer,
         UtilityNetwork,
+        UtilityLine,
+        UtilityPoint,
         LineworkTransientGeometries,
         CompoundLine,
         CompoundPolygon,

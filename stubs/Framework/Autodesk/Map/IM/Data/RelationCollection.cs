@@ -1,28 +1,35 @@
-// Stand-in for the framework's relations of a document, held in memory and found by feature class.
+// Stand-in for the framework's relations of a document, held in memory and found by table.
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 
 namespace Autodesk.Map.IM.Data
 {
-    public class RelationCollection
+    public class RelationCollection : Collection<Relation>
     {
-        private readonly List<Relation> relations = new List<Relation>();
+        private readonly TBConnection connection;
 
-        public void Add(Relation relation)
+        internal RelationCollection(TBConnection connection)
         {
-            relations.Add(relation);
+            this.connection = connection;
         }
 
-        /// <summary>The relations in which the class is the parent (when asked) or the child (when asked).</summary>
+        /// <summary>The relations in which the table is the parent (when asked) or the child (when asked).</summary>
         public IList<Relation> this[string featureClassName, bool asParent, bool asChild]
         {
             get
             {
-                return relations.Where(r => (asParent && Is(r.ParentFeatureClass, featureClassName)) || (asChild && Is(r.ChildFeatureClass, featureClassName))).ToList();
+                return this.Where(r => (asParent && Is(r.ParentTableName, featureClassName)) || (asChild && Is(r.ChildTableName, featureClassName))).ToList();
             }
         }
 
-        private static bool Is(FeatureClass featureClass, string name) => featureClass != null && string.Equals(featureClass.Name, name, StringComparison.OrdinalIgnoreCase);
+        protected override void InsertItem(int index, Relation item)
+        {
+            item.Connection = connection;
+            base.InsertItem(index, item);
+        }
+
+        private static bool Is(string table, string name) => string.Equals(table, name, StringComparison.OrdinalIgnoreCase);
     }
 }

@@ -38,8 +38,18 @@ namespace Autodesk.Map.IM.Data
         /// <summary>The document's coordinate system; null when none is set.</summary>
         public CoordinateSystem.API.ICsDescription DefaultCoordinateSystem { get; set; }
 
-        /// <summary>The relations between the document's feature classes.</summary>
-        public RelationCollection Relations { get; } = new RelationCollection();
+        /// <summary>A connection opened through a system connection (a login), read-only or not.</summary>
+        public TBConnection(Provider.ConnectionIdentifier identifier, bool readOnly, Sys.SysConnection sysConnection)
+            : this(identifier)
+        {
+            ReadOnly = readOnly;
+            SysConnection = sysConnection;
+        }
+
+        public bool ReadOnly { get; }
+
+        /// <summary>The system connection the connection was opened through, or null.</summary>
+        public Sys.SysConnection SysConnection { get; }
 
         /// <summary>The document's variables.</summary>
         public Variables Variables { get; }
@@ -91,6 +101,17 @@ namespace Autodesk.Map.IM.Data
 
         /// <summary>The document's topologies, held in memory.</summary>
         public IList<Topology> Topologies { get; } = new List<Topology>();
+
+        /// <summary>The document's relations between tables, held in memory.</summary>
+        public RelationCollection Relations => relations ?? (relations = new RelationCollection(this));
+
+        private RelationCollection relations;
+
+        /// <summary>The document's utilities (networks), held in memory.</summary>
+        public IList<Utility> Utilities { get; } = new List<Utility>();
+
+        /// <summary>The document's compounds, held in memory.</summary>
+        public IList<Compound> Compounds { get; } = new List<Compound>();
 
         /// <summary>Whether the database keeps jobs (has the job table).</summary>
         public bool SupportsJobs

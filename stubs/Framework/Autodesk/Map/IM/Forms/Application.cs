@@ -174,6 +174,11 @@ namespace Autodesk.Map.IM.Forms
             System.Windows.Forms.MessageBox.Show(text, title, System.Windows.Forms.MessageBoxButtons.OK, icon);
         }
 
+        public void MsgBox(string text)
+        {
+            MessageBox(text);
+        }
+
         /// <summary>Logs the error and shows the message under the title (the product's name when none).</summary>
         public void ShowErrorMessage(System.Exception ex, string title, string message)
         {

@@ -6,6 +6,12 @@ namespace Autodesk.Map.IM.Settings
         /// <summary>The setting's own level, else the standard one.</summary>
         FallbackStandard,
 
+        /// <summary>Kept for the whole machine.</summary>
+        Global,
+
+        /// <summary>Kept with the database.</summary>
+        Database,
+
         /// <summary>The user of the desktop, for every document.</summary>
         DesktopUser
     }
