@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.GraphicsInterface;
+using Autodesk.Map.IM.Data;
 using Autodesk.Map.IM.Display.DisplayModelManagement;
 using Autodesk.Map.IM.Display.Settings;
 using Autodesk.Map.IM.Graphic;
@@ -146,6 +147,25 @@ namespace Tests.Plot
                     progress.ProgressPercentage = -5;
                     Assert.Equal(0, progress.ProgressPercentage);
                 }
+            }
+        }
+    
+        [Fact]
+        public void PlotFilterShowsThePlotsOwnFeaturesAndItsTopicFeaturesThroughTheirRelation()
+        {
+            using (var fixture = new PlotFixture())
+            {
+                fixture.Document.Connection.Relations.Add(new Relation(1, "PLT_PLOT", "FID", "SHEET_NOTE", "FID_PLOT", "L"));
+                IDisplayModel model = DefaultDisplayModelCreator.Create(fixture.Application.Services.GetService<ISettings>(), fixture.Application.Workspace);
+                PlotInstance plot = fixture.NewPlot("Sheet 10");
+                string road = model.Maps[0].Layers.Single(l => l.FeatureClassName == "ROAD").Filter;
+
+                PltApiUtils.ApplyPlotFilter(plot, model.Maps[0], null);
+
+                string fid = plot.Feature.FID.ToString();
+                Assert.Equal("FID_PARENT_PLOT = " + fid, model.Maps[0].Layers.Single(l => l.FeatureClassName == "PLT_PLOT").Filter);
+                Assert.Equal("FID_PLOT = " + fid, model.Maps[0].Layers.Single(l => l.FeatureClassName == "SHEET_NOTE").Filter);
+                Assert.Equal(road, model.Maps[0].Layers.Single(l => l.FeatureClassName == "ROAD").Filter);
             }
         }
     }

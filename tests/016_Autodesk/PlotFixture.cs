@@ -18,17 +18,18 @@ namespace Tests.Plot
     /// <summary>
     /// A started application (in the CAD host's product, with the graphics generator and the given plug-in
     /// assemblies) on the workspace "Plots": one document whose meta table lists the plot data model (PLT_PLOT,
-    /// PLT_PLOT_MAP) and a road class; its plot library with a template group holding an A4 template
+    /// PLT_PLOT_MAP), a road class and a note class of the plot topic; its plot library with a template group holding an A4 template
     /// (1:500, plotted to a PDF file) and a plot group.
     /// </summary>
     internal sealed class PlotFixture : IDisposable
     {
         private const string Schema = @"
 CREATE TABLE TB_DICTIONARY (ID INTEGER PRIMARY KEY, NAME TEXT, F_CLASS_TYPE TEXT, TOPIC_NAME TEXT, TOPIC_CAPTION TEXT);
-INSERT INTO TB_DICTIONARY VALUES (1, 'PLT_PLOT', 'Area', 'PLOT', 'Plot'), (2, 'PLT_PLOT_MAP', 'Area', 'PLOT', 'Plot'), (3, 'ROAD', 'Line', 'TRAFFIC', 'Traffic');
+INSERT INTO TB_DICTIONARY VALUES (1, 'PLT_PLOT', 'Area', 'PLOT', 'Plot'), (2, 'PLT_PLOT_MAP', 'Area', 'PLOT', 'Plot'), (3, 'ROAD', 'Line', 'TRAFFIC', 'Traffic'), (4, 'SHEET_NOTE', 'Point', 'PLOT', 'Plot');
 CREATE TABLE PLT_PLOT (FID INTEGER PRIMARY KEY, GEOM GEOMETRY);
 CREATE TABLE PLT_PLOT_MAP (FID INTEGER PRIMARY KEY, GEOM GEOMETRY);
 CREATE TABLE ROAD (FID INTEGER PRIMARY KEY, GEOM GEOMETRY);
+CREATE TABLE SHEET_NOTE (FID INTEGER PRIMARY KEY, FID_PLOT INTEGER, GEOM GEOMETRY);
 CREATE TABLE TB_JOB (ID INTEGER PRIMARY KEY, NAME TEXT, FINAL_STATE INTEGER);
 INSERT INTO TB_JOB VALUES (1, 'Plotting', 0);";
 

@@ -25,7 +25,7 @@ namespace Tests.Plot
         }
 
         [Fact]
-        public void ResetPaperTurnsALandscapePlotOnUprightPaperAndTakesTheMargins()
+        public void ResetPaperTakesThePaperStoredWithTheLayoutTurnsALandscapePlotOnUprightPaperAndTakesTheMargins()
         {
             using (var fixture = new PlotFixture())
             {
@@ -34,7 +34,9 @@ namespace Tests.Plot
                 ((PlotOutputInfo)plot.PlotInfo).PlotMarginOffsetX = 5;
                 PltPlotDwg plotDwg = PlotFixture.Render(plot);
 
-                PltPlotLayout layout = plotDwg.GetPlotLayout(false, null);
+                // The paper stored with the layout wins over the plot's own.
+                PltPaper a3 = PltAutoCadConnector.GetCurrent(fixture.PlotConnection).GetPlotter(PlotFixture.PdfPlotter, false).GetPaper(297, 420, 0);
+                PltPlotLayout layout = plotDwg.GetPlotLayout(false, a3);
                 layout.ResetPaper(null, 3);
 
                 using (var transaction = plotDwg.AcadDocument.TransactionManager.StartTransaction())
@@ -43,7 +45,7 @@ namespace Tests.Plot
                     Assert.Equal(PlotRotation.Degrees090, acadLayout.PlotRotation);
                     Assert.Equal(5, acadLayout.PlotOrigin.X);
                     Assert.Equal(3, acadLayout.PlotOrigin.Y);
-                    Assert.Equal(PlotFixture.A4, acadLayout.CanonicalMediaName);
+                    Assert.Equal(a3.PaperName, acadLayout.CanonicalMediaName);
                     transaction.Commit();
                 }
             }

@@ -568,8 +568,8 @@ namespace Autodesk.Map.IM.Plot.Api
                 Xrecord xRecord = (Xrecord)transactionManager.GetObject(xRecordId, OpenMode.ForRead);
                 PltXDataReader r = new PltXDataReader(xRecord);
 
-                r.TryGetString("JALRANIX_TOPOBASE_PLOT_PLOTTER", ref plotterName);
-                r.TryGetString("JALRANIX_TOPOBASE_PLOT_PAPER", ref paperName);
+                r.TryGetString("ADSK_TOPOBASE_PLOT_PLOTTER", ref plotterName);
+                r.TryGetString("ADSK_TOPOBASE_PLOT_PAPER", ref paperName);
 
                 // The plotter and paper stored in the layout win. If either one is missing, both
                 // are taken from the plot's PlotInfo, so a stored plotter is never paired with a
