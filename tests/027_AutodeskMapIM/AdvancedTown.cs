@@ -141,27 +141,10 @@ INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);";
                 throw new InvalidOperationException("A step failed.", failure);
         }
 
-        /// <summary>Runs the action with the host's command line written to a string, which is returned.</summary>
-        public static string CommandLine(Action action)
-        {
-            var output = new StringWriter();
-            System.IO.TextWriter saved = CadHost.Host.Out;
-            CadHost.Host.Out = output;
-            try
-            {
-                action();
-            }
-            finally
-            {
-                CadHost.Host.Out = saved;
-            }
-            return output.ToString();
-        }
-
         public void Dispose()
         {
             // Runs what the commands left queued (the zoom after a generation).
-            CommandLine(() => CadHost.Host.Run(new StringReader(string.Empty)));
+            Tests.RibbonItems.RibbonTown.CommandLine(() => CadHost.Host.Run(new StringReader(string.Empty)));
             Application.Dispose();
         }
     }

@@ -25,7 +25,7 @@ namespace Tests.AdvancedGenerateGraphic
             using (var town = new AdvancedTown())
             {
                 CadHost.Host.Queue("1002\n");
-                string commandLine = AdvancedTown.CommandLine(() =>
+                string commandLine = Tests.RibbonItems.RibbonTown.CommandLine(() =>
                 {
                     town.Run(new Action<Dialog>[] { d => d.Generate("100", "50", "40", "20") });
                     CadHost.Host.Run(new System.IO.StringReader(string.Empty));

@@ -1,4 +1,4 @@
-// Stand-in for the CAD host's drawing database: its objects in memory under ids and handles, its block table, and named binary records (with the block names) written to and read from a plain file on save and open.
+// Stand-in for the CAD host's drawing database: its objects in memory under ids and handles, its block table, and named binary records (with the block names) written to and read from a plain file on save and open; the layers, blocks and entities of a drawing written in this session are kept in memory and read back with its file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,7 +37,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>The file the drawing was read from, or empty.</summary>
         public string OriginalFileName { get; private set; } = string.Empty;
 
-        public TransactionManager TransactionManager { get; } = new TransactionManager();
+        public TransactionManager TransactionManager { get; } = new ApplicationServices.TransactionManager();
 
         /// <summary>The drawing's block table, made when first asked for.</summary>
         public ObjectId BlockTableId
@@ -45,7 +45,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
             get
             {
                 if (blockTableId.IsNull)
+                {
                     blockTableId = AddDBObject(new BlockTable());
+                    var blockTable = (BlockTable)blockTableId.GetObject(OpenMode.ForWrite);
+                    blockTable.Add(new BlockTableRecord { Name = BlockTableRecord.ModelSpace });
+                    blockTable.Add(new BlockTableRecord { Name = BlockTableRecord.PaperSpace });
+                }
                 return blockTableId;
             }
         }
@@ -113,14 +118,186 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>Adds the object to this database and gives it an id and a handle.</summary>
         public ObjectId AddDBObject(DBObject dbObject)
         {
+            ObjectId id;
             lock (allObjects)
             {
-                ObjectId id = new ObjectId(new IntPtr(++lastId));
+                id = new ObjectId(new IntPtr(++lastId));
                 dbObject.SetOwner(this, id);
                 allObjects.Add(id, dbObject);
-                return id;
+            }
+            ObjectAppended?.Invoke(this, new ObjectEventArgs(dbObject));
+            return id;
+        }
+
+        /// <summary>Raised when an object has been added to the drawing.</summary>
+        public event ObjectEventHandler ObjectAppended;
+
+        /// <summary>The objects of this drawing, in the order they were added.</summary>
+        internal IList<DBObject> Objects
+        {
+            get
+            {
+                lock (allObjects)
+                    return allObjects.Values.Where(o => o.Database == this).ToList();
             }
         }
+
+        private ObjectId layerTableId;
+        private ObjectId regAppTableId;
+        private ObjectId namedObjectsDictionaryId;
+
+        /// <summary>The drawing's layer table, made with layer 0 when first asked for.</summary>
+        public ObjectId LayerTableId
+        {
+            get
+            {
+                if (layerTableId.IsNull)
+                {
+                    layerTableId = AddDBObject(new LayerTable());
+                    ((LayerTable)layerTableId.GetObject(OpenMode.ForWrite)).Add(new LayerTableRecord { Name = "0" });
+                }
+                return layerTableId;
+            }
+        }
+
+        /// <summary>The layer 0 of the drawing.</summary>
+        public ObjectId LayerZero => ((LayerTable)LayerTableId.GetObject(OpenMode.ForRead))["0"];
+
+        /// <summary>The current layer; layer 0 until set.</summary>
+        public ObjectId Clayer
+        {
+            get { return clayer.IsNull ? LayerZero : clayer; }
+            set { clayer = value; }
+        }
+
+        private ObjectId clayer;
+
+        /// <summary>The table of the applications that wrote extended data.</summary>
+        public ObjectId RegAppTableId
+        {
+            get
+            {
+                if (regAppTableId.IsNull)
+                    regAppTableId = AddDBObject(new RegAppTable());
+                return regAppTableId;
+            }
+        }
+
+        /// <summary>The drawing's root dictionary, made with the layout dictionary when first asked for.</summary>
+        public ObjectId NamedObjectsDictionaryId
+        {
+            get
+            {
+                if (namedObjectsDictionaryId.IsNull)
+                    namedObjectsDictionaryId = AddDBObject(new DBDictionary());
+                return namedObjectsDictionaryId;
+            }
+        }
+
+        /// <summary>
+        /// The dictionary of the drawing's layouts, made when first asked for with the model layout and one
+        /// paper space layout (Layout1).
+        /// </summary>
+        public ObjectId LayoutDictionaryId
+        {
+            get
+            {
+                var root = (DBDictionary)NamedObjectsDictionaryId.GetObject(OpenMode.ForRead);
+                if (root.Contains("ACAD_LAYOUT"))
+                    return root.GetAt("ACAD_LAYOUT");
+                ObjectId dictionaryId = root.SetAt("ACAD_LAYOUT", new DBDictionary());
+                var blockTable = (BlockTable)BlockTableId.GetObject(OpenMode.ForRead);
+                Layout.Create(this, "Model", blockTable[BlockTableRecord.ModelSpace], 0);
+                Layout.Create(this, "Layout1", blockTable[BlockTableRecord.PaperSpace], 1);
+                return dictionaryId;
+            }
+        }
+
+        /// <summary>The paper space layout shown when TILEMODE is off.</summary>
+        internal string CurrentPaperLayout { get; set; }
+
+        /// <summary>TILEMODE: true while the model layout is the current one.</summary>
+        public bool TileMode { get; set; } = true;
+
+        /// <summary>The X direction of the model space user coordinate system.</summary>
+        public Geometry.Vector3d Ucsxdir { get; set; } = Geometry.Vector3d.XAxis;
+
+        public Geometry.Vector3d Ucsydir { get; set; } = Geometry.Vector3d.YAxis;
+
+        /// <summary>The elevation of new model space objects.</summary>
+        public double Elevation { get; set; }
+
+        /// <summary>The X direction of the paper space user coordinate system.</summary>
+        public Geometry.Vector3d Pucsxdir { get; set; } = Geometry.Vector3d.XAxis;
+
+        public Geometry.Vector3d Pucsydir { get; set; } = Geometry.Vector3d.YAxis;
+
+        public double Pelevation { get; set; }
+
+        /// <summary>
+        /// Makes a block of the name from the other drawing: its layers and blocks that this drawing lacks are
+        /// added (a layer or block of the same name here is used instead), and copies of its model space
+        /// entities fill the new block.
+        /// </summary>
+        public ObjectId Insert(string blockName, Database dataBase, bool preserveSourceDatabase)
+        {
+            var blocks = (BlockTable)BlockTableId.GetObject(OpenMode.ForWrite);
+            var newBlock = new BlockTableRecord { Name = blockName };
+            ObjectId newBlockId = blocks.Add(newBlock);
+            CopyContent(dataBase, newBlock);
+            return newBlockId;
+        }
+
+        /// <summary>
+        /// Copies the other drawing's layers and blocks that this drawing lacks (one of the same name here is
+        /// used instead), and copies of its model space entities into the target block of this drawing.
+        /// </summary>
+        private void CopyContent(Database dataBase, BlockTableRecord target)
+        {
+            var map = new Dictionary<ObjectId, ObjectId>();
+            var layers = (LayerTable)LayerTableId.GetObject(OpenMode.ForWrite);
+            foreach (ObjectId id in (LayerTable)dataBase.LayerTableId.GetObject(OpenMode.ForRead))
+            {
+                var layer = (LayerTableRecord)id.GetObject(OpenMode.ForRead);
+                if (layer.IsErased) continue;
+                map[id] = layers.Has(layer.Name) ? layers[layer.Name] : layers.Add(new LayerTableRecord { Name = layer.Name, IsFrozen = layer.IsFrozen, IsLocked = layer.IsLocked, IsOff = layer.IsOff });
+            }
+            var blocks = (BlockTable)BlockTableId.GetObject(OpenMode.ForWrite);
+            var sourceBlocks = (BlockTable)dataBase.BlockTableId.GetObject(OpenMode.ForRead);
+            var copies = new List<KeyValuePair<BlockTableRecord, BlockTableRecord>>();
+            foreach (ObjectId id in sourceBlocks)
+            {
+                var block = (BlockTableRecord)id.GetObject(OpenMode.ForRead);
+                if (block.IsErased || block.IsLayout) continue;
+                if (blocks.Has(block.Name))
+                {
+                    map[id] = blocks[block.Name];
+                    continue;
+                }
+                var copy = new BlockTableRecord { Name = block.Name, Units = block.Units };
+                map[id] = blocks.Add(copy);
+                copies.Add(new KeyValuePair<BlockTableRecord, BlockTableRecord>(block, copy));
+            }
+            copies.Add(new KeyValuePair<BlockTableRecord, BlockTableRecord>((BlockTableRecord)sourceBlocks[BlockTableRecord.ModelSpace].GetObject(OpenMode.ForRead), target));
+            foreach (var pair in copies)
+            {
+                foreach (ObjectId id in pair.Key)
+                {
+                    var entity = (Entity)id.GetObject(OpenMode.ForRead);
+                    if (entity.IsErased) continue;
+                    Entity copy = entity.CopyDetached();
+                    ObjectId mapped;
+                    copy.LayerId = map.TryGetValue(entity.LayerId, out mapped) ? mapped : LayerZero;
+                    var reference = copy as BlockReference;
+                    if (reference != null && map.TryGetValue(reference.BlockTableRecord, out mapped))
+                        reference.BlockTableRecord = mapped;
+                    pair.Value.AppendEntity(copy);
+                }
+            }
+        }
+
+        /// <summary>The content (layers, blocks, model space entities) of the drawings written in this session, by file.</summary>
+        private static readonly Dictionary<string, Database> written = new Dictionary<string, Database>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>The id of the object with the given handle, or ObjectId.Null.</summary>
         public ObjectId GetObjectId(bool createIfNotFound, Handle objHandle, int identifier)
@@ -162,12 +339,18 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     Records[key] = reader.ReadBytes(reader.ReadInt32());
                 }
             }
+            Database content;
+            lock (written)
+                written.TryGetValue(Path.GetFullPath(fileName), out content);
+            if (content != null)
+                CopyContent(content, (BlockTableRecord)SymbolUtilityServices.GetBlockModelSpaceId(this).GetObject(OpenMode.ForWrite));
             byte[] blockNames;
             if (Records.TryGetValue(BlockNamesRecord, out blockNames))
             {
                 BlockTable blockTable = (BlockTable)BlockTableId.GetObject(OpenMode.ForWrite);
                 foreach (string name in Encoding.UTF8.GetString(blockNames).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
-                    blockTable.Add(new BlockTableRecord { Name = name });
+                    if (!blockTable.Has(name))
+                        blockTable.Add(new BlockTableRecord { Name = name });
             }
         }
 
@@ -210,6 +393,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 throw;
             }
             Filename = fileName;
+            var snapshot = new Database();
+            snapshot.CopyContent(this, (BlockTableRecord)SymbolUtilityServices.GetBlockModelSpaceId(snapshot).GetObject(OpenMode.ForWrite));
+            lock (written)
+                written[Path.GetFullPath(fileName)] = snapshot;
             SaveComplete?.Invoke(this, new DatabaseIOEventArgs(fileName));
         }
     }

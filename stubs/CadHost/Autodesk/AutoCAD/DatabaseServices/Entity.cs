@@ -3,6 +3,38 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public class Entity : DBObject
     {
+        private ObjectId layerId;
+
+        /// <summary>The id of the entity's layer; null until set. Setting it sets the layer's name too.</summary>
+        public ObjectId LayerId
+        {
+            get { return layerId; }
+            set
+            {
+                layerId = value;
+                if (!value.IsNull)
+                    Layer = ((LayerTableRecord)value.GetObject(OpenMode.ForRead)).Name;
+            }
+        }
+
+        public bool Visible { get; set; } = true;
+
+        /// <summary>The block table record that holds the entity; null while it is in none.</summary>
+        public ObjectId BlockId { get; internal set; }
+
+        /// <summary>A copy of the entity that belongs to no drawing yet.</summary>
+        internal Entity CopyDetached()
+        {
+            return (Entity)Clone();
+        }
+
+        public override object Clone()
+        {
+            var copy = (Entity)base.Clone();
+            copy.BlockId = ObjectId.Null;
+            return copy;
+        }
+
         /// <summary>True between Highlight and Unhighlight.</summary>
         public bool IsHighlighted { get; private set; }
 

@@ -8,6 +8,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         Default = 0,
         External = 1,
-        Polyline = 2
+        Polyline = 2,
+        Outermost = 16
     }
 }

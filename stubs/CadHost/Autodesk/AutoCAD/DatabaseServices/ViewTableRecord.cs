@@ -17,5 +17,18 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Point3d Target { get; set; }
 
         public double ViewTwist { get; set; }
+
+        public void SetViewDirection(OrthographicView view)
+        {
+            switch (view)
+            {
+                case OrthographicView.BottomView: ViewDirection = new Vector3d(0, 0, -1); break;
+                case OrthographicView.FrontView: ViewDirection = new Vector3d(0, -1, 0); break;
+                case OrthographicView.BackView: ViewDirection = new Vector3d(0, 1, 0); break;
+                case OrthographicView.LeftView: ViewDirection = new Vector3d(-1, 0, 0); break;
+                case OrthographicView.RightView: ViewDirection = new Vector3d(1, 0, 0); break;
+                default: ViewDirection = Vector3d.ZAxis; break;
+            }
+        }
     }
 }

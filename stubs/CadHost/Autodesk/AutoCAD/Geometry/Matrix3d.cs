@@ -111,6 +111,13 @@ namespace Autodesk.AutoCAD.Geometry
 
         public override int GetHashCode() => (values ?? Identity.values).Aggregate(17, (h, v) => h * 31 + v.GetHashCode());
 
+        /// <summary>Scales by the factor around the centre.</summary>
+        public static Matrix3d Scaling(double scaleAll, Point3d center)
+        {
+            Vector3d toCenter = center.GetAsVector();
+            return Displacement(toCenter) * new Matrix3d(new[] { scaleAll, 0, 0, 0, 0, scaleAll, 0, 0, 0, 0, scaleAll, 0, 0, 0, 0, 1 }) * Displacement(-toCenter);
+        }
+
         public static bool operator ==(Matrix3d left, Matrix3d right) => left.Equals(right);
 
         public static bool operator !=(Matrix3d left, Matrix3d right) => !left.Equals(right);

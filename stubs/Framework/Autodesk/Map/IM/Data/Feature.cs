@@ -1,4 +1,5 @@
 // Stand-in for the framework's feature: one row of a feature class, with its id, geometry and attribute values.
+using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Map.IM.Graphic;
 
@@ -26,6 +27,9 @@ namespace Autodesk.Map.IM.Data
         public long FID { get; }
 
         public Geometry Geometry { get; set; }
+
+        /// <summary>The features related to this one as its children.</summary>
+        public IList<Feature> ChildFeatures { get; } = new List<Feature>();
 
         /// <summary>The feature's values, one attribute per column of its class (none while the class's database is closed).</summary>
         public Attributes Attributes

@@ -44,6 +44,19 @@ namespace Autodesk.Map.IM.Data
         /// <summary>The document's tree explorer: its groups of classes.</summary>
         public Explorer.TreeExplorer TreeExplorer { get; } = new Explorer.TreeExplorer();
 
+        /// <summary>A connection opened through a system connection (a login), read-only or not.</summary>
+        public TBConnection(Provider.ConnectionIdentifier identifier, bool readOnly, Sys.SysConnection sysConnection)
+            : this(identifier)
+        {
+            ReadOnly = readOnly;
+            SysConnection = sysConnection;
+        }
+
+        public bool ReadOnly { get; }
+
+        /// <summary>The system connection the connection was opened through, or null.</summary>
+        public Sys.SysConnection SysConnection { get; }
+
         /// <summary>The document's variables.</summary>
         public Variables Variables { get; }
 
@@ -94,6 +107,17 @@ namespace Autodesk.Map.IM.Data
 
         /// <summary>The document's topologies, held in memory.</summary>
         public IList<Topology> Topologies { get; } = new List<Topology>();
+
+        /// <summary>The document's relations between tables, held in memory.</summary>
+        public RelationCollection Relations => relations ?? (relations = new RelationCollection(this));
+
+        private RelationCollection relations;
+
+        /// <summary>The document's utilities (networks), held in memory.</summary>
+        public IList<Utility> Utilities { get; } = new List<Utility>();
+
+        /// <summary>The document's compounds, held in memory.</summary>
+        public IList<Compound> Compounds { get; } = new List<Compound>();
 
         /// <summary>Whether the database keeps jobs (has the job table).</summary>
         public bool SupportsJobs

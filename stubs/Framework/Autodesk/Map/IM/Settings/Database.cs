@@ -15,6 +15,11 @@ namespace Autodesk.Map.IM.Settings
             return values.TryGetValue(thema + "|" + key, out value) ? value : null;
         }
 
+        public bool ReadBoolean(string thema, string key, Dependency dependency)
+        {
+            return false;
+        }
+
         public int ReadInt32(string thema, string key, Dependency dependency, int defaultValue)
         {
             int value;

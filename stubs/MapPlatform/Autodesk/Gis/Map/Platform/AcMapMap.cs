@@ -17,6 +17,9 @@ namespace Autodesk.Gis.Map.Platform
         {
         }
 
+        /// <summary>The id of the map's display management map in its drawing; null until asked for.</summary>
+        internal ObjectId DisplayManagementMapId { get; set; }
+
         /// <summary>Raised after a layer has been taken out of the map.</summary>
         public event LayerRemovedHandler LayerRemoved;
 

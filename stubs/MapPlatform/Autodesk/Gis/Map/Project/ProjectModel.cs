@@ -1,4 +1,4 @@
-// Stand-in for the map platform's project of a drawing: its coordinate system is that of the drawing's current map.
+// Stand-in for the map platform's project of a drawing: its drawing, and its coordinate system (that of the drawing's current map).
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Gis.Map.Platform;
 
@@ -6,17 +6,18 @@ namespace Autodesk.Gis.Map.Project
 {
     public class ProjectModel
     {
-        private readonly Database database;
-
         internal ProjectModel(Database database)
         {
-            this.database = database;
+            Database = database;
         }
+
+        /// <summary>The drawing of the project.</summary>
+        public Database Database { get; }
 
         /// <summary>The code of the drawing's coordinate system; empty while none is assigned.</summary>
         public string Projection
         {
-            get { return AcMapMap.GetMap(database).CoordinateSystemId; }
+            get { return AcMapMap.GetMap(Database).CoordinateSystemId; }
         }
     }
 }

@@ -56,6 +56,27 @@ namespace Autodesk.Map.IM.Collections.Generic
             return map.ContainsKey(key);
         }
 
+        /// <summary>Adds each of the values to the key's values.</summary>
+        public void PutValues(TKey key, IEnumerable<TValue> values)
+        {
+            foreach (TValue value in values)
+                PutValue(key, value);
+        }
+
+        /// <summary>Takes one value out of the key's values (see <see cref="RemoveValue"/>); false when it was not there.</summary>
+        public bool DeleteValue(TKey key, TValue value)
+        {
+            bool had = ContainsValue(key, value);
+            RemoveValue(key, value);
+            return had;
+        }
+
+        public bool ContainsValue(TKey key, TValue value)
+        {
+            TContainer container;
+            return map.TryGetValue(key, out container) && container.Contains(value);
+        }
+
         /// <summary>Adds the value to the key's collection; true when the collection grew (a set keeps a value once).</summary>
         public bool PutValue(TKey key, TValue value)
         {

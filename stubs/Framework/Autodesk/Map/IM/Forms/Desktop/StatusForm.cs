@@ -103,11 +103,23 @@ namespace Autodesk.Map.IM.Forms.Desktop
             return result;
         }
 
-        protected override void OnShown(EventArgs e)
+        /// <summary>Starts the job when the form is first shown, modal or not.</summary>
+        protected override void OnLoad(EventArgs e)
         {
-            base.OnShown(e);
+            base.OnLoad(e);
             worker = new Thread(Run) { IsBackground = true };
             worker.Start();
+        }
+
+        /// <summary>Shows a status form with a running (not counting) progress bar while the job runs.</summary>
+        public static DialogResult ShowContinuousForm(string status, BackgroundJob<T> job, params T[] parameters)
+        {
+            using (StatusForm<T> form = CreateContinuousForm(job))
+            {
+                form.Status = status;
+                form.Parameters = parameters;
+                return form.ShowDialog();
+            }
         }
 
         private void Run()

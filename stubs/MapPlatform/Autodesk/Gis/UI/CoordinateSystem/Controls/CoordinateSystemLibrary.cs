@@ -1,4 +1,4 @@
-// Stand-in for the map platform's coordinate system library: its options, and a dialog that takes a coordinate system's code and well known text.
+// Stand-in for the map platform's coordinate system library: its options, and a dialog that takes a coordinate system's code and well known text (also as a plain choice of a code).
 using System.Windows.Forms;
 using Autodesk.Gis.UI.CoordinateSystem.ViewModel;
 
@@ -24,6 +24,16 @@ namespace Autodesk.Gis.UI.CoordinateSystem.Controls
         public static LibraryForm CreateDefaultWinForm(CoordinateSystemLibrary library)
         {
             return new LibraryForm();
+        }
+
+        /// <summary>The code of the coordinate system chosen in the dialog (the current one shown first); null when cancelled.</summary>
+        public static string SelectCoordinateSystem(object owner, string currentCode)
+        {
+            using (LibraryForm form = CreateDefaultWinForm(new CoordinateSystemLibrary(1)))
+            {
+                form.Code = currentCode;
+                return form.ShowDialog() == DialogResult.OK ? form.Code : null;
+            }
         }
 
         /// <summary>The entry the user picks in the dialog; null when the user cancels or enters no code.</summary>
@@ -56,6 +66,13 @@ namespace Autodesk.Gis.UI.CoordinateSystem.Controls
             }
 
             public object SelectedDefinition { get; private set; }
+
+            /// <summary>The code entered.</summary>
+            public string Code
+            {
+                get { return codeBox.Text; }
+                set { codeBox.Text = value ?? string.Empty; }
+            }
         }
     }
 }
