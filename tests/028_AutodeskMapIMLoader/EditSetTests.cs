@@ -30,8 +30,13 @@ namespace Tests.Loader
         private static void EditSetInHost()
         {
             LoaderTests.Start();
-            // The user's display choice: graphics are drawn into the drawings already open.
-            Autodesk.Map.IM.Forms.Application.ApplicationInitialized += (sender, e) => e.InitializedApplication.Services.GetService<ISettings>().DrawingOptions = DrawingOptionsTypes.ReuseExistingOpenMaps;
+            // The user's choices: graphics are drawn into the drawings already open; each opened document works in its first job.
+            Autodesk.Map.IM.Forms.Application.ApplicationInitialized += (sender, e) =>
+            {
+                Autodesk.Map.IM.Forms.Application application = e.InitializedApplication;
+                application.Services.GetService<ISettings>().DrawingOptions = DrawingOptionsTypes.ReuseExistingOpenMaps;
+                application.WorkspaceOpened += (s, a) => application.Documents.Active.Connection.Jobs.Selected = application.Documents.Active.Connection.Jobs.First();
+            };
             string enterpriseFile = Path.Combine(Path.GetDirectoryName(LoaderTests.EmbeddedDrawing()), "Water.sqlite");
             LoaderTests.Execute(enterpriseFile, "CREATE TABLE TB_DICTIONARY (ID INTEGER PRIMARY KEY, NAME TEXT, F_CLASS_TYPE TEXT);" +
                 "INSERT INTO TB_DICTIONARY VALUES (1, 'PIPE', 'Line');" +

@@ -22,6 +22,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public Database Database { get; }
 
+        /// <summary>The transaction manager of the drawing's database.</summary>
+        public TransactionManager TransactionManager => (TransactionManager)Database.TransactionManager;
+
         public Editor Editor { get; }
 
         public Window Window { get; }
@@ -66,6 +69,14 @@ namespace Autodesk.AutoCAD.ApplicationServices
             var args = new DocumentBeginCloseEventArgs();
             BeginDocumentClose?.Invoke(this, args);
             return !args.IsVetoed;
+        }
+
+        /// <summary>Raised when the drawing's current view changed.</summary>
+        public event EventHandler ViewChanged;
+
+        internal void OnViewChanged()
+        {
+            ViewChanged?.Invoke(this, EventArgs.Empty);
         }
 
         internal void OnImpliedSelectionChanged()

@@ -39,7 +39,40 @@ namespace Autodesk.AutoCAD.EditorInput
             var center = (Point3d)ApplicationServices.Core.Application.GetSystemVariable("VIEWCTR");
             var height = Convert.ToDouble(ApplicationServices.Core.Application.GetSystemVariable("VIEWSIZE"), CultureInfo.InvariantCulture);
             var screen = (Point2d)ApplicationServices.Core.Application.GetSystemVariable("SCREENSIZE");
-            return new ViewTableRecord { CenterPoint = new Point2d(center.X, center.Y), Height = height, Width = height * screen.X / screen.Y };
+            return new ViewTableRecord { CenterPoint = new Point2d(center.X, center.Y), Height = height, Width = height * screen.X / screen.Y, ViewTwist = viewTwist, ViewDirection = viewDirection };
+        }
+
+        private double viewTwist;
+        private Vector3d viewDirection = Vector3d.ZAxis;
+
+        /// <summary>
+        /// The viewport being worked in: null in model space (TILEMODE on), the active viewport of the current
+        /// paper space layout (CVPORT: 1 is the paper space viewport) otherwise.
+        /// </summary>
+        public ObjectId CurrentViewportObjectId
+        {
+            get
+            {
+                Database database = Document.Database;
+                if (database.TileMode)
+                    return ObjectId.Null;
+                var layout = (Layout)LayoutManager.Current.GetLayoutId(LayoutManager.Current.CurrentLayout).GetObject(OpenMode.ForRead);
+                ObjectIdCollection viewports = layout.GetViewports();
+                int number = Convert.ToInt32(ApplicationServices.Core.Application.GetSystemVariable("CVPORT"), CultureInfo.InvariantCulture);
+                return number >= 1 && number <= viewports.Count ? viewports[number - 1] : ObjectId.Null;
+            }
+        }
+
+        /// <summary>Leaves a floating viewport: the paper space viewport (CVPORT 1) becomes the active one.</summary>
+        public void SwitchToPaperSpace()
+        {
+            ApplicationServices.Core.Application.SetSystemVariable("CVPORT", 1);
+        }
+
+        /// <summary>Enters the first floating viewport of the current layout (CVPORT 2).</summary>
+        public void SwitchToModelSpace()
+        {
+            ApplicationServices.Core.Application.SetSystemVariable("CVPORT", 2);
         }
 
         /// <summary>The pick-first set: Error with no value when nothing is selected.</summary>
@@ -53,7 +86,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public void SetImpliedSelection(ObjectId[] selectedObjects)
         {
             List<SelectedObject> objects = new List<SelectedObject>();
-            foreach (ObjectId id in selectedObjects)
+            foreach (ObjectId id in selectedObjects ?? new ObjectId[0])
                 objects.Add(new SelectedObject(id, null));
             impliedSelection = new SelectionSet(objects);
             Document.OnImpliedSelectionChanged();
@@ -198,11 +231,15 @@ namespace Autodesk.AutoCAD.EditorInput
         {
         }
 
-        /// <summary>Moves the console host's one view: its centre and height (VIEWCTR, VIEWSIZE).</summary>
+        /// <summary>Moves the console host's one view (VIEWCTR, VIEWSIZE), keeps its twist and direction and raises the document's ViewChanged.</summary>
         public void SetCurrentView(ViewTableRecord view)
         {
             ApplicationServices.Core.Application.SetSystemVariable("VIEWCTR", new Point3d(view.CenterPoint.X, view.CenterPoint.Y, 0.0));
             ApplicationServices.Core.Application.SetSystemVariable("VIEWSIZE", view.Height);
+            // The twist and direction are kept with the editor; the document is told of the new view.
+            viewTwist = view.ViewTwist;
+            viewDirection = view.ViewDirection;
+            Document.OnViewChanged();
         }
 
         /// <summary>The opposite corner of a window from the base point, read as a point.</summary>
@@ -238,8 +275,8 @@ namespace Autodesk.AutoCAD.EditorInput
 
         /// <summary>
         /// Reads word answers until one names a keyword (global or local, any case; a leading '_' names a global one; the
-        /// global name is returned), or is taken as it is when arbitrary input is allowed. An empty answer gives None
-        /// where allowed; end of input cancels.
+        /// global name is returned), or is taken as it is when arbitrary input is allowed. An empty answer gives the default
+        /// keyword, else None where allowed; end of input cancels.
         /// </summary>
         public PromptResult GetKeywords(PromptKeywordOptions options)
         {
@@ -250,6 +287,7 @@ namespace Autodesk.AutoCAD.EditorInput
                 line = line.Trim();
                 if (line.Length == 0)
                 {
+                    if (options.Keywords.Default != null) return new PromptResult(PromptStatus.OK, options.Keywords.Default);
                     if (options.AllowNone) return new PromptResult(PromptStatus.None, string.Empty);
                     continue;
                 }

@@ -14,6 +14,7 @@ namespace OSGeo.FDO.Filter
         SpatialOperations_CoveredBy,
         SpatialOperations_Inside,
         SpatialOperations_EnvelopeIntersects,
-        EnvelopeIntersects = SpatialOperations_EnvelopeIntersects
+        EnvelopeIntersects = SpatialOperations_EnvelopeIntersects,
+        Intersects = SpatialOperations_Intersects
     }
 }

@@ -13,6 +13,10 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             { "VIEWCTR", new Geometry.Point3d(0, 0, 0) },
             { "VIEWSIZE", 100.0 },
             { "SCREENSIZE", new Geometry.Point2d(1000, 750) },
+            // The active viewport's number: 1 is a layout's paper space viewport.
+            { "CVPORT", 2 },
+            // File names are asked in dialogs (0: on the command line, as scripts do).
+            { "FILEDIA", 1 },
         };
 
         protected Application() { }
@@ -41,6 +45,12 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static void SetSystemVariable(string name, object value)
         {
+            // TILEMODE is the active drawing's: 1 shows the model, 0 the current paper space layout.
+            if (string.Equals(name, "TILEMODE", StringComparison.OrdinalIgnoreCase) && DocumentManager.MdiActiveDocument != null)
+            {
+                DocumentManager.MdiActiveDocument.Database.TileMode = Convert.ToInt32(value) == 1;
+                return;
+            }
             object old;
             bool known = systemVariables.TryGetValue(name, out old);
             systemVariables[name] = value;
@@ -49,8 +59,25 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         internal static bool TryGetSystemVariable(string name, out object value) => systemVariables.TryGetValue(name, out value);
 
+        /// <summary>Shows the WPF window modally, as its own dialog (WPF does not run in this console host).</summary>
+        public static bool? ShowModalWindow(System.Windows.Window window)
+        {
+            return window.ShowDialog();
+        }
+
+        /// <summary>Shows the WPF window modally over the owner window.</summary>
+        public static bool? ShowModalWindow(IntPtr owner, System.Windows.Window window)
+        {
+            return window.ShowDialog();
+        }
+
+        /// <summary>Shows the WPF window without waiting for it to close (WPF windows do not run under Mono).</summary>
+        public static void ShowModelessWindow(System.Windows.Window window) => window.Show();
+
         public static object GetSystemVariable(string name)
         {
+            if (string.Equals(name, "TILEMODE", StringComparison.OrdinalIgnoreCase) && DocumentManager.MdiActiveDocument != null)
+                return (short)(DocumentManager.MdiActiveDocument.Database.TileMode ? 1 : 0);
             object value;
             if (!TryGetSystemVariable(name, out value))
                 throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "Unknown system variable " + name);

@@ -18,6 +18,8 @@ namespace Autodesk.Map.IM.Config
 
         /// <summary>The name of the running product's administration program.</summary>
         public static string AdminProductName => CurrentProductName + " Administrator";
+        /// <summary>The user name an enterprise login starts with: the user's own.</summary>
+        public static string DefaultEnterpriseUserName => System.Environment.UserName;
 
         public static void SetCurrentlyRunningProduct(Product product)
         {

@@ -26,5 +26,17 @@ namespace Autodesk.Map.IM.Data
         public string RelationType { get; }
 
         public bool Active { get; set; } = true;
+
+        /// <summary>The connection whose relations hold this one; set when it is added to them.</summary>
+        internal TBConnection Connection { get; set; }
+
+        /// <summary>The parent table's feature class in the relation's document; null when it is none of its classes.</summary>
+        public FeatureClass ParentFeatureClass => Connection?.FeatureClasses[ParentTableName];
+
+        /// <summary>Whether the parent table is a domain (a value list).</summary>
+        public bool RelationToDomain { get; set; }
+
+        /// <summary>Whether both tables hold features (false for a relation to a system table).</summary>
+        public bool RelationBetweenFeatureClasses { get; set; } = true;
     }
 }

@@ -32,34 +32,39 @@ namespace Autodesk.Map.IM.Data
             FeatureClasses = new FeatureClasses(this);
             Jobs = new Jobs3.Jobs(this);
             Variables = new Variables(this);
+            LocationDefs = new LocationDefs(this);
         }
 
-        /// <summary>A connection of the system connection's registry (it is not opened as a document's).</summary>
-        public TBConnection(Provider.ConnectionIdentifier identifier, bool isDocument, Sys.SysConnection sysConnection)
+        /// <summary>The document's coordinate system; null when none is set.</summary>
+        public CoordinateSystem.API.ICsDescription DefaultCoordinateSystem { get; set; }
+
+        /// <summary>The document's viewports (named areas), held in memory.</summary>
+        public Doc.Viewports Viewports { get; } = new Doc.Viewports();
+
+        /// <summary>The document's tree explorer: its groups of classes.</summary>
+        public Explorer.TreeExplorer TreeExplorer { get; } = new Explorer.TreeExplorer();
+
+        /// <summary>A connection opened through a system connection (a login), read-only or not.</summary>
+        public TBConnection(Provider.ConnectionIdentifier identifier, bool readOnly, Sys.SysConnection sysConnection)
             : this(identifier)
         {
+            ReadOnly = readOnly;
+            SysConnection = sysConnection;
         }
+
+        public bool ReadOnly { get; }
+
+        /// <summary>The system connection the connection was opened through, or null.</summary>
+        public Sys.SysConnection SysConnection { get; }
 
         /// <summary>The document's variables.</summary>
         public Variables Variables { get; }
-
-        /// <summary>The coordinate system the document's geometries are in; null until set.</summary>
-        public CoordinateSystem.API.ICsDescription DefaultCoordinateSystem { get; set; }
-
-        /// <summary>The utility classes of the document: each geometry class paired with an attribute class (TB_UTILITY_FEATURE_CLASS).</summary>
-        public IList<Autodesk.Map.IM.Utilities.UtilityFeatureClass> Utilities
-        {
-            get { return FeatureClasses.SelectMany(Autodesk.Map.IM.Utilities.UtilityFeatureClassFactory.GetInstances).ToList(); }
-        }
 
         /// <summary>The document's feature templates.</summary>
         public Doc.Templates.TemplateCollection Templates { get; } = new Doc.Templates.TemplateCollection();
 
         /// <summary>The document's label definitions.</summary>
         public LabelDefCollection LabelDefs { get; } = new LabelDefCollection();
-
-        /// <summary>The document's relations between tables.</summary>
-        public RelationCollection Relations { get; } = new RelationCollection();
 
         /// <summary>The data model modules installed in the document.</summary>
         public VersionCollection Versions { get; } = new VersionCollection();
@@ -68,13 +73,40 @@ namespace Autodesk.Map.IM.Data
         public DataModelCodeCollection DataModelCodes => new DataModelCodeCollection(Versions);
 
         /// <summary>The document's location definitions.</summary>
-        public LocationDefs LocationDefs { get; } = new LocationDefs();
+        public LocationDefs LocationDefs { get; }
+
+        /// <summary>Raised when another location definition is selected.</summary>
+        public event EventHandler<Events.LocationEventArgs> LocationSelected;
+
+        internal void OnLocationSelected(Doc.LocationDef location)
+        {
+            LocationSelected?.Invoke(this, new Events.LocationEventArgs(location));
+        }
 
         /// <summary>The feature classes the database's dictionary describes.</summary>
         public FeatureClasses FeatureClasses { get; }
 
         /// <summary>The database's jobs.</summary>
         public Jobs3.Jobs Jobs { get; }
+
+        /// <summary>The states a job of the database can be in: open and final.</summary>
+        public IList<Jobs3.JobState> JobStates { get; } = new[] { Jobs3.JobState.Open, Jobs3.JobState.Final };
+
+        /// <summary>Raised when another job is selected.</summary>
+        public event EventHandler<Events.JobEventArgs> JobSelected;
+
+        public event EventHandler<Events.JobEventArgs> JobAdded;
+
+        public event EventHandler<Events.JobEventArgs> JobDeleted;
+
+        public event EventHandler<Events.JobEventArgs> JobUpdated;
+
+        public event EventHandler<Events.JobStateEventArgs> JobStateChanged;
+
+        internal void OnJobSelected(Jobs3.Job job)
+        {
+            JobSelected?.Invoke(this, new Events.JobEventArgs(job));
+        }
 
         /// <summary>The tolerance the database's geometries are compared and joined with.</summary>
         public double DefaultSpatialTolerance { get; set; } = 0.0005;
@@ -88,6 +120,17 @@ namespace Autodesk.Map.IM.Data
         /// <summary>The document's topologies, held in memory.</summary>
         public IList<Topology> Topologies { get; } = new List<Topology>();
 
+        /// <summary>The document's relations between tables, held in memory.</summary>
+        public RelationCollection Relations => relations ?? (relations = new RelationCollection(this));
+
+        private RelationCollection relations;
+
+        /// <summary>The document's utilities (networks), held in memory.</summary>
+        public IList<Utility> Utilities { get; } = new List<Utility>();
+
+        /// <summary>The document's compounds, held in memory.</summary>
+        public IList<Compound> Compounds { get; } = new List<Compound>();
+
         /// <summary>Whether the database keeps jobs (has the job table).</summary>
         public bool SupportsJobs
         {
@@ -99,6 +142,17 @@ namespace Autodesk.Map.IM.Data
 
         /// <summary>Raised when the meta tables have been read, after the database was opened.</summary>
         public event EventHandler MetaTablesLoaded;
+
+        /// <summary>Raised when the meta tables read on opening are dropped, as the database is closed.</summary>
+        public event EventHandler MetaTablesCleared;
+
+        public override void Close()
+        {
+            bool open = IsOpen;
+            base.Close();
+            if (open)
+                MetaTablesCleared?.Invoke(this, EventArgs.Empty);
+        }
 
         /// <summary>The position finder's search entries of the database, read when it opens.</summary>
         public IList<PositionFinderEntry> PositionFinder

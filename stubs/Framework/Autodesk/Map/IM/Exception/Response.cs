@@ -5,6 +5,7 @@ namespace Autodesk.Map.IM.Exception
     {
         None,
         Ok,
+        ExitProcess,
         CanContinue,
         Ignore,
         Stop,

@@ -7,6 +7,12 @@ namespace Autodesk.Map.IM.Forms
 
         public Desktop.DialogDesktop Desktop { get; } = new Desktop.DialogDesktop();
 
+        /// <summary>The dialog's toolbar.</summary>
+        public ToolBar ToolBar { get; } = new ToolBar();
+
+        /// <summary>The dialog's context menu.</summary>
+        public Menu ContextMenu { get; } = new Menu();
+
         public Dialog()
         {
         }
@@ -22,6 +28,9 @@ namespace Autodesk.Map.IM.Forms
 
         /// <summary>The ids of the features the dialog shows; none until opened on features.</summary>
         public long[] Fids { get; set; } = new long[0];
+
+        /// <summary>The condition on the class's records that the dialog shows; null shows all.</summary>
+        public string Filter { get; set; }
 
         /// <summary>Shows the dialog.</summary>
         public void Show()

@@ -15,6 +15,9 @@ namespace Autodesk.Map.IM.Forms
             this.document = document;
         }
 
+        /// <summary>Raised when a dialog of the document has been made.</summary>
+        public event System.EventHandler<Events.DialogInitializedEventArgs> DialogInitialized;
+
         /// <summary>The dialog of the feature class; made (and added to the application's dialogs) on first use.</summary>
         public Dialog Item(FeatureClass featureClass)
         {
@@ -24,9 +27,17 @@ namespace Autodesk.Map.IM.Forms
                 dialog = new Dialog(featureClass);
                 dialogs.Add(featureClass.Name, dialog);
                 document.Application.Dialogs.Add(dialog);
+                DialogInitialized?.Invoke(this, new Events.DialogInitializedEventArgs(dialog));
             }
 
             return dialog;
+        }
+
+        /// <summary>The dialog of the document's feature class of that name; null when the document has no such class.</summary>
+        public Dialog Item(string featureClassName)
+        {
+            FeatureClass featureClass = document.Connection.FeatureClasses[featureClassName];
+            return featureClass == null ? null : Item(featureClass);
         }
     }
 }

@@ -14,6 +14,7 @@ namespace Autodesk.Map.IM.Forms
             Application = application;
             this.sysDocument = sysDocument;
             sysDocument.TBConnection.Document = this;
+            sysDocument.TBConnection.DocumentName = sysDocument.Name;
             Map.Connection = sysDocument.TBConnection;
             ReportEngine = new Report.ReportEngine(sysDocument.TBConnection);
         }
@@ -27,6 +28,14 @@ namespace Autodesk.Map.IM.Forms
         internal void RaiseActivated()
         {
             Activated?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>Raised when another document (or none) becomes the application's active document.</summary>
+        public event EventHandler DeActivated;
+
+        internal void RaiseDeActivated()
+        {
+            DeActivated?.Invoke(this, EventArgs.Empty);
         }
 
         public Application Application { get; }

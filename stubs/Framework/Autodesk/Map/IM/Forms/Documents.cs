@@ -19,14 +19,19 @@ namespace Autodesk.Map.IM.Forms
 
         private Document active;
 
-        /// <summary>The document opened last and not closed since; a newly active document raises its Activated event.</summary>
+        /// <summary>
+        /// The document opened last and not closed since, or the one made active; the document left raises its
+        /// DeActivated event, the newly active one its Activated event.
+        /// </summary>
         public Document Active
         {
             get { return active; }
-            private set
+            set
             {
                 if (ReferenceEquals(active, value)) return;
+                Document left = active;
                 active = value;
+                left?.RaiseDeActivated();
                 value?.RaiseActivated();
             }
         }
@@ -68,7 +73,7 @@ namespace Autodesk.Map.IM.Forms
 
         /// <summary>
         /// Opens the database of a checked-in document, makes it the active one and loads the
-        /// document plug-ins that serve it: PreLoad, Load, InitMenus, InitToolBars, InitComplete.
+        /// document plug-ins that serve it (PreLoad, Load, InitMenus, InitToolBars, InitComplete), then its fly-ins.
         /// </summary>
         public Document Open(string name)
         {
@@ -89,6 +94,7 @@ namespace Autodesk.Map.IM.Forms
             Application.RunStep(plugIns, p => p.OnInitComplete(document, EventArgs.Empty));
             foreach (DocumentPlugIn plugIn in plugIns)
                 document.PlugIns.Add(plugIn);
+            application.LoadFlyIns(document);
             application.RaiseWorkspaceOpened();
             return document;
         }
@@ -99,6 +105,7 @@ namespace Autodesk.Map.IM.Forms
             Document document = Find(name);
             if (document == null || !opened.Remove(document))
                 return;
+            Application.UnloadFlyIns(document);
             var reversed = document.PlugIns.Reverse().ToList();
             Application.RunStep(reversed, p => p.OnUnload(document, EventArgs.Empty));
             document.PlugIns.Clear();

@@ -1,5 +1,4 @@
-// Stand-in for the framework's settings store of an application or document: settings by theme, key and dependency, held in memory while it lives; a read of one never written gives no value or the caller's default.
-using System;
+// Stand-in for the framework's settings store of an application or document: settings by theme and key, kept in memory for the run (one user, so one level for every dependency).
 using System.Collections.Generic;
 using System.Globalization;
 
@@ -9,44 +8,45 @@ namespace Autodesk.Map.IM.Settings
     {
         private readonly Dictionary<string, string> values = new Dictionary<string, string>();
 
-        private static string Key(string thema, string key, Dependency dependency) => thema + "\n" + key + "\n" + dependency;
-
-        /// <summary>Stores the value (as invariant text).</summary>
-        public void Write(string thema, string key, Dependency dependency, object value)
-        {
-            values[Key(thema, key, dependency)] = Convert.ToString(value, CultureInfo.InvariantCulture);
-        }
-
         /// <summary>The stored text, or null when none is stored.</summary>
         public string ReadString(string thema, string key, Dependency dependency)
         {
             string value;
-            return values.TryGetValue(Key(thema, key, dependency), out value) ? value : null;
-        }
-
-        public int ReadInt32(string thema, string key, Dependency dependency, int defaultValue)
-        {
-            string value = ReadString(thema, key, dependency);
-            return value == null ? defaultValue : int.Parse(value, CultureInfo.InvariantCulture);
-        }
-
-        public long ReadInt64(string thema, string key, Dependency dependency, long defaultValue)
-        {
-            string value = ReadString(thema, key, dependency);
-            return value == null ? defaultValue : long.Parse(value, CultureInfo.InvariantCulture);
-        }
-
-        public double ReadDouble(string thema, string key, Dependency dependency, double defaultValue)
-        {
-            string value = ReadString(thema, key, dependency);
-            return value == null ? defaultValue : double.Parse(value, CultureInfo.InvariantCulture);
+            return values.TryGetValue(thema + "|" + key, out value) ? value : null;
         }
 
         /// <summary>The stored flag; false when none is stored.</summary>
         public bool ReadBoolean(string thema, string key, Dependency dependency)
         {
-            string value = ReadString(thema, key, dependency);
-            return value != null && bool.Parse(value);
+            bool value;
+            return bool.TryParse(ReadString(thema, key, dependency), out value) && value;
+        }
+
+        public int ReadInt32(string thema, string key, Dependency dependency, int defaultValue)
+        {
+            int value;
+            return int.TryParse(ReadString(thema, key, dependency), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+        }
+
+        public long ReadInt64(string thema, string key, Dependency dependency, long defaultValue)
+        {
+            long value;
+            return long.TryParse(ReadString(thema, key, dependency), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+        }
+
+        public double ReadDouble(string thema, string key, Dependency dependency, double defaultValue)
+        {
+            double value;
+            return double.TryParse(ReadString(thema, key, dependency), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+        }
+
+        /// <summary>Stores the text (invariant culture for numbers); null removes the setting.</summary>
+        public void Write(string thema, string key, Dependency dependency, object value)
+        {
+            if (value == null)
+                values.Remove(thema + "|" + key);
+            else
+                values[thema + "|" + key] = System.Convert.ToString(value, CultureInfo.InvariantCulture);
         }
     }
 }

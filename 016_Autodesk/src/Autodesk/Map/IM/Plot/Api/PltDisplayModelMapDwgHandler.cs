@@ -97,6 +97,10 @@ namespace Autodesk.Map.IM.Plot.Api {
 			if (null != (ltr = DBObj as LayerTableRecord)) {
 				this.appendedLayers.Put(ltr);
 			}
+			BlockTableRecord btr;
+			if (null != (btr = DBObj as BlockTableRecord)) {
+				this.appendedBlockRecords.Put(btr);
+			}
 		}
 
 		/// <summary>
@@ -107,6 +111,39 @@ namespace Autodesk.Map.IM.Plot.Api {
 			[MarshalAs(UnmanagedType.U1)] bool useMapToAcad) {
 			this.useMapToAcad = useMapToAcad;
 		}
+		/// <summary>
+		/// Exports the display model map into a new temporary drawing file: the map is drawn into a new
+		/// (temporary) drawing, whose map is then exported to the file with its entities on the given layer.
+		/// Returns the file name; the caller deletes the file.
+		/// </summary>
+		public string ExportToDwg(Autodesk.Map.IM.Display.DisplayModelManagement.IDisplayModelMap displayModelMap, string exportAcadLayerName) {
+			if (null == displayModelMap) {
+				throw new ArgumentNullException("displayModelMap");
+			}
+			string dwgFilename = GetTempDwgFilename();
+			Document callingDoc = Application.DocumentManager.MdiActiveDocument;
+			Document exportDoc = Application.DocumentManager.Add(string.Empty);
+			Autodesk.Map.IM.Display.GraphicsGeneration.IGraphicsGenerator gg = Autodesk.Map.IM.Display.GraphicsGeneration.GraphicsGeneratorFactory.Instance;
+			bool zoomAfterDraw = gg.ZoomAfterDraw;
+			try {
+				// The temporary drawing is not shown, so it is not zoomed to its content.
+				gg.ZoomAfterDraw = false;
+				gg.DrawMapToDwg(displayModelMap, exportDoc);
+				new PltMapToDwgExporter(exportDoc).ExportDatabase(dwgFilename, exportAcadLayerName, this.useMapToAcad);
+			}
+			catch (Autodesk.AutoCAD.Runtime.Exception) {
+				throw new PlotMapDwgExportException(displayModelMap);
+			}
+			finally {
+				gg.ZoomAfterDraw = zoomAfterDraw;
+				exportDoc.CloseAndDiscard();
+				if (null != callingDoc && Application.DocumentManager.MdiActiveDocument != callingDoc) {
+					Application.DocumentManager.MdiActiveDocument = callingDoc;
+				}
+			}
+			return dwgFilename;
+		}
+
 
 		/// <summary>
 		/// Imports the DWG as a <see cref="BlockTableRecord"/> into a passed document.
@@ -203,6 +240,7 @@ namespace Autodesk.Map.IM.Plot.Api {
 					btrXDW.AddValue("JALRANIX_TOPOBASE_PLOT_BLOCK", blockId);
 					btrXDW.AddValue("JALRANIX_TOPOBASE_PLOT_BLOCK_TYPE", 1L);
 					btrXDW.AddValue("JALRANIX_TOPOBASE_PLOT_BLOCK_MAP_FID", mapFid);
+					btrXDW.WriteXDataStack();
 
 					// Explicitly enumerate the appended layers and write the topobase XData record
 					ObjectIdCollection layerIds = new ObjectIdCollection();
@@ -228,8 +266,8 @@ namespace Autodesk.Map.IM.Plot.Api {
 
 					foreach (BlockTableRecord btr_ in blockRecords) {
 						ObjectId oid = btr_.ObjectId;
-						// Model space and paper space are never tagged as plot blocks.
-						if ((oid == id) || (oid == id2)) {
+						// Model space, paper space and the imported block itself (tagged above) are not tagged as its nested blocks.
+						if ((oid == id) || (oid == id2) || (oid == blockId)) {
 							continue;
 						}
 						// Erased records are opened too, so the erased check below can skip them
@@ -237,8 +275,8 @@ namespace Autodesk.Map.IM.Plot.Api {
 						ta.op_MemberSelection().GetObject(oid, OpenMode.ForWrite, true, true);
 						if (!btr_.IsErased && !btr_.IsLayout) {
 							PltXDataWriter btrXDWRef = new PltXDataWriter(btr_);
-							btrXDW.AddValue("JALRANIX_TOPOBASE_PLOT_BLOCK", oid);
-							btrXDW.AddValue("JALRANIX_TOPOBASE_PLOT_BLOCK_TYPE", 2L);
+							btrXDWRef.AddValue("JALRANIX_TOPOBASE_PLOT_BLOCK", oid);
+							btrXDWRef.AddValue("JALRANIX_TOPOBASE_PLOT_BLOCK_TYPE", 2L);
 							btrXDWRef.WriteXDataStack();
 						}
 					}

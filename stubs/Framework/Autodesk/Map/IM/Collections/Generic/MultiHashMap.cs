@@ -56,6 +56,27 @@ namespace Autodesk.Map.IM.Collections.Generic
             return map.ContainsKey(key);
         }
 
+        /// <summary>Adds each of the values to the key's values.</summary>
+        public void PutValues(TKey key, IEnumerable<TValue> values)
+        {
+            foreach (TValue value in values)
+                PutValue(key, value);
+        }
+
+        /// <summary>Takes one value out of the key's values (see <see cref="RemoveValue"/>); false when it was not there.</summary>
+        public bool DeleteValue(TKey key, TValue value)
+        {
+            bool had = ContainsValue(key, value);
+            RemoveValue(key, value);
+            return had;
+        }
+
+        public bool ContainsValue(TKey key, TValue value)
+        {
+            TContainer container;
+            return map.TryGetValue(key, out container) && container.Contains(value);
+        }
+
         /// <summary>Adds the value to the key's collection; true when the collection grew (a set keeps a value once).</summary>
         public bool PutValue(TKey key, TValue value)
         {
@@ -68,6 +89,40 @@ namespace Autodesk.Map.IM.Collections.Generic
             int count = container.Count;
             manipulator.Add(container, value);
             return container.Count > count;
+        }
+
+        public void AddValue(TKey key, TValue value)
+        {
+            PutValue(key, value);
+        }
+
+        /// <summary>Removes the value from the key's values; a key left with none is removed.</summary>
+        public void RemoveValue(TKey key, TValue value)
+        {
+            TContainer container;
+            if (map.TryGetValue(key, out container) && container.Remove(value) && container.Count == 0)
+            {
+                map.Remove(key);
+            }
+        }
+
+        /// <summary>Removes the key with all its values.</summary>
+        public bool Remove(TKey key)
+        {
+            return map.Remove(key);
+        }
+
+        public void Clear()
+        {
+            map.Clear();
+        }
+
+        public bool TryGetValue(TKey key, out ICollection<TValue> values)
+        {
+            TContainer container;
+            bool found = map.TryGetValue(key, out container);
+            values = container;
+            return found;
         }
     }
 }

@@ -14,7 +14,7 @@ namespace Autodesk.Map.IM.CoordinateSystem.API
         /// <summary>Whether the system is a plane (projected) one.</summary>
         bool IsCartesian { get; }
 
-        /// <summary>The unit of the system's coordinates.</summary>
+        /// <summary>The unit of the system's coordinates; a system whose unit is not known throws CoordinateSystemException.</summary>
         Data.UnitSupport.MeasuringUnit Unit { get; }
     }
 }

@@ -19,6 +19,35 @@ namespace Autodesk.Map.IM.Data.Provider
             return new T();
         }
 
+        /// <summary>A new identifier of the kind of database; false for a kind the framework does not connect to.</summary>
+        public static bool TryCreate(string databaseType, out ConnectionIdentifier identifier)
+        {
+            identifier = CreateConnectionIdentifiers().FirstOrDefault(i => string.Equals(i.DatabaseType, databaseType, StringComparison.OrdinalIgnoreCase));
+            return identifier != null;
+        }
+
+        /// <summary>Whether users log in through the system user and choose one of its industry models.</summary>
+        public virtual bool EnterpriseMode => false;
+
+        /// <summary>The "name=value" pairs that name the database, without password; setting them sets the identifier's values.</summary>
+        public abstract string SafeConnectionString { get; set; }
+
+        /// <summary>What users know the database by.</summary>
+        public string ShortConnectionString => GetConnectionProperties().FirstOrDefault(p => p.Attributes.UserIdentificator)?.Value;
+
+        /// <summary>The value of each "name=value" pair of the text.</summary>
+        protected static Dictionary<string, string> Pairs(string text)
+        {
+            var pairs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string pair in (text ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int equals = pair.IndexOf('=');
+                if (equals > 0)
+                    pairs[pair.Substring(0, equals).Trim()] = pair.Substring(equals + 1);
+            }
+            return pairs;
+        }
+
         /// <summary>One identifier of each kind of database the framework connects to.</summary>
         public static IList<ConnectionIdentifier> CreateConnectionIdentifiers()
         {
@@ -31,9 +60,6 @@ namespace Autodesk.Map.IM.Data.Provider
         /// <summary>True when both identifiers name the same database.</summary>
         public abstract bool EqualsDataSource(ConnectionIdentifier other);
 
-        /// <summary>Whether users log in through the system user and choose one of its industry models.</summary>
-        public virtual bool EnterpriseMode => false;
-
         /// <summary>The properties that name the database; the one marked as user identificator is the name users know it by.</summary>
         public abstract IList<ConnectionProperty> GetConnectionProperties();
 
@@ -43,6 +69,17 @@ namespace Autodesk.Map.IM.Data.Provider
             public override string DatabaseType => "SQLite";
 
             public string FileName { get; set; }
+
+            public override string SafeConnectionString
+            {
+                get { return "File=" + FileName; }
+                set
+                {
+                    string file;
+                    Pairs(value).TryGetValue("File", out file);
+                    FileName = file;
+                }
+            }
 
             /// <summary>The file; users know the database by the file's name without its folder and extension.</summary>
             public override IList<ConnectionProperty> GetConnectionProperties() => new List<ConnectionProperty>
@@ -71,6 +108,20 @@ namespace Autodesk.Map.IM.Data.Provider
             public string Password { get; set; }
 
             public string ServiceName { get; set; }
+
+            public override string SafeConnectionString
+            {
+                get { return "Service=" + ServiceName + ";Username=" + UserName; }
+                set
+                {
+                    Dictionary<string, string> pairs = Pairs(value);
+                    string service, user;
+                    pairs.TryGetValue("Service", out service);
+                    pairs.TryGetValue("Username", out user);
+                    ServiceName = service;
+                    UserName = user;
+                }
+            }
 
             /// <summary>The service and the user (schema); users know the database by the user.</summary>
             public override IList<ConnectionProperty> GetConnectionProperties() => new List<ConnectionProperty>

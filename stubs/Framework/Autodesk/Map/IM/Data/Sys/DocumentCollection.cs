@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Autodesk.Map.IM.Data.Sys
 {
-    public class DocumentCollection
+    public class DocumentCollection : IEnumerable<Document>
     {
         private readonly Dictionary<string, Document> documents = new Dictionary<string, Document>(StringComparer.OrdinalIgnoreCase);
 
@@ -40,6 +40,9 @@ namespace Autodesk.Map.IM.Data.Sys
             return null;
         }
 
+        /// <summary>Raised when a registered document has been updated.</summary>
+        public event EventHandler<Events.DocumentEventArgs> Updated;
+
         /// <summary>Files a renamed document under its new name.</summary>
         internal void Rename(Document document)
         {
@@ -47,11 +50,18 @@ namespace Autodesk.Map.IM.Data.Sys
                 if (entry.Value == document)
                     documents.Remove(entry.Key);
             documents[document.Name] = document;
+            Updated?.Invoke(this, new Events.DocumentEventArgs(document));
         }
 
         public bool Remove(string name)
         {
             return documents.Remove(name);
         }
+
+        public int Count => documents.Count;
+
+        public IEnumerator<Document> GetEnumerator() => documents.Values.GetEnumerator();
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

@@ -6,10 +6,15 @@ namespace Autodesk.Map.IM.Data.UnitSupport
         /// <summary>No unit chosen.</summary>
         Undefined = 0,
         NoUnits = Undefined,
+        None = Undefined,
+        NotSpecified = Undefined,
+        Unitless = Undefined,
 
         Meter = 1,
         distanceUnitMeter = Meter,
         distanceUnitFeet = 2,
+        Millimeter = 3,
+        Inch = 4,
 
         Radian = 10,
         SxAngleRadian = Radian,
@@ -21,6 +26,8 @@ namespace Autodesk.Map.IM.Data.UnitSupport
         Degree = 12,
         SxAngleDegree = Degree,
         angleUnitDegree360 = Degree,
+        AngleDegree = Degree,
+        DecimalDegree = Degree,
         AU_DegreesDecimal = Degree,
 
         angleUnitMil6400 = 13,
