@@ -1,7 +1,9 @@
 // Stand-in for the CAD host's program start: opens a first drawing, loads the assemblies named in its configuration file and reads commands from standard input.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Autodesk.AutoCAD.Customization;
 using CoreApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
@@ -22,9 +24,22 @@ namespace CadHost
                 try { Host.Load(Assembly.LoadFrom(assemblyFile)); }
                 catch (Exception ex) { Console.Error.WriteLine("Cannot load " + assemblyFile + ": " + ex.Message); }
             }
+            // Nobody clicks a message box here: its text goes to the command line and the next input line answers it.
+            System.Windows.Forms.Application.Idle += AnswerMessageBox;
             Host.Run(Console.In);
             Host.Quit();
             return 0;
+        }
+
+        /// <summary>Prints an open message box and presses the button the next input line names (else its default one).</summary>
+        static void AnswerMessageBox(object sender, EventArgs e)
+        {
+            Form box = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.GetType().Name == "MessageBoxForm");
+            if (box == null) return;
+            Button[] buttons = box.Controls.OfType<Button>().Where(b => b.Visible).ToArray();
+            object text = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(box);
+            string answer = Host.Prompt(box.Text + ": " + text + "\n[" + string.Join("/", buttons.Select(b => b.Text)) + "]");
+            (buttons.FirstOrDefault(b => string.Equals(b.Text, answer, StringComparison.OrdinalIgnoreCase)) ?? box.AcceptButton as Button ?? buttons.FirstOrDefault())?.PerformClick();
         }
     }
 }
