@@ -102,13 +102,13 @@ namespace Tests.ImageResources
         [Fact]
         public void IconAsImageIsTheIconsBitmapAtSixteenPixels()
         {
-            WriteIcon("EditRecord", (16, Color.Green), (32, Color.Blue));
+            WriteIcon("AbscissaShift", (16, Color.Green), (32, Color.Blue));
 
-            var image = IconAsImage.EditRecord;
+            var image = IconAsImage.AbscissaShift;
 
             Assert.Equal(16, image.Width);
             Assert.Equal(Color.Green.ToArgb(), image.GetPixel(3, 3).ToArgb());
-            Assert.Same(image, IconAsImage.GetIconAsImage("editrecord.ico"));
+            Assert.Same(image, IconAsImage.GetIconAsImage("abscissashift.ico"));
             Assert.Same(IconAsImage.Empty, IconAsImage.GetIconAsImage("img015_missing_image", 16));
             Assert.NotNull(IconAsImage.Empty);
             Assert.NotNull(IconAsImage.GetIconAsImage("", 16));
