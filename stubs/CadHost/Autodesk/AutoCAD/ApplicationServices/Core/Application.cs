@@ -100,9 +100,11 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                 }
                 catch (System.Exception ex) { global::CadHost.Host.Out.Write("\n" + ex.GetType().Name + ": " + ex.Message); }
             }
-            // Then the WinForms idle event, as the host's message loop raises it (Mono raises it from its internal
-            // driver class; without a display that class cannot start, and the event is skipped).
-            try { formsIdle?.Invoke(null, new object[] { EventArgs.Empty }); }
+            // Then the host's message loop: the queued messages (calls posted to the UI thread) run, and the WinForms
+            // idle event is raised (Mono raises it from its internal driver class; without a display that class
+            // cannot start, and both are skipped).
+            try { System.Windows.Forms.Application.DoEvents(); formsIdle?.Invoke(null, new object[] { EventArgs.Empty }); }
+            catch (TypeInitializationException) { }
             catch (System.Reflection.TargetInvocationException ex) when (ex.InnerException is TypeInitializationException) { }
         }
 
