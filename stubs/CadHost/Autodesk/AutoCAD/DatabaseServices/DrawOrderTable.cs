@@ -12,15 +12,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             this.block = block;
         }
 
-        /// <summary>The block's entity ids in draw order (first drawn first).</summary>
-        public ObjectIdCollection GetFullDrawOrder(byte honorSortentsMask)
-        {
-            var ids = new ObjectIdCollection();
-            foreach (ObjectId id in block.Entities)
-                ids.Add(id);
-            return ids;
-        }
-
         /// <summary>Draws the given entities in the given order, one after the other, where the first of them was drawn.</summary>
         public void SetRelativeDrawOrder(ObjectIdCollection ids)
         {

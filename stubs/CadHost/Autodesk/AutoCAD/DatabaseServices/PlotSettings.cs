@@ -29,8 +29,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public StdScaleType StdScaleType { get; internal set; } = StdScaleType.ScaleToFit;
 
-        public string CurrentStyleSheet { get; internal set; } = string.Empty;
-
         internal PlotDevices.Medium Medium { get; set; }
 
         /// <summary>The paper's width and height in millimetres, as the medium lies (not turned).</summary>
@@ -50,7 +48,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             PlotType = other.PlotType;
             UseStandardScale = other.UseStandardScale;
             StdScaleType = other.StdScaleType;
-            CurrentStyleSheet = other.CurrentStyleSheet;
             Medium = other.Medium;
         }
     }

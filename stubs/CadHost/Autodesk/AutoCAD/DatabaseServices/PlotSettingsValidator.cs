@@ -82,14 +82,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public void SetPlotRotation(PlotSettings plotSet, PlotRotation rotation) => plotSet.PlotRotation = rotation;
 
-        /// <summary>Sets the plot style table; one not configured throws.</summary>
-        public void SetCurrentStyleSheet(PlotSettings plotSet, string styleSheet)
-        {
-            if (!PlotDevices.Instance.StyleSheets.Contains(styleSheet, System.StringComparer.OrdinalIgnoreCase))
-                throw new Exception(ErrorStatus.InvalidInput, "Unknown plot style table " + styleSheet);
-            plotSet.CurrentStyleSheet = styleSheet;
-        }
-
         private static PlotDevices.Device Device(string name)
         {
             PlotDevices.Device device = PlotDevices.Instance.Find(name);

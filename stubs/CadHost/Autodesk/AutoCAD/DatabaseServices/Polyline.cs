@@ -41,8 +41,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             bulges.RemoveAt(index);
         }
 
-        public Point2d GetPoint2dAt(int index) => points[index];
-
         public Point3d GetPoint3dAt(int index) => new Point3d(points[index].X, points[index].Y, 0.0);
 
         public double GetBulgeAt(int index) => bulges[index];

@@ -10,8 +10,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>The transaction started last and not yet ended; null when none is open.</summary>
         public Transaction TopTransaction => open.Count == 0 ? null : open[open.Count - 1];
 
-        public int NumberOfActiveTransactions => open.Count;
-
         public Transaction StartTransaction()
         {
             var transaction = new Transaction(this);

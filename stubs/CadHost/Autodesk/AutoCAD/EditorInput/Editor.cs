@@ -69,12 +69,6 @@ namespace Autodesk.AutoCAD.EditorInput
             ApplicationServices.Core.Application.SetSystemVariable("CVPORT", 1);
         }
 
-        /// <summary>Enters the first floating viewport of the current layout (CVPORT 2).</summary>
-        public void SwitchToModelSpace()
-        {
-            ApplicationServices.Core.Application.SetSystemVariable("CVPORT", 2);
-        }
-
         /// <summary>The pick-first set: Error with no value when nothing is selected.</summary>
         public PromptSelectionResult SelectImplied()
         {

@@ -15,7 +15,5 @@ namespace Autodesk.AutoCAD.Geometry
         public Vector3d Xaxis { get; }
 
         public Vector3d Yaxis { get; }
-
-        public Vector3d Zaxis => Xaxis.CrossProduct(Yaxis);
     }
 }

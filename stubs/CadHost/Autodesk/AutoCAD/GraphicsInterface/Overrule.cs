@@ -31,12 +31,6 @@ namespace Autodesk.AutoCAD.GraphicsInterface
             }
         }
 
-        public static void RemoveOverrule(RXClass targetClass, Overrule overrule)
-        {
-            lock (registered)
-                registered.RemoveAll(e => e.Key == targetClass && e.Value == overrule);
-        }
-
         public void SetXDataFilter(string applicationName)
         {
             XDataFilter = applicationName;

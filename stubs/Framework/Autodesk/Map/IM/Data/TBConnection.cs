@@ -270,14 +270,9 @@ namespace Autodesk.Map.IM.Data
             return new TopologyBurst(featureClass, TopologyBursts);
         }
 
-        internal void OnFeatureInserted(Events.FeatureEventArgs e) => FeatureInserted?.Invoke(this, e);
-
         internal void OnFeatureUpdated(Events.FeatureEventArgs e) => FeatureUpdated?.Invoke(this, e);
 
         internal void OnFeatureDeleted(Events.FidEventArgs e) => FeatureDeleted?.Invoke(this, e);
-
-        /// <summary>Raises <see cref="FeatureCloning"/> for features about to be cloned.</summary>
-        public void OnFeatureCloning(Events.FeatureCloneCancelHandledEventArgs e) => FeatureCloning?.Invoke(this, e);
 
         public event System.EventHandler<Events.FeatureEventArgs> FeatureInserted;
 

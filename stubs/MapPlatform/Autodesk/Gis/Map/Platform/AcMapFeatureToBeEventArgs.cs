@@ -8,7 +8,6 @@ namespace Autodesk.Gis.Map.Platform
         private readonly AcMapFeature originalFeature;
         private bool cancelled;
         private bool handled;
-        private bool recordForUndo;
 
         /// <param name="originalFeature">The feature as it is stored before an update; null for an insert or delete.</param>
         public AcMapFeatureToBeEventArgs(MgResourceIdentifier resourceIdentifier, AcMapFeature feature, AcMapFeature originalFeature, bool undoing)
@@ -33,11 +32,9 @@ namespace Autodesk.Gis.Map.Platform
 
         public bool GetHandled() => handled;
 
+        /// <summary>Asks for the handled write to be recorded for undo; there is no undo record here.</summary>
         public void SetRecordForUndo()
         {
-            recordForUndo = true;
         }
-
-        public bool GetRecordForUndo() => recordForUndo;
     }
 }

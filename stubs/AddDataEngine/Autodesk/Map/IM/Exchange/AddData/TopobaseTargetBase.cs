@@ -23,7 +23,6 @@ namespace Autodesk.Map.IM.Exchange.AddData
 {
     public class TopobaseTargetBase : IAddDataTarget
     {
-        private readonly Dictionary<string, List<long>> inserted = new Dictionary<string, List<long>>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, List<long>> insertedWithoutGeometry = new Dictionary<string, List<long>>(StringComparer.OrdinalIgnoreCase);
         private IConnection storeConnection;
         private bool hasExtent;
@@ -158,7 +157,6 @@ namespace Autodesk.Map.IM.Exchange.AddData
             }
             Attribute geometry = columns.Geometry;
             object wkt = geometry == null ? null : values.FirstOrDefault(v => string.Equals(v.Key, geometry.Name, StringComparison.OrdinalIgnoreCase)).Value;
-            Add(inserted, table, fid);
             if (geometry != null && wkt == null)
                 Add(insertedWithoutGeometry, table, fid);
             Extend(Convert.ToString(wkt, CultureInfo.InvariantCulture));
@@ -192,12 +190,8 @@ namespace Autodesk.Map.IM.Exchange.AddData
 
         public BoundingCube BoundingCube { get; private set; } = new BoundingCube(0, 0, 0, 0);
 
-        /// <summary>The FIDs written, by table.</summary>
-        public IDictionary<string, List<long>> InsertedFeatures => inserted;
-
         public void Cleanup()
         {
-            inserted.Clear();
             insertedWithoutGeometry.Clear();
             InsertedFeatureCount = 0;
             BoundingCube = new BoundingCube(0, 0, 0, 0);

@@ -49,12 +49,6 @@ namespace Autodesk.Map.IM.Plot.Data
 
         public bool IsMainMap() => isMain;
 
-        /// <summary>Makes this place holder the plot's main map.</summary>
-        public void SetMainMap(bool value)
-        {
-            isMain = value;
-        }
-
         public bool IsCaptureDefined(CaptureDefinitions definitions)
         {
             return (!Has(definitions, CaptureDefinitions.PlotCapture) || plotCapture != null)

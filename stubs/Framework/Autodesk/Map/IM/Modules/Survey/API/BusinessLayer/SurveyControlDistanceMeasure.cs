@@ -88,19 +88,5 @@ namespace Autodesk.Map.IM.Modules.Survey.API.BusinessLayer
             get { return Get("StandardDeviation3", double.MinValue); }
             set { Set("StandardDeviation3", value); }
         }
-
-        /// <summary>The horizontal distance between the coordinates of the two ends; double.MinValue while one is unknown.</summary>
-        public double CoordinateDistance
-        {
-            get
-            {
-                if (FromE == double.MinValue || FromN == double.MinValue || ToE == double.MinValue || ToN == double.MinValue)
-                {
-                    return double.MinValue;
-                }
-
-                return Math.Sqrt(Math.Pow(ToE - FromE, 2) + Math.Pow(ToN - FromN, 2));
-            }
-        }
     }
 }
