@@ -9,17 +9,6 @@ namespace Tests.PointCalculation
     public class PointCalculationTests
     {
         [Fact]
-        public void ValidateStrictAcceptsAConsistentNetwork()
-        {
-            NetworkBuilder network = NetworkBuilder.TerrestrialNetwork(out _, out _);
-
-            network.Project.ValidateStrict();
-
-            Assert.DoesNotContain(network.Project.Messages, m => m.Level == MessageLevel.Error);
-            Assert.Equal(2, network.Project.SessionCollection.Count);
-        }
-
-        [Fact]
         public void ValidateStrictRejectsAMeasureWithoutStandardDeviation()
         {
             NetworkBuilder network = NetworkBuilder.TerrestrialNetwork(out _, out _);

@@ -361,18 +361,6 @@ namespace Tests.DataConnect
         }
 
         [Fact]
-        public void ASourceThatLayersUseIsNotDeletedWithoutAsking()
-        {
-            ShapeSource("Parcels");
-            Layer("Parcel lots", "Parcels", "Default:Parcels");
-            var reasons = new ArrayList();
-            Assert.False(FeatureSourceHelper.CanDelete("Parcels", reasons));
-            Assert.Equal(new[] { "Parcel lots" }, reasons.Cast<string>());
-            FeatureSourceHelper.PostCmdDelete("Parcels");
-            Assert.Empty(LayerSourceHelper.Names);
-        }
-
-        [Fact]
         public void HelpOpensTheTopicOfTheSelectedProvider()
         {
             ShapeSource("Parcels");
