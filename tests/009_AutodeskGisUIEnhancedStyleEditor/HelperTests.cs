@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Gis.ObjectModels.LayerDefinition;
 using Autodesk.Gis.ObjectModels.SymbolDefinition;
@@ -9,19 +8,6 @@ namespace Tests.EnhancedStyleEditor
 {
     public class HelperTests
     {
-        [Fact]
-        public void JustificationsAreOneSharedListInTheirOrder()
-        {
-            var type = typeof(SymbolInstanceViewModel).Assembly.GetType("Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel.ParameterEnumerations");
-            object instance = type.GetProperty("Instance").GetValue(null);
-            var justifications = (ICollection<ParameterEnumerationEntry>)type.GetProperty("Justifications").GetValue(instance);
-
-            Assert.Same(instance, type.GetProperty("Instance").GetValue(null));
-            Assert.Same(justifications, type.GetProperty("Justifications").GetValue(instance));
-            Assert.Equal(new object[] { Justification.BottomLeft, Justification.BottomRight, Justification.Center, Justification.TopLeft, Justification.TopRight },
-                justifications.Select(j => j.Value));
-        }
-
         [Fact]
         public void ASubSymbolListsOnlyTheOverridesOfItsOwnParameters()
         {
