@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.IO;
 using System.Linq;
@@ -186,21 +187,21 @@ namespace Tests.AddDataUI
                 Assert.True(water.Application.Services.GetService<Autodesk.Map.IM.CommandRegistry.API.ICommandRegistry>()
                     .CreateCommandExecutable(MapCommands.MapCommandAddData, water.Document.Name, out _));
 
-                int shown = 0;
+                // The message boxes shown, each counted once however many idle events come before it closes.
+                var boxes = new HashSet<System.Windows.Forms.Form>();
                 EventHandler idle = (s, e) =>
                 {
-                    System.Windows.Forms.Form box = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault();
-                    if (box == null) return;
-                    shown++;
-                    box.Close();
+                    System.Windows.Forms.Form box = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal);
+                    if (box != null && boxes.Add(box))
+                        box.Close();
                 };
                 System.Windows.Forms.Application.Idle += idle;
                 try
                 {
                     Assert.True(commands.Report(new AddDataException("The source is gone.")));
-                    Assert.Equal(1, shown);
+                    Assert.Single(boxes);
                     Assert.False(commands.Report(new InvalidOperationException("Something else")));
-                    Assert.Equal(1, shown);
+                    Assert.Single(boxes);
                 }
                 finally
                 {
