@@ -8,7 +8,6 @@ namespace Autodesk.Map.IM.Config
         Desktop,
         Topobase_Client,
         AutocadMapCore,
-        Dw,
         View,
         ADVANCE,
         VisualNext,

@@ -1,4 +1,4 @@
-// Stand-in for the framework's event data of an inserted or updated feature: the feature (or only its id), the rules' data of the edit, and whether an undo or a cloning made it.
+// Stand-in for the framework's event data of an inserted or updated feature: the feature (or only its id), the rules' data of the edit, and whether a cloning made it.
 using System;
 using System.Collections.Generic;
 using Autodesk.Map.IM.Data;
@@ -22,7 +22,6 @@ namespace Autodesk.Map.IM.Events
         {
             Feature = feature;
             DataDictionary = dataDictionary;
-            Undoing = undoing;
             Cloning = cloning;
         }
 
@@ -34,8 +33,6 @@ namespace Autodesk.Map.IM.Events
         public FeatureClass FeatureClass => Feature?.FeatureClass;
 
         public IDictionary<string, object> DataDictionary { get; }
-
-        public bool Undoing { get; }
 
         public bool Cloning { get; }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the framework's event data of a deleted feature: its class and id, the rules' data of the edit, and whether an undo made it.
+// Stand-in for the framework's event data of a deleted feature: its class and id and the rules' data of the edit.
 using System;
 using System.Collections.Generic;
 using Autodesk.Map.IM.Data;
@@ -22,7 +22,6 @@ namespace Autodesk.Map.IM.Events
         {
             FeatureClass = featureClass;
             DataDictionary = dataDictionary;
-            Undoing = undoing;
         }
 
         public long FID { get; }
@@ -31,7 +30,5 @@ namespace Autodesk.Map.IM.Events
         public FeatureClass FeatureClass { get; }
 
         public IDictionary<string, object> DataDictionary { get; }
-
-        public bool Undoing { get; }
     }
 }

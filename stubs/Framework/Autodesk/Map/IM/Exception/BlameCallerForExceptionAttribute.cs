@@ -8,10 +8,7 @@ namespace Autodesk.Map.IM.Exception
     {
         public BlameCallerForExceptionAttribute(Type exceptionType)
         {
-            ExceptionType = exceptionType;
         }
-
-        public Type ExceptionType { get; }
 
         /// <summary>True when exceptions derived from the type count too.</summary>
         public bool MatchInheriting { get; set; }

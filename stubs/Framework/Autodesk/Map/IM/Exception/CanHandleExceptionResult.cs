@@ -4,18 +4,15 @@ namespace Autodesk.Map.IM.Exception
     public class CanHandleExceptionResult
     {
         /// <summary>An exception the application does not know: the operation stops.</summary>
-        public static readonly CanHandleExceptionResult No = new CanHandleExceptionResult(false, Response.Stop);
+        public static readonly CanHandleExceptionResult No = new CanHandleExceptionResult(Response.Stop);
 
         /// <summary>A framework error reported as a message: the operation may go on with its next item.</summary>
-        public static readonly CanHandleExceptionResult Yes = new CanHandleExceptionResult(true, Response.CanContinue);
+        public static readonly CanHandleExceptionResult Yes = new CanHandleExceptionResult(Response.CanContinue);
 
-        public CanHandleExceptionResult(bool canHandle, Response response)
+        public CanHandleExceptionResult(Response response)
         {
-            CanHandle = canHandle;
             Response = response;
         }
-
-        public bool CanHandle { get; }
 
         public Response Response { get; }
     }

@@ -4,7 +4,6 @@ namespace Autodesk.Map.IM.Exception
     public enum Response
     {
         None,
-        Ok,
         ExitProcess,
         CanContinue,
         Ignore,

@@ -257,12 +257,7 @@ namespace Autodesk.Map.IM.Forms
                 }
             }
             foreach (Desktop.DocumentFlyIn flyIn in flyIns)
-            {
-                if (flyIn.Category() == DocumentFlyInCategory.Documents)
-                    document.Desktop.SwitchFlyIns.FlyIns.Add(flyIn);
-                else
-                    document.Desktop.AddOnFlyIns.FlyIns.Add(flyIn);
-            }
+                document.Desktop.SwitchFlyIns.FlyIns.Add(flyIn);
         }
 
         /// <summary>Unloads the document's fly-ins and takes them off its desktop.</summary>

@@ -4,8 +4,6 @@ namespace Autodesk.Map.IM.Forms
     public enum DocumentFlyInCategory
     {
         /// <summary>A switch fly-in of the document's desktop (one of them shown at a time).</summary>
-        Documents,
-        /// <summary>An add-on fly-in, shown beside the switch fly-ins.</summary>
-        AddOn
+        Documents
     }
 }

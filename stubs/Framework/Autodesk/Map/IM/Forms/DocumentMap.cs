@@ -78,15 +78,13 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>Whether a map shows the document; no CAD map is rebuilt here, so none does until the host's map is connected.</summary>
         public bool Connected { get; set; }
 
-        /// <summary>Highlights the features in the given mode (the map keeps one highlight).</summary>
+        /// <summary>Highlighting is left to the map, which is not rebuilt here.</summary>
         public void HighlightFeatures(long[] fids, Utilities.DisplayManager.HighlightModes mode, bool zoom)
         {
-            HighlightFeatures(fids, zoom);
         }
 
         public void UnhighlightFeatures()
         {
-            HighlightedFeatures = new List<long>();
         }
 
         /// <summary>Shows the box around the features' geometries; features without geometry leave the view as it is.</summary>
@@ -158,13 +156,9 @@ namespace Autodesk.Map.IM.Forms
             return Connected;
         }
 
-        /// <summary>The FIDs last highlighted in the map.</summary>
-        public ICollection<long> HighlightedFeatures { get; private set; } = new List<long>();
-
-        /// <summary>Highlights the features; zooming is left to the map, which is not rebuilt here.</summary>
+        /// <summary>Highlighting and zooming are left to the map, which is not rebuilt here.</summary>
         public void HighlightFeatures(ICollection<long> fids, bool zoom)
         {
-            HighlightedFeatures = new List<long>(fids);
         }
 
         /// <summary>The features selected in the map.</summary>

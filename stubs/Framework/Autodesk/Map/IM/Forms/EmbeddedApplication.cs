@@ -11,12 +11,9 @@ namespace Autodesk.Map.IM.Forms
             : base(new SysConnection(new SQLite { FileName = ":memory:" }), Init.StartSettings.LoadPlugInAssemblies())
         {
             Name = name;
-            ShowForms = showForms;
         }
 
         public string Name { get; }
-
-        public bool ShowForms { get; }
 
         /// <summary>Opens the application's workspace, named after the drawing.</summary>
         public void OpenIDMWorkspace()

@@ -1,4 +1,4 @@
-// Stand-in for the framework's job settings of a document: the job states the job bar hides and the last selected job, kept in memory per document.
+// Stand-in for the framework's job settings of a document: the job states the job bar hides, kept in memory per document; the last selected job is not kept.
 using System.Collections.Generic;
 using Autodesk.Map.IM.Data.Jobs3;
 using Autodesk.Map.IM.Forms;
@@ -8,7 +8,6 @@ namespace Autodesk.Map.IM.JobManager
     public static class JobSettings
     {
         private static readonly Dictionary<Document, HashSet<long>> hiddenStates = new Dictionary<Document, HashSet<long>>();
-        private static readonly Dictionary<Document, long> lastSelectedJobIds = new Dictionary<Document, long>();
 
         /// <summary>Whether the job bar lists the jobs in the state; so it does until the user hides them.</summary>
         public static bool GetJobStateActiveInJobBar(Document document, JobState jobState)
@@ -30,7 +29,6 @@ namespace Autodesk.Map.IM.JobManager
 
         public static void SetLastSelectedJobId(Document document, long jobId)
         {
-            lastSelectedJobIds[document] = jobId;
         }
     }
 }

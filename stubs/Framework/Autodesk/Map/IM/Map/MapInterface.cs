@@ -58,19 +58,13 @@ namespace Autodesk.Map.IM.Map
                 Geometry geometry, NativeDataType[] dataTypes, string[] dataColumns, string[] dataValues)
             {
                 GeometryType = geometryType;
-                EntityId = entityId;
                 Fid = fid;
                 FeatureClassId = featureClassId;
                 ConnectionIdentifier = connectionIdentifier;
                 Geometry = geometry;
-                DataTypes = dataTypes;
-                DataColumns = dataColumns;
-                DataValues = dataValues;
             }
 
             public NativeGeometryType GeometryType { get; }
-
-            public long EntityId { get; }
 
             /// <summary>-1 when the entity shows no feature.</summary>
             public long Fid { get; }
@@ -80,12 +74,6 @@ namespace Autodesk.Map.IM.Map
             public ConnectionIdentifier ConnectionIdentifier { get; }
 
             public Geometry Geometry { get; }
-
-            public NativeDataType[] DataTypes { get; }
-
-            public string[] DataColumns { get; }
-
-            public string[] DataValues { get; }
         }
 
         public abstract ImplementedMask ImplementedMembers { get; }

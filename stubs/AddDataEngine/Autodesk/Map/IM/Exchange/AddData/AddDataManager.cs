@@ -40,9 +40,6 @@ namespace Autodesk.Map.IM.Exchange.AddData
             return source.SchemaMapping != null && source.SchemaMapping.MappingClasses.Count > 0;
         }
 
-        /// <summary>Raised after each mapping class of a source was written.</summary>
-        public event EventHandler<MappingClass> MappingClassExchanged;
-
         public void Exchange()
         {
             foreach (IAddDataSource source in DataSources.Where(IsSchemaMappingSet))
@@ -52,7 +49,6 @@ namespace Autodesk.Map.IM.Exchange.AddData
                     if (IsCancelled)
                         return;
                     Exchange(source, mappingClass);
-                    MappingClassExchanged?.Invoke(source, mappingClass);
                 }
             }
             if (ValidateExchange && DataTarget is TopobaseTargetBase target)

@@ -21,7 +21,5 @@ namespace Autodesk.Map.IM.Forms.Desktop
                 throw new System.InvalidOperationException("The dialog frames no form.");
             return form.ShowDialog();
         }
-
-        public bool IsDockedIn { get; internal set; }
     }
 }

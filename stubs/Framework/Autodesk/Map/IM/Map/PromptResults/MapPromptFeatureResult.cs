@@ -1,4 +1,4 @@
-// Stand-in for the framework's result of a feature pick: the feature and, at the pick point, the vertex and segment index (-1 when unknown).
+// Stand-in for the framework's result of a feature pick: the feature and, at the pick point, the vertex index (-1 when unknown).
 using Autodesk.Map.IM.Data;
 
 namespace Autodesk.Map.IM.Map.PromptResults
@@ -10,7 +10,6 @@ namespace Autodesk.Map.IM.Map.PromptResults
             Status = status;
             Feature = feature;
             PointIndex = pointIndex;
-            SegmentIndex = segmentIndex;
         }
 
         public MapPromptStatus Status { get; }
@@ -18,7 +17,5 @@ namespace Autodesk.Map.IM.Map.PromptResults
         public Feature Feature { get; }
 
         public int PointIndex { get; }
-
-        public int SegmentIndex { get; }
     }
 }

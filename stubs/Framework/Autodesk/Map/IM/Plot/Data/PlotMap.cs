@@ -9,7 +9,6 @@ namespace Autodesk.Map.IM.Plot.Data
         private readonly PlotBase parent;
         private Polygon plotCapture;
         private Point worldCapture;
-        private bool isMain;
 
         internal PlotMap(PlotBase parent, long drawIndex)
         {
@@ -44,17 +43,14 @@ namespace Autodesk.Map.IM.Plot.Data
 
         public IPlotDisplayModelInfo DisplayModel { get; set; }
 
-        /// <summary>Whether the viewport of the map is sized by its display model's filter.</summary>
-        public bool FilterDefined { get; set; }
-
-        public bool IsMainMap() => isMain;
+        public bool IsMainMap() => false;
 
         public bool IsCaptureDefined(CaptureDefinitions definitions)
         {
             return (!Has(definitions, CaptureDefinitions.PlotCapture) || plotCapture != null)
                 && (!Has(definitions, CaptureDefinitions.WorldCapture) || worldCapture != null)
                 && (!Has(definitions, CaptureDefinitions.Scale) || PlotMapScale != null)
-                && (!Has(definitions, CaptureDefinitions.Filter) || FilterDefined)
+                && !Has(definitions, CaptureDefinitions.Filter)
                 && (!Has(definitions, CaptureDefinitions.DisplayModelMapMask) || (DisplayModel != null && !string.IsNullOrEmpty(DisplayModel.DisplayModel)));
         }
 
@@ -65,8 +61,6 @@ namespace Autodesk.Map.IM.Plot.Data
             Orientation = other.Orientation;
             PlotMapScale = other.PlotMapScale;
             DisplayModel = other.DisplayModel;
-            FilterDefined = other.FilterDefined;
-            isMain = other.isMain;
         }
 
         private static bool Has(CaptureDefinitions definitions, CaptureDefinitions flag) => (definitions & flag) == flag;

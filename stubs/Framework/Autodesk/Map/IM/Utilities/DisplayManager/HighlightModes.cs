@@ -4,6 +4,5 @@ namespace Autodesk.Map.IM.Utilities.DisplayManager
     public enum HighlightModes
     {
         Primary,
-        Secondary,
     }
 }

@@ -31,15 +31,11 @@ namespace Autodesk.Map.IM.Plot.Components
             }
         }
 
-        /// <summary>Whether the pane was made ready for editing.</summary>
-        public bool Initialized { get; private set; }
-
         /// <summary>Raised when the pane is closed.</summary>
         public event EventHandler Close;
 
         public void Initialize()
         {
-            Initialized = true;
         }
 
         public void OnClose()
