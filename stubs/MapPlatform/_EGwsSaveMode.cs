@@ -1,5 +1,4 @@
 // Stand-in for the map platform's native save modes.
 public enum _EGwsSaveMode
 {
-    eGwsSaveAll
 }

@@ -30,7 +30,7 @@ namespace AcMapExpressionUI
             if (first.Status != PromptStatus.OK) return null;
             PromptPointResult second = editor.GetCorner("\nOpposite corner: ", first.Value);
             if (second.Status != PromptStatus.OK) return null;
-            return new DefinedBoundaryDetails(first.Value, second.Value);
+            return new DefinedBoundaryDetails();
         }
 
         /// <summary>Names the location on the active drawing's command line.</summary>

@@ -8,10 +8,7 @@ namespace Autodesk.Gis.Utility
     {
         public StyleConverter(string drawingFileName)
         {
-            DrawingFileName = drawingFileName;
         }
-
-        public string DrawingFileName { get; }
 
         /// <summary>Whether the layer definition holds point, line or area styles of the standard kind.</summary>
         public bool HasStandardStyle(string layerDefinitionXml)

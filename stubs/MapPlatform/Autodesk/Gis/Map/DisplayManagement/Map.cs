@@ -20,17 +20,12 @@ namespace Autodesk.Gis.Map.DisplayManagement
         /// <summary>The display elements, first drawn first.</summary>
         public IList<DBObject> Items => items.AsReadOnly();
 
-        /// <summary>Whether the draw order is fixed as elements are added.</summary>
-        public bool FixingDrawOrder { get; private set; } = true;
-
         public void SuspendFixingDrawOrder()
         {
-            FixingDrawOrder = false;
         }
 
         public void ResumeFixingDrawOrder(bool fix)
         {
-            FixingDrawOrder = true;
         }
 
         /// <summary>A position among the elements: at the top (after the last) or at the bottom (before the first).</summary>

@@ -26,20 +26,20 @@ namespace Autodesk.Gis.Map.Platform
         /// <summary>The map's coordinate system code; empty until set.</summary>
         public string CoordinateSystemId { get; set; } = string.Empty;
 
-        /// <summary>Whether layers are drawn in their set order (see <see cref="AcMapLayer.SetOrder"/>).</summary>
-        public bool DrawOrderActive { get; private set; }
-
-        /// <summary>Whether a bulk load of layers is under way.</summary>
-        public bool IsLoadingLayers { get; private set; }
-
         /// <summary>Number of times the screen was refreshed from the maps.</summary>
         public static int ScreenRefreshCount { get; private set; }
 
-        public void ActivateDrawOrder() => DrawOrderActive = true;
+        public void ActivateDrawOrder()
+        {
+        }
 
-        public void BeginLoadingLayers() => IsLoadingLayers = true;
+        public void BeginLoadingLayers()
+        {
+        }
 
-        public void EndLoadingLayers() => IsLoadingLayers = false;
+        public void EndLoadingLayers()
+        {
+        }
 
         public static void ForceScreenRefresh() => ScreenRefreshCount++;
 

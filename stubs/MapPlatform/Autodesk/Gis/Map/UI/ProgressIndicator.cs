@@ -1,20 +1,16 @@
-// Stand-in for the map platform's progress indicator: the wait cursor while a long task runs, with its title and current message.
+// Stand-in for the map platform's progress indicator: the wait cursor while a long task runs, with its current message.
 using System;
 using System.Windows.Forms;
 
 namespace Autodesk.Gis.Map.UI
 {
     /// <summary>
-    /// Shows that a long task runs: the wait cursor, from Start until End or disposal, with the task's title and
-    /// current message.
+    /// Shows that a long task runs: the wait cursor, from Start until End or disposal, with the task's current message.
     /// </summary>
     public class ProgressIndicator : IDisposable
     {
         private Cursor _previousCursor;
         private bool _running;
-
-        /// <summary>The task's title, as the last start gave it.</summary>
-        public string Title { get; private set; }
 
         /// <summary>What the task does now.</summary>
         public string Message { get; set; }
@@ -33,8 +29,6 @@ namespace Autodesk.Gis.Map.UI
         /// <summary>Starts with a title and a first message; <paramref name="steps"/> is the number of steps (0 when not known).</summary>
         public void Start(string title, string message, int steps)
         {
-            Title = title;
-            Message = message;
             Start();
         }
 

@@ -3,18 +3,20 @@ namespace Autodesk.Gis.Map.Platform.Internal
 {
     public class AcMapFeatureAcquisitionOptions
     {
-        private bool hasZ;
         private bool allowArcs;
-        private bool acquireStylized;
 
-        public void SetHasZ(bool value) => hasZ = value;
+        public void SetHasZ(bool value)
+        {
+        }
 
         public void SetAllowArcs(bool value) => allowArcs = value;
 
         public bool GetAllowArcs() => allowArcs;
 
         /// <summary>Whether the sketch is drawn in the style of the layer it is digitized for.</summary>
-        public void SetAcquireStylized(bool value) => acquireStylized = value;
+        public void SetAcquireStylized(bool value)
+        {
+        }
 
         public bool AllowPolygonInnerRings { get; set; }
     }

@@ -8,13 +8,10 @@ namespace Autodesk.Gis.Map.Platform.Internal
     {
         private static readonly Dictionary<ObjectId, AcMapMapViewport> viewports = new Dictionary<ObjectId, AcMapMapViewport>();
 
-        private AcMapMapViewport(ObjectId viewportId, AcMapMap map)
+        private AcMapMapViewport(AcMapMap map)
         {
-            ViewportId = viewportId;
             AssociatedMap = map;
         }
-
-        public ObjectId ViewportId { get; }
 
         public AcMapMap AssociatedMap { get; set; }
 
@@ -39,7 +36,7 @@ namespace Autodesk.Gis.Map.Platform.Internal
                 if (viewports.TryGetValue(viewportId, out viewport))
                     viewport.AssociatedMap = map;
                 else
-                    viewports.Add(viewportId, new AcMapMapViewport(viewportId, map));
+                    viewports.Add(viewportId, new AcMapMapViewport(map));
             }
         }
     }

@@ -13,7 +13,7 @@ namespace Autodesk.Gis.Map.Platform.ModelingService
 
         public static IMsUtilityClass CreateMsUtilityClass(string name, long id, UtilityClassType type) => new IMsUtilityClass(name, id, type);
 
-        public static IMsUtility CreateMsUtility(IMsUtilityClass pointStructureClass, IMsUtilityClass lineStructureClass) => new IMsUtility(pointStructureClass, lineStructureClass);
+        public static IMsUtility CreateMsUtility(IMsUtilityClass pointStructureClass, IMsUtilityClass lineStructureClass) => new IMsUtility();
 
         /// <summary>A class over the feature data view <paramref name="fdoClassName"/>, with its properties, showing the query classes.</summary>
         public static IMsClass CreateViewBasedMsClass(string name, IConnection connection, string schemaName, string fdoClassName, IMsClass spatialQueryClass,
@@ -27,7 +27,7 @@ namespace Autodesk.Gis.Map.Platform.ModelingService
         public static ILookupTable CreateLookupTable(IConnection connection, string schemaName, string className, string idPropertyName)
         {
             connection.FindFdoClass(schemaName, className);
-            return new ILookupTable(schemaName, className, idPropertyName);
+            return new ILookupTable();
         }
     }
 }

@@ -48,8 +48,6 @@ namespace Autodesk.Gis.Map.Platform.ModelingService
             var msClass = new IMsClass(name, false)
             {
                 LogicalClass = true,
-                ExtractMode = extractMode,
-                ExtractBackwardsMode = extractBackwardsMode,
                 LogicalJoin = new[] { className1, joinProperty1, className2, joinProperty2 }
             };
             if (createProperties)
@@ -64,12 +62,10 @@ namespace Autodesk.Gis.Map.Platform.ModelingService
         public Relationship CreateRelationship(string name, IMsClass childClass, string childPropertyName, IMsClass parentClass, string parentPropertyName, DeleteRule deleteRule,
             CloneMode cloneMode, CloneBackwardsMode cloneBackwardsMode, ExtractMode extractMode, ExtractBackwardsMode extractBackwardsMode)
         {
-            var relationship = new Relationship(name, childClass, childPropertyName, parentClass, parentPropertyName)
+            var relationship = new Relationship(name, childPropertyName, parentClass)
             {
                 DeleteRule = deleteRule,
                 CloneMode = cloneMode,
-                CloneBackwardsMode = cloneBackwardsMode,
-                ExtractMode = extractMode,
                 ExtractBackwardsMode = extractBackwardsMode
             };
             childClass.Relationships.Add(relationship);

@@ -3,17 +3,8 @@ namespace Autodesk.Gis.Map.Platform.ModelingService
 {
     public class ILookupTable
     {
-        internal ILookupTable(string schemaName, string className, string idPropertyName)
+        internal ILookupTable()
         {
-            SchemaName = schemaName;
-            ClassName = className;
-            IdPropertyName = idPropertyName;
         }
-
-        public string SchemaName { get; }
-
-        public string ClassName { get; }
-
-        public string IdPropertyName { get; }
     }
 }

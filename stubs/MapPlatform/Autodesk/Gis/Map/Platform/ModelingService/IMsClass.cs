@@ -33,10 +33,6 @@ namespace Autodesk.Gis.Map.Platform.ModelingService
         /// <summary>Whether the class has a geometry property.</summary>
         public bool Spatial => PropertyCollection.Any(p => p.IsGeometry);
 
-        public ExtractMode ExtractMode { get; internal set; }
-
-        public ExtractBackwardsMode ExtractBackwardsMode { get; internal set; }
-
         /// <summary>Of a logical class: the first class, its join property, the second class and its join property (first.property = second.property).</summary>
         public string[] LogicalJoin { get; internal set; }
 

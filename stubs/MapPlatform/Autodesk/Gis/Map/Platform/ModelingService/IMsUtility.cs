@@ -5,15 +5,9 @@ namespace Autodesk.Gis.Map.Platform.ModelingService
 {
     public class IMsUtility
     {
-        internal IMsUtility(IMsUtilityClass pointStructureClass, IMsUtilityClass lineStructureClass)
+        internal IMsUtility()
         {
-            PointStructureClass = pointStructureClass;
-            LineStructureClass = lineStructureClass;
         }
-
-        public IMsUtilityClass PointStructureClass { get; }
-
-        public IMsUtilityClass LineStructureClass { get; }
 
         public IList<IMsUtilityClass> UtilityClasses { get; } = new List<IMsUtilityClass>();
     }

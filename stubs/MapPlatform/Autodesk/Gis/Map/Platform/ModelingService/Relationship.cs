@@ -5,32 +5,22 @@ namespace Autodesk.Gis.Map.Platform.ModelingService
 {
     public class Relationship
     {
-        internal Relationship(string name, IMsClass childClass, string childPropertyName, IMsClass parentClass, string parentPropertyName)
+        internal Relationship(string name, string childPropertyName, IMsClass parentClass)
         {
             Name = name;
-            ChildClass = childClass;
             ChildPropertyName = childPropertyName;
             ParentClass = parentClass;
-            ParentPropertyName = parentPropertyName;
         }
 
         public string Name { get; }
-
-        public IMsClass ChildClass { get; }
 
         public string ChildPropertyName { get; }
 
         public IMsClass ParentClass { get; }
 
-        public string ParentPropertyName { get; }
-
         public DeleteRule DeleteRule { get; internal set; }
 
         public CloneMode CloneMode { get; internal set; }
-
-        public CloneBackwardsMode CloneBackwardsMode { get; internal set; }
-
-        public ExtractMode ExtractMode { get; internal set; }
 
         public ExtractBackwardsMode ExtractBackwardsMode { get; internal set; }
     }

@@ -3,16 +3,12 @@ namespace Autodesk.Gis.Map.Platform.SyncService
 {
     public class ProgressEventArgs
     {
-        public ProgressEventArgs(string currentClassName, int featuresDone)
+        public ProgressEventArgs(string currentClassName)
         {
             CurrentClassName = currentClassName;
-            FeaturesDone = featuresDone;
         }
 
         public string CurrentClassName { get; }
-
-        /// <summary>The features exchanged so far.</summary>
-        public int FeaturesDone { get; }
 
         /// <summary>Set to <see cref="ProgressStatus.Stopped"/> to stop the exchange.</summary>
         public ProgressStatus Status { get; set; } = ProgressStatus.Continue;

@@ -82,7 +82,7 @@ namespace Autodesk.Gis.Map.Platform.SyncService
                     double[] filter = schema.SpatialFilterGeometry == null ? null : Envelope(schema.SpatialFilterGeometry);
                     foreach (MappingClass mapping in schema.MappingClasses)
                     {
-                        if (Report(mapping.SourceClassName, copied))
+                        if (Report(mapping.SourceClassName))
                             return Commit(transaction, copied);
                         string[] columns = CommonColumns(source, target, mapping.SourceClassName, mapping.TargetClassName);
                         Execute(target, "DELETE FROM " + mapping.TargetClassName);
@@ -95,7 +95,7 @@ namespace Autodesk.Gis.Map.Platform.SyncService
                             Execute(target, "INSERT INTO " + BaseTable + " (CLASS_NAME, FID, ROW_VALUE) VALUES (@p0, @p1, @p2)",
                                 mapping.TargetClassName, Fid(row, columns), Value(row));
                             copied++;
-                            if (copied % Math.Max(1, ProgressFrequency) == 0 && Report(mapping.SourceClassName, copied))
+                            if (copied % Math.Max(1, ProgressFrequency) == 0 && Report(mapping.SourceClassName))
                                 return Commit(transaction, copied);
                         }
                     }
@@ -111,9 +111,9 @@ namespace Autodesk.Gis.Map.Platform.SyncService
         }
 
         /// <summary>Raises the progress event; true when a handler stopped the exchange.</summary>
-        private bool Report(string className, int done)
+        private bool Report(string className)
         {
-            var args = new ProgressEventArgs(className, done);
+            var args = new ProgressEventArgs(className);
             ProgressEvent?.Invoke(args);
             return args.Status != ProgressStatus.Continue;
         }

@@ -8,10 +8,7 @@ namespace Autodesk.Gis.UI.CoordinateSystem.Controls
     {
         public CoordinateSystemLibrary(int version)
         {
-            Version = version;
         }
-
-        public int Version { get; }
 
         public bool AllowChangeScope { get; set; }
 
