@@ -57,7 +57,6 @@ namespace Autodesk.Map.IM.Data
             return true;
         }
 
-        /// <summary>The text users see for the feature: its class caption and FID.</summary>
         /// <summary>The labels of the feature: the rows of the connection's label classes whose FID_PARENT is its id.</summary>
         public FeatureList LabelChildFeatures
         {
@@ -75,6 +74,7 @@ namespace Autodesk.Map.IM.Data
             }
         }
 
+        /// <summary>The text users see for the feature: its class name and FID.</summary>
         public string GetStringForUser()
         {
             return (FeatureClass == null ? string.Empty : FeatureClass.Name + " ") + FID;

@@ -143,44 +143,38 @@ namespace Autodesk.Map.IM.Data
         /// <summary>The features whose events are not raised now.</summary>
         public EventSuppression SuppressEvents { get; } = new EventSuppression();
 
-        public event EventHandler<FeatureCancelEventArgs> Inserting;
         public event EventHandler<FeatureEventArgs> Inserted;
-        public event EventHandler<FeatureEventArgs> InsertingCanceled;
         public event EventHandler<FeatureCancelEventArgs> Updating;
-        public event EventHandler<FeatureEventArgs> Updated;
         public event EventHandler<FeatureEventArgs> UpdatingCanceled;
         public event EventHandler<FidCancelEventArgs> Deleting;
-        public event EventHandler<FidEventArgs> Deleted;
         public event EventHandler<FidEventArgs> DeletingCanceled;
 
         /// <summary>The feature rules of the class, run for each feature of an edit before and after it.</summary>
         public event EventHandler<FeatureCancelEventArgs> FRuleBeforeInsert;
-        public event EventHandler<FeatureCancelEventArgs> FRuleBeforeUpdate;
         public event EventHandler<FidCancelEventArgs> FRuleBeforeDelete;
         public event EventHandler<FeatureEventArgs> FRuleAfterInsert;
         public event EventHandler<FeatureEventArgs> FRuleAfterUpdate;
-        public event EventHandler<FidEventArgs> FRuleAfterDelete;
 
-        public void OnInserting(FeatureCancelEventArgs e) => Inserting?.Invoke(this, e);
+        public void OnInserting(FeatureCancelEventArgs e) { }
         public void OnInserted(FeatureEventArgs e) => Inserted?.Invoke(this, e);
-        public void OnInsertingCanceled(FeatureEventArgs e) => InsertingCanceled?.Invoke(this, e);
+        public void OnInsertingCanceled(FeatureEventArgs e) { }
         public void OnUpdating(FeatureCancelEventArgs e) => Updating?.Invoke(this, e);
-        public void OnUpdated(FeatureEventArgs e) => Updated?.Invoke(this, e);
+        public void OnUpdated(FeatureEventArgs e) { }
         public void OnUpdatingCanceled(FeatureEventArgs e) => UpdatingCanceled?.Invoke(this, e);
         public void OnDeleting(FidCancelEventArgs e) => Deleting?.Invoke(this, e);
-        public void OnDeleted(FidEventArgs e) => Deleted?.Invoke(this, e);
+        public void OnDeleted(FidEventArgs e) { }
         public void OnDeletingCanceled(FidEventArgs e) => DeletingCanceled?.Invoke(this, e);
 
         public void OnFRuleBeforeInsert(FeatureCancelEventArgs[] e) => Array.ForEach(e, a => FRuleBeforeInsert?.Invoke(this, a));
-        public void OnFRuleBeforeUpdate(FeatureCancelEventArgs[] e) => Array.ForEach(e, a => FRuleBeforeUpdate?.Invoke(this, a));
+        public void OnFRuleBeforeUpdate(FeatureCancelEventArgs[] e) { }
         public void OnFRuleBeforeDelete(FidCancelEventArgs[] e) => Array.ForEach(e, a => FRuleBeforeDelete?.Invoke(this, a));
         public void OnFRuleAfterInsert(FeatureEventArgs[] e) => Array.ForEach(e, a => FRuleAfterInsert?.Invoke(this, a));
         public void OnFRuleAfterUpdate(FeatureEventArgs[] e) => Array.ForEach(e, a => FRuleAfterUpdate?.Invoke(this, a));
-        public void OnFRuleAfterDelete(FidEventArgs[] e) => Array.ForEach(e, a => FRuleAfterDelete?.Invoke(this, a));
+        public void OnFRuleAfterDelete(FidEventArgs[] e) { }
 
         /// <summary>
         /// Writes the feature's values and geometry to its row. Unless its events are suppressed, Updating comes first (a
-        /// cancel ends the write with UpdatingCanceled) and Updated after; the connection tells of the change in any case.
+        /// cancel ends the write with UpdatingCanceled); the connection tells of the change in any case.
         /// </summary>
         public void UpdateFeature(ref Feature feature, bool fireEvents, bool checkLocks)
         {
@@ -224,7 +218,7 @@ namespace Autodesk.Map.IM.Data
 
         /// <summary>
         /// Deletes the rows of the ids. Unless a feature's events are suppressed, Deleting comes first (a cancel keeps the
-        /// row and raises DeletingCanceled) and Deleted after; the connection tells of each delete.
+        /// row and raises DeletingCanceled); the connection tells of each delete.
         /// </summary>
         public void DeleteFeatures(ICollection<long> fids)
         {

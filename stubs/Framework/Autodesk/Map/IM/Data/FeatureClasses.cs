@@ -46,8 +46,6 @@ namespace Autodesk.Map.IM.Data
         /// <summary>The feature class of that name, or null.</summary>
         public FeatureClass Get(string name) => this[name];
 
-        public void Add(FeatureClass featureClass) => Classes[featureClass.Name] = featureClass;
-
         /// <summary>The class whose table holds the feature of the id (a view reading the table does not own it).</summary>
         /// <exception cref="InvalidFIDException">No class holds it.</exception>
         public FeatureClass GetFeatureClassWithFID(long fid)

@@ -5,6 +5,5 @@ namespace Autodesk.Map.IM.Data
 {
     public interface ITopologyBurst : IDisposable
     {
-        FeatureClass FeatureClass { get; }
     }
 }

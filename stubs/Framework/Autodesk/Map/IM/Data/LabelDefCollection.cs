@@ -12,8 +12,6 @@ namespace Autodesk.Map.IM.Data
         /// <summary>The definition of the id; null when none has it.</summary>
         public LabelDef this[long id] => definitions.FirstOrDefault(d => d.ID == id);
 
-        public int Count => definitions.Count;
-
         public void Add(LabelDef definition) => definitions.Add(definition);
 
         public void Remove(LabelDef definition) => definitions.Remove(definition);

@@ -1,5 +1,4 @@
-// Stand-in for the framework's location definitions of a document: the definitions (in memory), the default and the selected one, and which feature classes are left out of the topobase relations it builds.
-using System.Collections.Generic;
+// Stand-in for the framework's location definitions of a document: the definitions (in memory), the default and the selected one (feature classes to leave out of the topobase relations are not kept).
 using Autodesk.Map.IM.Data.Doc;
 using Autodesk.Map.IM.Data.MetaData;
 
@@ -14,9 +13,6 @@ namespace Autodesk.Map.IM.Data
         {
             this.connection = connection;
         }
-
-        /// <summary>The names (or name prefixes) of the feature classes left out of the relations.</summary>
-        public ICollection<string> ExcludedFeatureClasses { get; } = new HashSet<string>();
 
         /// <summary>The definition used when none is selected; null when the document has none.</summary>
         public LocationDef DefaultLocationDef { get; set; }
@@ -36,7 +32,6 @@ namespace Autodesk.Map.IM.Data
 
         public void ExcludeFeatureClassesFromAddingToTBRelation(string featureClassName)
         {
-            ExcludedFeatureClasses.Add(featureClassName);
         }
     }
 }

@@ -267,7 +267,7 @@ namespace Autodesk.Map.IM.Data
         /// <summary>Holds the topology updates of the class until the result is disposed.</summary>
         public ITopologyBurst StartTopologyBurst(FeatureClass featureClass)
         {
-            return new TopologyBurst(featureClass, TopologyBursts);
+            return new TopologyBurst(TopologyBursts);
         }
 
         internal void OnFeatureUpdated(Events.FeatureEventArgs e) => FeatureUpdated?.Invoke(this, e);

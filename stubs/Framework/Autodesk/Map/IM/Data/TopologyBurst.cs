@@ -7,14 +7,11 @@ namespace Autodesk.Map.IM.Data
     {
         private readonly ICollection<ITopologyBurst> openBursts;
 
-        public TopologyBurst(FeatureClass featureClass, ICollection<ITopologyBurst> openBursts)
+        public TopologyBurst(ICollection<ITopologyBurst> openBursts)
         {
-            FeatureClass = featureClass;
             this.openBursts = openBursts;
             openBursts.Add(this);
         }
-
-        public FeatureClass FeatureClass { get; }
 
         public void Dispose()
         {

@@ -13,8 +13,6 @@ namespace Autodesk.Map.IM.Data
         /// <summary>The entry of the module's code; null when the module is not installed.</summary>
         public ModuleVersion this[string code] => versions.FirstOrDefault(v => string.Equals(v.Code, code, StringComparison.OrdinalIgnoreCase));
 
-        public void Add(ModuleVersion version) => versions.Add(version);
-
         public IEnumerator<ModuleVersion> GetEnumerator() => versions.ToList().GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

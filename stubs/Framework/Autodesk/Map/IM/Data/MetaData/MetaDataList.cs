@@ -1,4 +1,4 @@
-// Stand-in for the framework's list of meta data objects of a document: held in memory, telling its listeners of each object added or removed.
+// Stand-in for the framework's list of meta data objects of a document: held in memory, telling its listeners of each object added.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,20 +13,10 @@ namespace Autodesk.Map.IM.Data.MetaData
 
         public event EventHandler<MetaTableEventArgs> AfterRemove;
 
-        public int Count => items.Count;
-
         public void Add(T item)
         {
             items.Add(item);
             AfterAdd?.Invoke(this, new MetaTableEventArgs(item));
-        }
-
-        public bool Remove(T item)
-        {
-            if (!items.Remove(item))
-                return false;
-            AfterRemove?.Invoke(this, new MetaTableEventArgs(item));
-            return true;
         }
 
         public IEnumerator<T> GetEnumerator() => items.GetEnumerator();

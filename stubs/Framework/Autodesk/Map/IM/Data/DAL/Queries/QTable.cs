@@ -1,4 +1,4 @@
-// Stand-in for the framework's query table: a table (or a feature class's table) under an alias.
+// Stand-in for the framework's query table: a table (or a feature class's table) of a query (the alias given is not kept).
 namespace Autodesk.Map.IM.Data.DAL.Queries
 {
     public class QTable
@@ -11,11 +11,8 @@ namespace Autodesk.Map.IM.Data.DAL.Queries
         public QTable(string name, string alias)
         {
             Name = name;
-            Alias = alias;
         }
 
         public string Name { get; }
-
-        public string Alias { get; }
     }
 }

@@ -11,8 +11,6 @@ namespace Autodesk.Map.IM.Data.Doc.Templates
 
         public int Count => templates.Count;
 
-        public void Add(Template template) => templates.Add(template);
-
         public void Remove(Template template) => templates.Remove(template);
 
         public IEnumerator<Template> GetEnumerator() => templates.ToList().GetEnumerator();

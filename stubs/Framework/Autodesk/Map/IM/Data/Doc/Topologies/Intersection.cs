@@ -3,13 +3,10 @@ namespace Autodesk.Map.IM.Data.Doc.Topologies
 {
     public class Intersection
     {
-        public Intersection(string name, FeatureClass intersectionErrorFeatureClass)
+        public Intersection(FeatureClass intersectionErrorFeatureClass)
         {
-            Name = name;
             IntersectionErrorFeatureClass = intersectionErrorFeatureClass;
         }
-
-        public string Name { get; }
 
         public FeatureClass IntersectionErrorFeatureClass { get; }
     }

@@ -75,12 +75,6 @@ namespace Autodesk.Map.IM.Modules.Survey.API.BusinessLayer
             set { Set("GI", value); }
         }
 
-        public SurveyControlDistanceResultType ControlDistanceResult
-        {
-            get { return Get("ControlDistanceResult", SurveyControlDistanceResultType.NotCheckable); }
-            set { Set("ControlDistanceResult", value); }
-        }
-
         /// <summary>The unit kind of the observation: angles for directions and vertical angles, lengths for the others.</summary>
         public MeasuringUnitType MeasuringUnitType
         {
