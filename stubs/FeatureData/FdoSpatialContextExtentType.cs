@@ -1,6 +1,4 @@
-// Stand-in for the feature data objects' native spatial context extent types.
+// Stand-in for the feature data objects' native spatial context extent type: only its default value is used.
 public enum FdoSpatialContextExtentType
 {
-    FdoSpatialContextExtentType_Static,
-    FdoSpatialContextExtentType_Dynamic
 }

@@ -11,21 +11,11 @@ namespace OSGeo.MapGuide
         private readonly Action<MgLayerBase> removed;
         private readonly Action<MgLayerBase> added;
 
-        public MgLayerCollection()
-        {
-        }
-
-        /// <summary>A collection that calls <paramref name="removed"/> for each layer taken out.</summary>
-        public MgLayerCollection(Action<MgLayerBase> removed)
-        {
-            this.removed = removed;
-        }
-
         /// <summary>A collection that calls <paramref name="added"/> for each layer put in and <paramref name="removed"/> for each taken out.</summary>
         public MgLayerCollection(Action<MgLayerBase> added, Action<MgLayerBase> removed)
-            : this(removed)
         {
             this.added = added;
+            this.removed = removed;
         }
 
         public int Count => layers.Count;

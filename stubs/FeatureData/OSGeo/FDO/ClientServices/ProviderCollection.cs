@@ -13,10 +13,6 @@ namespace OSGeo.FDO.ClientServices
             this.providers = providers;
         }
 
-        public int Count => providers.Count;
-
-        public Provider this[int index] => providers[index];
-
         public IEnumerator<Provider> GetEnumerator() => providers.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => providers.GetEnumerator();

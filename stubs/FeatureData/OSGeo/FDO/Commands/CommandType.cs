@@ -10,7 +10,6 @@ namespace OSGeo.FDO.Commands
         CommandType_SQLCommand = 15,
         CommandType_CreateDataStore = 16,
         CommandType_GetSpatialContexts = 22,
-        Select = CommandType_Select,
         DescribeSchema = CommandType_DescribeSchema,
         SQLCommand = CommandType_SQLCommand,
         GetSpatialContexts = CommandType_GetSpatialContexts

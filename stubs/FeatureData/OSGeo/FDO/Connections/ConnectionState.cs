@@ -5,7 +5,6 @@ namespace OSGeo.FDO.Connections
     {
         ConnectionState_Closed,
         ConnectionState_Open,
-        Closed = ConnectionState_Closed,
         Open = ConnectionState_Open
     }
 }

@@ -5,7 +5,6 @@ namespace OSGeo.FDO.Connections
     {
         ProviderDatastoreType_RDBMS,
         ProviderDatastoreType_File,
-        ProviderDatastoreType_WebServer,
-        ProviderDatastoreType_Unknown
+        ProviderDatastoreType_WebServer
     }
 }

@@ -3,8 +3,6 @@ namespace OSGeo.FDO.Expression
 {
     public enum ExpressionType
     {
-        ExpressionType_Basic,
-        ExpressionType_Function,
-        ExpressionType_Parameter
+        ExpressionType_Basic
     }
 }

@@ -10,10 +10,6 @@ namespace OSGeo.FDO.Expression
             this.geometry = geometry;
         }
 
-        public byte[] GetGeometry() => geometry;
-
-        public void SetGeometry(byte[] value) => geometry = value;
-
         public byte[] Geometry
         {
             get { return geometry; }

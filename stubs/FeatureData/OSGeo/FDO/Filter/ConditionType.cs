@@ -6,8 +6,6 @@ namespace OSGeo.FDO.Filter
         ConditionType_Comparison,
         ConditionType_Like,
         ConditionType_In,
-        ConditionType_Null,
-        ConditionType_Spatial,
-        ConditionType_Distance
+        ConditionType_Null
     }
 }

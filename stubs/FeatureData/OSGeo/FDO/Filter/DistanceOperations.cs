@@ -1,9 +1,7 @@
-// Stand-in for the feature data objects distance operations.
+// Stand-in for the feature data objects distance operations: the stand-in provider supports none.
 namespace OSGeo.FDO.Filter
 {
     public enum DistanceOperations
     {
-        DistanceOperations_Beyond,
-        DistanceOperations_Within
     }
 }

@@ -6,7 +6,5 @@ namespace OSGeo.FDO.Schema
         public AssociationPropertyDefinition(string name, string description) : base(name, description)
         {
         }
-
-        public override PropertyType PropertyType => PropertyType.PropertyType_AssociationProperty;
     }
 }

@@ -5,10 +5,6 @@ namespace OSGeo.FDO.Schema
     {
         private readonly FeatureSchema owner;
 
-        public ClassCollection()
-        {
-        }
-
         internal ClassCollection(FeatureSchema owner)
         {
             this.owner = owner;

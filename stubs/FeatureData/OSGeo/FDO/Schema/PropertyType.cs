@@ -4,9 +4,6 @@ namespace OSGeo.FDO.Schema
     public enum PropertyType
     {
         PropertyType_DataProperty,
-        PropertyType_ObjectProperty,
-        PropertyType_GeometricProperty,
-        PropertyType_AssociationProperty,
-        PropertyType_RasterProperty
+        PropertyType_GeometricProperty
     }
 }

@@ -3,15 +3,6 @@ namespace OSGeo.FDO.Connections.Capabilities
 {
     public class FunctionDefinition
     {
-        public FunctionDefinition()
-        {
-        }
-
-        public FunctionDefinition(string name)
-        {
-            Name = name;
-        }
-
         public string Name { get; }
     }
 }

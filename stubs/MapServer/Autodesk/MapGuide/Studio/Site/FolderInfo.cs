@@ -3,11 +3,6 @@ namespace Autodesk.MapGuide.Studio.Site
 {
     public class FolderInfo
     {
-        public FolderInfo(string name)
-        {
-            Name = name;
-        }
-
         public string Name { get; }
     }
 }
