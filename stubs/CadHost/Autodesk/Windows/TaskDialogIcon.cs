@@ -3,7 +3,6 @@ namespace Autodesk.Windows
 {
     public enum TaskDialogIcon
     {
-        None,
         Information,
         Warning,
         Error,

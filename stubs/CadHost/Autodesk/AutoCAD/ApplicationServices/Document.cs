@@ -43,8 +43,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
         /// <summary>Number of locks held on the drawing.</summary>
         public int LockCount { get; internal set; }
 
-        public DocumentLock LockDocument() => new DocumentLock(this);
-
         public DocumentLock LockDocument(DocumentLockMode lockMode, string globalCommandName, string localCommandName, bool promptIfFails) => new DocumentLock(this);
 
         /// <summary>Closes the drawing without saving (unless a begin-close handler vetoes).</summary>

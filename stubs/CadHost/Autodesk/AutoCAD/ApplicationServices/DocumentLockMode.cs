@@ -3,11 +3,8 @@ namespace Autodesk.AutoCAD.ApplicationServices
 {
     public enum DocumentLockMode
     {
-        NotLocked = 0,
         Read = 1,
         ProtectedAutoWrite = 4,
-        AutoWrite = 8,
-        Write = 16,
-        ExclusiveWrite = 32
+        Write = 16
     }
 }

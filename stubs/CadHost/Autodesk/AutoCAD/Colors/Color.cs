@@ -1,21 +1,15 @@
-// Stand-in for the CAD host's colour: red, green and blue.
+// Stand-in for the CAD host's colour: made from red, green and blue; its red is kept.
 namespace Autodesk.AutoCAD.Colors
 {
     public class Color
     {
-        private Color(byte red, byte green, byte blue)
+        private Color(byte red)
         {
             Red = red;
-            Green = green;
-            Blue = blue;
         }
 
-        public static Color FromRgb(byte red, byte green, byte blue) => new Color(red, green, blue);
+        public static Color FromRgb(byte red, byte green, byte blue) => new Color(red);
 
         public byte Red { get; }
-
-        public byte Green { get; }
-
-        public byte Blue { get; }
     }
 }

@@ -8,7 +8,6 @@ namespace Autodesk.AutoCAD.Customization
     {
         Yes = 1,
         No = 2,
-        Ignore = 4,
         Toggle = 8,
     }
 }

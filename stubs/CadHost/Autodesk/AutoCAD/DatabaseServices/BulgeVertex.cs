@@ -1,4 +1,4 @@
-// Stand-in for the CAD host's loop vertex: a 2D point with the bulge of the segment starting there.
+// Stand-in for the CAD host's loop vertex: a 2D point (made with the bulge of the segment starting there).
 using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.AutoCAD.DatabaseServices
@@ -8,11 +8,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public BulgeVertex(Point2d vertex, double bulge)
         {
             Vertex = vertex;
-            Bulge = bulge;
         }
 
         public Point2d Vertex { get; set; }
-
-        public double Bulge { get; set; }
     }
 }

@@ -26,19 +26,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return id;
         }
 
-        public void Remove(string key)
-        {
-            entries.Remove(key);
-        }
-
-        public int Count => entries.Count;
-
         internal IEnumerable<KeyValuePair<string, ObjectId>> Entries => entries;
 
         public IEnumerator<DBDictionaryEntry> GetEnumerator()
         {
             foreach (var entry in new List<KeyValuePair<string, ObjectId>>(entries))
-                yield return new DBDictionaryEntry(entry.Key, entry.Value);
+                yield return new DBDictionaryEntry(entry.Value);
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();

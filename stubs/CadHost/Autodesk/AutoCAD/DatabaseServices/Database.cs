@@ -57,7 +57,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         /// <summary>
         /// Copies the block definitions into the block table of another drawing (the owner); a block of
-        /// the same name there is replaced or kept as the cloning says.
+        /// the same name there is replaced.
         /// </summary>
         public void WblockCloneObjects(ObjectIdCollection identifiers, ObjectId id, IdMapping mapping, DuplicateRecordCloning cloning, bool deferTranslation)
         {
@@ -66,11 +66,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             {
                 BlockTableRecord record = (BlockTableRecord)source.GetObject(OpenMode.ForRead);
                 if (target.Has(record.Name))
-                {
-                    if (cloning != DuplicateRecordCloning.Replace)
-                        continue;
                     target.Remove(target[record.Name]);
-                }
                 mapping.Clones[source] = target.Add(new BlockTableRecord { Name = record.Name });
             }
         }
@@ -233,13 +229,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>The elevation of new model space objects.</summary>
         public double Elevation { get; set; }
 
-        /// <summary>The X direction of the paper space user coordinate system.</summary>
-        public Geometry.Vector3d Pucsxdir { get; set; } = Geometry.Vector3d.XAxis;
-
-        public Geometry.Vector3d Pucsydir { get; set; } = Geometry.Vector3d.YAxis;
-
-        public double Pelevation { get; set; }
-
         /// <summary>
         /// Makes a block of the name from the other drawing: its layers and blocks that this drawing lacks are
         /// added (a layer or block of the same name here is used instead), and copies of its model space
@@ -376,7 +365,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             try
             {
-                BeginSave?.Invoke(this, new DatabaseIOEventArgs(fileName));
+                BeginSave?.Invoke(this, new DatabaseIOEventArgs());
                 if (!blockTableId.IsNull)
                 {
                     var names = ((BlockTable)blockTableId.GetObject(OpenMode.ForRead)).Select(b => ((BlockTableRecord)b.GetObject(OpenMode.ForRead)).Name);
@@ -403,7 +392,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             snapshot.CopyContent(this, (BlockTableRecord)SymbolUtilityServices.GetBlockModelSpaceId(snapshot).GetObject(OpenMode.ForWrite));
             lock (written)
                 written[Path.GetFullPath(fileName)] = snapshot;
-            SaveComplete?.Invoke(this, new DatabaseIOEventArgs(fileName));
+            SaveComplete?.Invoke(this, new DatabaseIOEventArgs());
         }
     }
 }

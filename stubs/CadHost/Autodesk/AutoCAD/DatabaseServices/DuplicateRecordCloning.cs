@@ -3,8 +3,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum DuplicateRecordCloning
     {
-        NotApplicable,
-        Ignore,
         Replace
     }
 }

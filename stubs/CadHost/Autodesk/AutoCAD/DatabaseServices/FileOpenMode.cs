@@ -5,7 +5,5 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         OpenForReadAndReadShare = 1,
         OpenForReadAndWriteNoShare = 2,
-        OpenForReadAndAllShare = 3,
-        OpenTryForReadShare = 4,
     }
 }

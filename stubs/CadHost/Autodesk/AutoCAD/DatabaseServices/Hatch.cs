@@ -12,8 +12,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public double PatternSpace { get; set; } = 1.0;
 
-        public HatchPatternType PatternType { get; private set; }
-
         public string PatternName { get; private set; }
 
         public int NumberOfLoops => loops.Count;
@@ -25,7 +23,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             if (string.IsNullOrEmpty(patternName))
                 throw new Exception(ErrorStatus.InvalidInput, "eInvalidInput");
-            PatternType = patternType;
             PatternName = patternName;
         }
 

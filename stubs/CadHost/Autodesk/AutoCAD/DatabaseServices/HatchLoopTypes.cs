@@ -8,7 +8,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         Default = 0,
         External = 1,
-        Polyline = 2,
         Outermost = 16
     }
 }

@@ -3,7 +3,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum LoopDirection
     {
-        Exterior,
-        Interior
+        Exterior
     }
 }

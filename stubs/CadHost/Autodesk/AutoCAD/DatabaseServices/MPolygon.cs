@@ -1,4 +1,4 @@
-// Stand-in for the CAD host's multi-polygon (hatched loops): loops, directions and pattern held in memory.
+// Stand-in for the CAD host's multi-polygon (hatched loops): loops and pattern name held in memory.
 using System.Collections.Generic;
 
 namespace Autodesk.AutoCAD.DatabaseServices
@@ -6,11 +6,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class MPolygon : Entity
     {
         private readonly List<MPolygonLoop> loops = new List<MPolygonLoop>();
-        private readonly Dictionary<int, LoopDirection> directions = new Dictionary<int, LoopDirection>();
 
         public int NumMPolygonLoops => loops.Count;
-
-        public HatchPatternType PatternType { get; private set; }
 
         public string PatternName { get; private set; }
 
@@ -23,12 +20,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public void SetLoopDirection(int index, LoopDirection direction)
         {
-            directions[index] = direction;
         }
 
         public void SetPattern(HatchPatternType patternType, string patternName)
         {
-            PatternType = patternType;
             PatternName = patternName;
         }
 

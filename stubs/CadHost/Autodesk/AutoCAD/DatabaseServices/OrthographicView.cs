@@ -3,7 +3,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum OrthographicView
     {
-        NonOrthoView = 0,
         TopView = 1,
         BottomView = 2,
         FrontView = 3,

@@ -4,8 +4,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public enum PlotRotation
     {
         Degrees000 = 0,
-        Degrees090 = 1,
-        Degrees180 = 2,
-        Degrees270 = 3
+        Degrees090 = 1
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the CAD host's plot settings: device, paper, units, rotation, origin and scale, set through the validator.
+// Stand-in for the CAD host's plot settings: device, paper, units, rotation and origin, set through the validator.
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.PlottingServices;
 
@@ -8,10 +8,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public PlotSettings(bool modelType)
         {
-            ModelType = modelType;
         }
-
-        public bool ModelType { get; }
 
         public string PlotConfigurationName { get; internal set; } = "None";
 
@@ -23,12 +20,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Point2d PlotOrigin { get; internal set; }
 
-        public PlotType PlotType { get; internal set; } = PlotType.Display;
-
-        public bool UseStandardScale { get; internal set; }
-
-        public StdScaleType StdScaleType { get; internal set; } = StdScaleType.ScaleToFit;
-
         internal PlotDevices.Medium Medium { get; set; }
 
         /// <summary>The paper's width and height in millimetres, as the medium lies (not turned).</summary>
@@ -36,19 +27,5 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         /// <summary>The printable margins in millimetres: left/bottom as the minimum, right/top as the maximum point.</summary>
         public Extents2d PlotPaperMargins => Medium == null ? new Extents2d() : new Extents2d(new Point2d(Medium.Margins[0], Medium.Margins[1]), new Point2d(Medium.Margins[2], Medium.Margins[3]));
-
-        /// <summary>Copies the other settings' values into these.</summary>
-        public void CopyFrom(PlotSettings other)
-        {
-            PlotConfigurationName = other.PlotConfigurationName;
-            CanonicalMediaName = other.CanonicalMediaName;
-            PlotPaperUnits = other.PlotPaperUnits;
-            PlotRotation = other.PlotRotation;
-            PlotOrigin = other.PlotOrigin;
-            PlotType = other.PlotType;
-            UseStandardScale = other.UseStandardScale;
-            StdScaleType = other.StdScaleType;
-            Medium = other.Medium;
-        }
     }
 }

@@ -66,11 +66,17 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public void SetPlotOrigin(PlotSettings plotSet, Point2d origin) => plotSet.PlotOrigin = origin;
 
-        public void SetPlotType(PlotSettings plotSet, PlotType plotType) => plotSet.PlotType = plotType;
+        public void SetPlotType(PlotSettings plotSet, PlotType plotType)
+        {
+        }
 
-        public void SetUseStandardScale(PlotSettings plotSet, bool useStandard) => plotSet.UseStandardScale = useStandard;
+        public void SetUseStandardScale(PlotSettings plotSet, bool useStandard)
+        {
+        }
 
-        public void SetStdScaleType(PlotSettings plotSet, StdScaleType scaleType) => plotSet.StdScaleType = scaleType;
+        public void SetStdScaleType(PlotSettings plotSet, StdScaleType scaleType)
+        {
+        }
 
         /// <summary>Sets the paper unit; a medium measured in pixels keeps its unit (NotApplicable).</summary>
         public void SetPlotPaperUnits(PlotSettings plotSet, PlotPaperUnit units)

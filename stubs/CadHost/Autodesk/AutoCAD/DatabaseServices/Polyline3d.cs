@@ -10,13 +10,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Polyline3d(Poly3dType polyType, Point3dCollection vertices, bool closed)
         {
-            PolyType = polyType;
             this.vertices = new Point3d[vertices.Count];
             vertices.CopyTo(this.vertices, 0);
             Closed = closed;
         }
-
-        public Poly3dType PolyType { get; }
 
         public double StartParam => 0.0;
 

@@ -3,7 +3,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum StdScaleType
     {
-        ScaleToFit = 0,
         StdScale1To1 = 16
     }
 }

@@ -41,11 +41,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             End();
         }
 
-        public void Abort()
-        {
-            End();
-        }
-
         public void Dispose()
         {
             End();

@@ -19,8 +19,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public DBObject GetObject(ObjectId id, OpenMode mode) => GetObject(id, mode, false, false);
 
-        public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased) => GetObject(id, mode, openErased, false);
-
         /// <summary>The object of the id, read inside the top transaction; none open throws.</summary>
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased, bool forceOpenOnLockedLayer)
         {

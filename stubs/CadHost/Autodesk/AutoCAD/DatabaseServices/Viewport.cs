@@ -43,9 +43,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public bool UcsPerViewport { get; set; }
 
-        /// <summary>Whether the viewport's coordinate system is the world one.</summary>
-        public bool UcsIsWorld { get; private set; }
-
         /// <summary>Number of times the viewport's content was drawn again.</summary>
         public int DisplayUpdates { get; private set; }
 
@@ -57,7 +54,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public void SetUcsToWorld()
         {
-            UcsIsWorld = true;
         }
 
         public void UpdateDisplay()

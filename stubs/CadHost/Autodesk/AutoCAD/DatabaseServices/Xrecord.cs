@@ -1,8 +1,7 @@
-// Stand-in for the CAD host's extension record: a dictionary entry holding typed values (and extended data like any object).
+// Stand-in for the CAD host's extension record: a dictionary entry (with extended data like any object).
 namespace Autodesk.AutoCAD.DatabaseServices
 {
     public class Xrecord : DBObject
     {
-        public ResultBuffer Data { get; set; }
     }
 }

@@ -5,12 +5,6 @@ namespace Autodesk.AutoCAD.EditorInput
 {
     public class DynamicDimensionChangedEventArgs : EventArgs
     {
-        public DynamicDimensionChangedEventArgs(int index, double value)
-        {
-            Index = index;
-            Value = value;
-        }
-
         /// <summary>The dimension's place in the jig's list.</summary>
         public int Index { get; }
 

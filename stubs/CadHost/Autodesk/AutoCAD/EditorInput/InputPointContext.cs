@@ -5,11 +5,6 @@ namespace Autodesk.AutoCAD.EditorInput
 {
     public class InputPointContext
     {
-        public InputPointContext(Point3d computedPoint)
-        {
-            ComputedPoint = computedPoint;
-        }
-
         public Point3d ComputedPoint { get; }
     }
 }

@@ -5,11 +5,6 @@ namespace Autodesk.AutoCAD.EditorInput
 {
     public class PointMonitorEventArgs : EventArgs
     {
-        public PointMonitorEventArgs(InputPointContext context)
-        {
-            Context = context;
-        }
-
         public InputPointContext Context { get; }
     }
 }

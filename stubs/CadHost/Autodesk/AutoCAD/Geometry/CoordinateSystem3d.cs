@@ -1,19 +1,13 @@
-// Stand-in for the CAD host's coordinate system: an origin and three axes.
+// Stand-in for the CAD host's coordinate system: its X axis.
 namespace Autodesk.AutoCAD.Geometry
 {
     public struct CoordinateSystem3d
     {
-        public CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis)
+        public CoordinateSystem3d(Vector3d xAxis)
         {
-            Origin = origin;
             Xaxis = xAxis;
-            Yaxis = yAxis;
         }
 
-        public Point3d Origin { get; }
-
         public Vector3d Xaxis { get; }
-
-        public Vector3d Yaxis { get; }
     }
 }

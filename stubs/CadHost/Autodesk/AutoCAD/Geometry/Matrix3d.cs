@@ -50,7 +50,7 @@ namespace Autodesk.AutoCAD.Geometry
         }
 
         /// <summary>The system the matrix maps the world's axes to.</summary>
-        public CoordinateSystem3d CoordinateSystem3d => new CoordinateSystem3d(Point3d.Origin.TransformBy(this), Vector3d.XAxis.TransformBy(this), Vector3d.YAxis.TransformBy(this));
+        public CoordinateSystem3d CoordinateSystem3d => new CoordinateSystem3d(Vector3d.XAxis.TransformBy(this));
 
         public static Matrix3d operator *(Matrix3d a, Matrix3d b)
         {

@@ -40,13 +40,9 @@ namespace Autodesk.AutoCAD.Geometry
 
         public static Vector3d operator +(Vector3d a, Vector3d b) => new Vector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
 
-        public static Vector3d operator -(Vector3d a, Vector3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-
         public static Vector3d operator -(Vector3d v) => new Vector3d(-v.X, -v.Y, -v.Z);
 
         public static Vector3d operator *(double factor, Vector3d v) => new Vector3d(v.X * factor, v.Y * factor, v.Z * factor);
-
-        public static Vector3d operator *(Vector3d v, double factor) => factor * v;
 
         public static Vector3d operator /(Vector3d v, double divisor) => new Vector3d(v.X / divisor, v.Y / divisor, v.Z / divisor);
     }

@@ -3,9 +3,6 @@ namespace Autodesk.AutoCAD.GraphicsInterface
 {
     public enum TransientDrawingMode
     {
-        DirectShortTerm,
-        Main,
-        Highlight,
-        DirectTopmost
+        Highlight
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the CAD host's internal utilities: commands added and removed at run time, and command text queued for execution.
+// Stand-in for the CAD host's internal utilities: commands added at run time, and command text queued for execution.
 using System;
 
 namespace Autodesk.AutoCAD.Internal
@@ -9,11 +9,6 @@ namespace Autodesk.AutoCAD.Internal
         public static void AddCommand(string cmdGroupName, string cmdGlobalName, string cmdLocalName, Enum cmdFlags, CommandCallback func)
         {
             global::CadHost.Host.AddCommand(cmdGroupName, cmdGlobalName, cmdLocalName, () => func());
-        }
-
-        public static void RemoveCommand(string cmdGroupName, string cmdGlobalName)
-        {
-            global::CadHost.Host.RemoveCommand(cmdGlobalName);
         }
 
         public static void Do_Cmd(string command, bool echo, bool forceExecute, bool isLispCmd, bool wrapUpInactiveDoc)

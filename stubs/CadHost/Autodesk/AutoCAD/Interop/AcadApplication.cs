@@ -4,8 +4,5 @@ namespace Autodesk.AutoCAD.Interop
     public class AcadApplication
     {
         internal AcadApplication() { }
-
-        /// <summary>The application window's caption.</summary>
-        public string Caption => ApplicationServices.Core.Application.MainWindow.Text;
     }
 }

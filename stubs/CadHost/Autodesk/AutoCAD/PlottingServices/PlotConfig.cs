@@ -1,4 +1,4 @@
-// Stand-in for the CAD host's plot device configuration: its name, file extension and plot-to-file ability.
+// Stand-in for the CAD host's plot device configuration: its file extension and plot-to-file ability.
 using Autodesk.AutoCAD.Runtime;
 
 namespace Autodesk.AutoCAD.PlottingServices
@@ -7,12 +7,9 @@ namespace Autodesk.AutoCAD.PlottingServices
     {
         internal PlotConfig(PlotDevices.Device device)
         {
-            DeviceName = device.Name;
             DefaultFileExtension = device.Extension;
             PlotToFileCapability = device.PlotToFile;
         }
-
-        public string DeviceName { get; }
 
         public string DefaultFileExtension { get; }
 

@@ -4,7 +4,6 @@ namespace Autodesk.AutoCAD.PlottingServices
     public enum ProcessPlotState
     {
         NotPlotting = 0,
-        ForegroundPlotting = 1,
-        BackgroundPlotting = 2
+        ForegroundPlotting = 1
     }
 }

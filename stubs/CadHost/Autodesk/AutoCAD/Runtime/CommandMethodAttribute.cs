@@ -14,16 +14,10 @@ namespace Autodesk.AutoCAD.Runtime
         {
             GroupName = groupName;
             GlobalName = globalName;
-            LocalizedNameId = localizedNameId;
-            Flags = flags;
         }
 
         public string GroupName { get; }
 
         public string GlobalName { get; }
-
-        public string LocalizedNameId { get; }
-
-        public CommandFlags Flags { get; }
     }
 }

@@ -3,8 +3,6 @@ namespace Autodesk.AutoCAD.Runtime
 {
     public class Exception : System.Exception
     {
-        public Exception(ErrorStatus errorStatus) : this(errorStatus, errorStatus.ToString()) { }
-
         public Exception(ErrorStatus errorStatus, string message) : base(message)
         {
             ErrorStatus = errorStatus;

@@ -5,11 +5,11 @@ namespace Autodesk.AutoCAD.Runtime
 {
     public class ProgressMeter : IDisposable
     {
-        public int Limit { get; private set; }
-
         public int Position { get; private set; }
 
-        public void SetLimit(int max) => Limit = max;
+        public void SetLimit(int max)
+        {
+        }
 
         public void Start(string displayString)
         {

@@ -1,18 +1,10 @@
-// Stand-in for the CAD host's runtime class descriptor: names the managed type of a kind of object.
-using System;
-
+// Stand-in for the CAD host's runtime class descriptor: one for each managed type of a kind of object.
 namespace Autodesk.AutoCAD.Runtime
 {
     public sealed class RXClass
     {
-        internal RXClass(Type type)
+        internal RXClass()
         {
-            Type = type;
         }
-
-        /// <summary>The managed type the class stands for.</summary>
-        public Type Type { get; }
-
-        public string Name => Type.Name;
     }
 }

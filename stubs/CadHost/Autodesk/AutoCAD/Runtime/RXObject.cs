@@ -18,7 +18,7 @@ namespace Autodesk.AutoCAD.Runtime
             {
                 RXClass rxClass;
                 if (!classes.TryGetValue(type, out rxClass))
-                    classes.Add(type, rxClass = new RXClass(type));
+                    classes.Add(type, rxClass = new RXClass());
                 return rxClass;
             }
         }

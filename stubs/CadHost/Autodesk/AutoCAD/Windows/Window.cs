@@ -14,8 +14,7 @@ namespace Autodesk.AutoCAD.Windows
         {
             Normal,
             Minimized,
-            Maximized,
-            Hidden
+            Maximized
         }
 
         public string Text { get; set; }
