@@ -482,14 +482,12 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
                         {
                             using (var gwsInterfaceGetter = new GwsInterfaceGetter(doc.AutoCadDocument))
                             {
-                                // Without a connection there is no job to set, so only the
-                                // graphics refresh below runs.
-                                if (connection != null)
+                                // Without a connection, or in a workspace without jobs, there is no job
+                                // to set, so only the graphics refresh below runs.
+                                if (connection?.Jobs.Selected != null)
                                 {
                                     GwsDataStoreConnection gwsConnection = new GwsDataStoreConnection(connection);
 
-                                    // Needs a selected job; connection.Jobs.Selected is
-                                    // dereferenced with no null check.
                                     long id = connection.Jobs.Selected.ID;
 
                                     gwsInterfaceGetter.GwsInterface.SetSelectedJobId(gwsConnection, id, false);
@@ -508,7 +506,7 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
             {
                 // Reads the selected job again for the log text, after every drawing has been
                 // handled.
-                stopWatch.Stop(string.Format(Resources.TimingJobSet, connection.Jobs.Selected.Name));
+                stopWatch.Stop(string.Format(Resources.TimingJobSet, connection.Jobs.Selected?.Name));
             }
             else
             {

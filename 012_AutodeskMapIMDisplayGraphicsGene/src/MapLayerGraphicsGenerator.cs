@@ -84,7 +84,7 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
                         layer.TopobaseDocumentName = schemaName;
                     }
                     ((MapDocument) mapDocument).SetJobIdForTopobaseDocument(layer.TopobaseDocumentName,
-                        featureClass.Connection.Jobs.Selected.ID.ToString());
+                        featureClass.Connection.Jobs.Selected?.ID.ToString());
                 }
                 else
                 {

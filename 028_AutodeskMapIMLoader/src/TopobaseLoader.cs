@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.Gis.Map.Platform;
 using Autodesk.IDM.Embedded;
 using Autodesk.Map.IM.CommandRegistry.API;
+using Autodesk.Map.IM.Data;
+using Autodesk.Map.IM.Data.Jobs3;
+using Autodesk.Map.IM.JobManager;
 using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Display.GraphicsGeneration;
 using Autodesk.Map.IM.Forms.Init;
@@ -165,7 +170,9 @@ namespace Autodesk.Map.IM.Loader
                     application.Connection.Documents.Add(name, new SQLite { FileName = file });
                 }
                 application.Documents.CheckIn(name);
-                application.Documents.Open(name);
+                Forms.Document opened = application.Documents.Open(name);
+                GwsDataConnect.ConnectFeatureSource(opened.Connection, true);
+                SelectJob(silent ? null : drawing, opened);
             }
             application.Activate();
             if (!ReferenceEquals(null, drawing) && !DocumentManager.Contains(drawing))
@@ -202,6 +209,46 @@ namespace Autodesk.Map.IM.Loader
             if (ReferenceEquals(null, document))
             {
                 application.Dispose();
+                return;
+            }
+            foreach (IM.Data.Sys.Document database in document.Documents)
+            {
+                SelectJob(drawing, database.TBConnection.GetDocument());
+            }
+        }
+
+        /// <summary>
+        /// Selects the job the document's data is edited in, as the login does: asked on the drawing's command line (the
+        /// default is taken without a drawing), by default the job last selected for the document, else the first job
+        /// not in a final state. A database without jobs has none to select.
+        /// </summary>
+        private static void SelectJob(Document drawing, Forms.Document document)
+        {
+            TBConnection connection = document.Connection;
+            if (!connection.SupportsJobs || !connection.IsJobEnabled)
+            {
+                return;
+            }
+            Job job = connection.Jobs[JobSettings.GetLastSelectedJobId(document)] ?? connection.Jobs.GetJobsNotInFinalState().FirstOrDefault();
+            if (!ReferenceEquals(null, drawing))
+            {
+                var options = new PromptKeywordOptions("Job of " + document.Name + " (" + string.Join(", ", connection.Jobs.Select(j => j.ID + " " + j.Name)) + ")" + (ReferenceEquals(null, job) ? ":" : " <" + job.ID + ">:"));
+                foreach (Job each in connection.Jobs)
+                {
+                    options.Keywords.Add(each.ID.ToString(CultureInfo.InvariantCulture), each.ID.ToString(CultureInfo.InvariantCulture));
+                }
+                options.Keywords.Default = job?.ID.ToString(CultureInfo.InvariantCulture);
+                PromptResult answer = drawing.Editor.GetKeywords(options);
+                if (answer.Status != PromptStatus.OK)
+                {
+                    return;
+                }
+                job = connection.Jobs[long.Parse(answer.StringResult, CultureInfo.InvariantCulture)];
+            }
+            if (!ReferenceEquals(null, job))
+            {
+                connection.Jobs.SetSelectedJob(job);
+                JobSettings.SetLastSelectedJobId(document, job.ID);
             }
         }
 

@@ -11,6 +11,7 @@ using Autodesk.Map.IM.Display.DisplayModelManagement;
 using Autodesk.Map.IM.Display.GraphicsGeneration;
 using Autodesk.Map.IM.Display.Settings;
 using Autodesk.Map.IM.Forms;
+using Autodesk.Map.IM.GwsInterface;
 using OSGeo.MapGuide;
 using Xunit;
 using static Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
@@ -25,9 +26,9 @@ namespace Tests.GraphicsGeneration
     {
         /// <summary>
         /// Starts the framework in the CAD host's product with part 012's plug-in, on the workspace "Town": one document
-        /// whose meta table lists a road (line, topic Traffic) and a parcel (area) class.
+        /// whose meta table lists a road (line, topic Traffic) and a parcel (area) class, in its job 7 unless it has no jobs.
         /// </summary>
-        private static EnterpriseApplication Start(Product product)
+        private static EnterpriseApplication Start(Product product, bool jobs = true)
         {
             string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "gg" + Guid.NewGuid().ToString("N"))).FullName;
             string file = Path.Combine(folder, "Town.sqlite");
@@ -40,9 +41,9 @@ namespace Tests.GraphicsGeneration
 CREATE TABLE TB_DICTIONARY (ID INTEGER PRIMARY KEY, NAME TEXT, F_CLASS_TYPE TEXT, TOPIC_NAME TEXT, TOPIC_CAPTION TEXT);
 INSERT INTO TB_DICTIONARY VALUES (1, 'ROAD', 'Line', 'TRAFFIC', 'Traffic'), (2, 'PARCEL', 'Area', NULL, NULL);
 CREATE TABLE ROAD (FID INTEGER PRIMARY KEY, GEOM GEOMETRY);
-CREATE TABLE PARCEL (FID INTEGER PRIMARY KEY, GEOM GEOMETRY);
+CREATE TABLE PARCEL (FID INTEGER PRIMARY KEY, GEOM GEOMETRY);" + (jobs ? @"
 CREATE TABLE TB_JOB (ID INTEGER PRIMARY KEY, NAME TEXT, FINAL_STATE INTEGER);
-INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);";
+INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);" : string.Empty);
                     command.ExecuteNonQuery();
                 }
             }
@@ -53,7 +54,7 @@ INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);";
             sysConnection.Documents.Add("Town", new SQLite { FileName = file });
             application.Documents.CheckIn("Town");
             TBConnection town = application.Documents.Open("Town").Connection;
-            town.Jobs.Selected = town.Jobs[7];
+            town.Jobs.Selected = jobs ? town.Jobs[7] : null;
             application.Services.GetService<ISettings>().RepositoryPath = Directory.CreateDirectory(Path.Combine(folder, "Repository")).FullName;
             return application;
         }
@@ -108,6 +109,33 @@ INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);";
                 Assert.Equal(featureSource, Assert.Single(new FeatureSourceResourceEnumerator()).ResourceIdentifier.ToString());
                 Assert.Equal("OSGeo.SQLite.4.2", new FeatureSourceEntry(featureSource).FeatureSourceType.Provider);
                 Assert.Equal("Library://ROAD.LayerDefinition", generator.DisplayModel.Maps[0].Layers[0].MapLayerResourceId);
+            }
+        }
+
+        [Fact]
+        public void AWorkspaceWithoutJobsIsDrawnAnEntityPerFeatureAndRedrawnWhenRefreshed()
+        {
+            using (EnterpriseApplication application = Start(Product.Desktop, jobs: false))
+            {
+                TBConnection town = application.Documents.Active.Connection;
+                using (IDbCommand command = town.CreateCommand())
+                {
+                    command.CommandText = "INSERT INTO ROAD VALUES (1, 'LINESTRING (0 0, 200 100)'), (2, 'LINESTRING (0 100, 100 0)'); INSERT INTO PARCEL VALUES (11, 'POLYGON ((10 10, 60 10, 60 40, 10 10))')";
+                    command.ExecuteNonQuery();
+                    // As the loader connects an opened document to the drawing.
+                    if (CadApplication.DocumentManager.MdiActiveDocument == null)
+                        CadApplication.DocumentManager.Add(null);
+                    GwsDataConnect.ConnectFeatureSource(town, true);
+                    IGraphicsGenerator generator = DrawTown(application);
+
+                    AcMapMap map = ((IMapDocument)generator.DocumentManager.ManagedDocuments.Single()).AssociatedMap;
+                    Func<string[]> features = () => map.GetLayers().OfType<AcMapLayer>().Select(l => string.Join(" ", l.FeatureEntities.Keys)).ToArray();
+                    Assert.Equal(new[] { "1 2", "11" }, features());
+                    command.CommandText = "DELETE FROM ROAD WHERE FID = 2";
+                    command.ExecuteNonQuery();
+                    generator.SetJob(town);
+                    Assert.Equal(new[] { "1", "11" }, features());
+                }
             }
         }
 

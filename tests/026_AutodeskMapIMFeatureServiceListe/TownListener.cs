@@ -110,17 +110,20 @@ INSERT INTO TB_JOB VALUES (1, 'Live', 0);";
             return layer;
         }
 
-        /// <summary>Draws each road of the ids as a polyline on the layer, and returns a selection of them.</summary>
+        /// <summary>A selection of the layer's entities of the roads of the ids; a road the database lacks is drawn as a polyline on the layer first.</summary>
         public SelectionSet DrawRoads(AcMapLayer layer, params long[] fids)
         {
             var selected = new System.Collections.Generic.List<SelectedObject>();
             foreach (long fid in fids)
             {
-                var polyline = new Polyline();
-                polyline.AddVertexAt(0, new Point2d(0, fid), 0, 0, 0);
-                polyline.AddVertexAt(1, new Point2d(10, fid), 0, 0, 0);
-                ObjectId id = Drawing.Database.AddDBObject(polyline);
-                layer.FeatureEntities[fid] = id;
+                ObjectId id;
+                if (!layer.FeatureEntities.TryGetValue(fid, out id))
+                {
+                    var polyline = new Polyline();
+                    polyline.AddVertexAt(0, new Point2d(0, fid), 0, 0, 0);
+                    polyline.AddVertexAt(1, new Point2d(10, fid), 0, 0, 0);
+                    layer.FeatureEntities[fid] = id = Drawing.Database.AddDBObject(polyline);
+                }
                 selected.Add(new SelectedObject(id, null));
             }
             return new SelectionSet(selected);

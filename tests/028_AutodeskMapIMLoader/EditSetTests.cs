@@ -30,13 +30,9 @@ namespace Tests.Loader
         private static void EditSetInHost()
         {
             LoaderTests.Start();
-            // The user's choices: graphics are drawn into the drawings already open; each opened document works in its first job.
+            // The user's choice: graphics are drawn into the drawings already open.
             Autodesk.Map.IM.Forms.Application.ApplicationInitialized += (sender, e) =>
-            {
-                Autodesk.Map.IM.Forms.Application application = e.InitializedApplication;
-                application.Services.GetService<ISettings>().DrawingOptions = DrawingOptionsTypes.ReuseExistingOpenMaps;
-                application.WorkspaceOpened += (s, a) => application.Documents.Active.Connection.Jobs.Selected = application.Documents.Active.Connection.Jobs.First();
-            };
+                e.InitializedApplication.Services.GetService<ISettings>().DrawingOptions = DrawingOptionsTypes.ReuseExistingOpenMaps;
             string enterpriseFile = Path.Combine(Path.GetDirectoryName(LoaderTests.EmbeddedDrawing()), "Water.sqlite");
             LoaderTests.Execute(enterpriseFile, "CREATE TABLE TB_DICTIONARY (ID INTEGER PRIMARY KEY, NAME TEXT, F_CLASS_TYPE TEXT);" +
                 "INSERT INTO TB_DICTIONARY VALUES (1, 'PIPE', 'Line');" +
@@ -46,21 +42,19 @@ namespace Tests.Loader
             StartSettings.DatabaseFile = enterpriseFile;
             CoreApplication.SetSystemVariable("VIEWCTR", new Point3d(5, 2, 0));
             CoreApplication.SetSystemVariable("VIEWSIZE", 20.0);
-            LoaderTests.Run("NEW\nMAPDBCONNECT\n\n");
+            // The settings' database, and its job by default.
+            LoaderTests.Run("NEW\nMAPDBCONNECT\n\n\n");
             CadDocument drawing = CoreApplication.DocumentManager.MdiActiveDocument;
             var enterprise = (EnterpriseApplication)TopobaseLoader.DocumentManager.EnterpriseApplication;
             TBConnection water = enterprise.Documents.Active.Connection;
             enterprise.Workspace.EditSetDrawingTemplate = File.ReadAllBytes(LoaderTests.EmbeddedDrawing());
 
-            // The enterprise graphics: the workspace's display model drawn, its features as the map platform draws them.
+            // The enterprise graphics: the workspace's display model drawn, each feature an entity of its layer.
             IGraphicsGenerator generator = enterprise.Services.GetService<IGraphicsGenerator>();
             generator.DisplayModel = DefaultDisplayModelCreator.Create(generator.Settings, enterprise.Workspace);
             generator.ShowProgressBar = false;
             generator.DrawMapToDwg(generator.DisplayModel.Maps[0], drawing);
             AcMapLayer pipes = AcMapMap.GetMap(drawing.Database).GetLayers().OfType<AcMapLayer>().Single(l => l.Name == "PIPE");
-            pipes.FeatureEntities[1] = AddLine(drawing.Database, 0, 0, 10, 0);
-            pipes.FeatureEntities[2] = AddLine(drawing.Database, 0, 5, 10, 5);
-            pipes.FeatureEntities[3] = AddLine(drawing.Database, 500, 500, 510, 500);
             // The enterprise connection's feature source, as its data provider names it: the one its layers read.
             water.FeatureSource = pipes.FeatureSourceId;
             enterprise.Documents.Active.Map.Connected = true;
@@ -84,14 +78,6 @@ namespace Tests.Loader
         private static string Names(Autodesk.Map.IM.Data.Provider.ConnectionIdentifier identifier)
         {
             return (string)LoaderTests.Execute(((Autodesk.Map.IM.Data.Provider.ConnectionIdentifier.SQLite)identifier).FileName, "SELECT GROUP_CONCAT(NAME) FROM PIPE");
-        }
-
-        private static ObjectId AddLine(Database database, double x1, double y1, double x2, double y2)
-        {
-            var polyline = new Polyline();
-            polyline.AddVertexAt(0, new Point2d(x1, y1), 0, 0, 0);
-            polyline.AddVertexAt(1, new Point2d(x2, y2), 0, 0, 0);
-            return database.AddDBObject(polyline);
         }
     }
 }

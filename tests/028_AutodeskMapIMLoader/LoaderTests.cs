@@ -113,16 +113,37 @@ namespace Tests.Loader
         {
             Start();
             string drawing = EmbeddedDrawing("Main street", "Harbour");
-            Run("OPEN\n" + drawing + "\n");
+            // Its job asked for, the one there is by default.
+            Assert.Contains("(7 Survey 7) <7>:", Run("OPEN\n" + drawing + "\n\n"));
             CadDocument document = CoreApplication.DocumentManager.MdiActiveDocument;
             IDMDocument idm = TopobaseLoader.DocumentManager.GetIDMDocument(document);
             Assert.IsType<EmbeddedApplication>(idm.Application);
             TBConnection connection = idm.Documents.Single().TBConnection;
+            Assert.Equal(7, connection.Jobs.Selected.ID);
             Assert.Equal(2L, Convert.ToInt64(Query(connection, "SELECT COUNT(*) FROM PIPE")));
             Assert.NotEqual(drawing, ((SQLite)connection.Identifier).FileName);
             Assert.False(string.IsNullOrEmpty(connection.FeatureSource));
             Run("CLOSE\n");
             Assert.False(TopobaseLoader.DocumentManager.Contains(document));
+        }
+
+        [Fact]
+        public void MapDbConnectConnectsTheFeatureSourceAndAsksForTheJob() => HostDomain.Run(typeof(LoaderTests), nameof(MapDbConnectConnectsTheFeatureSourceAndAsksForTheJobInHost));
+
+        private static void MapDbConnectConnectsTheFeatureSourceAndAsksForTheJobInHost()
+        {
+            Start();
+            string file = Path.Combine(Path.GetTempPath(), "Water" + Guid.NewGuid().ToString("N") + ".sqlite");
+            Execute(file, "CREATE TABLE TB_JOB (ID INTEGER PRIMARY KEY, NAME TEXT, FINAL_STATE INTEGER); INSERT INTO TB_JOB VALUES (3, 'Done', 1), (7, 'Survey', 0), (9, 'Repair', 0);");
+            // The first job not in a final state by default, then the one answered, which is the default when connected again.
+            foreach (string[] answerAndJob in new[] { new[] { "", "7" }, new[] { "9", "9" }, new[] { "", "9" } })
+            {
+                Assert.Contains("(3 Done, 7 Survey, 9 Repair) <", Run("NEW\nMAPDBCONNECT\n" + file + "\n" + answerAndJob[0] + "\n"));
+                TBConnection water = TopobaseLoader.DocumentManager.EnterpriseApplication.Documents.Active.Connection;
+                Assert.Equal(answerAndJob[1], water.Jobs.Selected.ID.ToString());
+                Assert.False(string.IsNullOrEmpty(water.FeatureSource));
+                Run("CLOSE\nMAPDBDISCONNECT\n");
+            }
         }
 
         [Fact]

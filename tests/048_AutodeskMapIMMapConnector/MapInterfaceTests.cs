@@ -79,8 +79,8 @@ namespace Tests.MapConnector
         {
             using (var net = new NetFixture())
             {
-                ObjectId pipe = net.AddLine(0, 0, 10, 0), plain = net.AddLine(1, 1, 2, 2);
-                net.AddLayer("PIPE").FeatureEntities[1] = pipe;
+                // The layer draws the document's pipe 1; the line beside it shows no feature.
+                ObjectId pipe = net.AddLayer("PIPE").FeatureEntities[1], plain = net.AddLine(1, 1, 2, 2);
                 ISelectionService selection = net.Service<ISelectionService>();
 
                 net.Answer(NetFixture.HandleOf(pipe) + "\n");
@@ -101,9 +101,7 @@ namespace Tests.MapConnector
         {
             using (var net = new NetFixture())
             {
-                ObjectId pipe = net.AddLine(0, 0, 10, 0), valve = net.AddLine(5, 5, 5, 5);
-                net.AddLayer("PIPE_VIEW").FeatureEntities[1] = pipe;
-                net.AddLayer("VALVE").FeatureEntities[2] = valve;
+                ObjectId pipe = net.AddLayer("PIPE_VIEW").FeatureEntities[1], valve = net.AddLayer("VALVE").FeatureEntities[2];
                 ISelectionService selection = net.Service<ISelectionService>();
 
                 net.Answer(NetFixture.HandleOf(pipe) + "\n" + NetFixture.HandleOf(pipe) + "\n");
@@ -134,8 +132,7 @@ namespace Tests.MapConnector
                 Assert.Equal(HatchLoopTypes.External, hatch.LoopTypeAt(0));
                 Assert.Equal(2, hatch.NumberOfLoops);
 
-                ObjectId pipe = net.AddLine(0, 0, 10, 0);
-                net.AddLayer("PIPE").FeatureEntities[1] = pipe;
+                ObjectId pipe = net.AddLayer("PIPE").FeatureEntities[1];
                 net.Answer(NetFixture.HandleOf(pipe) + "\n");
                 MapInterface.NativeEntity entity = map.GetNativeEntities(null, MapInterface.MapSubjectAreaChooseFilter.Geometries, true).Single();
                 Assert.Equal(MapInterface.NativeEntity.NativeGeometryType.Line, entity.GeometryType);

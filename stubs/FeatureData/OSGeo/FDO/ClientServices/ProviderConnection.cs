@@ -245,12 +245,12 @@ namespace OSGeo.FDO.ClientServices
             }
         }
 
-        /// <summary>The class of the name ("Schema:Class" or "Class") and its rows (those of the SQLite file's table; none otherwise).</summary>
+        /// <summary>The class of the name ("Schema:Class", or "Class" or ":Class" in any schema) and its rows (those of the SQLite file's table; none otherwise).</summary>
         private ClassDefinition FindClass(string className, out List<Dictionary<string, object>> rows)
         {
             foreach (FeatureSchema schema in DescribeSchema())
                 foreach (ClassDefinition definition in schema.Classes)
-                    if (definition.Name == className || schema.Name + ":" + definition.Name == className)
+                    if (definition.Name == className.TrimStart(':') || schema.Name + ":" + definition.Name == className)
                     {
                         rows = SqliteFile != null && schema.Name == "Default" ? SqliteStore.Rows(SqliteFile, definition.Name) : new List<Dictionary<string, object>>();
                         return definition;

@@ -1,8 +1,13 @@
-// Stand-in for the map platform's map layer: made from a layer definition resource; the drawing entities that show its features, its edit set, read-only state, draw order and refreshes.
+// Stand-in for the map platform's map layer: made from a layer definition resource; the drawing entities that show its features (drawn when it is put in a map and on each refresh), its edit set, read-only state, draw order and refreshes.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using OSGeo.FDO.Commands;
+using OSGeo.FDO.Commands.Feature;
 using OSGeo.MapGuide;
 
 namespace Autodesk.Gis.Map.Platform
@@ -17,6 +22,7 @@ namespace Autodesk.Gis.Map.Platform
         private MgResourceService resourceService;
         private bool readOnly;
         private int order;
+        private Database drawing;
 
         /// <summary>
         /// A layer of the layer definition stored in the resource service: its feature source (ResourceId), class
@@ -50,10 +56,10 @@ namespace Autodesk.Gis.Map.Platform
 
         public void SetOrder(int value) => order = value;
 
-        /// <summary>The entity drawn for each shown feature, by feature id.</summary>
         /// <summary>The geometry property of the feature class that the layer draws.</summary>
         public string GeometryPropertyName { get; set; }
 
+        /// <summary>The entity drawn for each shown feature, by feature id.</summary>
         public IDictionary<long, ObjectId> FeatureEntities { get; } = new Dictionary<long, ObjectId>();
 
         /// <summary>The ids of the features checked out for editing.</summary>
@@ -65,6 +71,66 @@ namespace Autodesk.Gis.Map.Platform
         public void ForceRefresh()
         {
             RefreshCount++;
+            Draw(drawing);
+        }
+
+        /// <summary>
+        /// Draws the layer's features into the drawing's model space (none when null) in place of those drawn before:
+        /// each feature of its class that meets its filter becomes one entity of its geometry (WKT text) on the drawing
+        /// layer of the layer's name: a point, or a polyline through a line's vertices or around an area's outer ring.
+        /// </summary>
+        internal void Draw(Database database)
+        {
+            foreach (ObjectId entity in FeatureEntities.Values)
+                entity.GetObject(OpenMode.ForWrite).Erase();
+            FeatureEntities.Clear();
+            drawing = database;
+            if (database == null || string.IsNullOrEmpty(FeatureSourceId))
+                return;
+            var service = (AcMapFeatureService)AcMapServiceFactory.GetService(MgServiceType.FeatureService);
+            var modelSpace = (BlockTableRecord)((BlockTable)database.BlockTableId.GetObject(OpenMode.ForRead))[BlockTableRecord.ModelSpace].GetObject(OpenMode.ForWrite);
+            IFeatureReader reader;
+            try
+            {
+                var select = (ISelect)service.GetFdoConnection(new MgResourceIdentifier(FeatureSourceId)).CreateCommand(CommandType.CommandType_Select);
+                select.SetFeatureClassName(FeatureClassName);
+                if (Filter.Length > 0)
+                    select.SetFilter(Filter);
+                reader = select.Execute();
+            }
+            catch (System.Exception ex) when (ex is MgException || ex is OSGeo.FDO.Common.Exception)
+            {
+                // A layer whose source or class cannot be read stays in the map, showing nothing.
+                return;
+            }
+            OSGeo.FDO.Schema.ClassDefinition definition = reader.GetClassDefinition();
+            string geometry = (definition as OSGeo.FDO.Schema.FeatureClass)?.GeometryProperty?.Name;
+            // A view has no identity of its own: its features keep the FID of the table it reads.
+            string id = definition.IdentityProperties.Count > 0 ? definition.IdentityProperties[0].Name : "FID";
+            while (geometry != null && reader.ReadNext())
+            {
+                Entity entity = reader.IsNull(geometry) ? null : ToEntity(reader.GetString(geometry));
+                if (entity == null)
+                    continue;
+                entity.Layer = Name;
+                FeatureEntities[reader.GetInt64(id)] = modelSpace.AppendEntity(entity);
+            }
+        }
+
+        /// <summary>The entity of a point, line string or polygon in WKT text; null for other geometries.</summary>
+        private static Entity ToEntity(string wkt)
+        {
+            Match match = Regex.Match(wkt, @"^\s*(POINT|LINESTRING|POLYGON)\s*\(+([^)]*)\)", RegexOptions.IgnoreCase);
+            if (!match.Success)
+                return null;
+            List<Point2d> points = match.Groups[2].Value.Split(',').Select(p => p.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries))
+                .Select(p => new Point2d(double.Parse(p[0], CultureInfo.InvariantCulture), double.Parse(p[1], CultureInfo.InvariantCulture))).ToList();
+            if (match.Groups[1].Value.ToUpperInvariant() == "POINT")
+                return new DBPoint { Position = new Point3d(points[0].X, points[0].Y, 0.0) };
+            var polyline = new Polyline();
+            for (int i = 0; i < points.Count; i++)
+                polyline.AddVertexAt(i, points[i], 0.0, 0.0, 0.0);
+            return polyline;
         }
     }
 }

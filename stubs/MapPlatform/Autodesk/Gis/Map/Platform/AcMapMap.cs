@@ -51,6 +51,7 @@ namespace Autodesk.Gis.Map.Platform
 
         protected override void OnLayerAdded(MgLayerBase layer)
         {
+            (layer as AcMapLayer)?.Draw(Database);
             LayerInitialized?.Invoke(this, new AcMapMappingEventArgs(this, layer.Name));
         }
 
@@ -72,6 +73,7 @@ namespace Autodesk.Gis.Map.Platform
 
         protected override void OnLayerRemoved(MgLayerBase layer)
         {
+            (layer as AcMapLayer)?.Draw(null);
             LayerRemoved?.Invoke(this, new AcMapMappingEventArgs(layer.Name));
         }
 
