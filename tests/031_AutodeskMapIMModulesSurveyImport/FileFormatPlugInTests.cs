@@ -143,8 +143,10 @@ namespace Tests.SurveyImportAPI
         public void ThrowImportException_AbortsTheImport()
         {
             string message;
-            Assert.Throws<ImportException>(() => Import(p => { p.AddErrorMessage("bad"); p.ThrowImportException(); return null; },
+            var aborted = Assert.Throws<ImportException>(() => Import(p => { p.AddErrorMessage("bad"); p.ThrowImportException(); return null; },
                 Metadata(connection, SurveyInstrumentType.Tachymeter), out message));
+            // The user is told why.
+            Assert.Contains("bad", aborted.Message);
         }
 
         [Fact]

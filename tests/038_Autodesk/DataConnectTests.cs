@@ -188,6 +188,8 @@ namespace Tests.DataConnect
             Layer("Parcel lots", "Parcels", "Default:Parcels");
             Run("MAPCONNECT");
             Assert.Equal("Add SHP Connection", Node("OSGeo.SHP.4.2").Text);
+            // The industry model provider's short name gives way to its own caption.
+            Assert.Equal("Add Enterprise Industry Model Connection", Node("Autodesk.Topobase.3.2").Text);
             Assert.Equal("Parcel lots", Node("OSGeo.SHP.4.2", "Parcels", "Parcel lots").Text);
             Assert.Equal("connected", Node("OSGeo.SHP.4.2", "Parcels").ImageKey);
             Assert.Empty(Node("OSGeo.SDF.4.2").Nodes);

@@ -201,7 +201,7 @@ namespace Tests.WorkspaceSelection
         public void BalloonIsOfferedOutsideTheMaintenanceWorkspaceWithFragmentsThatSwitchToIt()
         {
             Assert.False(WorkspaceUtilities.IndustryModelWorkspaceIsSelected);
-            CoreApplication.SetSystemVariable("WSCURRENT", "MAINTENANCEWORKSPACE_NAME");
+            CoreApplication.SetSystemVariable("WSCURRENT", "MAINTENANCE");
             Assert.True(WorkspaceUtilities.IndustryModelWorkspaceIsSelected);
 
             // Each fragment's button carries a resource key whose text is the maintenance workspace.
@@ -216,7 +216,7 @@ namespace Tests.WorkspaceSelection
                     Assert.Contains("MaintenanceWorkspaceName", Encoding.UTF8.GetString(baml));
                 }
             }
-            Assert.Equal("MAINTENANCEWORKSPACE_NAME", manager.GetString("MaintenanceWorkspaceName"), ignoreCase: true);
+            Assert.Equal("MAINTENANCE", manager.GetString("MaintenanceWorkspaceName"), ignoreCase: true);
         }
 
         [Fact]

@@ -85,7 +85,7 @@ namespace Tests.MapToAcad
             Assert.Contains("Specify drawing template", output);
             // A scale below one millionth is refused and asked again.
             Assert.Contains(Text("MapScaleInvalid"), output);
-            Assert.Contains("Specify map extent height {0}: 100", output);
+            Assert.Contains("Specify map extent height: 100", output);
             Assert.Contains("DllNotFoundException: MapToAcad.arx", output);
             object data = DataObject();
             Assert.True((bool)Get(data, "ExportMethodEditable"));
