@@ -116,6 +116,23 @@ namespace Tests.PointCalculation
             Assert.Equal(2600100, calculated.E, 0.01);
             Assert.Equal(1200080, calculated.N, 0.01);
             Assert.Equal(501, calculated.H, 0.01);
+            Assert.Equal(CalculationSteps.ApproximationSucceed, project.CurrentCalculationStep);
+        }
+
+        [Fact]
+        public void AFailedApproximationStaysAtItsStepWithItsMessages()
+        {
+            // No point has a known position: no session can be approximated.
+            foreach (SurveyFieldPoint point in new SurveyFieldPoints(document.Connection, project))
+            {
+                point.PlaniType = point.AltiType = PointCalcType.NewPoint;
+                point.Save();
+            }
+
+            new SurveyCalculation(project, document.Application.Documents).CalculateApproximate();
+
+            Assert.Equal(CalculationSteps.ImportMeasurementsStart, project.CurrentCalculationStep);
+            Assert.Contains(project.Messages, m => m.LevelMsg == SurveyMessage.SurveyMessageLevel.Error);
         }
 
         [Fact]
@@ -140,6 +157,34 @@ namespace Tests.PointCalculation
                     Assert.Equal(501, reader.GetDouble(2), 0.005);
                 }
             }
+
+            // The height adjustment's own count and test: a zenith angle from A and B to each other point.
+            Assert.Equal(6, project.NumberOfObservationsAlt);
+            Assert.NotEqual(SurveyCompensationResult.NoMeasurementsFound, project.CompensationResultAltimetry.Chi2Test);
+        }
+
+        [Fact]
+        public void IdenticalPointsAreCalculatedAsTheirMainPoint()
+        {
+            // The set-up on B measured the new point under a field point of its own.
+            SurveyFieldPoint copy = SurveyFieldPoint.Create(document.Connection);
+            copy.Identifier = "P";
+            copy.PlaniType = copy.AltiType = PointCalcType.NewPoint;
+            copy.E = copy.N = copy.H = double.MinValue;
+            copy.Save();
+            SurveyMeasure fromB = new SurveyMeasure(document.Connection, directionToNewPoint.MeasureFID);
+            fromB.FieldPointFID = copy.FID;
+            fromB.Save();
+            var calculation = new SurveyCalculation(project, document.Application.Documents);
+            calculation.FindIdenticalPoints(delegate { return ConnectWhenFieldCodesAreNotIdentical.UseFirstPoint; }, pair => { });
+
+            calculation.CalculateCompensation();
+
+            Assert.Equal(newPoint.FID, Reload(copy).MainPointFID);
+            Assert.Equal(2600100, Reload(newPoint).E, 0.002);
+            // One unknown observed from both set-ups: the direction from B is controlled.
+            SurveyMeasureBaseElement result = SurveyDataObject.Select<SurveyMeasureBaseElement>(document.Connection, e => e.FidMeasureElement == directionToNewPoint.FID).Single();
+            Assert.True(result.ZI > 0.0);
         }
 
         [Fact]

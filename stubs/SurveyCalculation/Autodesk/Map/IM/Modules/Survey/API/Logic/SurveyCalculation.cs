@@ -45,7 +45,9 @@ namespace Autodesk.Map.IM.Modules.Survey.API.Logic
             ProProject calculation = Build();
             Run(calculation, () => Approximate(calculation));
             WriteBack(calculation, c => c.EastingApproximation, c => c.NorthingApproximation, c => c.HeightApproximation);
-            Reach(CalculationSteps.ApproximationSucceed);
+            // The step moves on only when the point calculation approximated every session of each kind calculated.
+            bool succeeded = (!project.CalculatePlanimetry || calculation.approximationHorizontalDone) && (!project.CalculateHeights || calculation.approximationVerticalDone);
+            Reach(succeeded ? CalculationSteps.ApproximationSucceed : project.CurrentCalculationStep);
         }
 
         /// <summary>
@@ -362,7 +364,7 @@ namespace Autodesk.Map.IM.Modules.Survey.API.Logic
 
             double maxWi = calculation.Parameters.MaxWi;
             project.NumberOfObservationsPlan = planimetry == null ? 0 : (int)planimetry.MeasureCount;
-            project.NumberOfObservationsAlt = altimetry == null ? 0 : (int)altimetry.MeasureCount;
+            project.NumberOfObservationsAlt = altimetry == null ? 0 : (int)altimetry.MeasureCountForAlt;
             project.CompensationResultPlanimetry = planimetry == null ? null : Verdicts(new SurveyCompensationResultPlanimetry(), planimetry, maxWi, measureResults.Values, pointResults.Values, true);
             project.CompensationResultAltimetry = altimetry == null ? null : Verdicts(new SurveyCompensationResultAltimetry(), altimetry, maxWi, measureResults.Values, pointResults.Values, false);
         }
@@ -377,8 +379,9 @@ namespace Autodesk.Map.IM.Modules.Survey.API.Logic
                                        IEnumerable<SurveyCalculationPoint> points, bool horizontal) where T : SurveyCompensationIndicators
         {
             List<SurveyMeasureBaseElement> elements = measures.Where(m => m.WI != double.MinValue).ToList();
-            indicators.Chi2Test = double.IsNaN(result.Chi2Test) ? SurveyCompensationResult.NoMeasurementsFound
-                : result.Chi2Test >= 0.05 ? SurveyCompensationResult.SpecifiedCriterionNotMissed : SurveyCompensationResult.SpecifiedCriterionMissed;
+            double chi2 = horizontal ? result.Chi2Test : result.Chi2TestForAlt;
+            indicators.Chi2Test = double.IsNaN(chi2) ? SurveyCompensationResult.NoMeasurementsFound
+                : chi2 >= 0.05 ? SurveyCompensationResult.SpecifiedCriterionNotMissed : SurveyCompensationResult.SpecifiedCriterionMissed;
             List<SurveyMeasureBaseElement> bad = elements.Where(m => System.Math.Abs(m.WI) > maxWi).OrderByDescending(m => System.Math.Abs(m.WI)).ToList();
             indicators.NormalizedResidual = elements.Count == 0 ? SurveyCompensationResult.NoMeasurementsFound
                 : bad.Count > 0 ? SurveyCompensationResult.SpecifiedCriterionMissed : SurveyCompensationResult.SpecifiedCriterionNotMissed;
@@ -510,9 +513,10 @@ namespace Autodesk.Map.IM.Modules.Survey.API.Logic
             return element.Type == null ? 0 : Convert.ToInt64(element.Type);
         }
 
-        /// <summary>The calculation's point of a field point: a fix point with its given coordinates, any other point unknown.</summary>
+        /// <summary>The calculation's point of a field point, that is of its main point: a fix point with its given coordinates, any other point unknown.</summary>
         private DatCoordinate Coordinate(ProProject calculation, long fid)
         {
+            fid = new SurveyFieldPoint(connection, fid).MainPoint.FID;
             if (calculation.ContainsCoordinate(fid))
             {
                 return calculation.GetCoordinate(fid);
