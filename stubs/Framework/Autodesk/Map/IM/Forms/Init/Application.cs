@@ -1,12 +1,12 @@
-// Stand-in for the framework's main window (real start code): starts the application object, opens the workspace database and shows the plug-ins' menus and toolbar buttons.
+// Stand-in for the framework's main window (real start code): starts the application object, opens the workspace database and shows the plug-ins' menus and toolbar buttons and a command box.
 using System;
 using System.Data;
 using System.Globalization;
-using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using Autodesk.Map.IM.CommandRegistry.API;
 using Autodesk.Map.IM.Config;
+using Autodesk.Map.IM.Data.Provider;
 using static Autodesk.Map.IM.Data.Provider.ConnectionIdentifier;
 
 namespace Autodesk.Map.IM.Forms.Init
@@ -15,7 +15,8 @@ namespace Autodesk.Map.IM.Forms.Init
     {
         private readonly MenuStrip menuStrip = new MenuStrip();
         private readonly ToolStrip toolStrip = new ToolStrip();
-        private readonly ToolStripTextBox commandBox = new ToolStripTextBox { AutoSize = false, Width = 200 };
+        private readonly TextBox commandBox = new TextBox { Dock = DockStyle.Fill };
+        private readonly Panel commandBar = new Panel { Dock = DockStyle.Top, Height = 24 };
         private readonly TreeView workspaceTree = new TreeView { Dock = DockStyle.Fill };
         private readonly StatusStrip statusStrip = new StatusStrip();
         private readonly ToolStripStatusLabel statusLabel = new ToolStripStatusLabel();
@@ -29,11 +30,15 @@ namespace Autodesk.Map.IM.Forms.Init
             StartPosition = FormStartPosition.CenterScreen;
             commandBox.KeyDown += CommandBox_KeyDown;
             statusStrip.Items.Add(statusLabel);
+            commandBar.Controls.Add(commandBox);
+            commandBar.Controls.Add(new Label { Text = "Command:", Dock = DockStyle.Left, AutoSize = true, TextAlign = System.Drawing.ContentAlignment.MiddleLeft });
             Controls.Add(workspaceTree);
+            Controls.Add(commandBar);
             Controls.Add(toolStrip);
             Controls.Add(menuStrip);
             Controls.Add(statusStrip);
             MainMenuStrip = menuStrip;
+            ActiveControl = commandBox;
         }
 
         public void SetCultureInfo(CultureInfo culture)
@@ -42,7 +47,7 @@ namespace Autodesk.Map.IM.Forms.Init
             Thread.CurrentThread.CurrentUICulture = culture;
         }
 
-        /// <summary>Starts the application object (its plug-ins load) and opens the workspace database of the settings.</summary>
+        /// <summary>Starts the application object (its plug-ins load) and opens the workspace database or Oracle schema of the settings.</summary>
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
@@ -50,10 +55,13 @@ namespace Autodesk.Map.IM.Forms.Init
             Document document = null;
             if (!string.IsNullOrEmpty(StartSettings.DatabaseFile))
             {
-                string file = StartSettings.ResolvePath(StartSettings.DatabaseFile);
-                string name = Path.GetFileNameWithoutExtension(file);
+                // "Service=SERVICE;Username=USER" names an Oracle schema, anything else an SQLite file.
+                ConnectionIdentifier identifier = StartSettings.DatabaseFile.Contains("=")
+                    ? new Oracle { SafeConnectionString = StartSettings.DatabaseFile }
+                    : (ConnectionIdentifier)new SQLite { FileName = StartSettings.ResolvePath(StartSettings.DatabaseFile) };
+                string name = identifier.ShortConnectionString;
                 if (!application.Connection.Documents.Contains(name))
-                    application.Connection.Documents.Add(name, new SQLite { FileName = file });
+                    application.Connection.Documents.Add(name, identifier);
                 application.Documents.CheckIn(name);
                 document = application.Documents.Open(name);
             }
@@ -64,8 +72,6 @@ namespace Autodesk.Map.IM.Forms.Init
         {
             var fileMenu = new ToolStripMenuItem("&File");
             menuStrip.Items.Add(fileMenu);
-            toolStrip.Items.Add(new ToolStripLabel("Command:"));
-            toolStrip.Items.Add(commandBox);
             if (document == null)
             {
                 statusLabel.Text = "No workspace database is set.";
@@ -91,7 +97,6 @@ namespace Autodesk.Map.IM.Forms.Init
                 var contextMenu = new ContextMenuStrip();
                 AddItems(contextMenu.Items, document.Menus.Item(DocumentContextMenuType.DocumentViewContextMenu).MenuItems);
                 workspaceTree.ContextMenuStrip = contextMenu;
-                toolStrip.Items.Add(new ToolStripSeparator());
                 foreach (ToolBarButton button in document.ToolBars.Item(DocumentToolbarType.Main).Buttons)
                 {
                     ToolBarButton source = button;

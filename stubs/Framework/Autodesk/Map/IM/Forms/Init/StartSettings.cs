@@ -11,7 +11,7 @@ namespace Autodesk.Map.IM.Forms.Init
 {
     public static class StartSettings
     {
-        /// <summary>The workspace's SQLite database file (setting "Database"), relative to the install folder or absolute.</summary>
+        /// <summary>The workspace's SQLite database file (setting "Database"), relative to the install folder or absolute; or its Oracle schema as "Service=SERVICE;Username=USER".</summary>
         public static string DatabaseFile { get; set; } = ConfigurationManager.AppSettings["Database"];
 
         /// <summary>The part assemblies whose plug-ins are loaded (setting "PlugIns", separated by ';').</summary>

@@ -1,14 +1,17 @@
-// Stand-in for the framework's report engine of a document: the reports of the TB_RPT_REPORT table (ID, NAME, CAPTION, CATEGORY, MODULNAME; their parameters in TB_RPT_PARAMETER); the report viewer is not rebuilt, a preview is kept with its parameters.
+// Stand-in for the framework's report engine of a document: the reports of the TB_RPT_REPORT table (ID, NAME, CAPTION, CATEGORY, MODULNAME; their parameters in TB_RPT_PARAMETER); the report viewer is not rebuilt, a preview is kept with its parameters and logged.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Autodesk.Map.IM.Data;
+using log4net;
 
 namespace Autodesk.Map.IM.Forms.Report
 {
     public class ReportEngine
     {
         internal const string ReportTable = "TB_RPT_REPORT";
+
+        private static readonly ILog log = LogManager.GetLogger(typeof(ReportEngine));
 
         private readonly TBConnection connection;
 
@@ -41,10 +44,11 @@ namespace Autodesk.Map.IM.Forms.Report
             return new Reports(reports);
         }
 
-        /// <summary>Previews the report with the given parameter names and values.</summary>
+        /// <summary>Previews the report with the given parameter names and values (logged, as there is no viewer).</summary>
         public void PreView(string reportName, params string[] parameterNamesAndValues)
         {
             Previews.Add(new[] { reportName }.Concat(parameterNamesAndValues).ToArray());
+            log.Info("Report preview: " + string.Join(" ", Previews.Last()));
         }
     }
 }
