@@ -116,26 +116,24 @@ INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);" : string.Empty);
         public void AWorkspaceWithoutJobsIsDrawnAnEntityPerFeatureAndRedrawnWhenRefreshed()
         {
             using (EnterpriseApplication application = Start(Product.Desktop, jobs: false))
+            using (IDbCommand command = application.Documents.Active.Connection.CreateCommand())
             {
                 TBConnection town = application.Documents.Active.Connection;
-                using (IDbCommand command = town.CreateCommand())
-                {
-                    command.CommandText = "INSERT INTO ROAD VALUES (1, 'LINESTRING (0 0, 200 100)'), (2, 'LINESTRING (0 100, 100 0)'); INSERT INTO PARCEL VALUES (11, 'POLYGON ((10 10, 60 10, 60 40, 10 10))')";
-                    command.ExecuteNonQuery();
-                    // As the loader connects an opened document to the drawing.
-                    if (CadApplication.DocumentManager.MdiActiveDocument == null)
-                        CadApplication.DocumentManager.Add(null);
-                    GwsDataConnect.ConnectFeatureSource(town, true);
-                    IGraphicsGenerator generator = DrawTown(application);
+                command.CommandText = "INSERT INTO ROAD VALUES (1, 'LINESTRING (0 0, 200 100)'), (2, 'LINESTRING (0 100, 100 0)'); INSERT INTO PARCEL VALUES (11, 'POLYGON ((10 10, 60 10, 60 40, 10 10))')";
+                command.ExecuteNonQuery();
+                // As the loader connects an opened document to the drawing.
+                if (CadApplication.DocumentManager.MdiActiveDocument == null)
+                    CadApplication.DocumentManager.Add(null);
+                GwsDataConnect.ConnectFeatureSource(town, true);
 
-                    AcMapMap map = ((IMapDocument)generator.DocumentManager.ManagedDocuments.Single()).AssociatedMap;
-                    Func<string[]> features = () => map.GetLayers().OfType<AcMapLayer>().Select(l => string.Join(" ", l.FeatureEntities.Keys)).ToArray();
-                    Assert.Equal(new[] { "1 2", "11" }, features());
-                    command.CommandText = "DELETE FROM ROAD WHERE FID = 2";
-                    command.ExecuteNonQuery();
-                    generator.SetJob(town);
-                    Assert.Equal(new[] { "1", "11" }, features());
-                }
+                IGraphicsGenerator generator = DrawTown(application);
+                AcMapMap map = ((IMapDocument)generator.DocumentManager.ManagedDocuments.Single()).AssociatedMap;
+                Func<string[]> features = () => map.GetLayers().OfType<AcMapLayer>().Select(l => string.Join(" ", l.FeatureEntities.Keys)).ToArray();
+                Assert.Equal(new[] { "1 2", "11" }, features());
+                command.CommandText = "DELETE FROM ROAD WHERE FID = 2";
+                command.ExecuteNonQuery();
+                generator.SetJob(town);
+                Assert.Equal(new[] { "1", "11" }, features());
             }
         }
 

@@ -55,8 +55,6 @@ namespace Tests.Loader
             generator.ShowProgressBar = false;
             generator.DrawMapToDwg(generator.DisplayModel.Maps[0], drawing);
             AcMapLayer pipes = AcMapMap.GetMap(drawing.Database).GetLayers().OfType<AcMapLayer>().Single(l => l.Name == "PIPE");
-            // The enterprise connection's feature source, as its data provider names it: the one its layers read.
-            water.FeatureSource = pipes.FeatureSourceId;
             enterprise.Documents.Active.Map.Connected = true;
 
             Assert.DoesNotContain("Failed", LoaderTests.Run("IMEDITSETMODE\n"));

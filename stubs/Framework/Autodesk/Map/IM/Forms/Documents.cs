@@ -114,13 +114,16 @@ namespace Autodesk.Map.IM.Forms
                 Active = opened.LastOrDefault();
         }
 
-        /// <summary>Closes the document if open and takes it out of the application.</summary>
+        /// <summary>Closes the document if open and takes it out of the application and the workspace.</summary>
         public void CheckOut(string name)
         {
             Close(name);
             Document document = Find(name);
             if (document != null)
                 documents.Remove(document);
+            Data.Sys.Document sysDocument = application.Connection.Documents[name];
+            if (sysDocument != null)
+                application.Connection.WorkspaceDocumentList.Remove(new Guid(sysDocument.Id));
         }
 
         private Document Find(string name)

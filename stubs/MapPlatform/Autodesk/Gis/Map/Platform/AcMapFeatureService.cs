@@ -1,4 +1,4 @@
-// Stand-in for the map platform's feature service: the schemas of each feature source, held in memory, one feature data connection per feature source, made from its stored document (provider and parameters) or from the drawing's feature source of that id, and the events around each feature the map writes.
+// Stand-in for the map platform's feature service: the schemas of each feature source, held in memory, one feature data connection per feature source document, made from its stored document (provider and parameters) or from the drawing's feature source of that id, and the events around each feature the map writes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +12,7 @@ namespace Autodesk.Gis.Map.Platform
     {
         private readonly Dictionary<string, List<MgFeatureSchema>> schemas = new Dictionary<string, List<MgFeatureSchema>>();
         private readonly Dictionary<string, IConnection> connections = new Dictionary<string, IConnection>();
+        private readonly Dictionary<string, IConnection> latestConnections = new Dictionary<string, IConnection>();
 
         public event EventHandler<AcMapFeatureToBeEventArgs> FeatureToBeInserted;
         public event EventHandler<AcMapFeatureEventArgs> FeatureInserted;
@@ -60,33 +61,37 @@ namespace Autodesk.Gis.Map.Platform
 
         /// <summary>
         /// The open connection of the feature source, made on first use from the provider and parameters of its
-        /// document in the resource service; an unknown source throws.
+        /// document in the resource service (of the active drawing), anew for another document under the same id; a
+        /// source the active drawing lacks is the one last connected under the id; an unknown source throws.
         /// </summary>
         public IConnection GetFdoConnection(MgResourceIdentifier featureSourceId)
         {
             lock (connections)
             {
                 IConnection connection;
-                if (connections.TryGetValue(featureSourceId.ToString(), out connection))
-                    return connection;
                 var resources = (MgResourceService)AcMapServiceFactory.GetService(MgServiceType.ResourceService);
-                MgByteReader content;
+                string content;
                 try
                 {
-                    content = resources.GetResourceContent(featureSourceId);
+                    content = resources.GetResourceContent(featureSourceId).ToString();
                 }
                 catch (MgResourceNotFoundException)
                 {
+                    if (latestConnections.TryGetValue(featureSourceId.ToString(), out connection))
+                        return connection;
                     // A feature source the drawing's feature source manager holds instead.
                     var drawing = AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                     IGWSFeatureSource featureSource = drawing == null ? null : AcMapFeatureSourceManager.GetInstance(drawing.Database).Find(featureSourceId.ToString());
                     if (featureSource == null)
                         throw;
                     connection = featureSource.CreateFdoConnection();
-                    connections.Add(featureSourceId.ToString(), connection);
+                    latestConnections[featureSourceId.ToString()] = connection;
                     return connection;
                 }
-                XElement source = XDocument.Parse(content.ToString()).Root;
+                string key = featureSourceId + "\n" + content;
+                if (connections.TryGetValue(key, out connection))
+                    return connection;
+                XElement source = XDocument.Parse(content).Root;
                 connection = OSGeo.FDO.ClientServices.FeatureAccessManager.GetConnectionManager()
                     .CreateConnection((string)source.Elements().FirstOrDefault(e => e.Name.LocalName == "Provider"));
                 foreach (XElement parameter in source.Elements().Where(e => e.Name.LocalName == "Parameter"))
@@ -94,7 +99,8 @@ namespace Autodesk.Gis.Map.Platform
                         (string)parameter.Elements().First(e => e.Name.LocalName == "Name"),
                         (string)parameter.Elements().FirstOrDefault(e => e.Name.LocalName == "Value") ?? string.Empty);
                 connection.Open();
-                connections.Add(featureSourceId.ToString(), connection);
+                connections.Add(key, connection);
+                latestConnections[featureSourceId.ToString()] = connection;
                 return connection;
             }
         }
