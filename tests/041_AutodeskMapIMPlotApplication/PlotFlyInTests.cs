@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Map.IM.CommandRegistry.API;
 using Autodesk.Map.IM.Forms;
+using Autodesk.Map.IM.Graphic;
 using Autodesk.Map.IM.Plot.Application;
 using Autodesk.Map.IM.Plot.Components;
 using Autodesk.Map.IM.Plot.Components.Runtime;
@@ -55,6 +56,28 @@ namespace Tests.PlotApplication
                 timer.Dispose();
             }
             return shown;
+        }
+
+        /// <summary>Runs the host on the input lines, TBPLOTNEW and TBPLOT forwarded to the fly-in as from the command line; gives the host's output.</summary>
+        private static string RunHost(PlotFlyIn flyIn, string input)
+        {
+            IntPtr handle = flyIn.Handle;
+            CadHost.Host.AddCommand("PLOTTEST", "TBPLOTNEW", null, () => flyIn.ExecutePlotNew(true));
+            CadHost.Host.AddCommand("PLOTTEST", "TBPLOT", null, () => flyIn.ExecutePlot(true));
+            var output = new StringWriter();
+            TextWriter hostOutput = CadHost.Host.Out;
+            CadHost.Host.Out = output;
+            try
+            {
+                CadHost.Host.Run(new StringReader(input));
+            }
+            finally
+            {
+                CadHost.Host.Out = hostOutput;
+                CadHost.Host.RemoveCommand("TBPLOTNEW");
+                CadHost.Host.RemoveCommand("TBPLOT");
+            }
+            return output.ToString();
         }
 
         [Fact]
@@ -145,11 +168,78 @@ namespace Tests.PlotApplication
                     Assert.Equal("A4 1:500", template.Name);
                     Assert.Equal(PlotFixture.A4, template.PlotInfo.PaperName);
                     Assert.Equal(500, template.PlotScale.NormalizedDenominator);
+                    Assert.Equal(fixture.Template.PaperCover, template.PaperCover);
+                    Assert.True(template.PlotInfo.PlotToFileActive);
+                    Assert.Equal(fixture.Template.PlotInfo.PlotToFileName, template.PlotInfo.PlotToFileName);
                 }
                 finally
                 {
                     Console.SetIn(input);
                 }
+            }
+        }
+
+        [Fact]
+        public void NewPlotIsPlacedAtTheGivenPointWithItsTemplatesPaperAndScaleAndPlots()
+        {
+            using (PlotFixture fixture = Start())
+            {
+                PlotFlyIn flyIn = FlyIn(fixture);
+                fixture.Template.PaperCover = null;
+                ((PlotOutputInfo)fixture.Template.PlotInfo).IsLandscape = true;
+                flyIn.PltPlotLibrary.Select(fixture.Template);
+
+                RunHost(flyIn, "TBPLOTNEW\n300,400\nTBPLOT\n");
+
+                // A4 across at 1:500: 148.5 x 105 m from the point.
+                IPlot plot = Assert.Single(flyIn.PltPlotLibrary.GetSelectedLibraryItems<IPlot>());
+                Assert.Equal(GeomUtils.BuildPolygon(new Point(300, 400), 148.5, 105), plot.PaperCover);
+                Assert.Contains("Viewport: 297 x 210", File.ReadAllText(Path.Combine(fixture.Folder, "Sheet.pdf")));
+            }
+        }
+
+        [Fact]
+        public void NewPlotGivenNoPointKeepsTheTemplatesPlaceAndUnplacedIsNotPlotted()
+        {
+            using (PlotFixture fixture = Start())
+            {
+                PlotFlyIn flyIn = FlyIn(fixture);
+                flyIn.PltPlotLibrary.Select(fixture.Template);
+                RunHost(flyIn, "TBPLOTNEW\n\n");
+                Assert.Equal(fixture.Template.PaperCover, Assert.Single(flyIn.PltPlotLibrary.GetSelectedLibraryItems<IPlot>()).PaperCover);
+
+                fixture.Template.PaperCover = null;
+                flyIn.PltPlotLibrary.Select(fixture.Template);
+                string output = RunHost(flyIn, "TBPLOTNEW\n\nTBPLOT\n");
+
+                Assert.Contains("PlotDataInvalidException: The plot 'A4 1:500 2' has no paper cover.", output);
+                Assert.False(File.Exists(Path.Combine(fixture.Folder, "Sheet.pdf")));
+            }
+        }
+
+        [Fact]
+        public void EditorKeepsThePlotsOutputSettingsAndSizesItsCoverAgain()
+        {
+            using (PlotFixture fixture = Start())
+            {
+                PlotFlyIn flyIn = FlyIn(fixture);
+                PlotInstance plot = fixture.NewPlot("Sheet 3");
+                flyIn.PltPlotLibrary.Select(plot);
+                ((ToolStripMenuItem)Control<Button>(flyIn, "sbtnPreview").ContextMenuStrip.Items["miEdit"]).PerformClick();
+                var paper = Control<ComboBox>(flyIn, "paper");
+                Assert.Equal(PlotFixture.A4, paper.SelectedItem);
+
+                paper.SelectedItem = "ISO_full_bleed_A3_(297.00_x_420.00_MM)";
+                Control<TextBox>(flyIn, "scale").Text = "1000";
+                Control<TextBox>(flyIn, "fileName").Text = Path.Combine(fixture.Folder, "A3");
+                flyIn.PlotEditor.OnClose();
+
+                Assert.Equal("ISO_full_bleed_A3_(297.00_x_420.00_MM)", plot.PlotInfo.PaperName);
+                Assert.Equal(Path.Combine(fixture.Folder, "A3"), plot.PlotInfo.PlotToFileName);
+                Assert.False(plot.InUse);
+                // A3 upright at 1:1000 from the cover's first corner: 297 x 420 m.
+                Assert.Equal(GeomUtils.BuildPolygon(new Point(1000, 2000), 297, 420), plot.PaperCover);
+                Assert.True(flyIn.PltPlotLibrary.IsVisible);
             }
         }
 

@@ -14,7 +14,7 @@ namespace Autodesk.Map.IM.Plot.Components.PlotLibrary.Command
 
         protected override bool Run()
         {
-            var plots = PlotsOf(Library.GetSelectedLibraryItems<IPlotLibraryItem>());
+            var plots = ItemsOf<IPlot>(Library.GetSelectedLibraryItems<IPlotLibraryItem>());
             foreach (IPlot plot in plots)
                 RenderPlot(plot, true);
             return plots.Count > 0;

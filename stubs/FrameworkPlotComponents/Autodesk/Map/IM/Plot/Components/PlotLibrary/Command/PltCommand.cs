@@ -51,18 +51,18 @@ namespace Autodesk.Map.IM.Plot.Components.PlotLibrary.Command
             }
         }
 
-        /// <summary>The plots of the items: plots themselves and the plots in groups (and their sub groups).</summary>
-        internal static IList<IPlot> PlotsOf(IEnumerable<IPlotLibraryItem> items)
+        /// <summary>The items of the type among the items and in groups (and their sub groups) among them.</summary>
+        internal static IList<T> ItemsOf<T>(IEnumerable<IPlotLibraryItem> items) where T : IPlotLibraryItem
         {
-            var plots = new List<IPlot>();
+            var found = new List<T>();
             foreach (IPlotLibraryItem item in items)
             {
-                if (item is IPlot)
-                    plots.Add((IPlot)item);
-                else if (item is IPlotLibraryGroup)
-                    plots.AddRange(PlotsOf(((IPlotLibraryGroup)item).Items));
+                if (item is T)
+                    found.Add((T)item);
+                if (item is IPlotLibraryGroup)
+                    found.AddRange(ItemsOf<T>(((IPlotLibraryGroup)item).Items));
             }
-            return plots.Distinct().ToList();
+            return found.Distinct().ToList();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the plot components' export command: writes the selected templates (those in selected groups too) to a file named at the command line, as plain XML.
+// Stand-in for the plot components' export command: writes the selected templates (those in selected groups too) with their paper, scale, rotation, paper cover and output settings to a file named at the command line, as plain XML.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -19,7 +19,7 @@ namespace Autodesk.Map.IM.Plot.Components.PlotLibrary.Command
 
         protected override bool Run()
         {
-            List<PlotTemplate> templates = TemplatesOf(Library.GetSelectedLibraryItems<IPlotLibraryItem>());
+            IList<PlotTemplate> templates = ItemsOf<PlotTemplate>(Library.GetSelectedLibraryItems<IPlotLibraryItem>());
             if (templates.Count == 0)
                 return false;
             string fileName = ((BaseCommandRegistry)Library.Connection.Document.Application.Services.GetService(typeof(ICommandRegistry))).GetCommandParameter("File to export the plot templates to:");
@@ -27,19 +27,6 @@ namespace Autodesk.Map.IM.Plot.Components.PlotLibrary.Command
                 return false;
             new XDocument(new XElement("PlotTemplates", templates.Select(Element))).Save(fileName);
             return true;
-        }
-
-        private static List<PlotTemplate> TemplatesOf(IEnumerable<IPlotLibraryItem> items)
-        {
-            var templates = new List<PlotTemplate>();
-            foreach (IPlotLibraryItem item in items)
-            {
-                if (item is PlotTemplate)
-                    templates.Add((PlotTemplate)item);
-                else if (item is IPlotLibraryGroup)
-                    templates.AddRange(TemplatesOf(((IPlotLibraryGroup)item).Items));
-            }
-            return templates.Distinct().ToList();
         }
 
         private static XElement Element(PlotTemplate template)
@@ -51,7 +38,15 @@ namespace Autodesk.Map.IM.Plot.Components.PlotLibrary.Command
                 new XAttribute("Paper", info.PaperName ?? string.Empty),
                 new XAttribute("Landscape", info.IsLandscape),
                 new XAttribute("Scale", template.PlotScale == null ? string.Empty : template.PlotScale.NormalizedDenominator.ToString(CultureInfo.InvariantCulture)),
-                new XAttribute("Rotation", template.Rotation.ToString(CultureInfo.InvariantCulture)));
+                new XAttribute("Rotation", template.Rotation.ToString(CultureInfo.InvariantCulture)),
+                new XAttribute("MarginX", info.PlotMarginOffsetX?.ToString(CultureInfo.InvariantCulture) ?? string.Empty),
+                new XAttribute("MarginY", info.PlotMarginOffsetY?.ToString(CultureInfo.InvariantCulture) ?? string.Empty),
+                new XAttribute("PlotToFile", info.PlotToFileActive),
+                new XAttribute("FileName", info.PlotToFileName ?? string.Empty),
+                new XAttribute("Overwrite", info.PlotToFileOverwrite),
+                // The corners of the paper cover as "x y" pairs, separated by commas.
+                new XAttribute("Cover", template.PaperCover == null ? string.Empty : string.Join(",", template.PaperCover.Select(p =>
+                    p.X.ToString(CultureInfo.InvariantCulture) + " " + p.Y.ToString(CultureInfo.InvariantCulture)))));
         }
     }
 }

@@ -1,6 +1,8 @@
-// Stand-in for the plot components' new plot command: makes a plot of the selected template (or the first template of the selected group) and selects it.
+// Stand-in for the plot components' new plot command: makes a plot of the selected template (or the first template of the selected group), places it at the point the user gives on the host's command line, and selects it.
 using System.Linq;
+using Autodesk.AutoCAD.EditorInput;
 using Autodesk.Map.IM.Data;
+using Autodesk.Map.IM.Graphic;
 using Autodesk.Map.IM.Plot.Data;
 
 namespace Autodesk.Map.IM.Plot.Components.PlotLibrary.Command
@@ -24,7 +26,15 @@ namespace Autodesk.Map.IM.Plot.Components.PlotLibrary.Command
             if (group == null || group.IsTemplateGroup)
                 group = (PlotGroup)(template.ParentGroup.ParentGroup ?? template.ParentGroup);
             int number = group.Items.Count(i => i is IPlot) + 1;
-            IPlot plot = template.CreatePlot(template.Name + " " + number, group, false);
+            PlotInstance plot = template.CreatePlot(template.Name + " " + number, group, false);
+            // The paper is laid with its first corner at the point; without a point the plot keeps the template's place.
+            var document = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            if (document != null && PltTools.PaperCover(plot, new Point()) != null)
+            {
+                PromptPointResult corner = document.Editor.GetPoint(new PromptPointOptions("\nLower left corner of the plot '" + plot.Name + "' (Enter: the template's place):") { AllowNone = true });
+                if (corner.Status == PromptStatus.OK)
+                    plot.PaperCover = PltTools.PaperCover(plot, new Point(corner.Value.X, corner.Value.Y));
+            }
             Library.Select(plot);
             return true;
         }
