@@ -1,11 +1,13 @@
 // Stand-in for the CAD host application itself (console): loads part assemblies, registers their commands and runs the command line on the input lines.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Runtime;
 using CoreApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
@@ -26,7 +28,7 @@ namespace CadHost
         static readonly Dictionary<Document, Dictionary<Type, object>> commandObjects = new Dictionary<Document, Dictionary<Type, object>>();
         static readonly Queue<string> input = new Queue<string>();
         static readonly List<string> sent = new List<string>();
-        static TextReader reader = TextReader.Null;
+        static BlockingCollection<string> typed;
         static string rest;
 
         static Host()
@@ -47,7 +49,9 @@ namespace CadHost
         public static string Setting(string key, string defaultValue) => ConfigurationManager.AppSettings[key] ?? defaultValue;
 
         /// <summary>The assembly files named by the "Load" setting (';' between them, relative to the program's folder), in their order.</summary>
-        public static IList<string> AssembliesToLoad => Setting("Load", string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+        public static IList<string> AssembliesToLoad => SettingFiles("Load");
+
+        static IList<string> SettingFiles(string key) => Setting(key, string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
             .Select(f => Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, f.Trim()))).ToList();
 
         /// <summary>Loads an assembly as the host loads an application: calls Initialize of each extension application, then registers each command method.</summary>
@@ -118,19 +122,28 @@ namespace CadHost
             sent.AddRange(lines.Take(count));
         }
 
-        /// <summary>Runs the commands read from <paramref name="commandLines"/> until its end.</summary>
+        /// <summary>
+        /// Runs the commands read from <paramref name="commandLines"/> until its end. The lines are read off the UI
+        /// thread, so that the message loop keeps running while none has come; they run on the UI thread in their order.
+        /// </summary>
         public static void Run(TextReader commandLines)
         {
-            reader = commandLines;
+            var lines = new BlockingCollection<string>();
+            new Thread(() =>
+            {
+                for (string line; (line = commandLines.ReadLine()) != null;) lines.Add(line);
+                lines.CompleteAdding();
+            }) { IsBackground = true }.Start();
+            typed = lines;
             while (true)
             {
                 CoreApplication.RaiseIdle();
-                string line = NextLine();
+                string line = NextLine(true);
                 if (line == null) break;
                 line = line.Trim();
                 if (line.Length > 0) Execute(line);
             }
-            reader = TextReader.Null;
+            typed = null;
         }
 
         /// <summary>Ends the session: raises the quit events and calls Terminate of each extension application.</summary>
@@ -211,22 +224,34 @@ namespace CadHost
             catch (System.Exception ex) { Report(ex); }
         }
 
-        static string NextLine()
+        /// <summary>
+        /// The next line: the rest of the current one, then text sent for execution, then a typed line. While none has
+        /// come the message loop runs (windows take clicks and keys), at the command prompt (<paramref name="idle"/>)
+        /// with the idle events.
+        /// </summary>
+        static string NextLine(bool idle = false)
         {
-            if (rest != null)
+            while (true)
             {
-                string line = rest;
-                rest = null;
-                return line;
+                if (rest != null)
+                {
+                    string line = rest;
+                    rest = null;
+                    return line;
+                }
+                if (input.Count > 0) return input.Dequeue();
+                if (sent.Count > 0)
+                {
+                    sent.ForEach(input.Enqueue);
+                    sent.Clear();
+                    return input.Dequeue();
+                }
+                string next;
+                if (typed == null || typed.IsCompleted) return null;
+                if (typed.TryTake(out next, 20)) return next;
+                if (idle) CoreApplication.RaiseIdle();
+                else CoreApplication.RunMessages(false);
             }
-            if (input.Count > 0) return input.Dequeue();
-            if (sent.Count > 0)
-            {
-                sent.ForEach(input.Enqueue);
-                sent.Clear();
-                return input.Dequeue();
-            }
-            return reader.ReadLine();
         }
 
         static object CommandObject(Type type)
@@ -267,7 +292,7 @@ namespace CadHost
             if (document != null && CoreApplication.DocumentManager.Close(document)) commandObjects.Remove(document);
         }
 
-        static void Report(System.Exception ex)
+        internal static void Report(System.Exception ex)
         {
             while (ex is TargetInvocationException && ex.InnerException != null) ex = ex.InnerException;
             Out.Write("\n" + ex.GetType().Name + ": " + ex.Message);
@@ -278,7 +303,8 @@ namespace CadHost
             string name = new AssemblyName(args.Name).Name;
             Assembly known = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name);
             if (known != null) return known;
-            foreach (string folder in loaded.Select(a => Path.GetDirectoryName(a.Location)).Distinct())
+            // The folders of the assemblies the host loaded and of the framework's plug-ins.
+            foreach (string folder in loaded.Select(a => a.Location).Concat(SettingFiles("PlugIns")).Select(Path.GetDirectoryName).Distinct())
             {
                 foreach (string file in new[] { name + ".dll", name + ".exe" }.Select(f => Path.Combine(folder, f)))
                     if (File.Exists(file)) return Assembly.LoadFrom(file);

@@ -26,6 +26,8 @@ namespace CadHost
             }
             // Nobody clicks a message box here: its text goes to the command line and the next input line answers it.
             System.Windows.Forms.Application.Idle += AnswerMessageBox;
+            // An exception of a window's event handler is reported on the command line; the windows stay.
+            System.Windows.Forms.Application.ThreadException += (sender, e) => Host.Report(e.Exception);
             Host.Run(Console.In);
             Host.Quit();
             return 0;

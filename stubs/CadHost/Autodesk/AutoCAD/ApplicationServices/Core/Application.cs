@@ -33,7 +33,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         /// <summary>The automation preferences object (an <see cref="Interop.AcadPreferences"/>).</summary>
         public static object Preferences { get; } = new global::CadHost.Preferences();
 
-        /// <summary>Raised each time the host waits for the next command.</summary>
+        /// <summary>Raised while the host waits for the next command.</summary>
         public static event EventHandler Idle;
 
         public static event EventHandler QuitWillStart;
@@ -100,10 +100,21 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                 }
                 catch (System.Exception ex) { global::CadHost.Host.Out.Write("\n" + ex.GetType().Name + ": " + ex.Message); }
             }
-            // Then the host's message loop: the queued messages (calls posted to the UI thread) run, and the WinForms
-            // idle event is raised (Mono raises it from its internal driver class; without a display that class
-            // cannot start, and both are skipped).
-            try { System.Windows.Forms.Application.DoEvents(); formsIdle?.Invoke(null, new object[] { EventArgs.Empty }); }
+            RunMessages(true);
+        }
+
+        /// <summary>
+        /// The host's message loop: the queued messages (input, calls posted to the UI thread) run, then, when asked, the
+        /// WinForms idle event is raised (Mono raises it from its internal driver class; without a display that class
+        /// cannot start, and both are skipped).
+        /// </summary>
+        internal static void RunMessages(bool formsIdleEvent)
+        {
+            try
+            {
+                System.Windows.Forms.Application.DoEvents();
+                if (formsIdleEvent) formsIdle?.Invoke(null, new object[] { EventArgs.Empty });
+            }
             catch (TypeInitializationException) { }
             catch (System.Reflection.TargetInvocationException ex) when (ex.InnerException is TypeInitializationException) { }
         }

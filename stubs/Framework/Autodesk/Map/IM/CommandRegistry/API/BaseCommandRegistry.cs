@@ -82,12 +82,19 @@ namespace Autodesk.Map.IM.CommandRegistry.API
             return true;
         }
 
-        /// <summary>Runs a handler; an asynchronous call is queued on the UI thread's message loop when there is one.</summary>
+        /// <summary>
+        /// Runs a handler; an asynchronous call is queued on the UI thread's message loop when there is one, and as it has
+        /// no caller to throw to, its exception is written on the command line.
+        /// </summary>
         internal void Run(string globalName, CommandExecute target, bool async, object[] args)
         {
             SynchronizationContext context = SynchronizationContext.Current;
             if (async && context != null)
-                context.Post(_ => target(args ?? new object[0]), null);
+                context.Post(_ =>
+                {
+                    try { target(args ?? new object[0]); }
+                    catch (System.Exception ex) { WriteMessage(Environment.NewLine + ex.GetType().Name + ": " + ex.Message); }
+                }, null);
             else
                 target(args ?? new object[0]);
         }
