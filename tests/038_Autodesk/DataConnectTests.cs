@@ -311,16 +311,24 @@ namespace Tests.DataConnect
         }
 
         [Fact]
-        public void AddToMapAddsTheCheckedClassesAsLayers()
+        public void AddToMapAddsTheClassesTickedInTheListAsLayers()
         {
             ShapeSource("Parcels");
             Run("MAPCONNECT");
             Select(Node("OSGeo.SHP.4.2", "Parcels"));
             var browse = (GenericBrowseSchemaControl)((ConnectionBrowseControl)Page).panelPluginControl.Controls[0];
-            var rows = ((ListView)Get(browse, "_schemaClassTreeView")).Items.Cast<SchemaClassTreeViewItem>().ToList();
+            var list = (ListView)Get(browse, "_schemaClassTreeView");
+            var rows = list.Items.Cast<SchemaClassTreeViewItem>().ToList();
             Assert.Equal(new[] { "Parcels", "Roads" }, rows.Where(r => r.IsFeatureClass).Select(r => r.Text).OrderBy(t => t));
-            rows.Single(r => r.Text == "Roads").Checked = true;
-            Call(browse, "buttonAddToMap_Click", null, EventArgs.Empty);
+            // A click on the check box drawn in the row ticks it; the Add to Map button adds the ticked classes.
+            SchemaClassTreeViewItem roads = rows.Single(r => r.Text == "Roads");
+            list.Refresh();
+            Run(string.Empty);
+            var box = (System.Drawing.Rectangle)roads.CheckBoxRect;
+            Call(list, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, box.X + 1, roads.Bounds.Y + 1, 0));
+            Assert.True(roads.Checked);
+            Run(string.Empty);
+            ((ToolStripSplitButton)Get(browse, "addToMapSplitButton")).PerformButtonClick();
             Run(string.Empty);
             Assert.Equal(new[] { "Roads" }, LayerSourceHelper.NamesUsingFeatureClass("Default:Roads", "Geometry").Cast<string>());
             Assert.Equal("Parcels", LayerSourceHelper.FeatureSourceName("Roads"));

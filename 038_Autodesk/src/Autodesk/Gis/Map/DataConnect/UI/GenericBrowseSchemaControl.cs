@@ -467,6 +467,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             resources.ApplyResources(this.addToMapSplitButton, "addToMapSplitButton");
             this.addToMapSplitButton.Image = global::AcMapThemeUtilMgd.AcMapTifImage.LoadFromResourceThemeAware(resources, "addtomapwithquery", null, false);
             this.addToMapSplitButton.Name = "addToMapSplitButton";
+            this.addToMapSplitButton.ButtonClick += new System.EventHandler(this.splitButtonAddToMap_ButtonClick);
             // 
             // addToMapMenuItem
             // 

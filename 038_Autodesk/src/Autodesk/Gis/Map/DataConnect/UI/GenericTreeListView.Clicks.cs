@@ -5,11 +5,11 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 {
     public partial class GenericTreeListView
     {
-        /// <summary>A click on an item's icon or text raises ItemIconClicked or ItemTextClicked.</summary>
+        /// <summary>A click on an item's check box turns it; one on its icon or text raises ItemIconClicked or ItemTextClicked.</summary>
         private void GenericTreeListView_MouseClick(object sender, MouseEventArgs e)
         {
             GenericTreeListViewItem item = GetItemAt(e.X, e.Y) as GenericTreeListViewItem;
-            if (item == null)
+            if (item == null || ClickCheckBox(item, e))
                 return;
             var args = new ItemClickEventArgs(item, e.Button, e.Clicks, e.X, e.Y, e.Delta);
             if (item.IconRect is Rectangle icon && icon.Contains(e.Location))

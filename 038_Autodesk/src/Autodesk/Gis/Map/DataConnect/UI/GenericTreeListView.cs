@@ -158,6 +158,8 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         private void registerEventHandlers()
         {
             DrawColumnHeader += new DrawListViewColumnHeaderEventHandler(this.GenericTreeListView_DrawColumnHeader);
+            DrawItem += new DrawListViewItemEventHandler(this.GenericTreeListView_DrawItem);
+            DrawSubItem += new DrawListViewSubItemEventHandler(this.GenericTreeListView_DrawSubItem);
             this.MouseClick += new MouseEventHandler(this.GenericTreeListView_MouseClick);
             this.MouseDoubleClick += new MouseEventHandler(this.GenericTreeListView_MouseDoubleClick);
 
