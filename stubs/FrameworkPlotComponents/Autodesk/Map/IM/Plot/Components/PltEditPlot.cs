@@ -1,4 +1,4 @@
-// Stand-in for the plot components' plot editor pane: the output settings of the plot (or template) being edited -- plotter, paper, orientation, scale, plot to file and the file's name; its close button keeps them and hands back to the library.
+// Stand-in for the plot components' plot editor pane: the output settings of the plot (or template) being edited -- plotter, paper, orientation, scale, plot to file, the file's name and whether it is overwritten; its close button keeps them and hands back to the library.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -12,13 +12,14 @@ namespace Autodesk.Map.IM.Plot.Components
     public class PltEditPlot : UserControl
     {
         private readonly Button closeButton = new Button { Text = "Close", Dock = DockStyle.Bottom };
-        private readonly TableLayoutPanel fields = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2 };
+        private readonly TableLayoutPanel fields = new TableLayoutPanel { Dock = DockStyle.Top, AutoSize = true, ColumnCount = 2 };
         private readonly ComboBox plotterBox = new ComboBox { Name = "plotter", DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Fill };
         private readonly ComboBox paperBox = new ComboBox { Name = "paper", DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Fill };
         private readonly CheckBox landscapeBox = new CheckBox { Name = "landscape", Text = "Landscape", AutoSize = true };
         private readonly TextBox scaleBox = new TextBox { Name = "scale", Dock = DockStyle.Fill };
         private readonly CheckBox plotToFileBox = new CheckBox { Name = "plotToFile", Text = "Plot to file", AutoSize = true };
         private readonly TextBox fileNameBox = new TextBox { Name = "fileName", Dock = DockStyle.Fill };
+        private readonly CheckBox overwriteBox = new CheckBox { Name = "overwrite", Text = "Overwrite the file", AutoSize = true };
         private PlotBase edited;
 
         public PltEditPlot()
@@ -31,6 +32,7 @@ namespace Autodesk.Map.IM.Plot.Components
             AddField("Scale 1:", scaleBox);
             AddField(string.Empty, plotToFileBox);
             AddField("File name:", fileNameBox);
+            AddField(string.Empty, overwriteBox);
             Controls.Add(fields);
             Controls.Add(closeButton);
             closeButton.Click += (sender, e) => OnClose();
@@ -73,6 +75,7 @@ namespace Autodesk.Map.IM.Plot.Components
                 info.IsLandscape = landscapeBox.Checked;
                 info.PlotToFileActive = plotToFileBox.Checked;
                 info.PlotToFileName = fileNameBox.Text;
+                info.PlotToFileOverwrite = overwriteBox.Checked;
                 double denominator;
                 if (double.TryParse(scaleBox.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out denominator) && denominator > 0)
                     edited.PlotScale = new Scale(1, denominator);
@@ -106,6 +109,7 @@ namespace Autodesk.Map.IM.Plot.Components
             scaleBox.Text = edited.PlotScale == null ? string.Empty : edited.PlotScale.NormalizedDenominator.ToString(CultureInfo.InvariantCulture);
             plotToFileBox.Checked = info.PlotToFileActive;
             fileNameBox.Text = info.PlotToFileName ?? string.Empty;
+            overwriteBox.Checked = info.PlotToFileOverwrite;
         }
 
         /// <summary>Lists the papers of the chosen plotter and chooses the named one where it has it.</summary>

@@ -12,11 +12,16 @@ namespace Autodesk.Map.IM.Plot.Components.PlotLibrary
         private readonly TreeView tree = new TreeView { Dock = DockStyle.Fill, HideSelection = false };
         private IPlotConnection connection;
         private List<IPlotLibraryItem> selection = new List<IPlotLibraryItem>();
+        private bool refreshing;
 
         public PltPlotLibrary()
         {
             Controls.Add(tree);
-            tree.AfterSelect += (sender, e) => Select(e.Node == null ? new IPlotLibraryItem[0] : new[] { (IPlotLibraryItem)e.Node.Tag });
+            tree.AfterSelect += (sender, e) =>
+            {
+                if (!refreshing)
+                    Select(e.Node == null ? new IPlotLibraryItem[0] : new[] { (IPlotLibraryItem)e.Node.Tag });
+            };
         }
 
         /// <summary>The plot connection whose library is shown; null shows none.</summary>
@@ -65,22 +70,32 @@ namespace Autodesk.Map.IM.Plot.Components.PlotLibrary
             return selection.OfType<T>().ToList();
         }
 
-        /// <summary>Shows the library's group tree again.</summary>
+        /// <summary>Shows the library's group tree again, opened, the first selected item marked.</summary>
         public void RefreshTree()
         {
+            refreshing = true;
             tree.Nodes.Clear();
-            if (connection == null || !connection.Valid)
-                return;
-            IPlotGroup root;
+            IPlotGroup root = null;
             try
             {
-                root = connection.Library.Root;
+                if (connection != null && connection.Valid)
+                    root = connection.Library.Root;
             }
             catch (LibraryItemRootMissingException)
             {
-                return;
             }
-            tree.Nodes.Add(Node(root));
+            if (root != null)
+            {
+                tree.Nodes.Add(Node(root));
+                tree.ExpandAll();
+                tree.SelectedNode = Nodes(tree.Nodes[0]).FirstOrDefault(n => n.Tag == selection.FirstOrDefault());
+            }
+            refreshing = false;
+        }
+
+        private static IEnumerable<TreeNode> Nodes(TreeNode node)
+        {
+            return new[] { node }.Concat(node.Nodes.Cast<TreeNode>().SelectMany(Nodes));
         }
 
         internal void OnCommandExecuted(IPltCommand command)
