@@ -35,7 +35,7 @@ namespace Autodesk.Gis.Map.HiPPI
                     yScale = graphics.DpiY / 96.0;
                 }
             }
-            catch (Exception ex) when (ex is ArgumentException || ex is TypeInitializationException || ex is ExternalException)
+            catch (Exception ex) when (ex is ArgumentException || ex is TypeInitializationException || ex is ExternalException || ex is NotSupportedException)
             {
                 xScale = yScale = 1.0;
             }
