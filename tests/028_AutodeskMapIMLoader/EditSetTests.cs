@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.Gis.Map.Platform;
 using Autodesk.Map.IM.Data;
 using Autodesk.Map.IM.Display.DisplayModelManagement;
 using Autodesk.Map.IM.Display.GraphicsGeneration;
@@ -46,7 +44,6 @@ namespace Tests.Loader
             LoaderTests.Run("NEW\nMAPDBCONNECT\n\n\n");
             CadDocument drawing = CoreApplication.DocumentManager.MdiActiveDocument;
             var enterprise = (EnterpriseApplication)TopobaseLoader.DocumentManager.EnterpriseApplication;
-            TBConnection water = enterprise.Documents.Active.Connection;
             enterprise.Workspace.EditSetDrawingTemplate = File.ReadAllBytes(LoaderTests.EmbeddedDrawing());
 
             // The enterprise graphics: the workspace's display model drawn, each feature an entity of its layer.
@@ -54,7 +51,6 @@ namespace Tests.Loader
             generator.DisplayModel = DefaultDisplayModelCreator.Create(generator.Settings, enterprise.Workspace);
             generator.ShowProgressBar = false;
             generator.DrawMapToDwg(generator.DisplayModel.Maps[0], drawing);
-            AcMapLayer pipes = AcMapMap.GetMap(drawing.Database).GetLayers().OfType<AcMapLayer>().Single(l => l.Name == "PIPE");
             enterprise.Documents.Active.Map.Connected = true;
 
             Assert.DoesNotContain("Failed", LoaderTests.Run("IMEDITSETMODE\n"));
