@@ -9,6 +9,9 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using CoreApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
@@ -40,6 +43,7 @@ namespace CadHost
             AddCommand(null, "SAVEAS", null, () => SaveCommand(true));
             AddCommand(null, "CLOSE", null, CloseCommand);
             AddCommand(null, "RIBBON", null, () => CoreApplication.SetSystemVariable("RIBBONSTATE", 1));
+            AddCommand(null, "ZOOM", null, ZoomCommand);
         }
 
         /// <summary>Where messages and prompts are written.</summary>
@@ -290,6 +294,32 @@ namespace CadHost
         {
             Document document = CoreApplication.DocumentManager.MdiActiveDocument;
             if (document != null && CoreApplication.DocumentManager.Close(document)) commandObjects.Remove(document);
+        }
+
+        /// <summary>ZOOM: Center (a point, then the view height) or Window (two corners) moves the one view; Extents keeps it, as the console host keeps no drawing extents.</summary>
+        static void ZoomCommand()
+        {
+            Editor editor = CoreApplication.DocumentManager.MdiActiveDocument?.Editor;
+            string option = Prompt("Specify zoom [Center/Extents/Window]:", true)?.TrimStart('_').ToUpperInvariant();
+            if (editor == null || string.IsNullOrEmpty(option) || !"CW".Contains(option[0])) return;
+            ViewTableRecord view = editor.GetCurrentView();
+            PromptPointResult first = editor.GetPoint(option[0] == 'C' ? "Specify center point:" : "Specify first corner:");
+            if (first.Status != PromptStatus.OK) return;
+            if (option[0] == 'C')
+            {
+                PromptDoubleResult height = editor.GetDouble("Enter height:");
+                if (height.Status != PromptStatus.OK) return;
+                view.CenterPoint = new Point2d(first.Value.X, first.Value.Y);
+                view.Height = height.Value;
+            }
+            else
+            {
+                PromptPointResult second = editor.GetPoint("Specify opposite corner:");
+                if (second.Status != PromptStatus.OK) return;
+                view.CenterPoint = new Point2d((first.Value.X + second.Value.X) / 2, (first.Value.Y + second.Value.Y) / 2);
+                view.Height = Math.Abs(second.Value.Y - first.Value.Y);
+            }
+            editor.SetCurrentView(view);
         }
 
         internal static void Report(System.Exception ex)
