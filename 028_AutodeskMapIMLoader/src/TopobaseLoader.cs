@@ -161,7 +161,8 @@ namespace Autodesk.Map.IM.Loader
                 {
                     throw new InvalidOperationException("No workspace database is named.");
                 }
-                file = StartSettings.ResolvePath(file);
+                // The database named is the default of the next connection, the silent one of IMWORKONLINE too.
+                file = StartSettings.DatabaseFile = StartSettings.ResolvePath(file);
                 string name = Path.GetFileNameWithoutExtension(file);
                 application = new EnterpriseApplication();
                 application.OpenWorkspace(name);

@@ -17,7 +17,7 @@ namespace Tests.Loader
 {
     /// <summary>
     /// Edit set mode (job 4) as the loader's commands run it on a drawing connected to an enterprise workspace database
-    /// (SQLite here): the features in view are copied into the database of the workspace's edit set drawing template,
+    /// (SQLite here): the features in view are copied into the edit-set template database that the workspace database names,
     /// edited, checked in, and the drawing goes back to the enterprise database.
     /// </summary>
     public class EditSetTests
@@ -27,31 +27,7 @@ namespace Tests.Loader
 
         private static void EditSetInHost()
         {
-            LoaderTests.Start();
-            // The user's choice: graphics are drawn into the drawings already open.
-            Autodesk.Map.IM.Forms.Application.ApplicationInitialized += (sender, e) =>
-                e.InitializedApplication.Services.GetService<ISettings>().DrawingOptions = DrawingOptionsTypes.ReuseExistingOpenMaps;
-            string enterpriseFile = Path.Combine(Path.GetDirectoryName(LoaderTests.EmbeddedDrawing()), "Water.sqlite");
-            LoaderTests.Execute(enterpriseFile, "CREATE TABLE TB_DICTIONARY (ID INTEGER PRIMARY KEY, NAME TEXT, F_CLASS_TYPE TEXT);" +
-                "INSERT INTO TB_DICTIONARY VALUES (1, 'PIPE', 'Line');" +
-                "CREATE TABLE PIPE (FID INTEGER PRIMARY KEY, NAME TEXT, GEOM GEOMETRY);" +
-                "INSERT INTO PIPE VALUES (1, 'Main street', 'LINESTRING (0 0, 10 0)'), (2, 'Harbour', 'LINESTRING (0 5, 10 5)'), (3, 'Far', 'LINESTRING (500 500, 510 500)');" +
-                "CREATE TABLE TB_JOB (ID INTEGER PRIMARY KEY, NAME TEXT, FINAL_STATE INTEGER); INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);");
-            StartSettings.DatabaseFile = enterpriseFile;
-            CoreApplication.SetSystemVariable("VIEWCTR", new Point3d(5, 2, 0));
-            CoreApplication.SetSystemVariable("VIEWSIZE", 20.0);
-            // The settings' database, and its job by default.
-            LoaderTests.Run("NEW\nMAPDBCONNECT\n\n\n");
-            CadDocument drawing = CoreApplication.DocumentManager.MdiActiveDocument;
-            var enterprise = (EnterpriseApplication)TopobaseLoader.DocumentManager.EnterpriseApplication;
-            enterprise.Workspace.EditSetDrawingTemplate = File.ReadAllBytes(LoaderTests.EmbeddedDrawing());
-
-            // The enterprise graphics: the workspace's display model drawn, each feature an entity of its layer.
-            IGraphicsGenerator generator = enterprise.Services.GetService<IGraphicsGenerator>();
-            generator.DisplayModel = DefaultDisplayModelCreator.Create(generator.Settings, enterprise.Workspace);
-            generator.ShowProgressBar = false;
-            generator.DrawMapToDwg(generator.DisplayModel.Maps[0], drawing);
-            enterprise.Documents.Active.Map.Connected = true;
+            string enterpriseFile = ConnectAndDraw(out CadDocument drawing, out EnterpriseApplication enterprise);
 
             Assert.DoesNotContain("Failed", LoaderTests.Run("IMEDITSETMODE\n"));
             IDMDocument document = TopobaseLoader.DocumentManager.GetIDMDocument(drawing);
@@ -66,6 +42,55 @@ namespace Tests.Loader
             LoaderTests.Run("IMDIRECTUPDATEMODE\n");
             Assert.Null(TopobaseLoader.DocumentManager.GetIDMDocument(drawing));
             Assert.Same(enterprise, TopobaseLoader.DocumentManager.GetApplication(drawing));
+            LoaderTests.Run("CLOSE\nMAPDBDISCONNECT\n");
+        }
+
+        /// <summary>Connects a new drawing to a workspace database with an edit-set template, named at the prompt, and draws its graphics.</summary>
+        private static string ConnectAndDraw(out CadDocument drawing, out EnterpriseApplication enterprise)
+        {
+            LoaderTests.Start();
+            // The user's choice: graphics are drawn into the drawings already open.
+            Autodesk.Map.IM.Forms.Application.ApplicationInitialized += (sender, e) =>
+                e.InitializedApplication.Services.GetService<ISettings>().DrawingOptions = DrawingOptionsTypes.ReuseExistingOpenMaps;
+            string enterpriseFile = Path.Combine(Path.GetDirectoryName(LoaderTests.EmbeddedDrawing()), "Water.sqlite");
+            LoaderTests.Execute(enterpriseFile, "CREATE TABLE TB_DICTIONARY (ID INTEGER PRIMARY KEY, NAME TEXT, F_CLASS_TYPE TEXT);" +
+                "INSERT INTO TB_DICTIONARY VALUES (1, 'PIPE', 'Line');" +
+                "CREATE TABLE PIPE (FID INTEGER PRIMARY KEY, NAME TEXT, GEOM GEOMETRY);" +
+                "INSERT INTO PIPE VALUES (1, 'Main street', 'LINESTRING (0 0, 10 0)'), (2, 'Harbour', 'LINESTRING (0 5, 10 5)'), (3, 'Far', 'LINESTRING (500 500, 510 500)');" +
+                "CREATE TABLE TB_JOB (ID INTEGER PRIMARY KEY, NAME TEXT, FINAL_STATE INTEGER); INSERT INTO TB_JOB VALUES (7, 'Survey 7', 0);" +
+                "CREATE TABLE TB_VARIABLE (NAME TEXT, VALUE TEXT, USER_ID TEXT, DESCRIPTION TEXT); INSERT INTO TB_VARIABLE VALUES ('EditSetTemplate', 'Template.sqlite', NULL, NULL);");
+            // The template database the workspace names, beside it.
+            LoaderTests.Execute(Path.Combine(Path.GetDirectoryName(enterpriseFile), "Template.sqlite"), "CREATE TABLE TB_DICTIONARY (ID INTEGER PRIMARY KEY, NAME TEXT, F_CLASS_TYPE TEXT);" +
+                "INSERT INTO TB_DICTIONARY VALUES (1, 'PIPE', 'Line'); CREATE TABLE PIPE (FID INTEGER PRIMARY KEY, NAME TEXT, GEOM GEOMETRY);");
+            StartSettings.DatabaseFile = null;
+            CoreApplication.SetSystemVariable("VIEWCTR", new Point3d(5, 2, 0));
+            CoreApplication.SetSystemVariable("VIEWSIZE", 20.0);
+            // The database named, and its job by default.
+            LoaderTests.Run("NEW\nMAPDBCONNECT\n" + enterpriseFile + "\n\n");
+            drawing = CoreApplication.DocumentManager.MdiActiveDocument;
+            enterprise = (EnterpriseApplication)TopobaseLoader.DocumentManager.EnterpriseApplication;
+
+            // The enterprise graphics: the workspace's display model drawn, each feature an entity of its layer.
+            IGraphicsGenerator generator = enterprise.Services.GetService<IGraphicsGenerator>();
+            generator.DisplayModel = DefaultDisplayModelCreator.Create(generator.Settings, enterprise.Workspace);
+            generator.ShowProgressBar = false;
+            generator.DrawMapToDwg(generator.DisplayModel.Maps[0], drawing);
+            return enterpriseFile;
+        }
+
+        [Fact]
+        public void WorkingOnlineAgainTakesTheOfflineDrawingBackToTheWorkspaceLastNamed() => HostDomain.Run(typeof(EditSetTests), nameof(OfflineInHost));
+
+        private static void OfflineInHost()
+        {
+            ConnectAndDraw(out CadDocument drawing, out _);
+            LoaderTests.Run("IMWORKOFFLINE\n");
+            Assert.Null(TopobaseLoader.DocumentManager.EnterpriseApplication);
+            Assert.IsType<EmbeddedApplication>(TopobaseLoader.DocumentManager.GetApplication(drawing));
+
+            LoaderTests.Run("IMWORKONLINE\n");
+            Assert.Same(drawing, CoreApplication.DocumentManager.MdiActiveDocument);
+            Assert.IsType<EnterpriseApplication>(TopobaseLoader.DocumentManager.GetApplication(drawing));
             LoaderTests.Run("CLOSE\nMAPDBDISCONNECT\n");
         }
 

@@ -61,7 +61,9 @@ namespace Autodesk.Map.IM.Loader.EditSetOfflineEditing
                 return;
             }
             TopobaseLoader.MapDbConnectInternal(true);
-            // The reconnection made the enterprise application the active one; the drawing's own stays with it.
+            // The reconnection made the enterprise application the active one, its workspace maybe opened in a drawing
+            // of its own; the offline drawing and its application become the active ones again.
+            AutoCad.DocumentManager.MdiActiveDocument = drawing;
             TopobaseLoader.DocumentManager.GetApplication(drawing).Activate();
             SwitchToDirectUpdate();
         }

@@ -1,4 +1,4 @@
-// Stand-in for the framework's map of a document: keeps the extent it was zoomed to, the features selected in it and the points clicked in it, asks the user yes/no questions, and holds its redraw during draw bursts.
+// Stand-in for the framework's map of a document: connected while a drawn map layer shows its database; keeps the extent it was zoomed to, the features selected in it and the points clicked in it, asks the user yes/no questions, and holds its redraw during draw bursts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -75,8 +75,14 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>The extent of the graphics drawn in the map; null while nothing is drawn.</summary>
         public Geometry DrawingExtrems { get; set; }
 
-        /// <summary>Whether a map shows the document; no CAD map is rebuilt here, so none does until the host's map is connected.</summary>
-        public bool Connected { get; set; }
+        private bool connected;
+
+        /// <summary>Whether a map shows the document: set so, or a layer of an open drawing's map is drawn from the document's database.</summary>
+        public bool Connected
+        {
+            get { return connected || (Connection?.Database != null && OSGeo.MapGuide.MgLayerBase.IsDrawnFrom(Connection.Database)); }
+            set { connected = value; }
+        }
 
         /// <summary>Highlighting is left to the map, which is not rebuilt here.</summary>
         public void HighlightFeatures(long[] fids, Utilities.DisplayManager.HighlightModes mode, bool zoom)

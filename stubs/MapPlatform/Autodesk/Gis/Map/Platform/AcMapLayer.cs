@@ -1,4 +1,4 @@
-// Stand-in for the map platform's map layer: made from a layer definition resource; the drawing entities that show its features (drawn when it is put in a map and on each refresh), its edit set, read-only state, draw order and refreshes.
+// Stand-in for the map platform's map layer: made from a layer definition resource; the drawing entities that show its features (drawn when it is put in a map and on each refresh; the layer counts as drawn from its data file while the drawing is open), its edit set, read-only state, draw order and refreshes.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -85,6 +85,7 @@ namespace Autodesk.Gis.Map.Platform
                 entity.GetObject(OpenMode.ForWrite).Erase();
             FeatureEntities.Clear();
             drawing = database;
+            SetDrawnFrom(null, null);
             if (database == null || string.IsNullOrEmpty(FeatureSourceId))
                 return;
             var service = (AcMapFeatureService)AcMapServiceFactory.GetService(MgServiceType.FeatureService);
@@ -92,11 +93,15 @@ namespace Autodesk.Gis.Map.Platform
             IFeatureReader reader;
             try
             {
-                var select = (ISelect)service.GetFdoConnection(new MgResourceIdentifier(FeatureSourceId)).CreateCommand(CommandType.CommandType_Select);
+                OSGeo.FDO.Connections.IConnection connection = service.GetFdoConnection(new MgResourceIdentifier(FeatureSourceId));
+                var select = (ISelect)connection.CreateCommand(CommandType.CommandType_Select);
                 select.SetFeatureClassName(FeatureClassName);
                 if (Filter.Length > 0)
                     select.SetFilter(Filter);
                 reader = select.Execute();
+                // Shown while the drawing is open.
+                SetDrawnFrom(connection.ConnectionInfo.ConnectionProperties.GetProperty("File"),
+                    () => AutoCAD.ApplicationServices.Core.Application.DocumentManager.Cast<AutoCAD.ApplicationServices.Document>().Any(d => d.Database == database));
             }
             catch (System.Exception ex) when (ex is MgException || ex is OSGeo.FDO.Common.Exception)
             {

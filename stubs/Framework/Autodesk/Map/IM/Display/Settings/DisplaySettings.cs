@@ -1,4 +1,4 @@
-// Stand-in for the framework's display settings (real start code): read from the program's config file ("DisplayModelRepository", relative to the program folder; made when missing), kept in memory.
+// Stand-in for the framework's display settings (real start code): read from the program's config file ("DisplayModelRepository", relative to the program folder; made when missing; "DrawingOptions"), kept in memory.
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
@@ -33,7 +33,8 @@ namespace Autodesk.Map.IM.Display.Settings
 
         public void WriteTiming(bool value) => Timing = value;
 
-        public DrawingOptionsTypes DrawingOptions { get; set; } = DrawingOptionsTypes.NotSaved;
+        /// <summary>How graphics generation treats the drawings already open (setting "DrawingOptions"); not saved when the setting names none.</summary>
+        public DrawingOptionsTypes DrawingOptions { get; set; } = System.Enum.TryParse(ConfigurationManager.AppSettings["DrawingOptions"], out DrawingOptionsTypes saved) ? saved : DrawingOptionsTypes.NotSaved;
 
         private readonly List<KeyValuePair<string, string>> lastUsed = new List<KeyValuePair<string, string>>();
 
