@@ -157,7 +157,7 @@ namespace Tests.PlotApplication
                 TextReader input = Console.In;
                 try
                 {
-                    Console.SetIn(new StringReader(file + "\n" + file + "\n"));
+                    Console.SetIn(new StringReader(string.Concat(Enumerable.Repeat(file + "\n", 4))));
                     flyIn.PltPlotLibrary.Select(fixture.Template);
                     flyIn.ExecutePlotExport();
                     var imported = (PlotGroup)fixture.PlotConnection.Library.Root.CreateTemplateGroup("Imported");
@@ -171,11 +171,54 @@ namespace Tests.PlotApplication
                     Assert.Equal(fixture.Template.PaperCover, template.PaperCover);
                     Assert.True(template.PlotInfo.PlotToFileActive);
                     Assert.Equal(fixture.Template.PlotInfo.PlotToFileName, template.PlotInfo.PlotToFileName);
+
+                    // A file written without the flags: they read as false.
+                    File.WriteAllText(file, "<PlotTemplates><PlotTemplate Name='Old' Plotter='" + PlotFixture.PdfPlotter + "' Paper='" + PlotFixture.A4 + "' Scale='1000' Rotation='0' /></PlotTemplates>");
+                    flyIn.ExecutePlotImport();
+                    template = Assert.Single(imported.Items.OfType<PlotTemplate>(), t => t.Name == "Old");
+                    Assert.Equal(1000, template.PlotScale.NormalizedDenominator);
+                    Assert.False(template.PlotInfo.PlotToFileActive);
+                    // The second template has no rotation: the file is not read, and neither template is made.
+                    File.WriteAllText(file, "<PlotTemplates><PlotTemplate Name='New' Rotation='0' /><PlotTemplate Name='Newer' /></PlotTemplates>");
+                    Assert.Throws<ArgumentNullException>(() => flyIn.ExecutePlotImport());
+                    Assert.Equal(new[] { "A4 1:500", "Old" }, imported.Items.Select(i => i.Name));
                 }
                 finally
                 {
                     Console.SetIn(input);
                 }
+            }
+        }
+
+        [Fact]
+        public void PlotOntoAnExistingFileWithoutOverwriteShowsThePlotApisMessage()
+        {
+            using (PlotFixture fixture = Start())
+            {
+                PlotFlyIn flyIn = FlyIn(fixture);
+                PlotInstance plot = fixture.NewPlot("Sheet 4");
+                ((PlotOutputInfo)plot.PlotInfo).PlotToFileOverwrite = false;
+                flyIn.PltPlotLibrary.Select(plot);
+
+                Assert.Equal(0, Answering(() => flyIn.ExecutePlot()));
+                Assert.Equal(1, Answering(() => flyIn.ExecutePlot()));
+                Assert.Equal(0, PltOperationStack.Instance.RunningOperationsCount);
+            }
+        }
+
+        [Fact]
+        public void NewPlotOfATemplateOnAPaperInPixelsShowsThePlotApisMessageAndMakesNoPlot()
+        {
+            using (PlotFixture fixture = Start())
+            {
+                PlotFlyIn flyIn = FlyIn(fixture);
+                PlotTemplate web = fixture.Templates.CreateTemplate("Web");
+                web.PlotScale = new Scale(1, 500);
+                web.PlotInfo = new PlotOutputInfo { PlotterName = "PublishToWeb PNG.pc3", PaperName = "VGA_(640.00_x_480.00_Pixels)" };
+                flyIn.PltPlotLibrary.Select(web);
+
+                Assert.Equal(1, Answering(() => flyIn.ExecutePlotNew()));
+                Assert.DoesNotContain(fixture.PlotConnection.Library.Root.Items, i => i is IPlot);
             }
         }
 
@@ -194,7 +237,8 @@ namespace Tests.PlotApplication
                 // A4 across at 1:500: 148.5 x 105 m from the point.
                 IPlot plot = Assert.Single(flyIn.PltPlotLibrary.GetSelectedLibraryItems<IPlot>());
                 Assert.Equal(GeomUtils.BuildPolygon(new Point(300, 400), 148.5, 105), plot.PaperCover);
-                Assert.Contains("Viewport: 297 x 210", File.ReadAllText(Path.Combine(fixture.Folder, "Sheet.pdf")));
+                // The sheet's viewport shows the cover's centre, its height the paper's at the scale.
+                Assert.Contains("Viewport: 297 x 210 at 148.5,105 showing 374.25,452.5 height 105", File.ReadAllText(Path.Combine(fixture.Folder, "Sheet.pdf")));
             }
         }
 
@@ -210,9 +254,8 @@ namespace Tests.PlotApplication
 
                 fixture.Template.PaperCover = null;
                 flyIn.PltPlotLibrary.Select(fixture.Template);
-                string output = RunHost(flyIn, "TBPLOTNEW\n\nTBPLOT\n");
+                Assert.Equal(1, Answering(() => RunHost(flyIn, "TBPLOTNEW\n\nTBPLOT\n")));
 
-                Assert.Contains("PlotDataInvalidException: The plot 'A4 1:500 2' has no paper cover.", output);
                 Assert.False(File.Exists(Path.Combine(fixture.Folder, "Sheet.pdf")));
             }
         }

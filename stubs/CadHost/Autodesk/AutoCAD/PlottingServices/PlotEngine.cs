@@ -38,7 +38,7 @@ namespace Autodesk.AutoCAD.PlottingServices
             this.fileName = fileName;
         }
 
-        /// <summary>Describes the page's layout: device, medium, rotation, scale and the viewports on it.</summary>
+        /// <summary>Describes the page's layout: device, medium, rotation and the viewports on it (the model's view centre and height shown: place and scale).</summary>
         public void BeginPage(PlotPageInfo pageInfo, PlotInfo plotInfo, bool lastPage, object parameters)
         {
             var layout = (Layout)plotInfo.Layout.GetObject(OpenMode.ForRead);
@@ -50,7 +50,7 @@ namespace Autodesk.AutoCAD.PlottingServices
             sheet.AppendLine("Rotation: " + layout.PlotRotation);
             sheet.AppendLine("Copies: " + copies.ToString(CultureInfo.InvariantCulture));
             foreach (Viewport viewport in layout.GetViewports().Cast<ObjectId>().Select(id => (Viewport)id.GetObject(OpenMode.ForRead)).Where(v => v.Number > 1))
-                sheet.AppendLine(string.Format(CultureInfo.InvariantCulture, "Viewport: {0} x {1} at {2},{3}", viewport.Width, viewport.Height, viewport.CenterPoint.X, viewport.CenterPoint.Y));
+                sheet.AppendLine(string.Format(CultureInfo.InvariantCulture, "Viewport: {0} x {1} at {2},{3} showing {4},{5} height {6}", viewport.Width, viewport.Height, viewport.CenterPoint.X, viewport.CenterPoint.Y, viewport.ViewCenter.X, viewport.ViewCenter.Y, viewport.ViewHeight));
         }
 
         public void BeginGenerateGraphics(object parameters)

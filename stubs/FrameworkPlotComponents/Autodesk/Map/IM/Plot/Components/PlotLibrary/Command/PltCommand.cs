@@ -1,4 +1,4 @@
-// Stand-in for the plot components' base of the plot library's commands: runs the command's work as a running plot operation, then tells the library.
+// Stand-in for the plot components' base of the plot library's commands: runs the command's work as a running plot operation (its errors shown by the plot exception handler), then tells the library.
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Map.IM.Plot.Api;
@@ -21,9 +21,18 @@ namespace Autodesk.Map.IM.Plot.Components.PlotLibrary.Command
         public void Execute()
         {
             Succeeded = false;
-            using (PltOperationStack.Instance.Begin(GetType().Name))
+            try
             {
-                Succeeded = Run();
+                using (PltOperationStack.Instance.Begin(GetType().Name))
+                {
+                    Succeeded = Run();
+                }
+            }
+            catch (System.Exception exception)
+            {
+                // The plot API's and the library's errors reach the user as their messages; others go on.
+                if (!new PltGlobalExceptionHandler(true, true).Handle(exception))
+                    throw;
             }
             Library.OnCommandExecuted(this);
         }

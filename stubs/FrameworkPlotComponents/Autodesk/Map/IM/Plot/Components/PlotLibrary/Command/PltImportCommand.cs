@@ -25,29 +25,40 @@ namespace Autodesk.Map.IM.Plot.Components.PlotLibrary.Command
             string fileName = ((BaseCommandRegistry)Library.Connection.Document.Application.Services.GetService(typeof(ICommandRegistry))).GetCommandParameter("File to import the plot templates from:");
             if (string.IsNullOrEmpty(fileName))
                 return false;
-            foreach (XElement element in XDocument.Load(fileName).Root.Elements("PlotTemplate"))
+            // The whole file is read before a template is made; a missing flag reads as false.
+            var read = XDocument.Load(fileName).Root.Elements("PlotTemplate").Select(element => new
             {
-                PlotTemplate template = group.CreateTemplate((string)element.Attribute("Name"));
-                template.PlotInfo = new PlotOutputInfo
+                Name = (string)element.Attribute("Name"),
+                Info = new PlotOutputInfo
                 {
                     PlotterName = (string)element.Attribute("Plotter"),
                     PaperName = (string)element.Attribute("Paper"),
-                    IsLandscape = (bool)element.Attribute("Landscape"),
+                    IsLandscape = (bool?)element.Attribute("Landscape") == true,
                     PlotMarginOffsetX = Number((string)element.Attribute("MarginX")),
                     PlotMarginOffsetY = Number((string)element.Attribute("MarginY")),
-                    PlotToFileActive = (bool)element.Attribute("PlotToFile"),
+                    PlotToFileActive = (bool?)element.Attribute("PlotToFile") == true,
                     PlotToFileName = (string)element.Attribute("FileName"),
-                    PlotToFileOverwrite = (bool)element.Attribute("Overwrite")
-                };
-                string scale = (string)element.Attribute("Scale");
-                if (!string.IsNullOrEmpty(scale))
-                    template.PlotScale = new Scale(1, double.Parse(scale, CultureInfo.InvariantCulture));
-                template.Rotation = double.Parse((string)element.Attribute("Rotation"), CultureInfo.InvariantCulture);
-                string cover = (string)element.Attribute("Cover");
-                if (!string.IsNullOrEmpty(cover))
-                    template.PaperCover = new Polygon(cover.Split(',').Select(p => p.Split(' ')).Select(xy => new LinePoint(Number(xy[0]).Value, Number(xy[1]).Value)));
+                    PlotToFileOverwrite = (bool?)element.Attribute("Overwrite") == true
+                },
+                Scale = Number((string)element.Attribute("Scale")) is double denominator ? new Scale(1, denominator) : null,
+                Rotation = double.Parse((string)element.Attribute("Rotation"), CultureInfo.InvariantCulture),
+                Cover = Cover((string)element.Attribute("Cover"))
+            }).ToList();
+            foreach (var values in read)
+            {
+                PlotTemplate template = group.CreateTemplate(values.Name);
+                template.PlotInfo = values.Info;
+                template.PlotScale = values.Scale;
+                template.Rotation = values.Rotation;
+                template.PaperCover = values.Cover;
             }
             return true;
+        }
+
+        /// <summary>The polygon of the corners the text gives ("x y" pairs, separated by commas); null for no text.</summary>
+        private static Polygon Cover(string text)
+        {
+            return string.IsNullOrEmpty(text) ? null : new Polygon(text.Split(',').Select(p => p.Split(' ')).Select(xy => new LinePoint(Number(xy[0]).Value, Number(xy[1]).Value)));
         }
 
         /// <summary>The number the text gives (invariant culture); null for no text.</summary>

@@ -26,10 +26,12 @@ namespace Autodesk.Map.IM.Plot.Components.PlotLibrary.Command
             if (group == null || group.IsTemplateGroup)
                 group = (PlotGroup)(template.ParentGroup.ParentGroup ?? template.ParentGroup);
             int number = group.Items.Count(i => i is IPlot) + 1;
+            // The cover is worked out before the plot is made: a paper the plot API refuses leaves no plot.
+            var document = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            bool placeable = document != null && PltTools.PaperCover(template, new Point()) != null;
             PlotInstance plot = template.CreatePlot(template.Name + " " + number, group, false);
             // The paper is laid with its first corner at the point; without a point the plot keeps the template's place.
-            var document = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            if (document != null && PltTools.PaperCover(plot, new Point()) != null)
+            if (placeable)
             {
                 PromptPointResult corner = document.Editor.GetPoint(new PromptPointOptions("\nLower left corner of the plot '" + plot.Name + "' (Enter: the template's place):") { AllowNone = true });
                 if (corner.Status == PromptStatus.OK)
