@@ -26,6 +26,7 @@ namespace CadHost
             }
             // Nobody clicks a message box here: its text goes to the command line and the next input line answers it.
             System.Windows.Forms.Application.Idle += AnswerMessageBox;
+            Host.LineTyped += AnswerMessageBox;
             // An exception of a window's event handler is reported on the command line; the windows stay.
             System.Windows.Forms.Application.ThreadException += (sender, e) => Host.Report(e.Exception);
             Host.Run(Console.In);
@@ -33,14 +34,19 @@ namespace CadHost
             return 0;
         }
 
+        static bool answering;
+
         /// <summary>Prints an open message box and presses the button the next input line names (else its default one).</summary>
         static void AnswerMessageBox(object sender, EventArgs e)
         {
-            Form box = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.GetType().Name == "MessageBoxForm");
-            if (box == null) return;
+            Form box = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.DialogResult == DialogResult.None && f.GetType().Name == "MessageBoxForm");
+            // A box is answered once; the message loop runs while its answer is awaited.
+            if (box == null || answering) return;
+            answering = true;
             Button[] buttons = box.Controls.OfType<Button>().Where(b => b.Visible).ToArray();
             object text = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(box);
             string answer = Host.Prompt(box.Text + ": " + text + "\n[" + string.Join("/", buttons.Select(b => b.Text)) + "]");
+            answering = false;
             (buttons.FirstOrDefault(b => string.Equals(b.Text, answer, StringComparison.OrdinalIgnoreCase)) ?? box.AcceptButton as Button ?? buttons.FirstOrDefault())?.PerformClick();
         }
     }

@@ -70,6 +70,8 @@ namespace Autodesk.AutoCAD.Windows
 
         public void Remove(int index)
         {
+            // The focus leaves the page first: Mono's TabControl, entered again while it loses its last page, fails.
+            if (pages.TabPages[index].Contains(form.ActiveControl)) form.ActiveControl = pages;
             pages.TabPages.RemoveAt(index);
         }
 

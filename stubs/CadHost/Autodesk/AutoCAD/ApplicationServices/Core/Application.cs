@@ -122,10 +122,14 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         static readonly System.Reflection.MethodInfo formsIdle = typeof(System.Windows.Forms.Control).Assembly
             .GetType("System.Windows.Forms.XplatUI")?.GetMethod("RaiseIdle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 
+        /// <summary>Calls each QuitWillStart, then each BeginQuit handler; one that fails is reported and the others still run.</summary>
         internal static void RaiseQuit()
         {
-            QuitWillStart?.Invoke(null, EventArgs.Empty);
-            BeginQuit?.Invoke(null, EventArgs.Empty);
+            foreach (EventHandler handler in Delegate.Combine(QuitWillStart, BeginQuit)?.GetInvocationList() ?? new Delegate[0])
+            {
+                try { handler(null, EventArgs.Empty); }
+                catch (System.Exception ex) { global::CadHost.Host.Report(ex); }
+            }
         }
     }
 }

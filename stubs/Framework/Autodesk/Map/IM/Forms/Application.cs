@@ -303,9 +303,12 @@ namespace Autodesk.Map.IM.Forms
             WorkspaceOpened?.Invoke(this, EventArgs.Empty);
         }
 
+        /// <summary>The assemblies whose classes the runtime could not all load, each logged once.</summary>
+        private static readonly HashSet<Assembly> unloadableAssemblies = new HashSet<Assembly>();
+
         /// <summary>
         /// A concrete plug-in class with a parameterless constructor. A class the runtime cannot load (e.g. one with
-        /// a field of a WPF type where WPF is missing, as under Mono) is logged and left out.
+        /// a field of a WPF type where WPF is missing, as under Mono) is left out; its assembly is logged once, in one line.
         /// </summary>
         private static bool IsPlugInType(Type type)
         {
@@ -316,7 +319,8 @@ namespace Autodesk.Map.IM.Forms
             }
             catch (TypeLoadException ex)
             {
-                log.Error("Plug-in candidate " + type.FullName + " could not be loaded.", ex);
+                if (unloadableAssemblies.Add(type.Assembly))
+                    log.Error("Plug-in candidates of " + type.Assembly.GetName().Name + " could not be loaded, e.g. " + type.FullName + ": " + ex.Message);
                 return false;
             }
         }
