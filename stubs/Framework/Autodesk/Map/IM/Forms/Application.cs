@@ -64,7 +64,7 @@ namespace Autodesk.Map.IM.Forms
                 }
                 catch (System.Exception ex)
                 {
-                    log.Error("A listener of the application's start failed.", ex);
+                    LogFailure("A listener of the application's start failed.", ex, handler.Method.DeclaringType.Assembly);
                 }
             }
         }
@@ -292,7 +292,7 @@ namespace Autodesk.Map.IM.Forms
                 }
                 catch (System.Exception ex)
                 {
-                    log.Error("Plug-in " + plugIn.GetType().FullName + " failed and is unloaded.", ex);
+                    LogFailure("Plug-in " + plugIn.GetType().FullName + " failed and is unloaded.", ex, plugIn.GetType().Assembly);
                     plugIns.Remove(plugIn);
                 }
             }
@@ -319,10 +319,18 @@ namespace Autodesk.Map.IM.Forms
             }
             catch (TypeLoadException ex)
             {
-                if (unloadableAssemblies.Add(type.Assembly))
-                    log.Error("Plug-in candidates of " + type.Assembly.GetName().Name + " could not be loaded, e.g. " + type.FullName + ": " + ex.Message);
+                LogFailure("Plug-in candidates of " + type.Assembly.GetName().Name + " could not be loaded, e.g. " + type.FullName + ":", ex, type.Assembly);
                 return false;
             }
+        }
+
+        /// <summary>Logs a failure; one of a class the runtime cannot load is logged once an assembly, in one line.</summary>
+        private static void LogFailure(string message, System.Exception ex, Assembly assembly)
+        {
+            if (!(ex is TypeLoadException))
+                log.Error(message, ex);
+            else if (unloadableAssemblies.Add(assembly))
+                log.Error(message + " " + ex.Message);
         }
 
         private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)
