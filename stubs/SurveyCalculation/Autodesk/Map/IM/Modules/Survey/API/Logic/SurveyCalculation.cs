@@ -47,6 +47,12 @@ namespace Autodesk.Map.IM.Modules.Survey.API.Logic
             WriteBack(calculation, c => c.EastingApproximation, c => c.NorthingApproximation, c => c.HeightApproximation);
             // The step moves on only when the point calculation approximated every session of each kind calculated.
             bool succeeded = (!project.CalculatePlanimetry || calculation.approximationHorizontalDone) && (!project.CalculateHeights || calculation.approximationVerticalDone);
+            if (!succeeded && project.CurrentCalculationStep >= CalculationSteps.ApproximationSucceed)
+            {
+                // A failed approximation takes the project back before it: to the step of the reference point search that found its known points.
+                project.CurrentCalculationStep = CalculationSteps.ConnectionPointsFound;
+            }
+
             Reach(succeeded ? CalculationSteps.ApproximationSucceed : project.CurrentCalculationStep);
         }
 
@@ -365,20 +371,21 @@ namespace Autodesk.Map.IM.Modules.Survey.API.Logic
             double maxWi = calculation.Parameters.MaxWi;
             project.NumberOfObservationsPlan = planimetry == null ? 0 : (int)planimetry.MeasureCount;
             project.NumberOfObservationsAlt = altimetry == null ? 0 : (int)altimetry.MeasureCountForAlt;
-            project.CompensationResultPlanimetry = planimetry == null ? null : Verdicts(new SurveyCompensationResultPlanimetry(), planimetry, maxWi, measureResults.Values, pointResults.Values, true);
-            project.CompensationResultAltimetry = altimetry == null ? null : Verdicts(new SurveyCompensationResultAltimetry(), altimetry, maxWi, measureResults.Values, pointResults.Values, false);
+            project.CompensationResultPlanimetry = planimetry == null ? null : Verdicts(new SurveyCompensationResultPlanimetry(), planimetry, maxWi, measureResults, pointResults, true);
+            project.CompensationResultAltimetry = altimetry == null ? null : Verdicts(new SurveyCompensationResultAltimetry(), altimetry, maxWi, measureResults, pointResults, false);
         }
 
         /// <summary>
         /// The verdicts of an adjustment: the global test passes at 5 % significance; normalized
         /// residuals must stay within the parameters' maximum; an observation without redundancy
         /// (local reliability 0) is uncontrolled; a coordinate with an infinite reliability is not
-        /// controlled. No tolerance is given for the precision of coordinates.
+        /// controlled. No tolerance is given for the precision of coordinates. Each adjustment is
+        /// judged by its own observations and points only.
         /// </summary>
-        private static T Verdicts<T>(T indicators, ResCompensation result, double maxWi, IEnumerable<SurveyMeasureBaseElement> measures,
-                                       IEnumerable<SurveyCalculationPoint> points, bool horizontal) where T : SurveyCompensationIndicators
+        private static T Verdicts<T>(T indicators, ResCompensation result, double maxWi, Dictionary<long, SurveyMeasureBaseElement> measures,
+                                       Dictionary<long, SurveyCalculationPoint> points, bool horizontal) where T : SurveyCompensationIndicators
         {
-            List<SurveyMeasureBaseElement> elements = measures.Where(m => m.WI != double.MinValue).ToList();
+            List<SurveyMeasureBaseElement> elements = result.ResultMeasures.Where(m => measures.ContainsKey(m.ID)).Select(m => measures[m.ID]).Where(m => m.WI != double.MinValue).ToList();
             double chi2 = horizontal ? result.Chi2Test : result.Chi2TestForAlt;
             indicators.Chi2Test = double.IsNaN(chi2) ? SurveyCompensationResult.NoMeasurementsFound
                 : chi2 >= 0.05 ? SurveyCompensationResult.SpecifiedCriterionNotMissed : SurveyCompensationResult.SpecifiedCriterionMissed;
@@ -398,7 +405,7 @@ namespace Autodesk.Map.IM.Modules.Survey.API.Logic
                 indicators.LocalReliabilityMaxList.Add(element);
             }
 
-            List<SurveyCalculationPoint> calculated = points.ToList();
+            List<SurveyCalculationPoint> calculated = result.ResultCoordinates.Where(c => points.ContainsKey(c.Coordinate.ID)).Select(c => points[c.Coordinate.ID]).ToList();
             indicators.CoordPrecision = calculated.Count == 0 ? SurveyCompensationResult.NoMeasurementsFound : SurveyCompensationResult.SpecifiedCriterionNotMissed;
             indicators.CoordReliabilityNoTolerance = true;
             bool infinite = calculated.Any(p => horizontal ? double.IsInfinity(p.NA) || double.IsNaN(p.NA) : double.IsInfinity(p.NH) || double.IsNaN(p.NH));
