@@ -40,6 +40,7 @@ namespace Tests.GwsInterface
         {
             var sqlite = ConnectionIdentifier.Create<ConnectionIdentifier.SQLite>();
             sqlite.FileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".sqlite");
+            File.Create(sqlite.FileName).Dispose();
             var connection = new TBConnection(sqlite) { DocumentName = "Water:Net" };
             GwsDataConnect.ConnectFeatureSource(connection, true);
             layer = AddLayer(drawing, className, connection.FeatureSource, "Default:" + className);
@@ -321,6 +322,7 @@ namespace Tests.GwsInterface
             manager.Create("Water_Net_1", "OSGeo.SDF", false);
             var sqlite = ConnectionIdentifier.Create<ConnectionIdentifier.SQLite>();
             sqlite.FileName = Path.Combine(Path.GetTempPath(), "water.sqlite");
+            File.Create(sqlite.FileName).Dispose();
             var connection = new TBConnection(sqlite) { DocumentName = "Water/Net" };
 
             GwsDataConnect.ConnectFeatureSource(connection, true);

@@ -93,6 +93,7 @@ namespace Tests.DwgBoundCache
             Document drawing = Application.DocumentManager.Add("");
             var sqlite = ConnectionIdentifier.Create<ConnectionIdentifier.SQLite>();
             sqlite.FileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".sqlite");
+            File.Create(sqlite.FileName).Dispose();
             var connection = new TBConnection(sqlite) { DocumentName = "Water:Net" };
             GwsDataConnect.ConnectFeatureSource(connection, true);
             AcMapMap.GetMap(drawing.Database).GetLayers().Add(

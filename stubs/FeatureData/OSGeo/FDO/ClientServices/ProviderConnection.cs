@@ -130,14 +130,14 @@ namespace OSGeo.FDO.ClientServices
         }
 
         /// <summary>
-        /// Opens; the SDF, SHP and raster providers open an existing file or folder only. A provider with created data
+        /// Opens; the SDF, SHP, SQLite and raster providers open an existing file or folder only. A provider with created data
         /// stores plays their database server, which answers in Oracle's codes: a Service that holds none of them is not
         /// resolved, and an account that created none there is refused.
         /// </summary>
         public ConnectionState Open()
         {
             string kind = info.ProviderName.Split('.').Length > 1 ? info.ProviderName.Split('.')[1] : string.Empty;
-            foreach (string name in kind == "SDF" || kind == "SHP" || kind == "Raster" ? new[] { "File", "DefaultFileLocation", "DefaultRasterFileLocation" } : new string[0])
+            foreach (string name in kind == "SDF" || kind == "SHP" || kind == "SQLite" || kind == "Raster" ? new[] { "File", "DefaultFileLocation", "DefaultRasterFileLocation" } : new string[0])
             {
                 string path = info.GetProperty(name);
                 if (path != null && !System.IO.File.Exists(path) && !System.IO.Directory.Exists(path))
