@@ -202,10 +202,15 @@ namespace Autodesk.Map.IM.GeometryConverter.AutoCAD
         }
       
         /// <summary>
-        /// Converts an AutoCAD Polyline or Polyline3d to a topobase linestring; other objects give null
+        /// Converts an AutoCAD Polyline or Polyline3d to a topobase linestring, a DBPoint to a point at its position; other objects give null
         /// </summary>
         internal Geometry ConvertTopobaseGeometry(DBObject dbObject)
         {
+            DBPoint point = dbObject as DBPoint;
+            if (point != null)
+            {
+                return new Point(point.Position.X, point.Position.Y, point.Position.Z);
+            }
             Polyline polyline = dbObject as Polyline;
             if (polyline != null)
             {

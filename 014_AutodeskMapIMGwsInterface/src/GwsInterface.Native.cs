@@ -270,7 +270,8 @@ namespace Autodesk.Map.IM.GwsInterface
         return null;
       }
       string value;
-      if ("OSGeo.SQLite" == featureSource.ProviderName && featureSource.Parameters.TryGetValue("File", out value))
+      // The provider's name may carry its version ("OSGeo.SQLite.4.2"), as graphics generation names it.
+      if (featureSource.ProviderName.StartsWith("OSGeo.SQLite") && featureSource.Parameters.TryGetValue("File", out value))
       {
         ConnectionIdentifier.SQLite sqlite = ConnectionIdentifier.Create<ConnectionIdentifier.SQLite>();
         sqlite.FileName = value;

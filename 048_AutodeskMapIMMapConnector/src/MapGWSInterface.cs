@@ -51,6 +51,27 @@ namespace Autodesk.Map.IM.MapConnector
             CoordinateSystems = factory.CoordinateSystems();
             Transformations = factory.Transformations();
             MapEditorProvider = new AcadEditorProvider();
+            // Each drawing gets its GWS interface when it becomes active (the active one now), and loses it when it closes.
+            CoreApplication.DocumentManager.DocumentActivated += DrawingActivated;
+            CoreApplication.DocumentManager.DocumentToBeDestroyed += DrawingToBeDestroyed;
+            if (Document != null)
+            {
+                documentDatas.ForDocument(Document);
+            }
+        }
+
+        private void DrawingActivated(object sender, DocumentCollectionEventArgs e)
+        {
+            documentDatas.ForDocument(e.Document);
+        }
+
+        private void DrawingToBeDestroyed(object sender, DocumentCollectionEventArgs e)
+        {
+            int index = documentDatas.IndexOf(e.Document);
+            if (index >= 0)
+            {
+                documentDatas.RemoveAt(index);
+            }
         }
 
         public IMapEditorProvider MapEditorProvider { get; }
@@ -435,6 +456,8 @@ namespace Autodesk.Map.IM.MapConnector
         public void Dispose()
         {
             Unwatch();
+            CoreApplication.DocumentManager.DocumentActivated -= DrawingActivated;
+            CoreApplication.DocumentManager.DocumentToBeDestroyed -= DrawingToBeDestroyed;
             if (documentDatas != null)
             {
                 documentDatas.Dispose();

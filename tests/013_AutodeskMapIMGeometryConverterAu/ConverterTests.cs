@@ -65,6 +65,14 @@ namespace Tests.AcadGeometryConverter
         }
 
         [Fact]
+        public void PointEntityBecomesPointAtItsPosition()
+        {
+            IConverter converter = GeometryConverterFactory.Instance.GetConverter(GeometryConverterFactory.ConverterType.Geometry);
+            var point = (Point)converter.ConvertFrom(new DBPoint { Position = new Point3d(150, 50, 2) });
+            Assert.Equal(new[] { 150.0, 50, 2 }, new[] { point.X, point.Y, point.Z });
+        }
+
+        [Fact]
         public void EntityConversionRejectsWhatItCannotConvert()
         {
             var converter = new Converter();

@@ -91,6 +91,8 @@ namespace Tests.FeatureListener
 
                 Assert.Equal("Main street", Text(feature, "NAME"));
                 Assert.Equal(new object[] { 3L }, afterRules);
+                // The map writes the feature, with the rules' values, to its source.
+                Assert.Contains("3 Main street", town.RoadNames());
             }
         }
 

@@ -77,6 +77,9 @@ namespace Tests.FeatureSearch
 
                 Search(user, "Parcel", "Main", "2");
                 Assert.Equal(new[] { 0.0, 0, 4, 2 }, Shapes.Box(document.Map.View));
+                // The host's view moves there too.
+                Assert.Equal(new Autodesk.AutoCAD.Geometry.Point3d(2, 1, 0), CoreApplication.GetSystemVariable("VIEWCTR"));
+                Assert.Equal(2.0, CoreApplication.GetSystemVariable("VIEWSIZE"));
                 Assert.Empty(user.Messages);
 
                 Search(user, "Parcel", "Hill", "", DialogResult.No);

@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Gis.Map.Platform;
+using Autodesk.Map.IM.Display.DisplayModelManagement;
+using Autodesk.Map.IM.GwsInterface;
 using Autodesk.Map.IM.Display.GraphicsGeneration;
 using Autodesk.Map.IM.Graphic;
 using Autodesk.Map.IM.Map;
@@ -93,6 +95,31 @@ namespace Tests.MapConnector
                 net.Answer(NetFixture.HandleOf(plain) + "\n");
                 Assert.Equal(MapPromptStatus.VectorDataOnlyAvailableForFeatureDataLinks, selection.SelectFeature("Pick").Status);
                 Assert.Equal(MapPromptStatus.Cancel, selection.SelectFeature("Pick").Status);
+            }
+        }
+
+        [Fact]
+        public void GeneratedGraphicsAnswerTheSelectionWithTheirFeatures()
+        {
+            using (var net = new NetFixture())
+            {
+                // The document connected as MAPDBCONNECT connects it, then its graphics generated into the drawing.
+                GwsDataConnect.ConnectFeatureSource(net.Connection, true);
+                var generator = new GraphicsGenerator(net.Application);
+                net.Application.Services.RegisterService(generator);
+                generator.DisplayModel = DefaultDisplayModelCreator.Create(generator.Settings, net.Application.Workspace);
+                generator.ShowProgressBar = false;
+                generator.DrawMapToDwg(generator.DisplayModel.Maps[0], net.Drawing);
+                Output(() => Host.Run(new StringReader(string.Empty)));
+                AcMapLayer[] layers = AcMapMap.GetMap(net.Drawing.Database).GetLayers().OfType<AcMapLayer>().ToArray();
+                ObjectId valve = layers.Single(l => l.Name == "VALVE").FeatureEntities[2], duct = layers.Single(l => l.Name == "DUCT").FeatureEntities[3];
+                ISelectionService selection = net.Service<ISelectionService>();
+
+                net.Answer(NetFixture.HandleOf(valve) + "\n" + NetFixture.HandleOf(valve) + " " + NetFixture.HandleOf(duct) + "\n");
+                MapPromptFeatureResult picked = selection.SelectFeature("Pick");
+                Assert.Equal(MapPromptStatus.Success, picked.Status);
+                Assert.Equal("VALVE 2", picked.Feature.FeatureClass.Name + " " + picked.Feature.FID);
+                Assert.Equal(new[] { "VALVE 2", "DUCT 3" }, selection.SelectFeatures("Pick").Features.Select(f => f.FeatureClass.Name + " " + f.FID).ToArray());
             }
         }
 
@@ -207,10 +234,17 @@ namespace Tests.MapConnector
         public void EachDrawingKeepsOneGwsInterfaceInItsUserData()
         {
             Document drawing;
+            bool highlight = Autodesk.Map.IM.GwsInterface.GwsInterface.EnableSelectionHighlight;
             using (var net = new NetFixture())
             {
                 drawing = net.Drawing;
-                Autodesk.Map.IM.GwsInterface.GwsInterface gws = net.MapInterface.NativeInterface;
+                // Made when the drawing became active: its reactor highlights a feature picked with SELECT.
+                var gws = (Autodesk.Map.IM.GwsInterface.GwsInterface)drawing.UserData[MapGWSInterface.GwsInterfaceGuid];
+                ObjectId valve = net.AddLayer("VALVE").FeatureEntities[2];
+                Autodesk.Map.IM.GwsInterface.GwsInterface.EnableSelectionHighlight = true;
+                Output(() => Host.Run(new StringReader("SELECT\n" + NetFixture.HandleOf(valve) + "\n")));
+                Autodesk.Map.IM.GwsInterface.GwsInterface.EnableSelectionHighlight = highlight;
+                Assert.True(((Entity)valve.GetObject(OpenMode.ForRead)).IsHighlighted);
                 Assert.Same(gws, net.MapInterface.NativeInterface);
                 Assert.Same(gws, drawing.UserData[MapGWSInterface.GwsInterfaceGuid]);
                 using (var getter = new GwsInterfaceGetter(drawing))
@@ -220,8 +254,10 @@ namespace Tests.MapConnector
                 net.MapInterface.SetSpatialMask(net.Handle, "PIPE", SpatialMaskBits.Within);
                 Assert.Equal(string.Empty, gws.SpatialMask.GetSpatialRelateString("PIPE"));
 
-                CadApplication.DocumentManager.Add(null);
+                Document other = CadApplication.DocumentManager.Add(null);
                 Assert.NotSame(gws, net.MapInterface.NativeInterface);
+                Output(() => Host.Run(new StringReader("CLOSE\n")));
+                Assert.False(other.UserData.ContainsKey(MapGWSInterface.GwsInterfaceGuid));
             }
             Assert.False(drawing.UserData.ContainsKey(MapGWSInterface.GwsInterfaceGuid));
         }

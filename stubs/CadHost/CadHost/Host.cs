@@ -44,6 +44,8 @@ namespace CadHost
             AddCommand(null, "CLOSE", null, CloseCommand);
             AddCommand(null, "RIBBON", null, () => CoreApplication.SetSystemVariable("RIBBONSTATE", 1));
             AddCommand(null, "ZOOM", null, ZoomCommand);
+            AddCommand(null, "SELECT", null, SelectCommand);
+            AddCommand(null, "LIST", null, ListCommand);
         }
 
         /// <summary>Where messages and prompts are written.</summary>
@@ -320,6 +322,27 @@ namespace CadHost
                 view.Height = Math.Abs(second.Value.Y - first.Value.Y);
             }
             editor.SetCurrentView(view);
+        }
+
+        /// <summary>SELECT: the entities of a line of handles become the pick-first set, and the document is told that it changed.</summary>
+        static void SelectCommand()
+        {
+            Editor editor = CoreApplication.DocumentManager.MdiActiveDocument?.Editor;
+            PromptSelectionResult selection = editor?.GetSelection(new PromptSelectionOptions());
+            if (selection != null && selection.Status == PromptStatus.OK) editor.SetImpliedSelection(selection.Value.GetObjectIds());
+        }
+
+        /// <summary>LIST: the handle, type and layer of each entity in the drawing's model space, and whether it is closed and highlighted.</summary>
+        static void ListCommand()
+        {
+            Database database = CoreApplication.DocumentManager.MdiActiveDocument?.Database;
+            if (database == null) return;
+            var blocks = (BlockTable)database.BlockTableId.GetObject(OpenMode.ForRead);
+            foreach (ObjectId id in (BlockTableRecord)blocks[BlockTableRecord.ModelSpace].GetObject(OpenMode.ForRead))
+            {
+                var entity = id.GetObject(OpenMode.ForRead) as Entity;
+                if (entity != null) Out.Write("\n" + entity.Handle + " " + entity.GetType().Name + " Layer: " + entity.Layer + ((entity as Curve)?.Closed == true ? " closed" : string.Empty) + (entity.IsHighlighted ? " highlighted" : string.Empty));
+            }
         }
 
         internal static void Report(System.Exception ex)

@@ -45,6 +45,9 @@ namespace Autodesk.AutoCAD.Geometry
 
         public override int GetHashCode() => X.GetHashCode() ^ (Y.GetHashCode() * 397) ^ (Z.GetHashCode() * 7919);
 
+        /// <summary>The coordinates as "(x,y,z)", in the invariant culture.</summary>
+        public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0},{1},{2})", X, Y, Z);
+
         public Point3d TransformBy(Matrix3d m) => new Point3d(
             m[0, 0] * X + m[0, 1] * Y + m[0, 2] * Z + m[0, 3],
             m[1, 0] * X + m[1, 1] * Y + m[1, 2] * Z + m[1, 3],

@@ -1,4 +1,4 @@
-// Stand-in for a provider's connection (no provider is here): properties and state; the SQL run and the schemas applied are kept per data source, and a configuration document renames and picks what a describe shows; the SQLite provider reads the schema and rows of its file.
+// Stand-in for a provider's connection (no provider is here): properties and state; the SQL run and the schemas applied are kept per data source, and a configuration document renames and picks what a describe shows; the SQLite provider reads the schema and rows of its file and writes its rows.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -170,6 +170,8 @@ namespace OSGeo.FDO.ClientServices
                 return new SchemaCommand(this);
             if (commandType == CommandType.CommandType_Select || commandType == CommandType.CommandType_SelectAggregates)
                 return new SelectCommand(this);
+            if (commandType == CommandType.CommandType_Insert || commandType == CommandType.CommandType_Update || commandType == CommandType.CommandType_Delete)
+                return new WriteCommand(this, commandType);
             if (commandType == CommandType.CommandType_CreateDataStore)
                 return new CreateDataStoreCommand(this);
             if (commandType == CommandType.CommandType_GetSpatialContexts)
@@ -500,7 +502,7 @@ namespace OSGeo.FDO.ClientServices
             {
             }
 
-            private ClassDefinition Select(out List<Dictionary<string, object>> rows)
+            protected ClassDefinition Select(out List<Dictionary<string, object>> rows)
             {
                 if (connection.ConnectionState != ConnectionState.ConnectionState_Open)
                     throw new InvalidOperationException("Connection is not open");
@@ -544,6 +546,52 @@ namespace OSGeo.FDO.ClientServices
             public void Dispose()
             {
             }
+        }
+
+        /// <summary>
+        /// An insert of a row of the property values into the SQLite provider's file, or an update (to the property values)
+        /// or delete of the rows of the class that meet the filter, each found by its identity properties.
+        /// </summary>
+        private class WriteCommand : SelectCommand, IInsert, IUpdate, IDelete
+        {
+            private readonly ProviderConnection connection;
+            private readonly CommandType kind;
+
+            public WriteCommand(ProviderConnection connection, CommandType kind)
+                : base(connection)
+            {
+                this.connection = connection;
+                this.kind = kind;
+            }
+
+            public PropertyValueCollection PropertyValues { get; } = new PropertyValueCollection();
+
+            public int Execute()
+            {
+                List<Dictionary<string, object>> rows;
+                ClassDefinition definition = Select(out rows);
+                if (connection.SqliteFile == null)
+                    throw new Common.Exception("Only the SQLite provider's file is written here");
+                var values = new Dictionary<string, object>();
+                List<string> names = PropertyValues.Select(p => Quote(p.Name.Name)).ToList();
+                foreach (PropertyValue value in PropertyValues)
+                    values.Add("v" + values.Count, value.Value is GeometryValue geometry ? Fgf.ToText(geometry.Geometry)
+                        : value.Value is Int64Value number ? number.Int64 : value.Value is DoubleValue real ? real.Double : (object)(value.Value as StringValue)?.String);
+                string table = Quote(definition.Name);
+                if (kind == CommandType.CommandType_Insert)
+                    return SqliteStore.Write(connection.SqliteFile, "INSERT INTO " + table + " (" + string.Join(", ", names) + ") VALUES (" + string.Join(", ", values.Keys.Select(k => "@" + k)) + ")", values);
+                int written = 0;
+                string change = kind == CommandType.CommandType_Delete ? "DELETE FROM " + table : "UPDATE " + table + " SET " + string.Join(", ", names.Select((n, i) => n + " = @v" + i));
+                foreach (Dictionary<string, object> row in rows)
+                {
+                    foreach (DataPropertyDefinition identity in definition.IdentityProperties)
+                        values["k" + identity.Name] = row[identity.Name];
+                    written += SqliteStore.Write(connection.SqliteFile, change + " WHERE " + string.Join(" AND ", definition.IdentityProperties.Cast<DataPropertyDefinition>().Select(p => Quote(p.Name) + " = @k" + p.Name)), values);
+                }
+                return written;
+            }
+
+            private static string Quote(string name) => "\"" + name.Replace("\"", "\"\"") + "\"";
         }
 
         private class SqlCommand : ISQLCommand

@@ -1,9 +1,12 @@
-// Stand-in for the SQLite provider's data store: the schema ("Default": a class per table or view, GEOMETRY columns as geometry) and the rows of an SQLite file.
+// Stand-in for the SQLite provider's data store: the schema ("Default": a class per table or view, GEOMETRY columns as geometry), the rows of an SQLite file and the statements that change them.
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using Mono.Data.Sqlite;
 using OSGeo.FDO.Schema;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Stubs.Framework")]
 
 namespace OSGeo.FDO.ClientServices
 {
@@ -116,6 +119,29 @@ namespace OSGeo.FDO.ClientServices
                 }
             }
             return contexts;
+        }
+
+        /// <summary>
+        /// The connections the framework's data layer holds open, by full file name: a write joins the one on its file,
+        /// as SQLite lets no other connection write while that one's transaction is open.
+        /// </summary>
+        internal static readonly Dictionary<string, SqliteConnection> Sessions = new Dictionary<string, SqliteConnection>();
+
+        /// <summary>Runs the statement on the file with the values of its parameters (@name); the number of rows it changed.</summary>
+        public static int Write(string file, string statement, IDictionary<string, object> values)
+        {
+            SqliteConnection session;
+            lock (Sessions)
+                Sessions.TryGetValue(Path.GetFullPath(file), out session);
+            using (SqliteConnection own = session?.State == ConnectionState.Open ? null : new SqliteConnection("Data Source=" + file))
+            using (IDbCommand command = (own ?? session).CreateCommand())
+            {
+                own?.Open();
+                command.CommandText = statement;
+                foreach (KeyValuePair<string, object> value in values)
+                    command.Parameters.Add(new SqliteParameter("@" + value.Key, value.Value ?? DBNull.Value));
+                return command.ExecuteNonQuery();
+            }
         }
 
         /// <summary>The file opened to read; a file SQLite cannot read is a provider error.</summary>

@@ -4,6 +4,9 @@ namespace OSGeo.FDO.Commands
     public enum CommandType
     {
         CommandType_Select = 0,
+        CommandType_Insert = 1,
+        CommandType_Delete = 2,
+        CommandType_Update = 3,
         CommandType_SelectAggregates = 5,
         CommandType_DescribeSchema = 10,
         CommandType_ApplySchema = 11,

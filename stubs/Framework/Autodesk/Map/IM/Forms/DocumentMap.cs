@@ -1,4 +1,4 @@
-// Stand-in for the framework's map of a document: connected while a drawn map layer shows its database; keeps the extent it was zoomed to, the features selected in it and the points clicked in it, asks the user yes/no questions, and holds its redraw during draw bursts.
+// Stand-in for the framework's map of a document: connected while a drawn map layer shows its database; keeps the extent it was zoomed to (the host's view moves there), the features selected in it and the points clicked in it, asks the user yes/no questions, and holds its redraw during draw bursts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -98,7 +98,21 @@ namespace Autodesk.Map.IM.Forms
         {
             List<BoundingCube> bounds = features.Select(p => p.FeatureClass?.GetFeature(p.FID)?.Geometry?.Bounds).Where(b => b != null).ToList();
             if (bounds.Count > 0)
-                View = new BoundingCube(bounds.Min(b => b.MinX), bounds.Min(b => b.MinY), bounds.Max(b => b.MaxX), bounds.Max(b => b.MaxY));
+                Show(new BoundingCube(bounds.Min(b => b.MinX), bounds.Min(b => b.MinY), bounds.Max(b => b.MaxX), bounds.Max(b => b.MaxY)));
+        }
+
+        /// <summary>Keeps the box as the view and moves the host's view of the active drawing to it, as ZOOM Window does; a box without height keeps the view's height.</summary>
+        private void Show(BoundingCube box)
+        {
+            View = box;
+            global::Autodesk.AutoCAD.EditorInput.Editor editor = global::Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument?.Editor;
+            if (editor == null)
+                return;
+            global::Autodesk.AutoCAD.DatabaseServices.ViewTableRecord view = editor.GetCurrentView();
+            view.CenterPoint = new global::Autodesk.AutoCAD.Geometry.Point2d((box.MinX + box.MaxX) / 2, (box.MinY + box.MaxY) / 2);
+            if (box.MaxY > box.MinY)
+                view.Height = box.MaxY - box.MinY;
+            editor.SetCurrentView(view);
         }
 
         /// <summary>The features selected in the map.</summary>
@@ -146,7 +160,7 @@ namespace Autodesk.Map.IM.Forms
         /// <summary>Shows the box between the two corners.</summary>
         public void ZoomGoTo(Point corner1, Point corner2)
         {
-            View = new BoundingCube(corner1.X, corner1.Y, corner2.X, corner2.Y);
+            Show(new BoundingCube(corner1.X, corner1.Y, corner2.X, corner2.Y));
         }
 
         public bool GetYesNo(string question)

@@ -77,7 +77,7 @@ namespace Autodesk.Gis.Map.Platform
         /// <summary>
         /// Draws the layer's features into the drawing's model space (none when null) in place of those drawn before:
         /// each feature of its class that meets its filter becomes one entity of its geometry (WKT text) on the drawing
-        /// layer of the layer's name: a point, or a polyline through a line's vertices or around an area's outer ring.
+        /// layer of the layer's name: a point, or a polyline through a line's vertices or a closed one around an area's outer ring.
         /// </summary>
         internal void Draw(Database database)
         {
@@ -132,8 +132,9 @@ namespace Autodesk.Gis.Map.Platform
                 .Select(p => new Point2d(double.Parse(p[0], CultureInfo.InvariantCulture), double.Parse(p[1], CultureInfo.InvariantCulture))).ToList();
             if (match.Groups[1].Value.ToUpperInvariant() == "POINT")
                 return new DBPoint { Position = new Point3d(points[0].X, points[0].Y, 0.0) };
-            var polyline = new Polyline();
-            for (int i = 0; i < points.Count; i++)
+            // An area's ring is a closed polyline: its last point, the first again, is the closing segment's end.
+            var polyline = new Polyline { Closed = match.Groups[1].Value.ToUpperInvariant() == "POLYGON" };
+            for (int i = 0; i < points.Count - (polyline.Closed ? 1 : 0); i++)
                 polyline.AddVertexAt(i, points[i], 0.0, 0.0, 0.0);
             return polyline;
         }

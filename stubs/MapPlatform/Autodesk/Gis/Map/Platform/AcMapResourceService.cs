@@ -25,10 +25,12 @@ namespace Autodesk.Gis.Map.Platform
 
         public event ResourceRemovedHandler ResourceRemoved;
 
-        /// <summary>Stores the resource in the active drawing; raises ResourceModified when it was there, else ResourceAdded.</summary>
+        /// <summary>Stores the resource in the active drawing (a feature source document also makes its feature source known to the drawing); raises ResourceModified when it was there, else ResourceAdded.</summary>
         public override void SetResource(MgResourceIdentifier resource, MgByteReader content, MgByteReader header)
         {
             Dictionary<string, MgByteReader> drawingResources = ActiveDrawingResources();
+            if (content != null)
+                AcMapFeatureSourceManager.GetInstance(AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database).TakeIn(resource.ToString(), content.ToString());
             bool known = drawingResources.ContainsKey(resource.ToString());
             if (content != null || !known)
                 drawingResources[resource.ToString()] = content == null ? null : new MgByteReader(content.ToString(), content.MimeType);

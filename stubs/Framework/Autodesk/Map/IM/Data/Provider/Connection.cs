@@ -1,4 +1,4 @@
-// Stand-in for the framework's data-layer connection: an ADO.NET connection to the database its identifier names (SQLite through Mono.Data.Sqlite; an Oracle schema stands as an SQLite file), and the map feature source that shows it.
+// Stand-in for the framework's data-layer connection: an ADO.NET connection to the database its identifier names (SQLite through Mono.Data.Sqlite; an Oracle schema stands as an SQLite file; the map's provider writes to the file through it while it is open), and the map feature source that shows it.
 using System;
 using System.Data;
 using System.IO;
@@ -48,11 +48,17 @@ namespace Autodesk.Map.IM.Data.Provider
                 Directory.CreateDirectory(Path.GetDirectoryName(Database));
             dbConnection = new SqliteConnection("Data Source=" + Database);
             dbConnection.Open();
+            // The map's provider writes to the file through this connection while it is open.
+            lock (OSGeo.FDO.ClientServices.SqliteStore.Sessions)
+                OSGeo.FDO.ClientServices.SqliteStore.Sessions[Path.GetFullPath(Database)] = (SqliteConnection)dbConnection;
         }
 
         public virtual void Close()
         {
             if (dbConnection == null) return;
+            lock (OSGeo.FDO.ClientServices.SqliteStore.Sessions)
+                if (OSGeo.FDO.ClientServices.SqliteStore.Sessions.TryGetValue(Path.GetFullPath(Database), out SqliteConnection session) && session == dbConnection)
+                    OSGeo.FDO.ClientServices.SqliteStore.Sessions.Remove(Path.GetFullPath(Database));
             dbConnection.Dispose();
             dbConnection = null;
         }

@@ -26,7 +26,7 @@ namespace Autodesk.Gis.Map.Platform.Interop
             return selection;
         }
 
-        /// <summary>The geometry of the entity that shows a feature: a point, or a polyline as a line string (a polygon when it ends where it starts); else null.</summary>
+        /// <summary>The geometry of the entity that shows a feature: a point, or a polyline as a line string (a polygon when it is closed or ends where it starts); else null.</summary>
         internal static MgGeometry GetGeometry(ObjectId entity)
         {
             DBObject dbObject = entity.GetObject(OpenMode.ForRead);
@@ -38,6 +38,8 @@ namespace Autodesk.Gis.Map.Platform.Interop
                 return null;
             List<MgCoordinate> coordinates = Enumerable.Range(0, polyline.NumberOfVertices)
                 .Select(i => new MgCoordinate(polyline.GetPoint3dAt(i).X, polyline.GetPoint3dAt(i).Y)).ToList();
+            if (polyline.Closed)
+                coordinates.Add(coordinates[0]);
             MgCoordinate first = coordinates[0], last = coordinates[coordinates.Count - 1];
             return coordinates.Count > 3 && first.X == last.X && first.Y == last.Y ? (MgGeometry)new MgPolygon(coordinates) : new MgLineString(coordinates);
         }
