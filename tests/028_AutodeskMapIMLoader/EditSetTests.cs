@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
+using Autodesk.Gis.Map.Platform;
 using Autodesk.Map.IM.Data;
 using Autodesk.Map.IM.Display.DisplayModelManagement;
 using Autodesk.Map.IM.Display.GraphicsGeneration;
@@ -42,17 +44,41 @@ namespace Tests.Loader
             LoaderTests.Run("IMDIRECTUPDATEMODE\n");
             Assert.Null(TopobaseLoader.DocumentManager.GetIDMDocument(drawing));
             Assert.Same(enterprise, TopobaseLoader.DocumentManager.GetApplication(drawing));
+
+            // The layers read the workspace again: a row changed there shows after a regenerate, and the map shows the workspace.
+            LoaderTests.Execute(enterpriseFile, "UPDATE PIPE SET GEOM = 'LINESTRING (0 6, 10 6)' WHERE FID = 2");
+            IGraphicsGenerator generator = enterprise.Services.GetService<IGraphicsGenerator>();
+            generator.DrawMapToDwg(generator.DisplayModel.Maps[0], drawing);
+            var layer = (AcMapLayer)AcMapMap.GetMap(drawing.Database).GetLayers().Single();
+            Assert.Equal(6.0, ((Polyline)layer.FeatureEntities[2].GetObject(OpenMode.ForRead)).GetPoint3dAt(0).Y);
+            LoaderTests.Run("IMEDITSETMODE\n");
+            Assert.IsType<EmbeddedApplication>(TopobaseLoader.DocumentManager.GetApplication(drawing));
             LoaderTests.Run("CLOSE\nMAPDBDISCONNECT\n");
         }
 
-        /// <summary>Connects a new drawing to a workspace database with an edit-set template, named at the prompt, and draws its graphics.</summary>
-        private static string ConnectAndDraw(out CadDocument drawing, out EnterpriseApplication enterprise)
+        [Fact]
+        public void RefreshingTheEditSetCopiesWhatWasAddedToTheWorkspace() => HostDomain.Run(typeof(EditSetTests), nameof(RefreshInHost));
+
+        private static void RefreshInHost()
+        {
+            // A workspace of its own: the host keeps the connection of a feature source of the same name.
+            string enterpriseFile = ConnectAndDraw(out CadDocument drawing, out _, "Sewer");
+            LoaderTests.Run("IMEDITSETMODE\n");
+            LoaderTests.Execute(enterpriseFile, "INSERT INTO PIPE VALUES (4, 'New', 'LINESTRING (0 8, 10 8)')");
+
+            LoaderTests.Run("InternalIMRefreshEDB\n");
+            Assert.Equal("Main street,Harbour,New", Names(TopobaseLoader.DocumentManager.GetIDMDocument(drawing).Application.Documents.Active.Connection.Identifier));
+            LoaderTests.Run("CLOSE\nMAPDBDISCONNECT\n");
+        }
+
+        /// <summary>Connects a new drawing to a workspace database (of the name) with an edit-set template, named at the prompt, and draws its graphics.</summary>
+        private static string ConnectAndDraw(out CadDocument drawing, out EnterpriseApplication enterprise, string name = "Water")
         {
             LoaderTests.Start();
             // The user's choice: graphics are drawn into the drawings already open.
             Autodesk.Map.IM.Forms.Application.ApplicationInitialized += (sender, e) =>
                 e.InitializedApplication.Services.GetService<ISettings>().DrawingOptions = DrawingOptionsTypes.ReuseExistingOpenMaps;
-            string enterpriseFile = Path.Combine(Path.GetDirectoryName(LoaderTests.EmbeddedDrawing()), "Water.sqlite");
+            string enterpriseFile = Path.Combine(Path.GetDirectoryName(LoaderTests.EmbeddedDrawing()), name + ".sqlite");
             LoaderTests.Execute(enterpriseFile, "CREATE TABLE TB_DICTIONARY (ID INTEGER PRIMARY KEY, NAME TEXT, F_CLASS_TYPE TEXT);" +
                 "INSERT INTO TB_DICTIONARY VALUES (1, 'PIPE', 'Line');" +
                 "CREATE TABLE PIPE (FID INTEGER PRIMARY KEY, NAME TEXT, GEOM GEOMETRY);" +

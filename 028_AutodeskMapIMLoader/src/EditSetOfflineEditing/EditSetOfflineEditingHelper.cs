@@ -291,9 +291,11 @@ namespace Autodesk.Map.IM.Loader.EditSetOfflineEditing
                         return;
                 }
 
-                // Each map of the display model is drawn into the active drawing.
-                foreach (IDisplayModelMap displayModelMap in displayModel.Maps)
-                    graphicsGenerator.DrawMapToDwg(displayModelMap, activeDocument);
+                // Each map of the display model is drawn into the active drawing, in place of the layers that the edit
+                // set drew from the offline feature sources.
+                using (graphicsGenerator.TemporarilyDrawToRemoveExistingLayers())
+                    foreach (IDisplayModelMap displayModelMap in displayModel.Maps)
+                        graphicsGenerator.DrawMapToDwg(displayModelMap, activeDocument);
             }
             catch (GraphicsGenerationException exception)
             {

@@ -1,4 +1,4 @@
-// Stand-in for the map platform's map of a drawing: its layers, view scale and extent, edit-set saving, offline mode and schema editing, with their before-events.
+// Stand-in for the map platform's map of a drawing: its layers (a removed layer's definition resource goes with it), view scale and extent, edit-set saving, offline mode and schema editing, with their before-events.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -74,6 +74,10 @@ namespace Autodesk.Gis.Map.Platform
         protected override void OnLayerRemoved(MgLayerBase layer)
         {
             (layer as AcMapLayer)?.Draw(null);
+            // The layer's definition goes with it.
+            var resources = (MgResourceService)AcMapServiceFactory.GetService(MgServiceType.ResourceService);
+            if (layer.LayerDefinition != null && resources.ResourceExists(layer.LayerDefinition))
+                resources.DeleteResource(layer.LayerDefinition);
             LayerRemoved?.Invoke(this, new AcMapMappingEventArgs(layer.Name));
         }
 
