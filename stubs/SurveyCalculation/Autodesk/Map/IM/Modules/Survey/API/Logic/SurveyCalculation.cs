@@ -49,8 +49,8 @@ namespace Autodesk.Map.IM.Modules.Survey.API.Logic
             bool succeeded = (!project.CalculatePlanimetry || calculation.approximationHorizontalDone) && (!project.CalculateHeights || calculation.approximationVerticalDone);
             if (!succeeded && project.CurrentCalculationStep >= CalculationSteps.ApproximationSucceed)
             {
-                // A failed approximation takes the project back before it: to the step of the reference point search that found its known points.
-                project.CurrentCalculationStep = CalculationSteps.ConnectionPointsFound;
+                // A failed approximation takes the project back before it: to the step the approximation page reads as not yet approximated, where it disables the pages that follow.
+                project.CurrentCalculationStep = CalculationSteps.ComputePlaneCoordinates;
             }
 
             Reach(succeeded ? CalculationSteps.ApproximationSucceed : project.CurrentCalculationStep);
