@@ -24,8 +24,14 @@ namespace CadHost
                 try { Host.Load(Assembly.LoadFrom(assemblyFile)); }
                 catch (Exception ex) { Console.Error.WriteLine("Cannot load " + assemblyFile + ": " + ex.Message); }
             }
-            // Nobody clicks a message box here: its text goes to the command line and the next input line answers it.
-            System.Windows.Forms.Application.Idle += AnswerMessageBox;
+            // Nobody clicks a message box here: its text goes to the command line once it is shown and the next input line
+            // answers it. A timer looks for it in any message loop (that of a box a click opened raises no idle event) and
+            // wakes a waiting loop, so that the pressed button closes the box; without a display there are no boxes, and the
+            // timer, which cannot start, is not finalized (its stop would fail likewise).
+            var boxTimer = new System.Windows.Forms.Timer { Interval = 100 };
+            boxTimer.Tick += AnswerMessageBox;
+            try { boxTimer.Start(); }
+            catch (TypeInitializationException) { GC.SuppressFinalize(boxTimer); }
             Host.LineTyped += AnswerMessageBox;
             // An exception of a window's event handler is reported on the command line; the windows stay.
             System.Windows.Forms.Application.ThreadException += (sender, e) => Host.Report(e.Exception);
@@ -36,10 +42,10 @@ namespace CadHost
 
         static bool answering;
 
-        /// <summary>Prints an open message box and presses the button the next input line names (else its default one).</summary>
+        /// <summary>Prints a shown message box and presses the button the next input line names (else its default one).</summary>
         static void AnswerMessageBox(object sender, EventArgs e)
         {
-            Form box = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.DialogResult == DialogResult.None && f.GetType().Name == "MessageBoxForm");
+            Form box = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && f.DialogResult == DialogResult.None && f.GetType().Name == "MessageBoxForm");
             // A box is answered once; the message loop runs while its answer is awaited.
             if (box == null || answering) return;
             answering = true;

@@ -19,6 +19,10 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             { "FILEDIA", 1 },
         };
 
+        // Mono's DoEvents, the host's message pump, skips the pre-processing that its message loops give a key (the
+        // control's ProcessCmdKey, then the form's ProcessDialogKey: Return, Tab); a filter gives it there.
+        static Application() => System.Windows.Forms.Application.AddMessageFilter(new KeyPreProcessing());
+
         protected Application() { }
 
         public static DocumentCollection DocumentManager { get; } = new DocumentCollection();
@@ -121,6 +125,13 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         static readonly System.Reflection.MethodInfo formsIdle = typeof(System.Windows.Forms.Control).Assembly
             .GetType("System.Windows.Forms.XplatUI")?.GetMethod("RaiseIdle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+
+        /// <summary>Hands a key message, outside a WinForms message loop (those pre-process it), to the pre-processing of the control it goes to; a processed key goes no further.</summary>
+        class KeyPreProcessing : System.Windows.Forms.IMessageFilter
+        {
+            public bool PreFilterMessage(ref System.Windows.Forms.Message m) => !System.Windows.Forms.Application.MessageLoop && m.Msg >= 0x100 && m.Msg <= 0x108
+                && System.Windows.Forms.Control.FromHandle(m.HWnd)?.PreProcessControlMessage(ref m) == System.Windows.Forms.PreProcessControlState.MessageProcessed;
+        }
 
         /// <summary>Calls each QuitWillStart, then each BeginQuit handler; one that fails is reported and the others still run.</summary>
         internal static void RaiseQuit()
