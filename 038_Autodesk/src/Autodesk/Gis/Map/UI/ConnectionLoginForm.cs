@@ -27,6 +27,7 @@ namespace Autodesk.Gis.Map.UI
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterParent;
             AutoSize = true;
+            AutoSizeMode = AutoSizeMode.GrowAndShrink;
             MinimizeBox = MaximizeBox = false;
             textBoxUserName.Text = userName;
             textBoxPassword.Text = password;

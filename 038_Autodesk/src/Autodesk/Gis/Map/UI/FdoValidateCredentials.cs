@@ -50,6 +50,7 @@ namespace Autodesk.Gis.Map.UI
             {
                 connection.Dispose();
                 DataConnectUtils.PushErrorException(ex);
+                DataConnectUtils.ShowMapErrorStackDialog(DataConnect.UI.UIRes.ResourceMgr.Instance.GetString("AcMapDataConnectUI.PaletteSet.Name"));
                 return false;
             }
             Connection?.Dispose();
