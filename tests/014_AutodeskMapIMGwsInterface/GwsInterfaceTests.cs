@@ -54,16 +54,9 @@ namespace Tests.GwsInterface
             return layer;
         }
 
-        /// <summary>A feature source of an Oracle data store (made on the service) on the industry model provider, with one layer.</summary>
+        /// <summary>A feature source of an Oracle data store on the industry model provider, with one layer.</summary>
         private static GwsDataStoreConnection AddTopobaseSource(Document drawing, string dataStore, out AcMapLayer layer)
         {
-            using (IConnection server = FeatureAccessManager.GetConnectionManager().CreateConnection(Topobase))
-            {
-                server.ConnectionString = "Service=ORCL";
-                var create = (OSGeo.FDO.Commands.DataStore.ICreateDataStore)server.CreateCommand(OSGeo.FDO.Commands.CommandType.CommandType_CreateDataStore);
-                create.DataStoreProperties.SetProperty("DataStore", dataStore);
-                create.Execute();
-            }
             var source = AcMapFeatureSourceManager.GetInstance(drawing.Database).Create(dataStore, Topobase, true);
             source.Parameters["DataStore"] = dataStore;
             source.Parameters["Service"] = "ORCL";

@@ -130,9 +130,9 @@ namespace OSGeo.FDO.ClientServices
         }
 
         /// <summary>
-        /// Opens; the SDF, SHP, SQLite and raster providers open an existing file or folder only. A database provider, or one
-        /// with created data stores, plays their database server, which answers in Oracle's codes: a Service that holds none
-        /// of them is not resolved, and an account that created none there is refused.
+        /// Opens; the SDF, SHP, SQLite and raster providers open an existing file or folder only. A provider with created data
+        /// stores plays their database server, which answers in Oracle's codes: a Service that holds none of them is not
+        /// resolved, and an account that created none there is refused.
         /// </summary>
         public ConnectionState Open()
         {
@@ -146,7 +146,7 @@ namespace OSGeo.FDO.ClientServices
             string service = info.GetProperty("Service");
             bool isServer;
             lock (dataStoresByProvider)
-                isServer = dataStoresByProvider.ContainsKey(info.ProviderName) || info.ProviderDatastoreType == ProviderDatastoreType.ProviderDatastoreType_RDBMS;
+                isServer = dataStoresByProvider.ContainsKey(info.ProviderName);
             if (isServer && service != null)
             {
                 List<Dictionary<string, string>> stores = DataStoresOn(info.ProviderName, service);
