@@ -48,12 +48,6 @@ namespace CadHost
             AddCommand(null, "LIST", null, ListCommand);
         }
 
-        /// <summary>
-        /// Raised on the UI thread when an input line has come or the input has ended, also within the own loop of a modal
-        /// window that a click opened (that loop raises no idle event).
-        /// </summary>
-        public static event EventHandler LineTyped;
-
         /// <summary>Where messages and prompts are written.</summary>
         public static TextWriter Out { get; set; } = Console.Out;
 
@@ -141,16 +135,10 @@ namespace CadHost
         public static void Run(TextReader commandLines)
         {
             var lines = new BlockingCollection<string>();
-            // Each line wakes the UI thread through its message loop; without a display there is none.
-            SynchronizationContext ui = null;
-            try { ui = new System.Windows.Forms.WindowsFormsSynchronizationContext(); }
-            catch (TypeInitializationException) { }
-            SendOrPostCallback typedLine = state => LineTyped?.Invoke(null, EventArgs.Empty);
             new Thread(() =>
             {
-                for (string line; (line = commandLines.ReadLine()) != null; ui?.Post(typedLine, null)) lines.Add(line);
+                for (string line; (line = commandLines.ReadLine()) != null;) lines.Add(line);
                 lines.CompleteAdding();
-                ui?.Post(typedLine, null);
             }) { IsBackground = true }.Start();
             typed = lines;
             while (true)

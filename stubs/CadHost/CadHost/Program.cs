@@ -32,7 +32,6 @@ namespace CadHost
             boxTimer.Tick += AnswerMessageBox;
             try { boxTimer.Start(); }
             catch (TypeInitializationException) { GC.SuppressFinalize(boxTimer); }
-            Host.LineTyped += AnswerMessageBox;
             // An exception of a window's event handler is reported on the command line; the windows stay.
             System.Windows.Forms.Application.ThreadException += (sender, e) => Host.Report(e.Exception);
             Host.Run(Console.In);
