@@ -170,6 +170,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             // inline note warns.
             string connectionConfiguration = Configuration; // do this before overwrite FeatureSourceName!
             string connectionName = ConnectionName;
+            BeforeConnect();
             ConnectionState connectionState = ConnectWithName(connectionName, connectionConfiguration);
             
             //save underlying FeatureSource and its dictionary string into DataBase
@@ -191,7 +192,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         }
 
         /// <summary>
-        ///Connects the feature source of that name: a new one is made from the provider and ConnectionParameters.
+        ///Connects the feature source of that name: a new one is made from the provider and ConnectionParameters (ConnectionParametersStageTwo for a two-stage connect).
         /// </summary>
         public virtual ConnectionState ConnectWithName(string strConnectionName, string strConfiguration)
         {
@@ -205,7 +206,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             if (bCreated)
             {
                 featureSource = manager.Create(strConnectionName, ProviderName, false);
-                foreach (System.Collections.DictionaryEntry parameter in ConnectionParameters)
+                foreach (System.Collections.DictionaryEntry parameter in TwoStageConnect ? ConnectionParametersStageTwo : ConnectionParameters)
                 {
                     featureSource.Parameters[(string)parameter.Key] = Convert.ToString(parameter.Value);
                 }
