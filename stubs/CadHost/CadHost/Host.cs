@@ -171,13 +171,21 @@ namespace CadHost
         /// Writes the prompt and returns the next answer, or null at the end of input. A word answer ends at a space as
         /// at the line's end, except within double quotes, which are dropped; the rest of the line answers next.
         /// </summary>
-        public static string Prompt(string message, bool word)
+        public static string Prompt(string message, bool word) => Prompt(message, word, null);
+
+        /// <summary>
+        /// Writes the prompt and returns the next input line while <paramref name="waiting"/> holds; once it no longer
+        /// does, the wait ends without taking a line and null is returned.
+        /// </summary>
+        public static string Prompt(string message, Func<bool> waiting) => Prompt(message, false, waiting);
+
+        static string Prompt(string message, bool word, Func<bool> waiting)
         {
             Out.Write(message.StartsWith("\n") ? message : "\n" + message);
             Out.Write(message.EndsWith(" ") ? string.Empty : " ");
-            string line = NextLine();
+            string line = NextLine(false, waiting);
             if (word && line != null) line = TakeWord(line);
-            Out.Write(line ?? "*Cancel*");
+            Out.Write(line ?? (waiting == null || waiting() ? "*Cancel*" : string.Empty));
             return line;
         }
 
@@ -233,12 +241,13 @@ namespace CadHost
         /// <summary>
         /// The next line: the rest of the current one, then text sent for execution, then a typed line. While none has
         /// come the message loop runs (windows take clicks and keys), at the command prompt (<paramref name="idle"/>)
-        /// with the idle events.
+        /// with the idle events; a wait that <paramref name="waiting"/> bounds ends, without a line, once it no longer holds.
         /// </summary>
-        static string NextLine(bool idle = false)
+        static string NextLine(bool idle = false, Func<bool> waiting = null)
         {
             while (true)
             {
+                if (waiting != null && !waiting()) return null;
                 if (rest != null)
                 {
                     string line = rest;

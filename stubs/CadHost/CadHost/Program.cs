@@ -24,10 +24,10 @@ namespace CadHost
                 try { Host.Load(Assembly.LoadFrom(assemblyFile)); }
                 catch (Exception ex) { Console.Error.WriteLine("Cannot load " + assemblyFile + ": " + ex.Message); }
             }
-            // Nobody clicks a message box here: its text goes to the command line once it is shown and the next input line
-            // answers it. A timer looks for it in any message loop (that of a box a click opened raises no idle event) and
-            // wakes a waiting loop, so that the pressed button closes the box; without a display there are no boxes, and the
-            // timer, which cannot start, is not finalized (its stop would fail likewise).
+            // A message box's text goes to the command line once it is shown and the next input line answers it, unless it is
+            // closed on screen first. A timer looks for it in any message loop (that of a box a click opened raises no idle
+            // event) and wakes a waiting loop, so that the pressed button closes the box; without a display there are no
+            // boxes, and the timer, which cannot start, is not finalized (its stop would fail likewise).
             var boxTimer = new System.Windows.Forms.Timer { Interval = 100 };
             boxTimer.Tick += AnswerMessageBox;
             try { boxTimer.Start(); }
@@ -41,7 +41,7 @@ namespace CadHost
 
         static bool answering;
 
-        /// <summary>Prints a shown message box and presses the button the next input line names (else its default one).</summary>
+        /// <summary>Prints a shown message box and, unless it is closed on screen first, presses the button the next input line names (else its default one).</summary>
         static void AnswerMessageBox(object sender, EventArgs e)
         {
             Form box = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && f.DialogResult == DialogResult.None && f.GetType().Name == "MessageBoxForm");
@@ -50,8 +50,11 @@ namespace CadHost
             answering = true;
             Button[] buttons = box.Controls.OfType<Button>().Where(b => b.Visible).ToArray();
             object text = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(box);
-            string answer = Host.Prompt(box.Text + ": " + text + "\n[" + string.Join("/", buttons.Select(b => b.Text)) + "]");
+            // A line answers the box only while it is shown; one closed on screen (its button clicked) takes none.
+            Func<bool> shown = () => box.Visible && box.DialogResult == DialogResult.None;
+            string answer = Host.Prompt(box.Text + ": " + text + "\n[" + string.Join("/", buttons.Select(b => b.Text)) + "]", shown);
             answering = false;
+            if (!shown()) return;
             (buttons.FirstOrDefault(b => string.Equals(b.Text, answer, StringComparison.OrdinalIgnoreCase)) ?? box.AcceptButton as Button ?? buttons.FirstOrDefault())?.PerformClick();
         }
     }
