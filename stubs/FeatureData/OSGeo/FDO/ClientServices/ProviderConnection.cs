@@ -1,6 +1,7 @@
-// Stand-in for a provider's connection (no provider is here): properties and state; the SQL run and the schemas applied are kept per data source, and a configuration document renames and picks what a describe shows; the SQLite provider reads the schema and rows of its file and writes its rows.
+// Stand-in for a provider's connection (no provider is here): properties and state; the SQL run and the schemas applied are kept per data source, and a configuration document renames and picks what a describe shows; the SQLite provider reads the schema and rows of its file and writes its rows, as do the Oracle and SQL Server Spatial providers with a data store's SQLite file.
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using OSGeo.FDO.Commands.Feature;
@@ -112,8 +113,44 @@ namespace OSGeo.FDO.ClientServices
         /// </summary>
         private static readonly Dictionary<string, List<Dictionary<string, string>>> dataStoresByProvider = new Dictionary<string, List<Dictionary<string, string>>>();
 
+        /// <summary>
+        /// The folder where the Oracle or SQL Server Spatial provider plays its database server (setting "OracleDirectory" or
+        /// "SQLServerSpatialDirectory" of the program's config file, relative to the program's folder or absolute; by default
+        /// "Oracle" or "SQLServerSpatial" there): a data store of a service is the SQLite file "DATASTORE@SERVICE.sqlite" in
+        /// it. Null for other providers.
+        /// </summary>
+        private static string DataStoreFolder(string providerName)
+        {
+            string kind = providerName.Split('.').Length > 1 ? providerName.Split('.')[1] : string.Empty;
+            if (kind != "Oracle" && kind != "SQLServerSpatial")
+                return null;
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings[kind + "Directory"] ?? kind);
+        }
+
+        /// <summary>The file name of a data store of a service (characters a file name cannot hold become '_').</summary>
+        private static string DataStoreFileName(string dataStore, string service)
+        {
+            string name = dataStore + "@" + service;
+            foreach (char c in Path.GetInvalidFileNameChars().Concat(new[] { ':', '/', '\\' }))
+                name = name.Replace(c, '_');
+            return name + ".sqlite";
+        }
+
+        /// <summary>
+        /// The data stores on a service: for a provider playing its server with files, one per data store file of the
+        /// service (its DataStore, the Service, and its one version, LIVE: the files keep no others); else those created.
+        /// </summary>
         private static List<Dictionary<string, string>> DataStoresOn(string providerName, string service)
         {
+            string folder = DataStoreFolder(providerName);
+            if (folder != null)
+            {
+                string suffix = DataStoreFileName(string.Empty, service);
+                return (service != null && Directory.Exists(folder) ? Directory.GetFiles(folder, "*.sqlite") : new string[0])
+                    .Select(Path.GetFileName).Where(file => file.Length > suffix.Length && file.EndsWith(suffix, StringComparison.OrdinalIgnoreCase))
+                    .Select(file => new Dictionary<string, string> { { "DataStore", file.Substring(0, file.Length - suffix.Length) }, { "Service", service }, { "Version", "LIVE" } })
+                    .ToList();
+            }
             lock (dataStoresByProvider)
             {
                 List<Dictionary<string, string>> stores;
@@ -130,9 +167,10 @@ namespace OSGeo.FDO.ClientServices
         }
 
         /// <summary>
-        /// Opens; the SDF, SHP, SQLite and raster providers open an existing file or folder only. A provider with created data
-        /// stores plays their database server, which answers in Oracle's codes: a Service that holds none of them is not
-        /// resolved, and an account that created none there is refused.
+        /// Opens; the SDF, SHP, SQLite and raster providers open an existing file or folder only. The Oracle and SQL Server
+        /// Spatial providers, and a provider with created data stores, play their database server, which answers in Oracle's
+        /// codes (SQL Server's in its own words): a Service that holds none of their data stores is not resolved, and an
+        /// account that created none of the created ones there is refused.
         /// </summary>
         public ConnectionState Open()
         {
@@ -144,15 +182,17 @@ namespace OSGeo.FDO.ClientServices
                     throw new Common.Exception("'" + path + "' does not exist (" + name + ")");
             }
             string service = info.GetProperty("Service");
+            string folder = DataStoreFolder(info.ProviderName);
             bool isServer;
             lock (dataStoresByProvider)
-                isServer = dataStoresByProvider.ContainsKey(info.ProviderName);
+                isServer = dataStoresByProvider.ContainsKey(info.ProviderName) || folder != null;
             if (isServer && service != null)
             {
                 List<Dictionary<string, string>> stores = DataStoresOn(info.ProviderName, service);
                 if (stores.Count == 0)
-                    throw new Common.Exception("ORA-12154: the service '" + service + "' cannot be resolved");
-                if (!stores.Exists(store => ValueOf(store, "Username") == info.GetProperty("Username") && ValueOf(store, "Password") == info.GetProperty("Password")))
+                    throw new Common.Exception(kind == "SQLServerSpatial" ? "The server '" + service + "' was not found or was not accessible"
+                        : "ORA-12154: the service '" + service + "' cannot be resolved");
+                if (folder == null && !stores.Exists(store => ValueOf(store, "Username") == info.GetProperty("Username") && ValueOf(store, "Password") == info.GetProperty("Password")))
                     throw new Common.Exception("ORA-01017: the user name or password is not valid");
             }
             ConnectionState = ConnectionState.ConnectionState_Open;
@@ -236,14 +276,15 @@ namespace OSGeo.FDO.ClientServices
             return mapping.HasAttribute("NewName") ? mapping.GetAttribute("NewName") : mapping.GetAttribute("Name");
         }
 
-        /// <summary>The existing file an SQLite provider's connection reads, else null.</summary>
+        /// <summary>The existing file an SQLite provider's connection reads, or that of the data store of an Oracle or SQL Server Spatial one, else null.</summary>
         private string SqliteFile
         {
             get
             {
                 string[] parts = info.ProviderName.Split('.');
-                string file = info.GetProperty("File");
-                return parts.Length > 1 && parts[1] == "SQLite" && file != null && System.IO.File.Exists(file) ? file : null;
+                string folder = DataStoreFolder(info.ProviderName), dataStore = info.GetProperty("DataStore"), service = info.GetProperty("Service");
+                string file = folder == null ? info.GetProperty("File") : string.IsNullOrEmpty(dataStore) || service == null ? null : Path.Combine(folder, DataStoreFileName(dataStore, service));
+                return (parts.Length > 1 && parts[1] == "SQLite" || folder != null) && file != null && System.IO.File.Exists(file) ? file : null;
             }
         }
 
@@ -325,7 +366,7 @@ namespace OSGeo.FDO.ClientServices
             public string GetPropertyDefault(string name) => string.Empty;
 
             /// <summary>
-            /// The choices of a property: its values among the data stores created on this provider and Service, else
+            /// The choices of a property: its values among the data stores on this provider and Service, else
             /// its value, once set.
             /// </summary>
             public string[] EnumeratePropertyValues(string name)
