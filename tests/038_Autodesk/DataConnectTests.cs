@@ -313,6 +313,42 @@ namespace Tests.DataConnect
         }
 
         [Fact]
+        public void TwoStageConnectMakesTheSourceOfTheChosenDataStoreAndVersion()
+        {
+            // The Oracle server plays a data store of a service as the SQLite file DATASTORE@SERVICE.sqlite in its folder.
+            string service = "orcl" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string file = Path.Combine(Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Oracle")).FullName, "TOWN@" + service + ".sqlite");
+            File.WriteAllBytes(file, new byte[0]);
+            try
+            {
+                Run("MAPCONNECT");
+                Select(Node("Autodesk.Oracle.4.2"));
+                var page = (OracleConnectionControl)((ConnectionAddControl)Page).panelPluginControl.Controls[0];
+                page.ServiceName = service;
+                page.DataStoreName = "TOWN";
+                var versions = (RdbmsVersionsCtrlHelper)Get(page, "_rdbmsVersionsCtrlHelper");
+                versions.RefreshVersions();
+                var tree = ((Autodesk.Gis.Map.UI.ComboBoxTree)versions.VersionsControl).Tree;
+                tree.SelectedNode = tree.Nodes[0];
+                string name = page.ConnectionName;
+                Call(page, "buttonConnect_Click", page, EventArgs.Empty);
+                Run(string.Empty);
+                // The stage-two parameters hold the chosen data store; BeforeConnect kept the chosen version.
+                var parameters = Sources.Find(name).Parameters;
+                Assert.Equal(new[] { service, "TOWN", "LIVE" }, new[] { parameters["Service"], parameters["DataStore"], parameters["Version"] });
+                page.DataStoreName = page.VersionName = string.Empty;
+                Node("Autodesk.Oracle.4.2", name).ContextMenuStrip.Items["Disconnect"].PerformClick();
+                Run(string.Empty);
+                var edit = (OracleConnectionControl)((ConnectionEditControl)Page).panelPluginControl.Controls[0];
+                Assert.Equal(new[] { "TOWN", "LIVE" }, new[] { edit.DataStoreName, edit.VersionName });
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void AddToMapAddsTheClassesTickedInTheListAsLayers()
         {
             ShapeSource("Parcels");

@@ -10,6 +10,7 @@ namespace Autodesk.Gis.Map.UI
     public class ComboBoxTree : UserControl
     {
         private readonly TextBox _textBox = new TextBox { Dock = DockStyle.Fill };
+        private readonly Button _button = new Button { Dock = DockStyle.Right, Width = 18, TabStop = false };
         private readonly TreeView _tree = new TreeView { BorderStyle = BorderStyle.None };
         private readonly ToolStripDropDown _dropDown = new ToolStripDropDown { AutoSize = false, Padding = Padding.Empty };
         private bool _expanded;
@@ -17,7 +18,11 @@ namespace Autodesk.Gis.Map.UI
         public ComboBoxTree()
         {
             Controls.Add(_textBox);
+            Controls.Add(_button);
             Height = _textBox.Height;
+            // The arrow beside the text drops the tree down, as a click on the control does.
+            _button.Click += (sender, e) => Expanded = !Expanded;
+            _button.Paint += (sender, e) => ControlPaint.DrawComboButton(e.Graphics, _button.ClientRectangle, _button.Enabled ? ButtonState.Normal : ButtonState.Inactive);
             _textBox.TextChanged += (sender, e) => OnTextChanged(e);
             _tree.AfterSelect += (sender, e) => TreeViewNodeSelect(sender, e);
             _dropDown.Items.Add(new ToolStripControlHost(_tree) { AutoSize = false, Margin = Padding.Empty, Padding = Padding.Empty });
@@ -59,7 +64,12 @@ namespace Autodesk.Gis.Map.UI
                     var size = new Size(SameWidth ? Width : Math.Max(Width, _tree.PreferredSize.Width), DropDownHeight);
                     _dropDown.Items[0].Size = size;
                     _dropDown.Size = size;
-                    if (IsHandleCreated) _dropDown.Show(this, new Point(0, Height));
+                    if (IsHandleCreated)
+                    {
+                        _dropDown.Show(this, new Point(0, Height));
+                        // Mono's host leaves the tree above the drop-down's top; it belongs at its corner.
+                        _tree.Location = Point.Empty;
+                    }
                 }
                 else
                 {

@@ -170,7 +170,6 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             // inline note warns.
             string connectionConfiguration = Configuration; // do this before overwrite FeatureSourceName!
             string connectionName = ConnectionName;
-            BeforeConnect();
             ConnectionState connectionState = ConnectWithName(connectionName, connectionConfiguration);
             
             //save underlying FeatureSource and its dictionary string into DataBase
@@ -192,7 +191,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         }
 
         /// <summary>
-        ///Connects the feature source of that name: a new one is made from the provider and ConnectionParameters (ConnectionParametersStageTwo for a two-stage connect).
+        ///Connects the feature source of that name: a new one is made from the provider and ConnectionParameters (ConnectionParametersStageTwo for a two-stage connect); BeforeConnect runs just before the connect.
         /// </summary>
         public virtual ConnectionState ConnectWithName(string strConnectionName, string strConfiguration)
         {
@@ -215,6 +214,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                     featureSource.Parameters[k_strConfigurationParameter] = strConfiguration;
                 }
             }
+            BeforeConnect();
             try
             {
                 featureSource.Connect();

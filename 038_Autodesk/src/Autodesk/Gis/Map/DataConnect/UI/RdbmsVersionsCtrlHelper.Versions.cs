@@ -60,9 +60,10 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             return source != null && source.Parameters.TryGetValue(k_strVersionParameter, out string version) ? version : string.Empty;
         }
 
+        /// <summary>Keeps the version with the feature source the plugin connects (a new one is named by the connection name).</summary>
         public void SetVersionOnFeatureSource(string version)
         {
-            IGWSFeatureSource source = FeatureSource(_plugin?.FeatureSourceName);
+            IGWSFeatureSource source = FeatureSource(_plugin?.ConnectionName);
             if (source != null)
             {
                 source.Parameters[k_strVersionParameter] = version;
