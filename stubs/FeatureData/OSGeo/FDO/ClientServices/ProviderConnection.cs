@@ -1,4 +1,4 @@
-// Stand-in for a provider's connection (no provider is here): properties and state; the SQL run and the schemas applied are kept per data source, and a configuration document renames and picks what a describe shows; the SQLite provider reads the schema and rows of its file and writes its rows.
+// Stand-in for a provider's connection (no provider is here): properties and state; the SQL run and the schemas applied are kept per data source, and a configuration document renames and picks what a describe shows; the SQLite provider reads the schema and rows of its file and writes its rows, the PostgreSQL and MySQL providers those of their server's database.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,11 +23,13 @@ namespace OSGeo.FDO.ClientServices
         private static readonly Dictionary<string, List<string>> statementsBySource = new Dictionary<string, List<string>>();
         private static readonly Dictionary<string, FeatureSchemaCollection> schemasBySource = new Dictionary<string, FeatureSchemaCollection>();
         private readonly Info info;
+        private readonly ServerStore server;
         private XmlDocument configuration;
 
         public ProviderConnection(string providerName)
         {
             info = new Info(providerName);
+            server = ServerStore.Of(providerName, info.GetProperty);
         }
 
         /// <summary>
@@ -136,6 +138,8 @@ namespace OSGeo.FDO.ClientServices
         /// </summary>
         public ConnectionState Open()
         {
+            // The PostgreSQL and MySQL providers log in to their server.
+            server?.Login();
             string kind = info.ProviderName.Split('.').Length > 1 ? info.ProviderName.Split('.')[1] : string.Empty;
             foreach (string name in kind == "SDF" || kind == "SHP" || kind == "SQLite" || kind == "Raster" ? new[] { "File", "DefaultFileLocation", "DefaultRasterFileLocation" } : new string[0])
             {
@@ -194,6 +198,8 @@ namespace OSGeo.FDO.ClientServices
                     stored.Add(schema);
                 stored.Add(SqliteStore.Describe(SqliteFile));
             }
+            if (server != null)
+                stored = server.Describe(stored);
             if (configuration == null)
                 return stored;
             var schemas = new FeatureSchemaCollection();
@@ -247,14 +253,14 @@ namespace OSGeo.FDO.ClientServices
             }
         }
 
-        /// <summary>The class of the name ("Schema:Class", or "Class" or ":Class" in any schema) and its rows (those of the SQLite file's table; none otherwise).</summary>
+        /// <summary>The class of the name ("Schema:Class", or "Class" or ":Class" in any schema) and its rows (those of the SQLite file's or the database server's table; none otherwise).</summary>
         private ClassDefinition FindClass(string className, out List<Dictionary<string, object>> rows)
         {
             foreach (FeatureSchema schema in DescribeSchema())
                 foreach (ClassDefinition definition in schema.Classes)
                     if (definition.Name == className.TrimStart(':') || schema.Name + ":" + definition.Name == className)
                     {
-                        rows = SqliteFile != null && schema.Name == "Default" ? SqliteStore.Rows(SqliteFile, definition.Name) : new List<Dictionary<string, object>>();
+                        rows = SqliteFile != null && schema.Name == "Default" ? SqliteStore.Rows(SqliteFile, definition.Name) : server?.Rows(definition) ?? new List<Dictionary<string, object>>();
                         return definition;
                     }
             throw new Common.Exception("The class " + className + " does not exist");
@@ -326,10 +332,13 @@ namespace OSGeo.FDO.ClientServices
 
             /// <summary>
             /// The choices of a property: its values among the data stores created on this provider and Service, else
-            /// its value, once set.
+            /// its value, once set; the DataStore of the PostgreSQL and MySQL providers: their server's databases.
             /// </summary>
             public string[] EnumeratePropertyValues(string name)
             {
+                ServerStore server = ServerStore.Of(ProviderName, GetProperty);
+                if (server != null && name == "DataStore")
+                    return server.DataStores();
                 var values = new List<string>();
                 foreach (Dictionary<string, string> store in DataStoresOn(ProviderName, GetProperty("Service")))
                 {
@@ -549,7 +558,7 @@ namespace OSGeo.FDO.ClientServices
         }
 
         /// <summary>
-        /// An insert of a row of the property values into the SQLite provider's file, or an update (to the property values)
+        /// An insert of a row of the property values into the SQLite provider's file or the database server's table, or an update (to the property values)
         /// or delete of the rows of the class that meet the filter, each found by its identity properties.
         /// </summary>
         private class WriteCommand : SelectCommand, IInsert, IUpdate, IDelete
@@ -570,23 +579,31 @@ namespace OSGeo.FDO.ClientServices
             {
                 List<Dictionary<string, object>> rows;
                 ClassDefinition definition = Select(out rows);
-                if (connection.SqliteFile == null)
-                    throw new Common.Exception("Only the SQLite provider's file is written here");
+                ServerStore server = connection.server;
+                if (connection.SqliteFile == null && server == null)
+                    throw new Common.Exception("Only the SQLite provider's file and the database servers are written here");
+                Func<string, string> quote = server == null ? Quote : (Func<string, string>)server.Quote;
+                Func<string, IDictionary<string, object>, int> write = server == null ? (statement, v) => SqliteStore.Write(connection.SqliteFile, statement, v) : (Func<string, IDictionary<string, object>, int>)server.Write;
                 var values = new Dictionary<string, object>();
-                List<string> names = PropertyValues.Select(p => Quote(p.Name.Name)).ToList();
+                List<string> names = PropertyValues.Select(p => quote(p.Name.Name)).ToList();
+                var placeholders = new List<string>();
                 foreach (PropertyValue value in PropertyValues)
-                    values.Add("v" + values.Count, value.Value is GeometryValue geometry ? Fgf.ToText(geometry.Geometry)
+                {
+                    string parameter = "v" + placeholders.Count;
+                    values.Add(parameter, value.Value is GeometryValue geometry ? Fgf.ToText(geometry.Geometry)
                         : value.Value is Int64Value number ? number.Int64 : value.Value is DoubleValue real ? real.Double : (object)(value.Value as StringValue)?.String);
-                string table = Quote(definition.Name);
+                    placeholders.Add(server?.Value(parameter, definition.Properties[value.Name.Name], values) ?? "@" + parameter);
+                }
+                string table = server?.Table(definition) ?? Quote(definition.Name);
                 if (kind == CommandType.CommandType_Insert)
-                    return SqliteStore.Write(connection.SqliteFile, "INSERT INTO " + table + " (" + string.Join(", ", names) + ") VALUES (" + string.Join(", ", values.Keys.Select(k => "@" + k)) + ")", values);
+                    return write("INSERT INTO " + table + " (" + string.Join(", ", names) + ") VALUES (" + string.Join(", ", placeholders) + ")", values);
                 int written = 0;
-                string change = kind == CommandType.CommandType_Delete ? "DELETE FROM " + table : "UPDATE " + table + " SET " + string.Join(", ", names.Select((n, i) => n + " = @v" + i));
+                string change = kind == CommandType.CommandType_Delete ? "DELETE FROM " + table : "UPDATE " + table + " SET " + string.Join(", ", names.Select((n, i) => n + " = " + placeholders[i]));
                 foreach (Dictionary<string, object> row in rows)
                 {
                     foreach (DataPropertyDefinition identity in definition.IdentityProperties)
                         values["k" + identity.Name] = row[identity.Name];
-                    written += SqliteStore.Write(connection.SqliteFile, change + " WHERE " + string.Join(" AND ", definition.IdentityProperties.Cast<DataPropertyDefinition>().Select(p => Quote(p.Name) + " = @k" + p.Name)), values);
+                    written += write(change + " WHERE " + string.Join(" AND ", definition.IdentityProperties.Cast<DataPropertyDefinition>().Select(p => quote(p.Name) + " = @k" + p.Name)), values);
                 }
                 return written;
             }

@@ -33,9 +33,6 @@ namespace OSGeo.FDO.ClientServices
 
         private static ClassDefinition DescribeTable(SqliteConnection connection, string table)
         {
-            var properties = new List<PropertyDefinition>();
-            var identity = new List<DataPropertyDefinition>();
-            GeometricPropertyDefinition geometry = null;
             using (IDbCommand command = connection.CreateCommand())
             {
                 command.CommandText = "SELECT name, type, pk, \"notnull\" FROM pragma_table_info(@table)";
@@ -43,28 +40,42 @@ namespace OSGeo.FDO.ClientServices
                 parameter.ParameterName = "@table";
                 parameter.Value = table;
                 command.Parameters.Add(parameter);
-                using (IDataReader reader = command.ExecuteReader())
+                return DescribeTable(table, command);
+            }
+        }
+
+        /// <summary>
+        /// The class of the table from its columns as the command reads them: name, type (GEOMETRY in a geometry's), place
+        /// in the primary key (0 outside it), not null (0 or 1) and, where read, the spatial reference id of a geometry.
+        /// </summary>
+        internal static ClassDefinition DescribeTable(string table, IDbCommand command)
+        {
+            var properties = new List<PropertyDefinition>();
+            var identity = new List<DataPropertyDefinition>();
+            GeometricPropertyDefinition geometry = null;
+            using (IDataReader reader = command.ExecuteReader())
+            {
+                while (reader.Read())
                 {
-                    while (reader.Read())
+                    string name = reader.GetString(0);
+                    string type = Convert.ToString(reader.GetValue(1)).ToUpperInvariant();
+                    if (type.Contains("GEOMETRY"))
                     {
-                        string name = reader.GetString(0);
-                        string type = Convert.ToString(reader.GetValue(1)).ToUpperInvariant();
-                        if (type.Contains("GEOMETRY"))
-                        {
-                            properties.Add(geometry = new GeometricPropertyDefinition(name, name));
-                            continue;
-                        }
-                        var data = new DataPropertyDefinition(name, name)
-                        {
-                            DataType = type.Contains("INT") ? DataType.DataType_Int64
-                                : type.Contains("REAL") || type.Contains("DOUB") || type.Contains("FLOA") ? DataType.DataType_Double
-                                : type.Contains("BLOB") ? DataType.DataType_BLOB : DataType.DataType_String,
-                            Nullable = Convert.ToInt64(reader.GetValue(2)) == 0 && Convert.ToInt64(reader.GetValue(3)) == 0
-                        };
-                        properties.Add(data);
-                        if (Convert.ToInt64(reader.GetValue(2)) > 0)
-                            identity.Add(data);
+                        properties.Add(geometry = new GeometricPropertyDefinition(name, name));
+                        if (reader.FieldCount > 4)
+                            geometry.SpatialContextAssociation = Convert.ToString(reader.GetValue(4), System.Globalization.CultureInfo.InvariantCulture);
+                        continue;
                     }
+                    var data = new DataPropertyDefinition(name, name)
+                    {
+                        DataType = type.Contains("INT") ? DataType.DataType_Int64
+                            : type.Contains("REAL") || type.Contains("DOUB") || type.Contains("FLOA") ? DataType.DataType_Double
+                            : type.Contains("BLOB") ? DataType.DataType_BLOB : DataType.DataType_String,
+                        Nullable = Convert.ToInt64(reader.GetValue(2)) == 0 && Convert.ToInt64(reader.GetValue(3)) == 0
+                    };
+                    properties.Add(data);
+                    if (Convert.ToInt64(reader.GetValue(2)) > 0)
+                        identity.Add(data);
                 }
             }
             ClassDefinition definition = geometry == null ? (ClassDefinition)new Class(table, table) : new FeatureClass(table, table) { GeometryProperty = geometry };
@@ -78,20 +89,26 @@ namespace OSGeo.FDO.ClientServices
         /// <summary>The rows of the table, each a map of column name (any case) to value (null for NULL).</summary>
         public static List<Dictionary<string, object>> Rows(string file, string table)
         {
-            var rows = new List<Dictionary<string, object>>();
             using (var connection = Open(file))
             using (IDbCommand command = connection.CreateCommand())
             {
                 command.CommandText = "SELECT * FROM \"" + table.Replace("\"", "\"\"") + "\"";
-                using (IDataReader reader = command.ExecuteReader())
+                return Rows(command);
+            }
+        }
+
+        /// <summary>The rows the command reads, each a map of column name (any case) to value (null for NULL).</summary>
+        internal static List<Dictionary<string, object>> Rows(IDbCommand command)
+        {
+            var rows = new List<Dictionary<string, object>>();
+            using (IDataReader reader = command.ExecuteReader())
+            {
+                while (reader.Read())
                 {
-                    while (reader.Read())
-                    {
-                        var row = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-                        for (int i = 0; i < reader.FieldCount; i++)
-                            row[reader.GetName(i)] = reader.IsDBNull(i) ? null : reader.GetValue(i);
-                        rows.Add(row);
-                    }
+                    var row = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+                    for (int i = 0; i < reader.FieldCount; i++)
+                        row[reader.GetName(i)] = reader.IsDBNull(i) ? null : reader.GetValue(i);
+                    rows.Add(row);
                 }
             }
             return rows;
