@@ -59,6 +59,9 @@ namespace Autodesk.Gis.Map.Platform
         /// <summary>The geometry property of the feature class that the layer draws.</summary>
         public string GeometryPropertyName { get; set; }
 
+        /// <summary>The identity property of the class the layer draws, which its feature ids are values of.</summary>
+        public string IdentityPropertyName { get; private set; } = "FID";
+
         /// <summary>The entity drawn for each shown feature, by feature id.</summary>
         public IDictionary<long, ObjectId> FeatureEntities { get; } = new Dictionary<long, ObjectId>();
 
@@ -111,7 +114,7 @@ namespace Autodesk.Gis.Map.Platform
             OSGeo.FDO.Schema.ClassDefinition definition = reader.GetClassDefinition();
             string geometry = (definition as OSGeo.FDO.Schema.FeatureClass)?.GeometryProperty?.Name;
             // A view has no identity of its own: its features keep the FID of the table it reads.
-            string id = definition.IdentityProperties.Count > 0 ? definition.IdentityProperties[0].Name : "FID";
+            string id = IdentityPropertyName = definition.IdentityProperties.Count > 0 ? definition.IdentityProperties[0].Name : "FID";
             while (geometry != null && reader.ReadNext())
             {
                 Entity entity = reader.IsNull(geometry) ? null : ToEntity(reader.GetString(geometry));

@@ -52,7 +52,7 @@ namespace Autodesk.Gis.Map.Platform.Internal
 
         /// <summary>
         /// The erase step of an editing command: BulkFeaturesToBeErased for the selection, then each selected feature
-        /// is deleted through the feature service (its class and FID); the number of features deleted.
+        /// is deleted through the feature service (its class and its id, as a value of the layer's identity property); the number of features deleted.
         /// </summary>
         public int EraseFeatures(AcMapSelection selection, bool displayConfirmationDialog)
         {
@@ -63,9 +63,10 @@ namespace Autodesk.Gis.Map.Platform.Internal
             {
                 MgFeatureReader reader = selection.GetSelectedFeatures(layer, layer.GetFeatureClassName(), false);
                 int fid = reader.GetPropertyIndex("FID");
+                string identity = (layer as AcMapLayer)?.IdentityPropertyName ?? "FID";
                 while (reader.ReadNext())
                 {
-                    var feature = new AcMapFeature(layer.GetClassDefinition(), new MgPropertyCollection { new MgInt64Property("FID", reader.GetInt64(fid)) }, "FID");
+                    var feature = new AcMapFeature(layer.GetClassDefinition(), new MgPropertyCollection { new MgInt64Property(identity, reader.GetInt64(fid)) }, identity);
                     if (featureService.DeleteFeature(new MgResourceIdentifier(layer.FeatureSourceId), feature))
                         deleted++;
                 }
