@@ -130,7 +130,7 @@ namespace OSGeo.FDO.ClientServices
         }
 
         /// <summary>The file name of a data store of a service (characters a file name cannot hold become '_').</summary>
-        private static string DataStoreFileName(string dataStore, string service)
+        public static string DataStoreFileName(string dataStore, string service)
         {
             string name = dataStore + "@" + service;
             foreach (char c in Path.GetInvalidFileNameChars().Concat(new[] { ':', '/', '\\' }))

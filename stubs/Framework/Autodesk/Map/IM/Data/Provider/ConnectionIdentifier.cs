@@ -138,10 +138,8 @@ namespace Autodesk.Map.IM.Data.Provider
             {
                 get
                 {
-                    string name = (UserName ?? string.Empty).ToUpperInvariant() + "@" + ServiceName;
-                    foreach (char c in Path.GetInvalidFileNameChars().Concat(new[] { ':', '/', '\\' }))
-                        name = name.Replace(c, '_');
-                    return Path.Combine(Forms.Init.StartSettings.ResolvePath(Forms.Init.StartSettings.OracleDirectory), name + ".sqlite");
+                    string name = OSGeo.FDO.ClientServices.ProviderConnection.DataStoreFileName((UserName ?? string.Empty).ToUpperInvariant(), ServiceName);
+                    return Path.Combine(Forms.Init.StartSettings.ResolvePath(Forms.Init.StartSettings.OracleDirectory), name);
                 }
             }
 
