@@ -36,6 +36,7 @@ namespace Autodesk.Gis.Publish
                     throw new FormatException(string.Format(Resources.PublishItem_BigVersion, num, PropertyPublishConfiguration.PROPERTY_VERSION));
                 }
             }
+            base.PreRename += new CancelEventHandler(this.HandlePreRename);
         }
 
         /// <summary>
@@ -50,8 +51,8 @@ namespace Autodesk.Gis.Publish
             {
                 base.IsShown = true;
             }
-            // Subscribed only in this constructor, not in the XML one, so the rename block applies
-            // only to items built in code.
+            // Subscribed in this constructor and in the XML one, so the rename block applies
+            // to every item.
             base.PreRename += new CancelEventHandler(this.HandlePreRename);
         }
 

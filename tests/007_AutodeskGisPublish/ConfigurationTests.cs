@@ -45,6 +45,8 @@ namespace Tests.Publish
             Assert.Same(lots, lots.PropertyConfigurationCollection[0].ParentFeatureClass);
             parcels.PropertyConfigurationCollection[1].IsShown = false;
             Assert.False(loaded.IsEquivalent(configuration));
+            lots.PropertyConfigurationCollection[0].Name = "Key";
+            Assert.Equal("FeatId", lots.PropertyConfigurationCollection[0].Name);
         }
 
         [Fact]
