@@ -70,6 +70,7 @@ namespace Autodesk.Gis.Publish.UI {
 
         ProgressIndicatorForm progressIndicator = null;
         System.ComponentModel.BackgroundWorker backgroundWorker = null;
+        List<string> existingFileNames = null;
 
         public PublishConfigurationControl() {
             InitializeComponent();
@@ -469,6 +470,7 @@ namespace Autodesk.Gis.Publish.UI {
                 backgroundWorker.WorkerReportsProgress = true;
                 backgroundWorker.WorkerSupportsCancellation = true;
                 backgroundWorker.DoWork += bgAddFile_DoWork;
+                existingFileNames = publishConfiguration.DWGConfigurationCollection.Cast<DWGConfigurationViewModel>().Select(c => c.FileName).ToList();
                 backgroundWorker.ProgressChanged += backgroundWorker_ProgressChanged;
                 backgroundWorker.RunWorkerCompleted += backgroundWorker_RunWorkerCompleted;
                 backgroundWorker.RunWorkerAsync(files);
@@ -496,8 +498,8 @@ namespace Autodesk.Gis.Publish.UI {
                 bool exist = false;
                 // The duplicate check compares file paths exactly and case-sensitively. A path
                 // that differs only in letter case is treated as a new file.
-                foreach (DWGConfigurationViewModel config in publishConfiguration.DWGConfigurationCollection) {
-                    if (string.Equals(config.FileName, file, StringComparison.Ordinal)) {
+                foreach (string existingFile in existingFileNames) {
+                    if (string.Equals(existingFile, file, StringComparison.Ordinal)) {
                         exist = true;
                         break;
                     }
