@@ -58,6 +58,18 @@ namespace Tests.PublishUI
         }
 
         [Fact]
+        public void SchemasClearedFromOrAddedToTheDrawingAreFollowedByItsViewModel()
+        {
+            Dialog(out FeatureClassConfigurationViewModel parcels);
+            DWGConfigurationViewModel dwg = parcels.ParentSchema.ParentDWG;
+            dwg.Configuration.SchemaConfigurationCollection.Clear();
+            Assert.Null(dwg.IsBranchSelected);
+
+            dwg.Configuration.SchemaConfigurationCollection.Add(new SchemaPublishConfiguration("Added"));
+            Assert.Same(dwg, dwg.SchemaConfigurationCollection.Single().ParentDWG);
+        }
+
+        [Fact]
         public void TheFilterLocksThePropertiesItNamesAndAnUnknownNameClearsIt()
         {
             Dialog(out FeatureClassConfigurationViewModel parcels);

@@ -174,9 +174,8 @@ namespace Autodesk.Gis.Publish.UI.ViewModel
                 }
 
                 mConfiguration = value;
-                // This reads IsFDOContained before the null check below, so assigning null throws
-                // here after the old configuration has already been unhooked.
-                IsOverrideCSEnabled = ! mConfiguration.IsFDOContained;
+                // With no configuration the override CS button stays enabled.
+                IsOverrideCSEnabled = mConfiguration == null || ! mConfiguration.IsFDOContained;
                 if (mConfiguration != null)
                 {
                     mConfiguration.PropertyChanged += mConfiguration_PropertyChanged;
@@ -282,6 +281,7 @@ namespace Autodesk.Gis.Publish.UI.ViewModel
                     viewModel.PropertyChanged += viewModel_PropertyChanged;
                     mSchemas.Add(viewModel);
                 }
+                RefreshIsBranchSelected();
             }
             else
             {
@@ -310,9 +310,9 @@ namespace Autodesk.Gis.Publish.UI.ViewModel
 					int index = e.NewStartingIndex;
 					foreach (SchemaPublishConfiguration configModel in e.NewItems)
 					{
-						// Unlike the Reset and rebind paths, ParentDWG is not set on view models
+						// As in the Reset and rebind paths, ParentDWG is set on view models
 						// added here.
-						SchemaConfigurationViewModel viewModel = new SchemaConfigurationViewModel(configModel);
+						SchemaConfigurationViewModel viewModel = new SchemaConfigurationViewModel(configModel) {ParentDWG = this};
 						viewModel.PropertyChanged += viewModel_PropertyChanged;
 						mSchemas.Insert(index, viewModel);
 						index++;
