@@ -78,7 +78,7 @@ namespace Tests.EnhancedStyleEditor
             Assert.Equal("(2)*(((s)+1-1))", image.ImageHeight);
             Assert.Equal("(%Y%)*(((s)+1-1))", image.PositionYParameter.ValueParameter);
             Assert.Equal(new object[] { "1.0", "(((s)+1-1))", true }, Scale(image));
-            Assert.Equal(new object[] { 0.0, 0.0, 0.0, 0.0, "8", "(2)*", true }, Extent(image));
+            Assert.Equal(new object[] { 0.0, 0.0, 0.0, 0.0, "8", "(2)", true }, Extent(image));
 
             EditorContext.Call(image, "DoSetNewScale", "t");
             Assert.Equal(new object[] { "1.0", "(((t)+1-1))", true }, Scale(image));

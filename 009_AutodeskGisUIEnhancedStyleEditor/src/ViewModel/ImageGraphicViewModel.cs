@@ -16,7 +16,7 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
         /// Same scale marker as the text view model, but anchored to the end. Only a trailing
         /// marker counts, so it can be cut with a plain Substring.
         /// </summary>
-        private const string ImageScaleFilter = @"\(\(\(.*\)\+1-1\)\)$";
+        private const string ImageScaleFilter = @"\*(\(\(\(.*\)\+1-1\)\))$";
         private SymbolParameterViewModel _imageWidthParameter;
         private SymbolParameterViewModel _positionXParameter;
         private SymbolParameterViewModel _positionYParameter;
@@ -315,7 +315,7 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
             System.Text.RegularExpressions.Match scaleMatch = scaleRegEx.Match(ImageHeight);
             if (scaleMatch.Success)
             {
-                scaleY = scaleMatch.Value;
+                scaleY = scaleMatch.Groups[1].Value;
                 hasMatch = true;
             }
             else
@@ -324,7 +324,7 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
             scaleMatch = scaleRegEx.Match(ImageWidth);
             if (scaleMatch.Success)
             {
-                scaleX = scaleMatch.Value;
+                scaleX = scaleMatch.Groups[1].Value;
                 hasMatch = true;
             }
             else
