@@ -1002,9 +1002,10 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
         private IMapDocument GetMapDocumentWithSpecificAcadDocument(AcApDocument acadDocument)
         {
             // searching current Drawings
-            foreach (IMapDocument document in managedDocuments.Values)
+            foreach (IDocument managedDocument in managedDocuments.Values)
             {
-                if (document.AutoCadDocument == acadDocument)
+                IMapDocument document = managedDocument as IMapDocument;
+                if (document != null && document.AutoCadDocument == acadDocument)
                 {
                     return document;
                 }
@@ -1093,7 +1094,7 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
                         // Keys are only read here. Removal waits for the second loop, because
                         // removing from a Dictionary while enumerating its Keys throws
                         // InvalidOperationException.
-                        currDocument = (MapDocument)managedDocuments[dmm];
+                        currDocument = managedDocuments[dmm] as MapDocument;
                         if (currDocument != null && currDocument.AutoCadDocument == mapDocument.AutoCadDocument)
                         {
                             previousDocuments.Add(dmm, currDocument);
