@@ -389,6 +389,18 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
                         // because the dictionary cannot change while it is being enumerated.
                         if (!usedFeatureSourcesCollection.Contains(key))
                         {
+                            // A source with the 'showDeleted' flag gets it reset before its key
+                            // is disposed of, since Dispose can no longer use that key.
+                            if (this.featureSourcesOnWhichDeletedHaveBeenSet.Contains(key))
+                            {
+                                CallSetShowDeleted(
+                                    (AcMapFeatureService)AcMapServiceFactory.GetService(
+                                        MgServiceType.FeatureService),
+                                    key,
+                                    false);
+                                this.featureSourcesOnWhichDeletedHaveBeenSet.Remove(key);
+                            }
+
                             resourceService.DeleteResource(key);
                             featureSourcesToBeRemoved.Add(key);
                         }
