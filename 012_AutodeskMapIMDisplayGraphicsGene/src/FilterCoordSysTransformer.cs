@@ -60,7 +60,8 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
             // returned by CoordSysFromCache past Dispose.
             foreach (KeyValuePair<string, ICoordinateSystem> kvp in coordSysCache)
             {
-                kvp.Value.Dispose();
+                if (kvp.Value != null)
+                    kvp.Value.Dispose();
             }
             coordSysCache.Clear();
             if (csSys != null)
@@ -301,8 +302,7 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
         private ICoordinateSystem CoordSysFromCache(string codeOrWkt, CodeOrWkt isCodeOrWkt)
         {
             ICoordinateSystem cs;
-            coordSysCache.TryGetValue(codeOrWkt, out cs);
-            if (cs == null)
+            if (!coordSysCache.TryGetValue(codeOrWkt, out cs))
             {
                 if (isCodeOrWkt == CodeOrWkt.Wkt)
                 {
