@@ -384,8 +384,8 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
     {
 
       // Stores the percentages exactly as given, without snapping. The window origin is computed
-      // relative to the MDI area without adding its location. Example: width 1000 and left 25
-      // place the window at x 250.
+      // relative to the MDI area and offset by its location. Example: width 1000 and left 25
+      // place the window 250 past the area's left edge.
       if (autoCadDocument != null)
       {
         this.left = left;
@@ -393,8 +393,8 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
         // Taking the client window work area(point(0, 0) to 100% client work area width/height)
         // We return location value in %. 
 
-        int leftPosition = (int)(mdiClientWindowRectangle.Width * left / 100);
-        int topPosition = (int)(mdiClientWindowRectangle.Height * top / 100);
+        int leftPosition = mdiClientWindowRectangle.Location.X + (int)(mdiClientWindowRectangle.Width * left / 100);
+        int topPosition = mdiClientWindowRectangle.Location.Y + (int)(mdiClientWindowRectangle.Height * top / 100);
 
         // Sets the AutoCAD window location.
         autoCadDocument.Window.DeviceIndependentLocation = new System.Windows.Point(leftPosition, topPosition);
