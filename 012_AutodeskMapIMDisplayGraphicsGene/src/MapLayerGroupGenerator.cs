@@ -88,9 +88,9 @@ namespace Autodesk.Map.IM.Display.GraphicsGeneration
 
                     // Parents are added before children in this depth-first walk, so the parent
                     // group normally exists already; if not, the group stays at top level.
-                    if (!string.IsNullOrEmpty(groupGroupName) && MapLayerGroupCollection.Contains(groupGroupName))
+                    if (!string.IsNullOrEmpty(groupGroupName) && MapLayerGroupCollection.Contains(MapNameValidator.ValidateMapName(groupGroupName)))
                     {
-                        mgLayerGroup.Group = MapLayerGroupCollection.GetItem(groupGroupName);
+                        mgLayerGroup.Group = MapLayerGroupCollection.GetItem(MapNameValidator.ValidateMapName(groupGroupName));
                     }
                 }
 
