@@ -401,7 +401,7 @@ namespace Autodesk.Map.IM.GeometryConverter.AutoCAD
                     currentVertex3d = polyline.GetPoint3dAt(vertexIndex);
                     currentVertex2d = new Point2d(currentVertex3d.X, currentVertex3d.Y);
                     double bulgeForCurrentVertex = polyline.GetBulgeAt(vertexIndex);
-                    if (bulgeForCurrentVertex == 0)
+                    if (bulgeForCurrentVertex == 0 || (vertexIndex == vertexCount - 1 && !polyline.Closed))
                     {
                         //add the endpoint as a point
                         if (!endPointAdded)

@@ -40,6 +40,11 @@ namespace Tests.AcadGeometryConverter
             AssertPoint(line[1], 1, -1, Interpretations.Arc);
             AssertPoint(line[2], 2, 0, Interpretations.ArcEnd);
             AssertPoint(line[3], 4, 0, Interpretations.None);
+
+            // the bulge of an open polyline's last vertex draws no arc back to the start
+            line = (LineString)converter.ConvertFrom(MakePolyline(false, 0, 0, 0, 2, 0, 0, 4, 0, 1));
+            Assert.Equal(3, line.Count);
+            AssertPoint(line[2], 4, 0, Interpretations.None);
         }
 
         [Fact]
