@@ -15,8 +15,8 @@ namespace Autodesk.Map.IM.GwsInterface
 	  ///<param name="connection">Connection object to a data source</param>
     public static void ConnectFeatureSource(Autodesk.Map.IM.Data.TBConnection connection, string featureSourceId)
     {
-      // The featureSourceId argument is ignored; this behaves like the single-argument overload.
-      ConnectFeatureSource(connection, null, false);
+      // The featureSourceId argument selects the feature source to connect.
+      ConnectFeatureSource(connection, featureSourceId, false);
     }
 
     /// <summary>
