@@ -76,6 +76,13 @@ namespace Autodesk.Map.IM.GwsInterface
             return Equals(@object as GwsDataStoreConnection);
         }
 
+        /// <summary>Returns a hash code for this instance, taken from the identifier.</summary>
+        /// <returns>A hash code for this instance.</returns>
+        public override int GetHashCode()
+        {
+            return identifier.GetHashCode();
+        }
+
         /// <summary>Determine whether an object is equal to this by common properties.</summary>
         /// <param name="lhs">The left-hand argument.</param>
         /// <param name="rhs">The right-hand argument.</param>
