@@ -74,11 +74,10 @@ namespace Autodesk.Map.IM.ImageResources.Desktop
         public static Bitmap GetIconAsImage(string iconName, ImageFormat format)
         {   
             var value = GetIconAsImage(iconName);
-            using (var ms = new MemoryStream())
-            {
-                value.Save(ms, format);
-                value = new Bitmap(ms);
-            }
+            // The stream stays open for the lifetime of the bitmap, as GDI+ requires.
+            var ms = new MemoryStream();
+            value.Save(ms, format);
+            value = new Bitmap(ms);
             return value;
         }
 
