@@ -565,9 +565,9 @@ namespace Autodesk.Map.IM.Plot.Api
                                     }
                                 }
 
-                                // This runs after the switch, so the batch check below sees the
-                                // possibly cleared flag. A NoPlotToFile device can therefore never
-                                // raise MustPlotToPaperException here.
+                                // This runs after the switch. The batch check below reads the
+                                // requested flag, so a NoPlotToFile device still raises
+                                // MustPlotToPaperException there.
                                 if(mustPlotToFile)
                                 {
                                     if(PlotToFileCapability.NoPlotToFile == ptFileCapability)
@@ -581,7 +581,7 @@ namespace Autodesk.Map.IM.Plot.Api
 
                     if(batchPlotChecking)
                     {
-                        if(mustPlotToFile)
+                        if(mustBePlottedToFile)
                         {
                             if(batchPlotNotOK)
                             {
