@@ -75,7 +75,7 @@ namespace Autodesk.Map.IM.Plot.Api
                 = AcAp.Core.Application.DocumentManager.MdiActiveDocument;
 
             // A null id here is treated as model space in the branch below.
-            AcDb.ObjectId viewportId = targetDocument.Editor.CurrentViewportObjectId;
+            AcDb.ObjectId viewportId = viewportDraw.ViewportObjectId;
 
             AcDb.BlockReference blockReference = drawable as AcDb.BlockReference;
             if (null == blockReference)
