@@ -49,6 +49,7 @@ namespace Tests.Plot
                 cover.PlotCapture = GeomUtils.BuildPolygon(new Point(1000, 2000), 105, 148.5);
                 cover.WorldCapture = new Point(1000, 2000);
                 cover.PlotMapScale = new Scale(1, 500);
+                cover.Orientation = 100;
                 cover.DisplayModel = new PlotDisplayModelInfo("/Cover.tbdm", coverMapName);
                 PlotMap overview = fixture.Template.AddMap(1);
                 overview.PlotCapture = GeomUtils.BuildPolygon(new Point(1010, 2010), 20, 20);
@@ -82,6 +83,12 @@ namespace Tests.Plot
                 AcMapMap shown = Autodesk.Gis.Map.Platform.Internal.AcMapMapViewport.GetInstance(viewports[0].ViewportObjectId).AssociatedMap;
                 Assert.Contains("ROAD", shown.GetLayers().Select(l => l.Name));
                 Assert.True(viewports.All(v => v.Locked));
+                // The cover map's quarter turn (100 gon) turns its view by a quarter turn.
+                using (Transaction tr = drawing.TransactionManager.StartTransaction())
+                {
+                    Assert.Contains(viewports, v => System.Math.Abs(((Viewport)tr.GetObject(v.ViewportObjectId, OpenMode.ForRead)).TwistAngle - System.Math.PI / 2) < 1e-9);
+                    tr.Commit();
+                }
             }
         }
     }

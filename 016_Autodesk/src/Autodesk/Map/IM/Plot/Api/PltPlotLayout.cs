@@ -224,8 +224,9 @@ namespace Autodesk.Map.IM.Plot.Api
             // parse our internal custom objects
             foreach (string keyName in keyNames)
             {
-                // val is not reset between keys. If TryGetString leaves val unchanged when a key
-                // is missing, the previous key's value is carried over to this key.
+                // val is reset for each key, so a missing key is never given the previous key's
+                // value.
+                val = null;
                 reader.TryGetString(keyName, ref val);
                 if (null != val)
                     res.Add(keyName, val);
@@ -882,9 +883,9 @@ namespace Autodesk.Map.IM.Plot.Api
                     double mapRotation = plotMap.Orientation;
                     if (0 != mapRotation)
                     {
-                        // AutoCAD expects the twist angle in its own angle unit, so the map
+                        // AutoCAD expects the twist angle in radians, so the map
                         // rotation is converted from the connection's angle unit first.
-                        double orient = Conversion.FromUnitToUnit(mapRotation, angleUnit, MeasuringUnit.DecimalDegree);
+                        double orient = Conversion.FromUnitToUnit(mapRotation, angleUnit, MeasuringUnit.DecimalDegree) * Math.PI / 180.0;
                         viewport.TwistAngle = orient;
                         Point2d origin = new Point2d(worldx, worldy);
                         // The world origin is rotated by the same angle so that the view centre
