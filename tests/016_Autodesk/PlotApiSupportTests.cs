@@ -146,6 +146,8 @@ namespace Tests.Plot
                     Assert.Equal("Rendering", progress.StatusMessage);
                     progress.ProgressPercentage = -5;
                     Assert.Equal(0, progress.ProgressPercentage);
+                    // Disposed here and again at the end of the block.
+                    progress.Dispose();
                 }
             }
         }

@@ -153,9 +153,12 @@ namespace Autodesk.Map.IM.Plot.Api
             if (disposing)
             {
                 {
-                    // Set outside the lock, before the disposed check. In continuous mode the
+                    // Set outside the lock, and skipped once disposed. In continuous mode the
                     // setter does nothing.
-                    ProgressPercentage = 100;
+                    if (!disposed)
+                    {
+                        ProgressPercentage = 100;
+                    }
                     
                     using (PltSyncLock syncLock = new PltSyncLock(this))
                     {
