@@ -124,6 +124,10 @@ namespace Tests.LeicaGSI
             Assert.Throws<ImportException>(() => Import(SurveyInstrumentType.GPSMobileDevice, MeasuringUnit.Gon, out message, Station, Measure("101", "81...0+00012345 82...0+00067890 ")));
             Assert.Throws<ImportException>(() => Import(SurveyInstrumentType.Tachymeter, MeasuringUnit.Gon, out message, Station, "hello"));
             Assert.Empty(SurveyDataObject.Select<SurveySession>(connection, null));
+
+            // A measurement without its own code block and without a point number is refused with its line.
+            Assert.Contains("unsupported data value in line 4", Assert.Throws<ImportException>(() => Import(SurveyInstrumentType.Tachymeter, MeasuringUnit.Gon, out message,
+                Station, Measure("101", "21...2+12345678 "), DetailBlock, Measure("0", "21...2+20000000 "))).Message);
         }
 
         [Fact]
