@@ -242,7 +242,7 @@ namespace Autodesk.Map.IM.Display.ResourceManager
             FileInfo fileInfo = new FileInfo(resourceName);
             sb.Append(
                   "<ResourceDocument>\n" + 
-                  "<ResourceId>Library://" + fileInfo.DirectoryName + "\\" + fileInfo.Name + "</ResourceId>\n" + 
+                  "<ResourceId>" + System.Security.SecurityElement.Escape("Library://" + fileInfo.DirectoryName + "\\" + fileInfo.Name) + "</ResourceId>\n" + 
                   "<Depth>0</Depth>\n" + 
                   "<Owner></Owner>\n" + 
                   "<CreatedDate>" + XmlConvert.ToString(fileInfo.CreationTime, XmlDateTimeSerializationMode.Local) + "</CreatedDate>\n" + 

@@ -30,6 +30,13 @@ namespace Tests.DisplayResourceManager
             XDocument list = XDocument.Parse(service.EnumerateResources(null, FileType.Layer).ToString());
             string id = list.Root.Element("ResourceDocument").Element("ResourceId").Value;
             Assert.EndsWith("ROAD.layer", id.Replace('\\', '/'));
+            // A name with a markup character stays one readable entry.
+            layer.SetName("Gas & Water.layer");
+            service.SetResource(layer, new MgByteReader("<LayerDefinition/>", "text/xml"), null);
+            Assert.Contains(XDocument.Parse(service.EnumerateResources(null, FileType.Layer).ToString()).Root.Elements("ResourceDocument"),
+                d => d.Element("ResourceId").Value.EndsWith("Gas & Water.layer"));
+            service.DeleteResource(layer);
+            layer.SetName("ROAD.layer");
             Assert.Empty(XDocument.Parse(service.EnumerateResources(null, FileType.TopobaseDisplayModel).ToString()).Root.Elements());
 
             // A display model map is written from the map of the drawing in hand.
