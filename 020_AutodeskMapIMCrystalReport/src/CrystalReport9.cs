@@ -221,9 +221,11 @@ namespace Autodesk.Map.IM.CrystalReport {
 
         private void loadReportDefintion(long ID) {
             string parameter = "";
+            _reportName = "";
+            _parameter = null;
 
             // NAME is upper-cased before it is stored in _internalName. If no row matches, the
-            // fields keep their previous values.
+            // report name stays empty and _internalName keeps its previous value.
             string SQL = "select FILE_NAME, PARAMETER, upper(NAME) from TB_REPORT_DEF where ID = " + ID;
             using (Command cmd = new Command(SQL, _document.Connection)) {
                 using (DataReader rd = cmd.ExecuteReader()) {
@@ -235,8 +237,7 @@ namespace Autodesk.Map.IM.CrystalReport {
                 }
             }
 
-            // With an empty PARAMETER column, _parameter stays as it was, which is null on a new
-            // instance, so no parameters are set.
+            // With an empty PARAMETER column, _parameter stays null, so no parameters are set.
             if (parameter.Length > 0) {
                 parseParameter(parameter);
             }

@@ -14,7 +14,7 @@ namespace Tests.CrystalReport
 CREATE TABLE TB_JOB (ID INTEGER PRIMARY KEY, NAME TEXT, FINAL_STATE INTEGER);
 INSERT INTO TB_JOB VALUES (15, 'Street works', 0);
 CREATE TABLE TB_REPORT_DEF (ID INTEGER PRIMARY KEY, NAME TEXT, FILE_NAME TEXT, PARAMETER TEXT);
-INSERT INTO TB_REPORT_DEF VALUES (1, 'Jobs', 'jobs.rpt', 'JOB=#JOB_ID;TYPE=2;URL=a=b'), (2, 'Missing', 'missing.rpt', NULL);";
+INSERT INTO TB_REPORT_DEF VALUES (1, 'Jobs', 'jobs.rpt', 'JOB=#JOB_ID;TYPE=2;URL=a=b'), (2, 'Missing', 'missing.rpt', NULL), (3, 'Plain', 'jobs.rpt', NULL);";
 
         private const string JobReport = @"<Report Title='Jobs'>
   <Table Name='TB_JOB' />
@@ -95,6 +95,13 @@ INSERT INTO TB_REPORT_DEF VALUES (1, 'Jobs', 'jobs.rpt', 'JOB=#JOB_ID;TYPE=2;URL
             // Differing counts of names and values show nothing.
             Assert.Null(Shown(() => new CrystalReport9(document).CallReport(new[] { "JOB", "TYPE" }, new long[] { 7 }, "jobs.rpt", new[] { "Owners" }), out messages));
             Assert.Empty(messages);
+
+            // One instance called in turn: a definition without parameters, or with no row, takes nothing from the report before.
+            var reused = new CrystalReport9(document);
+            Shown(() => reused.CallReport(new[] { "PERIMETER" }, new long[] { 3 }, "jobs.rpt"), out messages);
+            Assert.StartsWith("Jobs\r\n  NE.TB_JOB (NE@orcl)\r\n", Shown(() => reused.CallReport(3), out messages));
+            Assert.Null(Shown(() => reused.CallReport(4), out messages));
+            Assert.Equal(new[] { "Warning: Report file not found" }, messages);
 
             document = Start(serviceName: "");
             Assert.Null(Shown(() => new CrystalReport9(document).CallReport(1), out messages));
