@@ -32,6 +32,11 @@ namespace Autodesk.Map.IM.CrystalReport {
             if (disposing && components != null) {
                 components.Dispose();
             }
+            if (disposing && oRpt != null) {
+                oRpt.Close();
+                oRpt.Dispose();
+                oRpt = null;
+            }
             base.Dispose(disposing);
         }
 

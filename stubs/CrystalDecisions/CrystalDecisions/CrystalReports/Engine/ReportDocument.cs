@@ -9,7 +9,7 @@ using CrystalDecisions.Shared;
 
 namespace CrystalDecisions.CrystalReports.Engine
 {
-    public class ReportDocument
+    public class ReportDocument : IDisposable
     {
         private readonly Dictionary<string, object> parameterValues = new Dictionary<string, object>();
         private readonly Dictionary<string, ReportDocument> subreports = new Dictionary<string, ReportDocument>();
@@ -28,6 +28,20 @@ namespace CrystalDecisions.CrystalReports.Engine
         {
             FileName = filename;
             Read(XDocument.Load(filename).Root);
+        }
+
+        /// <summary>Lets go of the loaded report: its tables, subreports and parameter values.</summary>
+        public void Close()
+        {
+            FileName = null;
+            Database.Tables.Clear();
+            subreports.Clear();
+            parameterValues.Clear();
+        }
+
+        public void Dispose()
+        {
+            Close();
         }
 
         private void Read(XElement report)
