@@ -110,7 +110,10 @@ namespace Autodesk.Map.IM.SpatialExportTool
             }
             catch (System.Exception)
             {
-                _theForm.Close();
+                if (_theForm != null)
+                {
+                    _theForm.Close();
+                }
                 _theForm = null;
                 throw;
             }
