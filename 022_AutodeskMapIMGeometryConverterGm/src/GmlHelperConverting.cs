@@ -31,7 +31,7 @@ namespace Autodesk.Map.IM.GeometryConverter.Gml
         public static IList<LinePoint> ConvertPosListToLinePoints(DirectPositionListType posList)
         {
             string gmlValues = posList.Value.Value;
-            string[] strArray = gmlValues.Split(' ');
+            string[] strArray = gmlValues.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             // Every coordinate needs an X and Y partner. For example, "1 2 3 4" gives two points
             // and "1 2 3" throws.
             if ( strArray.Length%2 == 1 )
