@@ -169,17 +169,24 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI.CustomControls
 
         private void TreeViewItem_Loaded(object sender, RoutedEventArgs e)
         {
+            Unloaded -= this.TreeViewItem_Unloaded;
+            Unloaded += this.TreeViewItem_Unloaded;
+
+            Selected -= new RoutedEventHandler(TreeViewItem_Selected);
+            Selected += new RoutedEventHandler(TreeViewItem_Selected);
+            Unselected -= new RoutedEventHandler(TreeViewItem_Unselected);
+            Unselected += new RoutedEventHandler(TreeViewItem_Unselected);
+
             InitBindings();
         }
 
         /// <summary>
-        /// All four handlers are detached on the first unload, so an item reloaded later (for
-        /// example after virtualization or a re-parent) no longer re-runs InitBindings or repaints
-        /// its background on selection.
+        /// The unload and selection handlers are detached on unload and reattached on Loaded, so
+        /// an item reloaded later (for example after virtualization or a re-parent) re-runs
+        /// InitBindings and repaints its background on selection.
         /// </summary>
         private void TreeViewItem_Unloaded(object sender, RoutedEventArgs e)
         {
-            Loaded -= this.TreeViewItem_Loaded;
             Unloaded -= this.TreeViewItem_Unloaded;
 
             Selected -= new RoutedEventHandler(TreeViewItem_Selected);
