@@ -1021,10 +1021,11 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
         {
             return new FeaturePropertyMapping
             {
-                IsChecked = IsChecked,
                 Source = Source,
                 Target = Target,
+                IsChecked = IsChecked,
                 Expression = Expression,
+                TargetExpression = TargetExpression,
                 Parent = Parent,
                 GetSampleValueCallback = GetSampleValueCallback,
                 _supportMergeBack = _supportMergeBack
