@@ -23,7 +23,7 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
     public partial class ImportListItemControl : UserControl
     {
         /// <summary>
-        /// Built lazily on the first filter request and kept for the control's lifetime, so
+        /// Built lazily on the first filter request and kept until the control unloads, so
         /// reopening the filter dialog reuses the same extended classes instead of rebuilding them
         /// from the source.
         /// </summary>
@@ -45,8 +45,9 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
             if (_expEditorContext != null)
             {
                 // Disposal runs on a pool thread so unloading does not block the UI; the context
-                // is not cleared, so it must not be used after unload.
-                ThreadPool.QueueUserWorkItem(CleanUp);
+                // is handed over and cleared, so the next filter request builds a new one.
+                ThreadPool.QueueUserWorkItem(CleanUp, _expEditorContext);
+                _expEditorContext = null;
             }
         }
 
@@ -54,11 +55,12 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
         private void CleanUp(object stateInfo)
         {
             // Each extended class is disposed before the context that produced it.
-            foreach (var extendedClass in _expEditorContext.ExtendedFdoClasses)
+            var expEditorContext = (Context.ExpressionEditorContext)stateInfo;
+            foreach (var extendedClass in expEditorContext.ExtendedFdoClasses)
             {
                 extendedClass.Dispose();
             }
-            _expEditorContext.Dispose();
+            expEditorContext.Dispose();
         }
 
         ///updates the context menu
@@ -215,9 +217,9 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
                             isUserChanged = true;
                         }
 
-                        // Shown expressions are in target coordinates, so they are transformed
-                        // back to the source system before being stored.
-                        if (IsNeedTransform)
+                        // The single editor's expression is shown in target coordinates, so it is
+                        // transformed back to the source system before being stored.
+                        if (IsNeedTransform && isUserChanged)
                         {
                             foreach (var extendedClass in _expEditorContext.ExtendedFdoClasses)
                             {
