@@ -183,10 +183,10 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
 
                 if (tbConnection != null)
                 {
-                    if (tbConnection.SupportsJobs && tbConnection.IsJobEnabled)
+                    if (tbConnection.SupportsJobs && tbConnection.IsJobEnabled && tbConnection.Jobs.Selected != null)
                     {
-                        // Jobs.Selected must not be null here when jobs are enabled, or the ID
-                        // read throws.
+                        // JobId is written only when a job is selected; a missing key reopens
+                        // the dialog with no job chosen.
                         parms.Add("JobId", System.Convert.ToString(tbConnection.Jobs.Selected.ID));
                     }
                 }
