@@ -27,6 +27,10 @@ namespace Autodesk.Map.IM.RibbonItems
     /// raised during that write does not reselect the combo box.
     /// </summary>
     private bool savingLocationActive;
+    /// <summary>
+    /// Location definitions whose Updated event this control is currently hooked to.
+    /// </summary>
+    private readonly List<LocationDef> m_hookedLocationDefs = new List<LocationDef>();
 
     /// <summary>
     /// Constructor of Ribbon AutoCAD UI Location Control.
@@ -85,6 +89,7 @@ namespace Autodesk.Map.IM.RibbonItems
           ComboBoxItem comboBoxLocationItem = new ComboBoxItem();
           comboBoxLocationItem.Content = locationDefinition;
           locationDefinition.Updated += OnLocationDefUpdated;
+          m_hookedLocationDefs.Add(locationDefinition);
           cmbLocation.Items.Add(comboBoxLocationItem);
         }
 
@@ -97,13 +102,11 @@ namespace Autodesk.Map.IM.RibbonItems
     /// </summary>
     private void RemoveLocationDefUpdatedEvents()
     {
-      if (m_uiServices.ActiveDocument != null)
+      foreach (LocationDef locationDefinition in m_hookedLocationDefs)
       {
-        foreach (LocationDef locationDefinition in m_uiServices.ActiveDocument.Connection.LocationDefs)
-        {
-          locationDefinition.Updated -= OnLocationDefUpdated;
-        }
+        locationDefinition.Updated -= OnLocationDefUpdated;
       }
+      m_hookedLocationDefs.Clear();
     }
 
     /// <summary>
@@ -129,9 +132,12 @@ namespace Autodesk.Map.IM.RibbonItems
 
         // The selection is assigned only when it differs. Each SelectionChanged writes the
         // location back to the service.
-        if (cbItem != null && cbItem != cmbLocation.SelectedItem)
+        if (cbItem != null)
         {
-          cmbLocation.SelectedItem = cbItem;
+          if (cbItem != cmbLocation.SelectedItem)
+          {
+            cmbLocation.SelectedItem = cbItem;
+          }
         }
         else
         {
