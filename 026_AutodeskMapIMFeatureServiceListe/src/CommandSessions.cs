@@ -271,7 +271,7 @@ namespace Autodesk.Map.IM.FeatureServiceListener
         {
             UnRegisterEventHandlers();
             OnDisposing(EventArgs.Empty);
-            ICollection<CommandSession> sessions = commandSessions.Values;
+            ICollection<CommandSession> sessions = new List<CommandSession>(commandSessions.Values);
             foreach (CommandSession session in sessions)
             {
                 session.Dispose();
