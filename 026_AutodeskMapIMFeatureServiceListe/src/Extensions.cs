@@ -609,9 +609,16 @@ namespace Autodesk.Map.IM.FeatureServiceListener
 
             // Reading goes in blocks of up to ReadBlockSize (1 MiB) until the reported length has
             // been counted.
+            var block = new byte[ReadBlockSize];
             for (long countRead = 0; countRead < length; )
             {
-                countRead += source.Read(bytes, ReadBlockSize);
+                int read = source.Read(block, (int)Math.Min(ReadBlockSize, length - countRead));
+                if (read <= 0)
+                {
+                    return false;
+                }
+                Array.Copy(block, 0, bytes, countRead, read);
+                countRead += read;
             }
             return true;
         }
@@ -899,7 +906,7 @@ namespace Autodesk.Map.IM.FeatureServiceListener
                 case MgPropertyType.Decimal:
                     {
                         var asDecimal = (MgDoubleProperty)mgProperty;
-                        if (sourceValue.GetType() != typeof(decimal) && sourceValue.GetType() == typeof(double))
+                        if (sourceValue.GetType() != typeof(decimal) && sourceValue.GetType() != typeof(double))
                         {
                             return false;
                         }
