@@ -411,6 +411,10 @@ namespace Autodesk.Map.IM.FeatureServiceListener
                         if (!beforeCancelEventArgs.Cancel)
                         {
                             matchingFeatureClass.OnFRuleBeforeInsert(new Autodesk.Map.IM.Events.FeatureCancelEventArgs[] { this.beforeCancelEventArgs });
+                        }
+
+                        if (!beforeCancelEventArgs.Cancel)
+                        {
                             // The before-insert rules may change the feature's values, so they are
                             // written back to the map feature before the map service stores it.
                             mapFeature.ResetValuesFromTopobaseFeature(this.beforeCancelEventArgs.Feature);
@@ -418,9 +422,10 @@ namespace Autodesk.Map.IM.FeatureServiceListener
                         else
                         {
                             // A cancelled insert does not throw, unlike a cancelled update or
-                            // delete. Only the cancel event fires and the map insert is not
-                            // cancelled here.
+                            // delete. The cancel event fires and the map insert is cancelled
+                            // here.
                             matchingFeatureClass.OnInsertingCanceled(new Autodesk.Map.IM.Events.FeatureEventArgs(topobaseFeature, beforeCancelEventArgs.DataDictionary, false, false));
+                            args.SetCancelled();
                         }
 
                         break;
@@ -1012,7 +1017,7 @@ namespace Autodesk.Map.IM.FeatureServiceListener
 
                                 // Values changed by the after-update rules are written back to the
                                 // map feature.
-                                mapFeature.ResetValuesFromTopobaseFeature(this.beforeCancelEventArgs.Feature);
+                                mapFeature.ResetValuesFromTopobaseFeature(topobaseFeature);
                             }
                             else
                             {

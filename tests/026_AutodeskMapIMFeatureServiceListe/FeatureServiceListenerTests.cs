@@ -111,24 +111,45 @@ namespace Tests.FeatureListener
         }
 
         [Fact]
+        public void AnUpdateWritesTheValuesOfItsAfterRulesBackToTheMapFeature()
+        {
+            using (var town = new TownListener())
+            {
+                town.Class("ROAD").FRuleAfterUpdate += (s, e) => e.Feature.Attributes["NAME"].Value = "Main street";
+                AcMapFeature feature = TownListener.Road(1, "Main", 0, 0, 10, 1);
+
+                Assert.True(TownListener.FeatureService.UpdateFeature(town.FeatureSourceId, feature, TownListener.Road(1, "Main", 0, 0, 10, 0)));
+
+                Assert.Equal("Main street", Text(feature, "NAME"));
+            }
+        }
+
+        [Fact]
         public void EditsThatRulesCancelAreCancelledInTheMapWithAMessage()
         {
             using (var town = new TownListener())
             {
                 FeatureClass road = town.Class("ROAD");
-                int updateCancelled = 0, deleteCancelled = 0;
+                int updateCancelled = 0, deleteCancelled = 0, insertedEvents = 0;
                 road.Updating += (s, e) => e.Cancel = true;
                 road.UpdatingCanceled += (s, e) => updateCancelled++;
                 road.FRuleBeforeDelete += (s, e) => e.Cancel = true;
                 road.DeletingCanceled += (s, e) => deleteCancelled++;
-                bool updated = true, deleted = true;
+                road.FRuleBeforeInsert += (s, e) => e.Cancel = true;
+                road.Inserted += (s, e) => insertedEvents++;
+                bool inserted = true, updated = true, deleted = true;
 
                 List<string> messages = OracleWorkspace.WithDialogs(() =>
                 {
+                    inserted = TownListener.FeatureService.InsertFeature(town.FeatureSourceId, TownListener.Road(3, "New", 0, 9, 10, 9));
                     updated = TownListener.FeatureService.UpdateFeature(town.FeatureSourceId, TownListener.Road(1, "Main street", 0, 0, 10, 0), TownListener.Road(1, "Main", 0, 0, 10, 0));
                     deleted = TownListener.FeatureService.DeleteFeature(town.FeatureSourceId, TownListener.Feature("ROAD", 2));
                 });
 
+                // A refused insert is cancelled in the map without a message.
+                Assert.False(inserted);
+                Assert.Equal(0, insertedEvents);
+                Assert.DoesNotContain("3 New", town.RoadNames());
                 Assert.False(updated);
                 Assert.False(deleted);
                 Assert.Equal(1, updateCancelled);
