@@ -141,6 +141,29 @@ namespace Tests.AdvancedGenerateGraphic
         }
 
         [Fact]
+        public void KeepingAPublicViewportUnchangedPutsItsStoredCoordinatesBackInTheirBoxes()
+        {
+            using (var town = new AdvancedTown(admin: true))
+            {
+                string[] published = null, reopened = null;
+                town.Run(new Action<Dialog>[]
+                {
+                    d => d.Menu("miCreateViewport"),
+                    d => { d.Type("tbxEasting", "100"); d.Type("tbxNorthing", "50"); d.Type("tbxWidth", "40"); d.Type("tbxHeight", "20"); d.Menu("miMakeViewportPublic"); },
+                    d => { d.Type("tbxNorthing", "99"); published = d.Fields; d.Click("btnCancel"); }
+                }, new[] { DialogResult.Yes, DialogResult.No }, new[] { "North" });
+                town.Run(new Action<Dialog>[]
+                {
+                    d => d.Find<ComboBox>("cbxViewport").SelectedIndex = 1,
+                    d => { d.Type("tbxNorthing", "99"); reopened = d.Fields; d.Click("btnCancel"); }
+                }, new[] { DialogResult.No });
+
+                Assert.Equal(new[] { "100", "50", "40", "20" }, published);
+                Assert.Equal(new[] { "100", "50", "40", "20" }, reopened);
+            }
+        }
+
+        [Fact]
         public void ReopenedTheDialogListsTheSavedViewportsAndSelectsTheOneUsedLast()
         {
             using (var town = new AdvancedTown())

@@ -105,12 +105,12 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic
 						polyFromGeom.TestIntegrity();
 						BoundingCube bounds = polyFromGeom.Bounds;
 						bBoundsDetermined = true;
-						// Initial values are ordered northing, easting, width, height; SetPolygon
-						// fills FormValues with X before Y.
+						// Initial values are ordered easting, northing, width, height, like the
+						// FormValues that SetPolygon fills with X before Y.
 						this.initialFormValues = new double[]
 						{
-							bounds.CenterPoint.Y,
 							bounds.CenterPoint.X,
+							bounds.CenterPoint.Y,
 							bounds.Width,
 							bounds.Height
 						};
@@ -291,8 +291,9 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic
 				{
 					this.viewportName = value;
 					this.nameHasChanged = true;
-					// Raised directly, so this throws if no NameChanged handler is attached.
-					this.nameChangedHandler(this, value);
+					// Raised only when a NameChanged handler is attached.
+					NameChangedHandler handler = this.nameChangedHandler;
+					if (handler != null) handler(this, value);
 				}
 				else
 				{
@@ -556,7 +557,8 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic
 					{
 						throw new Data.ViewportNotFoundException(this.ViewportName);
 					}
-					this.nameChangedHandler(this, viewportName);
+					NameChangedHandler handler = this.nameChangedHandler;
+					if (handler != null) handler(this, viewportName);
 				}
 				else
 				{
@@ -604,7 +606,8 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic
 				this.underlyingViewport.Name = this.ViewportName;
 				if (hasNoName)
 				{
-					this.nameChangedHandler(this, this.viewportName);
+					NameChangedHandler handler = this.nameChangedHandler;
+					if (handler != null) handler(this, this.viewportName);
 				}
 			}
 			else if (this.underlyingViewport.IsPrivate || user.IsAdmin)

@@ -1418,11 +1418,11 @@ namespace Autodesk.Map.IM.Display.AdvancedGenerateGraphic.Controls
                             string replacement;
                             if (sender == this.tbxNorthing)
                             {
-                                replacement = this.Format(initialValues[0]);
+                                replacement = this.Format(initialValues[1]);
                             }
                             else if (sender == this.tbxEasting)
                             {
-                                replacement = this.Format(initialValues[1]);
+                                replacement = this.Format(initialValues[0]);
                             }
                             else if (sender == this.tbxWidth)
                             {
