@@ -448,7 +448,8 @@ namespace Autodesk.Map.IM.Loader.EditSetOfflineEditing
                 application.Documents.Active.Settings.Write(ApplicationSwitchingModesSettingsGroupName, ApplicationSwitchingModesSettingsGroupWorkspaceId, Settings.Dependency.VersionAndDrawing, activeEnterpriseApplication.Workspace.ID.ToString());
                 application.Documents.Active.Settings.Write(ApplicationSwitchingModesSettingsGroupName, ApplicationSwitchingModesSettingsGroupWorkspaceName, Settings.Dependency.VersionAndDrawing, activeEnterpriseApplication.Workspace.Name);
                 application.Documents.Active.Settings.Write(ApplicationSwitchingModesSettingsGroupName, ApplicationSwitchingModesSettingsGroupDocumentName, Settings.Dependency.VersionAndDrawing, activeEnterpriseApplication.Documents.Active.Name);
-                application.Documents.Active.Settings.Write(ApplicationSwitchingModesSettingsGroupName, ApplicationSwitchingModesSettingsGroupDisplayModelResourceId, Settings.Dependency.VersionAndDrawing, graphicsGenerator.DisplayModel.ResourceId);
+                application.Documents.Active.Settings.Write(ApplicationSwitchingModesSettingsGroupName, ApplicationSwitchingModesSettingsGroupDisplayModelResourceId, Settings.Dependency.VersionAndDrawing,
+                    null != graphicsGenerator.DisplayModel ? graphicsGenerator.DisplayModel.ResourceId : String.Empty);
             }            
         }
 
@@ -483,7 +484,12 @@ namespace Autodesk.Map.IM.Loader.EditSetOfflineEditing
                 return;
 
             if (null != activeEnterpriseApplication && null != activeEnterpriseApplication.Documents &&
-                null != activeEnterpriseApplication.Documents.Active)
+                null != activeEnterpriseApplication.Documents.Active &&
+                null != activeEnterpriseApplication.Documents.Active.Connection &&
+                activeEnterpriseApplication.Documents.Active.Connection.SupportsJobs &&
+                activeEnterpriseApplication.Documents.Active.Connection.IsJobEnabled &&
+                null != activeEnterpriseApplication.Documents.Active.Connection.Jobs &&
+                null != activeEnterpriseApplication.Documents.Active.Connection.Jobs.Selected)
                jobId = activeEnterpriseApplication.Documents.Active.Connection.Jobs.Selected.ID;
 
             Application application = TopobaseLoader.DocumentManager.GetApplication(document);
@@ -1397,18 +1403,23 @@ namespace Autodesk.Map.IM.Loader.EditSetOfflineEditing
 
             try
             {
-                // Each source relation id is rewritten to its target id with one UPDATE per pair.
-                // If one update fails, the remaining pairs are skipped and the error is only
-                // logged.
-                foreach (var modifiedRelationIdForEntry in modifiedRelationIdForEntryId)
+                // All source relation ids are rewritten to their target ids in one UPDATE, so each
+                // row is remapped exactly once. If the update fails, the error is only logged.
+                if (0 < modifiedRelationIdForEntryId.Count)
                 {
                     using (var command = targetConnection.CreateCommand())
                     {
-                        string commandText = String.Format("UPDATE {0} SET {1} = :newIdRelationValue WHERE {2} = :existingIdRelationValue",
-                            TemplateRelationTableName, TemplateRelationColumnNameRelationId, TemplateRelationColumnNameRelationId);
+                        var cases = new List<string>();
+                        foreach (var modifiedRelationIdForEntry in modifiedRelationIdForEntryId)
+                        {
+                            string index = cases.Count.ToString(CultureInfo.InvariantCulture);
+                            cases.Add(String.Format("WHEN :existingIdRelationValue{0} THEN :newIdRelationValue{0}", index));
+                            command.Parameters.Add(new DataParameter(":existingIdRelationValue" + index, DbDataType.Long, modifiedRelationIdForEntry.Key, System.Data.ParameterDirection.Input));
+                            command.Parameters.Add(new DataParameter(":newIdRelationValue" + index, DbDataType.Long, modifiedRelationIdForEntry.Value, System.Data.ParameterDirection.Input));
+                        }
+                        string commandText = String.Format("UPDATE {0} SET {1} = CASE {1} {2} ELSE {1} END",
+                            TemplateRelationTableName, TemplateRelationColumnNameRelationId, String.Join(" ", cases));
                         command.CommandText = commandText;
-                        command.Parameters.Add(new DataParameter(":newIdRelationValue", DbDataType.Long, modifiedRelationIdForEntry.Value, System.Data.ParameterDirection.Input));
-                        command.Parameters.Add(new DataParameter(":existingIdRelationValue", DbDataType.Long, modifiedRelationIdForEntry.Key, System.Data.ParameterDirection.Input));
                         command.ExecuteNonQuery();
                     }
                 }
