@@ -60,6 +60,7 @@ namespace Autodesk.Map.IM.Loader.EditSetOfflineEditing
     private System.Timers.Timer refreshTimer = new System.Timers.Timer(1000);
     private readonly Forms.Application enterpriseApplication;
     private bool disposed = false;
+    private TBConnection subscribedConnection;
 
     public IMMergeUIClientInterfaceImp([NotNull] Forms.Application enterpriseApplication)
     {
@@ -82,11 +83,12 @@ namespace Autodesk.Map.IM.Loader.EditSetOfflineEditing
         {
           // Feature-change handlers are attached only when the active drawing has an embedded
           // application. Otherwise the timer stays unsubscribed and RequiresUpdate never fires.
-          // Dispose detaches the handlers from whatever embedded document is active at that time.
+          // Dispose detaches the handlers from the connection they were attached to here.
           TBConnection targetConnection = application.Documents.Active.Connection;
           targetConnection.FeatureDeleted += targetConnection_FeatureDeleted;
           targetConnection.FeatureInserted += targetConnection_FeatureUpdated;
           targetConnection.FeatureUpdated += targetConnection_FeatureUpdated;
+          subscribedConnection = targetConnection;
           refreshTimer.Enabled = false;
           refreshTimer.AutoReset = false;
           refreshTimer.Elapsed += RefreshTimerElapsed;
@@ -453,7 +455,12 @@ namespace Autodesk.Map.IM.Loader.EditSetOfflineEditing
       // A new client service is created and assigned to the merge dialog, replacing the current
       // one, before the sync service is built. The using block disposes the sync service when
       // validation ends.
+      IDisposable previousClientService = MergeToolDialog.ClientService as IDisposable;
       MergeToolDialog.ClientService = new IMMergeUIClientInterfaceImp(enterpriseApplication);
+      if(previousClientService != null)
+      {
+        previousClientService.Dispose();
+      }
       using(SyncService syncService = MergeToolDialog.ClientService.GetSyncService())
       {
         if(syncService == null)
@@ -980,17 +987,13 @@ namespace Autodesk.Map.IM.Loader.EditSetOfflineEditing
       {
         if (disposing)
         {
-          AcDx.Document document = AcDx.Application.DocumentManager.MdiActiveDocument;
-          if(document != null)
+          if(subscribedConnection != null)
           {
-            Forms.Application application = TopobaseLoader.DocumentManager.GetApplication(document);
-            if(application != null && application is EmbeddedApplication && application.Documents!=null && application.Documents.Active!=null && application.Documents.Active.Connection != null)
-            {
-              TBConnection targetConnection = application.Documents.Active.Connection;
-              targetConnection.FeatureDeleted -= targetConnection_FeatureDeleted;
-              targetConnection.FeatureInserted -= targetConnection_FeatureUpdated;
-              targetConnection.FeatureUpdated -= targetConnection_FeatureUpdated;
-            }
+            TBConnection targetConnection = subscribedConnection;
+            targetConnection.FeatureDeleted -= targetConnection_FeatureDeleted;
+            targetConnection.FeatureInserted -= targetConnection_FeatureUpdated;
+            targetConnection.FeatureUpdated -= targetConnection_FeatureUpdated;
+            subscribedConnection = null;
           }
 
           if (refreshTimer != null)
