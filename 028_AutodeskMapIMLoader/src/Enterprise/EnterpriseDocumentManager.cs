@@ -119,9 +119,6 @@ namespace Autodesk.Map.IM.Loader.Enterprise
             if (object.ReferenceEquals(null, e.ActiveApplication))
                 return;
 
-            IGraphicsGenerator generator = GetGraphicsGenerator(e.ActiveApplication);
-            generator.Generated += GraphicsGeneratorGenerated;
-
             EnterpriseApplication enterpriseApplication = e.ActiveApplication as EnterpriseApplication;
             if (!object.ReferenceEquals(null, enterpriseApplication))
             {
@@ -135,6 +132,9 @@ namespace Autodesk.Map.IM.Loader.Enterprise
                 {
                     this.activeEnterpriseApplication = enterpriseApplication;
                     enterpriseApplication.WorkspaceOpening += EnterpriseWorkspaceOpening;
+
+                    IGraphicsGenerator generator = GetGraphicsGenerator(enterpriseApplication);
+                    generator.Generated += GraphicsGeneratorGenerated;
 
                     IDocumentManager documentManager = GetDocumentManager(activeEnterpriseApplication);
                     documentManager.DocumentClosed += ManagerDocumentClosed;
@@ -207,11 +207,11 @@ namespace Autodesk.Map.IM.Loader.Enterprise
             {
                 IMapDocument mapDocument = (IMapDocument)document;
                 
-                Application associatedApplication = GetApplication(mapDocument.AutoCadDocument);
+                Application associatedApplication = base.GetApplication(mapDocument.AutoCadDocument);
 
-                // The fallback in GetApplication means drawings not yet in the map also pass this
-                // check while an enterprise application is active.
-                if (!object.ReferenceEquals(null, associatedApplication) && associatedApplication is EnterpriseApplication)
+                // Only drawings not yet in the map are added, and they go to the active
+                // enterprise application.
+                if (object.ReferenceEquals(null, associatedApplication) && !object.ReferenceEquals(null, activeEnterpriseApplication))
                 {
                     AddEnterpriseDocument(activeEnterpriseApplication, mapDocument.AutoCadDocument);
                 }
@@ -290,6 +290,11 @@ namespace Autodesk.Map.IM.Loader.Enterprise
                         // The static event is detached only on explicit Dispose; the finalizer
                         // path leaves it attached.
                         Application.ApplicationActivated -= EnterpriseApplicationActivated;
+                        if (!object.ReferenceEquals(null, activeEnterpriseApplication))
+                        {
+                            RemoveEventHandler(activeEnterpriseApplication);
+                            activeEnterpriseApplication = null;
+                        }
                     }
 
                     //disposed on all managed and unmanaged resources
