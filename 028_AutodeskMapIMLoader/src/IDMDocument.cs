@@ -385,7 +385,6 @@ namespace Autodesk.Map.IM.Loader
             sequence.NextTask();
             IM.Data.Sys.Document document = CreateTbDocument(documentName, filename);
             
-            documents.Add(database, document);
 
             // Step 2
             sequence.NextTask();
@@ -416,10 +415,11 @@ namespace Autodesk.Map.IM.Loader
             if (ReferenceEquals(null, checkedInDocument))
             {
                 // On failure the registration and the file are removed, and null is returned.
-                application.Connection.Documents.Remove(documentName);
+                application.Connection.Documents.Remove(document.Name);
                 DeleteSqLiteFile(filename);
                 return null;
             }
+            documents.Add(database, document);
             
             // Step 3
             sequence.NextTask();
