@@ -66,7 +66,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.CustomControls
         /// Helper for parsing the number of decimal places out of a
         /// number format string like "N2".
         /// </summary>
-        private static Regex decimalFromFormat = new Regex(@"N(\d)+");
+        private static Regex decimalFromFormat = new Regex(@"N(\d+)");
 
         /// <summary>
         /// Routed Command that increases the value
