@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Map.IM.Data;
 using Autodesk.Map.IM.Data.UnitSupport;
@@ -118,6 +119,21 @@ namespace Tests.SurveyClient
             DataGridCustomSetting next = settings.GetDataGridCustomSetting(7, grid);
             Assert.Equal(MeasuringUnit.distanceUnitFeet, next[1].UnitLength);
             Assert.Equal(120, next[1].Width);
+        }
+
+        [Fact]
+        public void HeaderRightClick_AddsTheFormatEntriesToAnExternalMenuWithASeparator()
+        {
+            grid.DataGridCustomSetting = Setting();
+            grid.ContextMenuStrip = new ContextMenuStrip();
+            grid.ContextMenuStrip.Items.Add(new ToolStripMenuItem("Copy"));
+            grid.ContextMenuStrip.Items.Add(new ToolStripSeparator());
+            System.Drawing.Rectangle header = grid.GetCellDisplayRectangle(1, -1, false);
+
+            typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Right, 1, header.X + header.Width / 2, header.Y + header.Height / 2, 0) });
+
+            Assert.Equal(new[] { "Copy", "", "Format column", "Auto width" }, grid.ContextMenuStrip.Items.Cast<ToolStripItem>().Select(item => item.Text));
         }
 
         private static ComboBox FindCombo(Control parent)

@@ -852,9 +852,9 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.CustomDataGrid
             }
             // Matches are collected first, because the Items collection cannot be modified while
             // it is being enumerated.
-            List<ToolStripMenuItem> itemsList = new List<ToolStripMenuItem>(2);
+            List<ToolStripItem> itemsList = new List<ToolStripItem>(2);
 
-            foreach (ToolStripMenuItem menuItem in this.ContextMenuStrip.Items)
+            foreach (ToolStripItem menuItem in this.ContextMenuStrip.Items)
             {
                 // Items match by Name, not by reference, so copies of the entries that other code
                 // added are removed too.
@@ -863,7 +863,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.CustomDataGrid
                     itemsList.Add(menuItem);
                 }
             }
-            foreach (ToolStripMenuItem menuItem in itemsList)
+            foreach (ToolStripItem menuItem in itemsList)
             {
                 this.ContextMenuStrip.Items.Remove(menuItem);
             }
