@@ -205,6 +205,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.DataGridControls
             this.ColumnHeight.DividerWidth = 3;
             resources.ApplyResources(this.ColumnHeight, "ColumnHeight");
             this.ColumnHeight.Name = "ColumnHeight";
+            this.ColumnHeight.ReadOnly = true;
             // 
             // ColumnEMA
             // 
