@@ -29,16 +29,13 @@ namespace Autodesk.Map.IM.Modules.Survey.Client
         private TBSurveyApplication()
         {
             this.SurveyApplication = WeakSingleton<SurveyApplication>.Instance;
-            // The cache can only be watched once the application is loaded, so before that the
-            // subscription waits for the Loaded event.
+            // The cache can only be watched once the application is loaded. Loaded adds the
+            // subscription then, also when the application is loaded again after a close.
             if (IsLoaded)
             {
                 RegisterForProjectSelectionChanged();
             }
-            else
-            {
-                this.SurveyApplication.Loaded += new RoutedEventHandler(SurveyApplication_Loaded);
-            }
+            this.SurveyApplication.Loaded += new RoutedEventHandler(SurveyApplication_Loaded);
             // On close the cache handler is removed. A later Loaded, if it happens, adds it again.
             this.SurveyApplication.Closed += new EventHandler(SurveyApplication_Closed);
         }
