@@ -94,6 +94,17 @@ namespace Tests.SurveyClient
         }
 
         [Fact]
+        public void SetPlaniNewToFixpoint_BeforeTheFixListIsShownListsThePointOnce()
+        {
+            CoordinateManageLayer layer = Layer();
+            SurveyFieldPoint point = layer.PlanimetryNewPoints.Single(p => p.Identifier == "101");
+
+            layer.SetPlaniNewToFixpoint(new List<SurveyFieldPoint> { point });
+
+            Assert.Equal(new[] { "100", "101" }, Identifiers(layer.PlanimetryFixPoints));
+        }
+
+        [Fact]
         public void SetPlaniNewToFixpoint_RefusesAPointWithoutCoordinates()
         {
             CoordinateManageLayer layer = Layer();

@@ -615,7 +615,10 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
                 {
                     // No duplicate check is made. A point already in the fix list would appear
                     // twice.
-                    this.PlanimetryFixPoints.Add(item);
+                    if (this.IsPlanimetryFixPointsLoad)
+                    {
+                        this.PlanimetryFixPoints.Add(item);
+                    }
                 }
                 #endregion
 
@@ -700,9 +703,12 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
                 //Daten in der Collection ändern
                 foreach (SurveyFieldPoint item in fieldPoints)
                 {
-                    // Loading the new list here, if it is not loaded yet, already includes these
-                    // points from the database, so they can appear twice.
-                    this.PlanimetryNewPoints.Add(item);
+                    // A new list that is not loaded yet is left alone. Its first load already
+                    // includes these points from the database.
+                    if (this.IsPlanimetryNewPointsLoad)
+                    {
+                        this.PlanimetryNewPoints.Add(item);
+                    }
                 } 
                 #endregion
 
@@ -782,10 +788,14 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
                 //Daten in der Collection ändern
                 foreach (SurveyFieldPoint item in fieldPoints)
                 {
-                    // Both lists are used through their properties and may be loaded here first.
+                    // The new list is used through its property and may be loaded here first. The
+                    // fix list is only updated when it is already loaded.
                     this.PlanimetryNewPoints.Remove(item);
 
-                    this.PlanimetryFixPoints.Add(item);
+                    if (this.IsPlanimetryFixPointsLoad)
+                    {
+                        this.PlanimetryFixPoints.Add(item);
+                    }
                 }
                 #endregion
 
