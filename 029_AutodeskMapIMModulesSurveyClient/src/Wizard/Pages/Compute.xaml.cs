@@ -812,6 +812,8 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
         /// </summary>
         private void StartPlanimetryComputeIndicatorsBackgroundJob()
         {
+            this.planimetryComputeIndicatorsFailed = false;
+
             BackgroundJob<object> backgroundJob = new BackgroundJob<object>(this.PlanimetryComputeIndicatorsBackgroundJob);
             StatusForm<object> statusForm = StatusForm<object>.CreateContinuousForm(backgroundJob);
 
@@ -832,9 +834,8 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
                     ExceptionHandlingManager.ShowDataDialog(sfex.InnerException,
                                                             Properties.Resources.ErrorCalculatingPlanimetryIndicators);
 
-                    // The flag is never reset anywhere in this class. After one failure, later
-                    // calls that check it never initialize this tab for the rest of the page's
-                    // lifetime.
+                    // The flag is cleared at the start of each run, so it only reflects the
+                    // outcome of the latest computation.
                     this.planimetryComputeIndicatorsFailed = true;
                 }
                 else if (sfex.InnerException != null
