@@ -52,7 +52,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard
 
         public static readonly System.Windows.DependencyProperty SurveyFieldCodeListsProperty =
             System.Windows.DependencyProperty.Register("SurveyFieldCodeLists", typeof(Autodesk.Map.IM.Modules.Survey.API.DataLayer.SurveyFieldCodeLists),
-                                                    typeof(SurveyApplication),
+                                                    typeof(SurveyWizardDataObject),
                                                     new System.Windows.FrameworkPropertyMetadata(null, System.Windows.FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnFieldCodeListsChanged));
 
         public Autodesk.Map.IM.Modules.Survey.API.DataLayer.SurveyFieldCodeLists SurveyFieldCodeLists
