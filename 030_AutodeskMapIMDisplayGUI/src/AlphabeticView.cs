@@ -155,8 +155,8 @@ namespace Autodesk.Map.IM.Display.GUI
                     {
                         var oldLayer = (LayerNodeData)e.OldItems[0];
                         var newLayer = (LayerNodeData)e.NewItems[0];
-                        var collection = this.modelData[oldLayer.MapNode];
-                        collection.Remove(oldLayer);
+                        this.modelData[oldLayer.MapNode].Remove(oldLayer);
+                        var collection = this.modelData[newLayer.MapNode];
                         index = this.FindIndexToInsert(newLayer);
                         collection.Insert(index, newLayer);
                     }
