@@ -205,7 +205,7 @@ namespace Autodesk.Map.IM.Display.GUI
             // A drag starts only while the button is still down and the pointer has passed the
             // system drag threshold.
             if (dragData != null && dragData.Count > 0 && e.LeftButton == MouseButtonState.Pressed &&
-                DragDropUtilities.IsDragMove(initialMousePosition, e.GetPosition(topWindow)))
+                DragDropUtilities.IsDragMove(initialMousePosition, e.GetPosition(topWindow) + new Vector(0, scrollBar.Value)))
             {
                 DataObject dataObject = new DataObject(dataFormat.Name, dragData);
 
