@@ -163,6 +163,7 @@ namespace Autodesk.Map.IM.Display.GUI
                     Data.Layers.Remove(layer as LayerNodeData);
                 }
 
+                int insertedCount = 0;
                 foreach (object layer in dropItems)
                 {
                     var pos = 0;
@@ -174,9 +175,9 @@ namespace Autodesk.Map.IM.Display.GUI
                     if (layerInDataSource != null)
                     {
                         // The insertion index is an offset from the map's first layer. Each
-                        // dragged layer is inserted at the same position, so later layers in the
-                        // drop list land above earlier ones.
-                        pos = insertionIndex + Data.Layers.IndexOf(layerInDataSource);
+                        // dragged layer is inserted after the ones already inserted, so the drop
+                        // list keeps its order.
+                        pos = insertionIndex + Data.Layers.IndexOf(layerInDataSource) + insertedCount;
                     }
                     else
                     {
@@ -184,6 +185,7 @@ namespace Autodesk.Map.IM.Display.GUI
                     }
 
                     Data.Layers.Insert(pos, layer as LayerNodeData);
+                    insertedCount++;
                     
                 }                
             }
