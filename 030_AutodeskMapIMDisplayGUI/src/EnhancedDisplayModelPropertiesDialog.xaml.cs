@@ -1333,7 +1333,8 @@ namespace Autodesk.Map.IM.Display.GUI
                     var layer = layersInMap.Single(
                         layerInMap => layerInMap.LayerName.Equals(layerNode.LayerName, StringComparison.InvariantCultureIgnoreCase));
                     var layerIndex = treeViewData.Layers.IndexOf(layer);
-                    treeViewData.Layers[layerIndex] = layer;
+                    layerNode.MapNode = mapToAdd;
+                    treeViewData.Layers[layerIndex] = layerNode;
                 }
                 else if ((option & 15) == 6)
                 {
