@@ -626,15 +626,16 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
                             continue;
                         eastC = measure.ToPoint.Coordinate[DatCoordinate.Axis.East];
                         northC = measure.ToPoint.Coordinate[DatCoordinate.Axis.North];
+                        count = count + 1;
                         break;
                     }
                     count = count + 1;
                 }
 
             }
-            // The loop breaks on the third accepted point without increasing count, so count == 2
+            // The loop breaks on the third accepted point after increasing count, so count == 3
             // means three points were taken.
-            if (count != 2)
+            if (count != 3)
                 return;
             double tanPhiA = calculateResectionTanPhiA(rA, eastA, northA, rB, eastB, northB, rC, eastC, northC);
             double tanPhiB = calculateResectionTanPhiA(rC, eastC, northC, rA, eastA, northA, rB, eastB, northB);
@@ -1294,10 +1295,9 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
 
             foreach (DatSession session in this.approximateDatSessions.Values)
             {
-                // The loop stops at the first non-terrestrial session, so terrestrial sessions
-                // must come first for all of them to be reduced.
+                // Non-terrestrial sessions are skipped, so every terrestrial session is reduced.
                 if (session.Type != DatTypeSession.Terrestrial)
-                    break;
+                    continue;
 
                 DatMeasures measures = session.Measures;
 
