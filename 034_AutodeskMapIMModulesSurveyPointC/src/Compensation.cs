@@ -2758,7 +2758,7 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
 			{
 				for (int i = 0; i < this.unknownAltitudesNumber; i++)
 				{
-					incrementUnknown = displacementUnknownsMatrix[i, 0] / 1000.0;
+					incrementUnknown = System.Math.Abs(displacementUnknownsMatrix[i, 0] / 1000.0);
 					if (incrementUnknown > maxIncrement)
 					{
 						maxIncrement = incrementUnknown;
