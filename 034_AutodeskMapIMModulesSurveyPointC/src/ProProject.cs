@@ -367,9 +367,10 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation {
       // messages from an approximation run alone are kept.
       if (resultCompensations.Count != 0) {
         resultCompensations.Clear();
-        // Assumes approxCoordinates has been set. The field starts as null, and only the
-        // ApproximatedCoordinates setter assigns it.
-        approxCoordinates.Clear();
+        // The field starts as null, and only the ApproximatedCoordinates setter assigns it.
+        if (approxCoordinates != null) {
+          approxCoordinates.Clear();
+        }
         foreach (DatCoordinate coordinate in coordinates.Values) {
           coordinate.ResetCompensation();
         }
@@ -648,9 +649,9 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation {
           }
         }
       }
-      // The flag is set even when validation fails. After a failed ValidateStrict, Approximate and
-      // Compensate will not validate again unless the input has changed.
-      this.validationDone = true;
+      // The flag is set only when validation succeeds. After a failed ValidateStrict, Approximate and
+      // Compensate validate again.
+      this.validationDone = valid;
       return valid;
     }
 

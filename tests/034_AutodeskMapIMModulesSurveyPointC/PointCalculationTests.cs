@@ -19,6 +19,9 @@ namespace Tests.PointCalculation
             Assert.Throws<InvalidDataValidationException>(() => network.Project.ValidateStrict());
             CalculationMessage error = Assert.Single(network.Project.Messages, m => m.Level == MessageLevel.Error);
             Assert.Contains(error.Elements, e => e.Key == measure.ID && e.Value == ElementType.Measure);
+            // The input is still invalid, so the calculations validate again and refuse it.
+            Assert.Throws<InvalidDataValidationException>(() => network.Project.Approximate(Determinations.PlanimetryWithoutDistanceReduction));
+            Assert.Throws<InvalidDataValidationException>(() => network.Project.Compensate(true));
         }
 
         [Fact]
@@ -82,6 +85,18 @@ namespace Tests.PointCalculation
             Assert.Equal(2, result.ResultSessions.Count);
             Assert.Equal(0.4, result.ResultSessions.Single(s => s.ID == 101).Orientation, 4);
             Assert.Same(result, network.Project.ResultCompensations.Single());
+        }
+
+        [Fact]
+        public void ApproximateFollowsACompensationRunWithoutOne()
+        {
+            NetworkBuilder network = NetworkBuilder.TerrestrialNetwork(out DatCoordinate p1, out _);
+            network.Project.Compensate(true);
+            Assert.Contains(network.Project.Messages, m => m.Level == MessageLevel.Warning);
+
+            network.Project.Approximate(Determinations.PlanimetryWithoutDistanceReduction);
+            Assert.Empty(network.Project.ResultCompensations);
+            Assert.Equal(2600100, p1.EastingApproximation, 2);
         }
 
         [Fact]
