@@ -151,9 +151,9 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
         /// <returns>A hash code for this instance, suitable for use in hashing algorithms and data structures like a hash table.<para/></returns>
         public override int GetHashCode()
         {
-            // The hash comes from object identity, not from Id, so equal instances can give
-            // different hash codes.
-            return base.GetHashCode();
+            // The hash comes from Id, matching Equals, so equal instances give the same hash
+            // code.
+            return id.GetHashCode();
         }
 
         #endregion
