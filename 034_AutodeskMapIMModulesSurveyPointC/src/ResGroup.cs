@@ -165,9 +165,8 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
         /// <returns>A hash code for this instance, suitable for use in hashing algorithms and data structures like a hash table.<para/></returns>
         public override int GetHashCode()
         {
-            // The hash comes from object identity while Equals compares GroupID and Type, so equal
-            // groups can hash differently in a dictionary or set.
-            return base.GetHashCode();
+            // The hash comes from GroupID and Type, the same values Equals compares.
+            return GroupID.GetHashCode() ^ Type.GetHashCode();
         }
 
         #endregion
