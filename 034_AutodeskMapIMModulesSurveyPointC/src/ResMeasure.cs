@@ -193,9 +193,8 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
         /// <returns>A hash code for this instance, suitable for use in hashing algorithms and data structures like a hash table.<para/></returns>
         public override int GetHashCode()
         {
-            // The hash comes from object identity while Equals compares ID, so two equal results
-            // can land in different hash buckets.
-            return base.GetHashCode();
+            // The hash comes from the ID, the same value Equals compares.
+            return resMeasureID.GetHashCode();
         }
 
         /// <summary>
