@@ -819,8 +819,8 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
                 double ve = answerMatrix[0, 0];
                 double vn = answerMatrix[1, 0];
                 // rot = atan(b / a) and scale = √(a² + b²). For example, a = 1, b = 0.01 gives rot
-                // ≈ 0.01 rad and scale ≈ 1.00005. Atan loses the quadrant when a < 0.
-                double rot1 = System.Math.Atan(answerMatrix[3, 0] / answerMatrix[2, 0]);
+                // ≈ 0.01 rad and scale ≈ 1.00005. Atan2 keeps the quadrant when a < 0.
+                double rot1 = System.Math.Atan2(answerMatrix[3, 0], answerMatrix[2, 0]);
                 // A Helmert transformation has one rotation and one scale, so the same value is
                 // stored for both axes.
                 double rot2 = rot1;
@@ -978,8 +978,8 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
                 double vn = answerMatrix[1, 0];
                 // Each axis gets its own rotation and scale from its coefficient pair. For
                 // example, c4 = 1, c2 = 0 gives rot1 = 0 and scaleE = 1.
-                double rot1 = System.Math.Atan(answerMatrix[2, 0] / answerMatrix[4, 0]);
-                double rot2 = System.Math.Atan(answerMatrix[3, 0] / answerMatrix[5, 0]);
+                double rot1 = System.Math.Atan2(answerMatrix[2, 0], answerMatrix[4, 0]);
+                double rot2 = System.Math.Atan2(answerMatrix[3, 0], answerMatrix[5, 0]);
                 double scaleE = System.Math.Sqrt((answerMatrix[4, 0] * answerMatrix[4, 0]) + (answerMatrix[2, 0] * answerMatrix[2, 0]));
                 double scaleN = System.Math.Sqrt((answerMatrix[5, 0] * answerMatrix[5, 0]) + (answerMatrix[3, 0] * answerMatrix[3, 0]));
                 StoreCalculatedTransformationParameter(session, ve, vn, rot1, rot2, scaleE, scaleN);

@@ -32,10 +32,13 @@ namespace Tests.PointCalculation
 
         /// <summary>
         /// A GPS session measured three fixed points and one new point in its own frame, shifted,
-        /// turned by 0.01 rad and scaled by 1.00002 against the project's frame.
+        /// turned (by a little, or by more than a quarter turn) and scaled by 1.00002 against the
+        /// project's frame.
         /// </summary>
-        [Fact]
-        public void GpsSessionIsTransformedOntoTheFixedPoints()
+        [Theory]
+        [InlineData(0.01)]
+        [InlineData(2.5)]
+        public void GpsSessionIsTransformedOntoTheFixedPoints(double rotation)
         {
             var network = new NetworkBuilder();
             var points = new[]
@@ -47,7 +50,7 @@ namespace Tests.PointCalculation
             };
             DatSession gps = network.Session(301, DatTypeSession.GPS);
             gps.UseDeltaE = gps.UseDeltaN = gps.UseRot1 = gps.UseScaleE = SessionTransCalcPara.New;
-            double rotation = 0.01, scale = 1.00002, shiftE = 12.5, shiftN = -7.25;
+            double scale = 1.00002, shiftE = 12.5, shiftN = -7.25;
             foreach (DatCoordinate point in points)
             {
                 double east = point.Easting - 2600000, north = point.Northing - 1200000;
