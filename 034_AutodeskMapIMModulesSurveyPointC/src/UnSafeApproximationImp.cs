@@ -596,10 +596,10 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
                 double deltaE = NAT_L.get_Data(0, 0);
                 double deltaN = NAT_L.get_Data(1, 0);
                 // The rotation is atan(b/a) and the scale is sqrt(a² + b²). For example, a = 1 and
-                // b = 0 give rotation 0 and scale 1. Math.Atan returns values strictly between
-                // −π/2 and π/2.
-                double rot1 = Math.Atan(NAT_L.get_Data(3, 0) / NAT_L.get_Data(2, 0));
-                double rot2 = Math.Atan(NAT_L.get_Data(3, 0) / NAT_L.get_Data(2, 0));
+                // b = 0 give rotation 0 and scale 1. Math.Atan2 uses the signs of a and b, so the
+                // rotation covers the full circle.
+                double rot1 = Math.Atan2(NAT_L.get_Data(3, 0), NAT_L.get_Data(2, 0));
+                double rot2 = Math.Atan2(NAT_L.get_Data(3, 0), NAT_L.get_Data(2, 0));
                 double scaleE = Math.Sqrt(NAT_L.get_Data(2, 0) * NAT_L.get_Data(2, 0) + NAT_L.get_Data(3, 0) * NAT_L.get_Data(3, 0));
                 double scaleN = Math.Sqrt(NAT_L.get_Data(2, 0) * NAT_L.get_Data(2, 0) + NAT_L.get_Data(3, 0) * NAT_L.get_Data(3, 0));
 
