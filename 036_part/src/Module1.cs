@@ -1201,16 +1201,23 @@ internal partial class Module1
         /// <summary>
         /// Move-assigns a handle. The source is cleared before the destination is written, so
         /// exactly one wrapper owns the value afterwards. The destination's previous value is
-        /// overwritten without being closed here.
+        /// closed first unless the two wrappers are the same.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
         internal static unsafe CHandle* fes(CHandle* t, CHandle* h)
         {
+            if (t != h && *(ulong*)t != 0UL)
+            {
+                fesCloseHandle((void*)*(ulong*)t);
+            }
             var handle = *(ulong*)h;
             *(ulong*)h = 0UL;
             *(ulong*)t = handle;
             return t;
         }
+
+        [DllImport("kernel32.dll", EntryPoint = "CloseHandle")]
+        private static extern unsafe int fesCloseHandle(void* hObject);
 
         /// <summary>
         /// Stores the raw handle without closing any handle the wrapper held before.
