@@ -388,6 +388,16 @@ namespace Tests.DataConnect
         }
 
         [Fact]
+        public void ARenamedSourceIsFoundByItsNewName()
+        {
+            ShapeSource("Parcels");
+            Run("MAPCONNECT");
+            Ui.FeatureSourceRenamed("Parcels", "Lots");
+            Ui.SelectFeatureSource("Lots");
+            Assert.Equal("Lots", Tree.SelectedNode?.Name);
+        }
+
+        [Fact]
         public void ConnectionMenuDisconnectsAndDeletes()
         {
             ShapeSource("Parcels");

@@ -1158,6 +1158,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                         if (!string.IsNullOrEmpty(text))
                         {
                             arrayList.Add(text);
+                            arrayList.Add(DataConnectUtils.ReplaceDot(text));
                         }
                     }
                 }
@@ -1525,8 +1526,8 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         }
 
         /// <summary>
-        /// Only the node's Name and Text change. Tag keeps the old URI, so URI lookups for the new
-        /// name may not find this node until the tree is rebuilt.
+        /// The node's Name and Text change, and Tag is set to the URI form of the new name so URI
+        /// lookups find this node.
         /// </summary>
         public virtual void FeatureSourceRenamed(string nameOld, string nameNew)
         {
@@ -1537,6 +1538,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                 {
                     featureSourceNode.Name = nameNew;
                     featureSourceNode.Text = nameNew;
+                    featureSourceNode.Tag = FeatureSourceHelper.IsURIName(nameNew) ? nameNew : FeatureSourceHelper.URIForName(nameNew);
                     GC.KeepAlive(this);
                 }
             }
