@@ -116,9 +116,11 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                 // and the address starts empty.
                 ConnectionName = FeatureSourceHelper.GenerateUniqueName(plugin.DefaultConnectionNamePrefix);
                 Url = string.Empty;
-                // With false, only the prompt label is visible; the name, address and Connect
-                // button stay hidden.
-                ShowControls(false);
+                // With true, the name, address and Connect button are visible and the name and
+                // address are editable.
+                ShowControls(true);
+                this.textBoxConnectionName.Enabled = true;
+                this.textBoxUrl.Enabled = true;
             }
         }
 
