@@ -313,6 +313,25 @@ namespace Tests.DataConnect
         }
 
         [Fact]
+        public void SavedParametersOfEitherModeComeBackIntoThePage()
+        {
+            var plugIn = new ArcGISProConnectionPlugin();
+            var page = (ArcGISProConnectionControl)plugIn.PluginControl;
+            page.Mode = "FILE";
+            page.FileLocation = @"C:\data\town.gdb";
+            IDictionary saved = plugIn.ConnectionParameters;
+            page.FileLocation = string.Empty;
+            plugIn.ConnectionParameters = saved;
+            Assert.Equal(@"C:\data\town.gdb", page.FileLocation);
+            page.Mode = "SDE";
+            page.InstanceName = "sde:sqlserver:gis01";
+            saved = plugIn.ConnectionParameters;
+            page.InstanceName = string.Empty;
+            plugIn.ConnectionParameters = saved;
+            Assert.Equal("sde:sqlserver:gis01", page.InstanceName);
+        }
+
+        [Fact]
         public void TwoStageConnectMakesTheSourceOfTheChosenDataStoreAndVersion()
         {
             // The Oracle server plays a data store of a service as the SQLite file DATASTORE@SERVICE.sqlite in its folder.

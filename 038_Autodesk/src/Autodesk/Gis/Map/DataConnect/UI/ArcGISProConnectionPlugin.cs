@@ -184,15 +184,15 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                 {
                     ArcGISProConnectionControl control = _pControl as ArcGISProConnectionControl;
                     // This is to re-load previous connection parameters...
-                    control.Mode = value[k_strParamMode].ToString();
-                    control.FileLocation = value[k_strParamFileLocation].ToString();
+                    control.Mode = Convert.ToString(value[k_strParamMode]);
+                    control.FileLocation = Convert.ToString(value[k_strParamFileLocation]);
 
-                    control.ServerName = value[k_strParamServer].ToString();
-                    control.InstanceName = value[k_strParamInstance].ToString();
-                    control.VersionName = value[k_strParamVerison].ToString();
-                    control.UserName = value[k_strParamUsername].ToString();
+                    control.ServerName = Convert.ToString(value[k_strParamServer]);
+                    control.InstanceName = Convert.ToString(value[k_strParamInstance]);
+                    control.VersionName = Convert.ToString(value[k_strParamVerison]);
+                    control.UserName = Convert.ToString(value[k_strParamUsername]);
                     // Any authentication mode other than OSA turns Windows authentication off.
-                    if (value[k_strParamAuthenticationMode].ToString().Equals(k_strAuthenticationModeOSA))
+                    if (Convert.ToString(value[k_strParamAuthenticationMode]).Equals(k_strAuthenticationModeOSA))
                     {
                         control.WindowsAuthentication = true;
                     }
