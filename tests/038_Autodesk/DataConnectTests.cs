@@ -313,6 +313,19 @@ namespace Tests.DataConnect
         }
 
         [Fact]
+        public void ConnectWithoutThePaletteOpensTheFile()
+        {
+            string file = Path.Combine(folder, "Wells.sdf");
+            File.WriteAllText(file, string.Empty);
+            var plugIn = new SDFConnectionPlugin();
+            var page = (SDFConnectionControl)plugIn.PluginControl;
+            plugIn.Attach("OSGeo.SDF.4.2", null);
+            page.SourceFileName = file;
+            Assert.Equal(OSGeo.FDO.Connections.ConnectionState.ConnectionState_Open, plugIn.Connect());
+            Assert.Equal(file, Sources.Find(page.ConnectionName).Parameters["File"]);
+        }
+
+        [Fact]
         public void SavedParametersOfEitherModeComeBackIntoThePage()
         {
             var plugIn = new ArcGISProConnectionPlugin();

@@ -180,7 +180,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                 _strFeatureSourceName = ConnectionName;
 
                 // If this was a new connection, just tell the provider control
-                if (bNewConnection)
+                if (bNewConnection && null != DataConnectUI)
                 {
                     string strFeatureSourceName = FeatureSourceName;
                     DataConnectUI.FeatureSourceAdded(strFeatureSourceName);
