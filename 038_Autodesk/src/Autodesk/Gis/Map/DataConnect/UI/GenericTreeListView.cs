@@ -113,9 +113,9 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                 {
                     foreach (GenericTreeListViewItem root in this.Items)
                     {
-                        // Items holds expanded child rows as well as roots, so a row already
-                        // collected while walking its parent's subtree is not added a second time.
-                        if (checkedItems.IndexOf(root) == -1)
+                        // Items holds expanded child rows as well as roots, so a row whose parent
+                        // is also in Items is skipped, since walking the parent's subtree reaches it.
+                        if (root.Parent == null || !this.Items.Contains(root.Parent))
                             getCheckedItems(root, checkedItems);
                     }
                 }
