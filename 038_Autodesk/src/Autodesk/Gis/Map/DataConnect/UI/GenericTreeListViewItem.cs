@@ -236,18 +236,18 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 		public void Expand()
 		{
 			if(mChildren != null && mChildren.Count > 0) {
-				// Children go in straight after this row, in their order, and an expanded child
-				// inserts its own children before the next sibling goes in.
+				// Children go in straight after this row, and an expanded child's own rows
+				// follow it before the next sibling.
 				int index = this.Index;
 				int i;
 				GenericTreeListViewItem child;
 
-				for(i = 0; i < mChildren.Count; i++) {
+				for(i = mChildren.Count - 1; i >= 0; i--) {
 
 					child = (GenericTreeListViewItem) mChildren[i];
-					// With three children at index 4, they land at 5, 6 and 7, so an expanded
-					// first child pushes its own rows between 5 and the later siblings.
-					ListView.Items.Insert(index + i + 1, child);
+					// Children go in last first, each straight after this row, so an expanded
+					// child's own rows sit between it and the later siblings.
+					ListView.Items.Insert(index + 1, child);
 					child.ItemCheckBox.Visible = true;
 
 					if(child.IsExpanded) {
