@@ -59,7 +59,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             continue;
           if (!SchemaClassTreeView.IsClassOrGeometryItem(item))
             continue;
-          if (item.IsFeatureClass && item.IsExpanded)
+          if (item.IsFeatureClass && !item.IsExpanded)
             continue; // For a multi-geometry feature class, the SQLite provider only supports getting an extent after the user has expanded the geometries
           if (viewItem.SubItems.Count <= _k_iCoordSystemColIndex)
             continue;
