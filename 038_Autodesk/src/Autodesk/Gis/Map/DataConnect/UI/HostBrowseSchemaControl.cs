@@ -213,6 +213,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                 _strPluginCtrlType = strType;
 
                 _pluginBrowseSchema = pluginCtrl;
+                _pPluginCtrl = ctrlPluginControl;
 
                 ctrlPluginControl.Anchor = AnchorStyles.Top
                                             | AnchorStyles.Left;
