@@ -176,8 +176,8 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                                 string key = keys[i];
                                 // Missing keys and empty values are skipped, so a value cannot be
                                 // cleared through this setter; a present key with a null value
-                                // throws on ToString.
-                                if (value.Contains(key) && !string.IsNullOrEmpty(value[key].ToString()))
+                                // is also skipped.
+                                if (value.Contains(key) && value[key] != null && !string.IsNullOrEmpty(value[key].ToString()))
                                 {
                                     ((HostConnectionControl)_pControl).ConnectionPlugin.SetConnectionParameter(key, value[key].ToString());
                                 }
