@@ -648,11 +648,13 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                             }
                             else
                             {
-                                // The split pieces are not trimmed, while AddSubItems and
+                                // The split pieces are trimmed, since AddSubItems and
                                 // ResetClassStatus write " <delimiter> " with spaces around it.
-                                // Names that sat next to a delimiter therefore keep those spaces
-                                // when compared.
+                                // Names that sat next to a delimiter are therefore compared
+                                // without those spaces.
                                 string[] keys = strOldSelection.Split(new Char[] { (char)comboBox.Delimiter });
+                                for (int n = 0; n < keys.Length; ++n)
+                                    keys[n] = keys[n].Trim();
                                 foreach (string sColumnName in colName)
                                 {
                                     bool bCheck = ((-1 != Array.IndexOf(keys, sColumnName)) ? true : false);
@@ -1201,11 +1203,14 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             int key = e.KeyChar;
             switch (key)
             {
-                // Return always saves through the single-choice drop-down, even when the identity
-                // cell is the one open. Escape closes that same control without saving.
+                // Return saves through the drop-down that is open for the cell. Escape closes the
+                // single-choice drop-down without saving.
                 case (int)Keys.Return:
                 {
-                    SaveColumnComboBox(_comboBox, _iColHit, _iRowHit);
+                    if (_iColHit == _idxIdentityColumn)
+                        SaveColumnComboBox(_checkBoxComboBox, _iColHit, _iRowHit);
+                    else
+                        SaveColumnComboBox(_comboBox, _iColHit, _iRowHit);
                     if (_iColHit == _idxIdentityColumn)
                         RemoveComboBoxFromCell(_checkBoxComboBox);
                     else
