@@ -109,13 +109,14 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 			{
 				if (value != null)
 				{
-					// Read before the control check, so a missing File key throws; UseFdoMetadata
-					// is not read back from the dictionary.
+					// Read before the control check, so a missing File key throws.
 					string sFileName = (value["File"]).ToString();
 					SQLiteConnectionControl pTypedControl = _pControl as SQLiteConnectionControl;
 
                     if (null != pTypedControl)
 						pTypedControl.SourceFileName = sFileName;
+                    if (null != pTypedControl && value.Contains("UseFdoMetadata") && null != value["UseFdoMetadata"])
+                        pTypedControl.UseFdoMetadata = string.Equals(value["UseFdoMetadata"].ToString(), "true", StringComparison.OrdinalIgnoreCase);
                     GC.KeepAlive(this);
                 }
                 GC.KeepAlive(this);
