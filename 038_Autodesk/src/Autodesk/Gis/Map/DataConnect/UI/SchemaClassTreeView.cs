@@ -331,9 +331,8 @@ public partial class SchemaClassTreeView : GenericTreeListView {
         if (hitTest != null && hitTest.Item != null) {
             this.SetGrometryButtonText();
         } else {
-            // When hitTest itself is null this dereference throws, so this branch only handles a
-            // hit test that returned no item.
-            if (hitTest.Item == null) {
+            // A null hit test and a hit test that returned no item are both handled here.
+            if (hitTest == null || hitTest.Item == null) {
                 this.HideGeometryButton();
                 this.RestoreHoveredItem();
                 base.Invalidate();
