@@ -111,10 +111,8 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 			for (int i = 0; i < base.Children.Count; i++)
 			{
 				SchemaClassTreeViewItem schemaClassTreeViewItem2 = (SchemaClassTreeViewItem)base.Children[i];
-				// Only enabled children that are not already checked get cleared. A child that is
-				// already checked stays checked, so it can end up checked next to the default
-				// geometry.
-				if (schemaClassTreeViewItem2 != null && schemaClassTreeViewItem2.Enabled && schemaClassTreeViewItem2.ItemCheckBox.CheckState != CheckState.Checked)
+				// Every enabled child gets cleared, so only the default geometry ends up checked.
+				if (schemaClassTreeViewItem2 != null && schemaClassTreeViewItem2.Enabled)
 				{
 					schemaClassTreeViewItem2.ItemCheckBox.CheckState = CheckState.Unchecked;
 				}
