@@ -1439,7 +1439,8 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 			DialogResult result = ApplicationServices.Application.ShowModalDialog(FindForm(), scForm, true);
             PaletteSetAutoRollUpHelper.Restore();
 
-			if (DialogResult.OK == result)
+			// After Cancel the list still names the contexts that an earlier OK press wrote.
+			if (DialogResult.OK == result || DialogResult.Cancel == result)
 			{
 				string[] changedSpatialContexts = scForm.ChangedSpatialContexts;
 				if (changedSpatialContexts != null && changedSpatialContexts.Length > 0)

@@ -105,8 +105,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         }
 
         /// <summary>
-        /// Returns a copy of the changed names in list order, or null when nothing changed or the
-        /// dialog was cancelled.
+        /// Returns a copy of the changed names in list order, or null when nothing was applied.
         /// </summary>
         public string[] ChangedSpatialContexts
 		{
@@ -426,9 +425,13 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 
         protected virtual void OnCancel()
 		{
-            // A null changed list tells callers that nothing was applied. ChangedSpatialContexts
-            // also returns null when the list is empty.
-            m_listChangedSpatialContexts = null;
+            // A null changed list tells callers that nothing was applied. Rows already written by
+            // an earlier OK press stay listed. ChangedSpatialContexts also returns null when the
+            // list is empty.
+            if ((m_listChangedSpatialContexts != null) && (m_listChangedSpatialContexts.Count == 0))
+            {
+                m_listChangedSpatialContexts = null;
+            }
             this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 		}
 
