@@ -115,8 +115,8 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                     TreeGrid t = (TreeGrid)this.ListView;
                     child.Group = this.Group;
                     t.Items.Insert(tempTreeGrid.Index + 1, child);
-                    temptreegridnode = child;
                     tempTreeGrid = child._ExpandInternal();
+                    temptreegridnode = tempTreeGrid;
                 }
             }
             return temptreegridnode;
