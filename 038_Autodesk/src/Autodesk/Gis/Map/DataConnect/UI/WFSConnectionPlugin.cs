@@ -189,11 +189,14 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                         ctrl.ProxyPassword = value[k_strParamProxyPassword].ToString();
                       }
 
-                      // InvertAxis and RestrictToBBox are set outside the null check, so this
-                      // setter needs the control to already exist.
-                      ctrl.InvertAxis = value[k_strParamInvertAxis].ToString().Equals(Boolean.TrueString);
+                      // InvertAxis and RestrictToBBox are set only when the control
+                      // already exists.
+                      if (null != ctrl)
+                      {
+                        ctrl.InvertAxis = value[k_strParamInvertAxis].ToString().Equals(Boolean.TrueString);
 
-                      ctrl.RestrictToBBox = value[k_strParamRestrictToBBox].ToString().Equals(Boolean.TrueString);
+                        ctrl.RestrictToBBox = value[k_strParamRestrictToBBox].ToString().Equals(Boolean.TrueString);
+                      }
                       #endregion MyRegion
                     }
                     GC.KeepAlive(this); // Keep the plugin alive while exporting parameters to maintain a back pointer
