@@ -1768,13 +1768,14 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             private void OnIdle(object @object, EventArgs args)
         {
             // The add button follows whether anything is checked, but this is skipped while the
-            // host turns refresh off. This overrides the name check made in
+            // host turns refresh off. It keeps the name check made in
             // OnAddButtonUpdateState.
             if (null != DataConnectExtApp.DataConnectUI && !DataConnectExtApp.DataConnectUI.EnableRefresh)
             {
                 return;
             }
-            bool b = ((TreeGrid)_listViewSchema).CheckedNodes.Count > 0;
+            bool b = ((TreeGrid)_listViewSchema).CheckedNodes.Count > 0
+                && !(checkBoxCombineImages.Checked && (textBoxCombineImages.Text.Trim().Length == 0));
             this.addToMapSplitButton.Enabled = b;
         }
 
