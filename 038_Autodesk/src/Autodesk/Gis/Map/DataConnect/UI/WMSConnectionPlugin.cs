@@ -162,8 +162,8 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                     if (value != null)
                     {
                       #region MyRegion 
-                      WMSConnectionControl ctrl = (WMSConnectionControl)_pControl;
-                      // This runs before the null check, so the control must already exist.
+                      WMSConnectionControl ctrl = (WMSConnectionControl)PluginControl;
+                      // This runs before the null check; PluginControl creates the control if needed.
                       // FeatureServer and all four proxy keys must be present, and credentials and
                       // the remember option are not restored.
                       ctrl.ServerName = value[k_strParamFeatureServer].ToString();
