@@ -80,8 +80,8 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 
                     System.Windows.Forms.ListViewItem.ListViewSubItemCollection subitems = item.SubItems;
                     // Layers whose coordinate system is not projected are greyed out and disabled;
-                    // projected layers are shown enabled. Both branches uncheck the item, so every
-                    // refresh clears all checks.
+                    // projected layers are shown enabled. Disabled items are unchecked; items that
+                    // were already enabled keep their check state.
                     if (!CoordSysUtils.IsProjectedCS(subitems[_k_iCoordSystemColIndex].Text))
                     {
                         Color gray = Color.FromKnownColor(KnownColor.GrayText);
@@ -101,8 +101,9 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                         if (_schemaClassTreeView.CheckBoxes)
                             classItem.ItemCheckBox.Enabled = true;
 
+                        if (!classItem.Enabled)
+                            classItem.ItemCheckBox.CheckState = CheckState.Unchecked;
                         classItem.Enabled = true;
-                        classItem.ItemCheckBox.CheckState = CheckState.Unchecked;
                     }
                 }
                 GC.KeepAlive(this);
