@@ -5,6 +5,6 @@ internal class ConnectionPluginControlFactory_GlobalStrings
 {
     // The path to pluginmanager.utl that contains the data connect section
     // relative to the installation directory.
-    public const string k_strPluginManagerTrustedPath
+    public static string k_strPluginManagerTrustedPath
         = @"Map\Plugins\DataConnect";
 }

@@ -49,7 +49,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static Hashtable GetConnectionPluginInfo()
     {
-        const String k_strPluginManagerTrustedPath = ConnectionPluginControlFactory_GlobalStrings.k_strPluginManagerTrustedPath;
+        String k_strPluginManagerTrustedPath = ConnectionPluginControlFactory_GlobalStrings.k_strPluginManagerTrustedPath;
 
         //Create the initial table to hold the standard plugins
         Hashtable htProvPluginInfo = CollectionsUtil.CreateCaseInsensitiveHashtable();
@@ -143,7 +143,7 @@ internal unsafe partial class Module1
     // Returns all available info for browse schema plugins through plugin manager
     internal static Hashtable GetBrowseSchemaPluginInfo()
     {
-        const String k_strPluginManagerTrustedPath = ConnectionPluginControlFactory_GlobalStrings.k_strPluginManagerTrustedPath;
+        String k_strPluginManagerTrustedPath = ConnectionPluginControlFactory_GlobalStrings.k_strPluginManagerTrustedPath;
 
         //Create the initial table to hold the standard plugins
         Hashtable htPluginInfo = CollectionsUtil.CreateCaseInsensitiveHashtable();
