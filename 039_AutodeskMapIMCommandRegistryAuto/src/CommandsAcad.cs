@@ -504,6 +504,9 @@ namespace Autodesk.Map.IM.CommandRegistry.AutoCAD
             if (cr == null)
                 return;
 
+            if (!CheckActiveDocumentAndWriteMessage(app))
+                return;
+
             ICommandExecutable ce;
             // Building the executable is left to the registry, keyed by command name and the
             // active document's name. When it reports failure the command ends silently, because
@@ -511,8 +514,8 @@ namespace Autodesk.Map.IM.CommandRegistry.AutoCAD
             if (!cr.CreateCommandExecutable(@"TBDIGITIZE", app.Documents.Active.Name, out ce))
                 return;
 
-            // True lets the executable run asynchronously. The permission and active-document
-            // checks happen inside the executable's Execute, not here.
+            // True lets the executable run asynchronously. The permission check happens inside
+            // the executable's Execute, not here.
             ce.Execute(true);
         }
 
