@@ -17,7 +17,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.RO
         /// <summary>
         /// The regular expression pattern for the date record in a project info.
         /// </summary>
-        private static readonly string dateRegexPattern = @"\d{2}.\d{2}.\d{2}";
+        private static readonly string dateRegexPattern = @"\d{2}\.\d{2}\.\d{2}";
 
         /// <summary>
         /// The regular expression pattern for the time record in a project info.
