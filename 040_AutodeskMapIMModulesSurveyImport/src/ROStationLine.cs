@@ -100,6 +100,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.RO
                 if (!Double.TryParse(File.ControlCharsTable[ROControlStrings.instrumentHeight], NumberStyles.Float, CultureInfo.InvariantCulture, out instrumentHeight))
                 {
                     OnInsertMessage(Proper.Resources.MessageCannotFetchInstrumentHeightForCurrentLine0, LineNumber.ToString());
+                    instrumentHeight = Constant.NullDouble;
                     // On a bad instrument height, temperature and pressure are not fetched either
                     // and keep their null markers.
                     return;
@@ -118,16 +119,18 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.RO
                 if (!Double.TryParse(File.ControlCharsTable[ROControlStrings.temperature], NumberStyles.Float, CultureInfo.InvariantCulture, out temperature))
                 {
                     OnInsertMessage(Proper.Resources.MessageNoTemperatureInfoForStationLine0, LineNumber.ToString());
+                    temperature = Constant.NullDouble;
                 }
             }
 
             if (File.ControlCharsTable[ROControlStrings.pressure] != null)
             {
-                // A failed parse sets pressure to 0, which passes the null check below and is
-                // converted as 0.
+                // A failed parse resets pressure to the null marker, so the conversion below is
+                // skipped.
                 if (!Double.TryParse(File.ControlCharsTable[ROControlStrings.pressure], NumberStyles.Float, CultureInfo.InvariantCulture, out pressure))
                 {
                     OnInsertMessage(Proper.Resources.MessageNoPressureInfoForStationLine0, LineNumber.ToString());
+                    pressure = Constant.NullDouble;
                 }
 
                 if (pressure != Constant.NullDouble)
