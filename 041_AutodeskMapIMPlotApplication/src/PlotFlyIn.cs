@@ -986,7 +986,8 @@ namespace Autodesk.Map.IM.Plot.Application
         // is still running when the notifications go out.
         operationStack.ClearRunningOperations();
 
-        base.Document.Dialogs.DialogInitialized -= OnDialogInitialized;
+        if( null != doc )
+          doc.Dialogs.DialogInitialized -= OnDialogInitialized;
 
         base.Application.WorkspaceOpened -= OnWorkspaceOpened;
         base.Application.WorkspaceClosing -= OnWorkspaceClosing;
