@@ -203,8 +203,10 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
 		{
 			foreach (IDisplayModelMap map in this.Maps)
 			{
-				// Throws NullReferenceException for a map whose DisplayModelMapLayer is null,
-				// unlike HasLoadOnOpenLayers.
+				// A map may have no layer array at all, so it is skipped, as in
+				// HasLoadOnOpenLayers.
+				if (map.Definition.DisplayModelMapLayer == null)
+					continue;
 				foreach (DisplayModelMapLayerType layer in map.Definition.DisplayModelMapLayer)
 					layer.FeatureSourceResourceId = documentName;
 			}
