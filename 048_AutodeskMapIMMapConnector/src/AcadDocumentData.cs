@@ -32,9 +32,8 @@ namespace Autodesk.Map.IM.MapConnector
         {
             _document = doc;
 
-            // Binds to the host's current working database, not to doc.Database; the two are the
-            // same only while doc is the working drawing.
-            _database = ADATASERVICES.HostApplicationServices.WorkingDatabase;
+            // Binds to the database of doc itself, whether or not doc is the working drawing.
+            _database = doc.Database;
             if (null == _database)
             {
                 throw new ACADDatabaseException("Could not get working data base");

@@ -62,7 +62,7 @@ namespace Autodesk.Map.IM.MapConnector
 		}
 
         /// <summary>
-        /// The new data binds to the current working database (see AcadDocumentData). Both lists
+        /// The new data binds to the database of doc (see AcadDocumentData). Both lists
         /// grow together and nothing checks for duplicates, so callers look the document up first.
         /// </summary>
         public int Add(aDoc doc)
