@@ -168,10 +168,7 @@ namespace Autodesk.Map.IM.MapConnector
             {
                 acadDoc.Dispose();
             }
-            else
-            {
-                _acadDocumentDatas[index] = null;
-            }
+            _acadDocumentDatas[index] = null;
         }
 
         #region Dispose
@@ -196,7 +193,10 @@ namespace Autodesk.Map.IM.MapConnector
                 {
                     foreach (AcadDocumentData docData in _acadDocumentDatas)
                     {
-                        docData.Dispose();
+                        if (docData != null)
+                        {
+                            docData.Dispose();
+                        }
                     }
                     _acadDocumentDatas.Clear();
                 }
