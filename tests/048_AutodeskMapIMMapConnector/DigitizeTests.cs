@@ -85,6 +85,14 @@ namespace Tests.MapConnector
                 Assert.Equal(MapPromptStatus.Success, digitize.DigitizeLineString(net.Handle, "Pipe", "PIPE", 2, false).MapPromptStatus);
                 Assert.Same(pipes, digitize.StylizationLayer);
 
+                // A handler naming the definition of a layer of the map, by an identifier of its own, styles by that layer.
+                AcMapLayer valves = net.AddLayer("VALVE");
+                EventHandler<DigitizeDataRequestedEventArgs> valveDefinition = (s, e) => e.LayerDefResourceID = new MgResourceIdentifier("Library://VALVE.LayerDefinition");
+                digitize.DigitizeDataRequested += valveDefinition;
+                digitize.DigitizePoint(net.Handle, "Valve", "VALVE", 2);
+                Assert.Same(valves, digitize.StylizationLayer);
+                digitize.DigitizeDataRequested -= valveDefinition;
+
                 // A handler naming a layer definition that no layer of the map has is an error.
                 digitize.DigitizeDataRequested += (s, e) => e.LayerDefResourceID = new MgResourceIdentifier("Library://NONE.LayerDefinition");
                 Exception error = Assert.ThrowsAny<Exception>(() => digitize.DigitizePoint(net.Handle, "Valve", "VALVE", 2));

@@ -427,14 +427,14 @@ public partial class ICEDigitize : IAdvancedDigitizeService
     }
 
     /// <summary>
-    /// Returns the first current-map layer whose definition compares equal with ==, or null.
+    /// Returns the first current-map layer whose definition names the same resource, or null.
     /// </summary>
     internal AcMapLayer? GetLayerFromLayerDefinitionResourceId(MgResourceIdentifier layerDefinitionResourceId)
     {
         MgLayerCollection? layers = AcMapMap.GetCurrentMap().GetLayers();
         foreach (AcMapLayer layer in layers)
         {
-            if (layer.LayerDefinition == layerDefinitionResourceId)
+            if (layer.LayerDefinition.ToString() == layerDefinitionResourceId.ToString())
                 return layer;
         }
         return null;
