@@ -9,6 +9,7 @@ using Autodesk.Map.IM.MapConnector.CommandDigitizeService;
 using Autodesk.Map.IM.MapConnector.ICEDigitizeService;
 using OSGeo.MapGuide;
 using Xunit;
+using CadApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace Tests.MapConnector
 {
@@ -194,6 +195,20 @@ namespace Tests.MapConnector
                 // An open ring is no polygon.
                 net.Answer("0,0\n10,0\n10,10\n\n");
                 Assert.Null(digitize.DigitizePolygon(net.Handle, "Zone", "ZONE", 2, false).Polygon);
+
+                // Without an active drawing to lock nothing is digitized.
+                CadApplication.DocumentManager.MdiActiveDocument = null;
+                try
+                {
+                    LineResult none = digitize.DigitizeLineString(net.Handle, "Pipe", "PIPE", 2, false);
+                    Assert.Equal(MapPromptStatus.Aborted, none.MapPromptStatus);
+                    Assert.Null(none.Line);
+                    Assert.Equal(MapPromptStatus.Aborted, digitize.DigitizePolygon(net.Handle, "Zone", "ZONE", 2, false).MapPromptStatus);
+                }
+                finally
+                {
+                    CadApplication.DocumentManager.MdiActiveDocument = net.Drawing;
+                }
             }
         }
     }

@@ -178,6 +178,10 @@ namespace Autodesk.Map.IM.MapConnector.JigDigitizeService
                     }
                     lineString = lineResult.LineString;
                 }
+                else
+                {
+                    return MapPromptStatus.Aborted;
+                }
             }
             if (!isPolygon)
             {
