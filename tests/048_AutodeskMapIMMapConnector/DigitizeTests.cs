@@ -196,6 +196,12 @@ namespace Tests.MapConnector
                 net.Answer("0,0\n10,0\n10,10\n\n");
                 Assert.Null(digitize.DigitizePolygon(net.Handle, "Zone", "ZONE", 2, false).Polygon);
 
+                // An empty answer at either arc prompt adds no arc.
+                net.Answer("0,0\n10,0\n10,10\nArc\n\n\n");
+                Assert.Equal(new[] { 0.0, 0, 10, 0, 10, 10 }, Coordinates(digitize.DigitizeLineString(net.Handle, "Pipe", "PIPE", 2, false).Line));
+                net.Answer("0,0\n10,0\n10,10\nArc\n15,5\n\n\n");
+                Assert.Equal(new[] { 0.0, 0, 10, 0, 10, 10 }, Coordinates(digitize.DigitizeLineString(net.Handle, "Pipe", "PIPE", 2, false).Line));
+
                 // Without an active drawing to lock nothing is digitized.
                 CadApplication.DocumentManager.MdiActiveDocument = null;
                 try

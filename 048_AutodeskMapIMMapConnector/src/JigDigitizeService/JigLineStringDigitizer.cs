@@ -136,6 +136,8 @@ namespace Autodesk.Map.IM.MapConnector.JigDigitizeService
                                 }
                                 continue;
                             }
+                            if (res.Status == PromptStatus.Other)
+                                continue;
                         }
                         break;
                     }
@@ -241,8 +243,8 @@ namespace Autodesk.Map.IM.MapConnector.JigDigitizeService
             using (ArcBuilder arcBuilder = new ArcBuilder(mapInterface, LastPoint, mapInterface.Document, noDimensions, null))
             {
                 res = arcBuilder.EnterArcMidPoint(LastPoint).Result;
-                // Cancel at either arc prompt returns OK, so drawing goes on without an arc.
-                if (res.Status == PromptStatus.Cancel)
+                // No point at either arc prompt returns OK, so drawing goes on without an arc.
+                if (res.Status != PromptStatus.OK)
                 {
                     return PromptStatus.OK;
                 }
@@ -251,13 +253,12 @@ namespace Autodesk.Map.IM.MapConnector.JigDigitizeService
                 if (res.Status == PromptStatus.OK)
                 {
                     res = arcBuilder.EnterArcEndPoint(out arcMidPoint, out arcEndPoint).Result;
-                    if (res.Status == PromptStatus.Cancel)
+                    if (res.Status != PromptStatus.OK)
                     {
                         return PromptStatus.OK;
                     }
                 }
-                // If the mid-point prompt gives neither OK nor Cancel, both points are still zero
-                // and the arc is added at the origin.
+                // Both prompts gave OK here, so both points come from the end-point prompt.
                 AddArc(arcMidPoint, arcEndPoint);
             }
             return PromptStatus.OK;
