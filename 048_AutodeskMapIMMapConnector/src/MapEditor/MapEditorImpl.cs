@@ -344,10 +344,9 @@ namespace Autodesk.Map.IM.MapConnector.MapEditor
             {
                 // datum angle is DEG 90 (+90) since the datum in MapGuide is  2*Pi and not 1.5Pi!
                 double cValue = Conversion.FromUnitToUnit((double)defaultValue.MeasuringValue, defaultValue.MeasuringUnit, MeasuringUnit.AU_DegreesDecimal);
-                // The value from Conversion is in decimal degrees, while the 90 degree offset is
-                // added in radians (about 1.5708), so the two terms are in different units; for 0
-                // degrees the default becomes about 1.5708.
-                promptAngleOptions.DefaultValue = cValue + 90.0 *(Math.PI/180);
+                // The value from Conversion is in decimal degrees; the 90 degree offset is added in
+                // degrees and the sum is converted to radians, which the prompt expects.
+                promptAngleOptions.DefaultValue = (cValue + 90.0) *(Math.PI/180);
                 promptAngleOptions.UseDefaultValue = true;
             }
 
