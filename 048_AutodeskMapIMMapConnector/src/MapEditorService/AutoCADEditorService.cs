@@ -103,8 +103,7 @@ namespace Autodesk.Map.IM.MapConnector.MapEditorService {
         }
       };
 
-      // If marshalling goes through BeginInvoke the call returns before the delegate runs, and the
-      // result is still null at return.
+      // Marshalling waits for the delegate to finish, so the result is set at return.
       MarshalCall(delegateToCall);
 
       return doubleResult;
@@ -201,9 +200,9 @@ namespace Autodesk.Map.IM.MapConnector.MapEditorService {
     /// </summary>
     /// <param name="delegateToCall">Delegate to execute.</param>
     private void MarshalCall(MethodInvoker delegateToCall) {
-      // BeginInvoke is asynchronous and does not wait for the delegate to finish.
+      // Invoke is synchronous and waits for the delegate to finish.
       if (control.InvokeRequired) {
-        control.BeginInvoke(delegateToCall);
+        control.Invoke(delegateToCall);
       } else {
         delegateToCall.Invoke();
       }
