@@ -159,6 +159,13 @@ namespace Tests.MapConnector
                 Assert.Equal(HatchLoopTypes.External, hatch.LoopTypeAt(0));
                 Assert.Equal(2, hatch.NumberOfLoops);
 
+                // A ring start on the first point opens no empty boundary.
+                long[] rings = net.MapInterface.DrawNativeEntityPolygon(new double[] { 0, 0, 10, 0, 10, 10, 0, 10, 0, 0, 2, 2, 4, 2, 4, 4, 2, 2 },
+                    new short[] { (short)Interpretations.FirstPointInPrimaryRingType, 0, 0, 0, 0, (short)Interpretations.FirstPointInPrimaryRingType, 0, 0, 0 }, 1, "ANSI31", 1, 1);
+                DBObject[] ringObjects = rings.Select(id => new ObjectId(new IntPtr(id)).GetObject(OpenMode.ForRead)).ToArray();
+                Assert.Equal(new[] { 5, 4 }, ringObjects.OfType<Polyline>().Select(p => p.NumberOfVertices).ToArray());
+                Assert.Equal(2, ((Hatch)ringObjects[2]).NumberOfLoops);
+
                 ObjectId pipe = net.AddLayer("PIPE").FeatureEntities[1];
                 net.Answer(NetFixture.HandleOf(pipe) + "\n");
                 MapInterface.NativeEntity entity = map.GetNativeEntities(null, MapInterface.MapSubjectAreaChooseFilter.Geometries, true).Single();

@@ -528,9 +528,9 @@ namespace Autodesk.Map.IM.MapConnector.MapGeometry
       IList bulges = new ArrayList();
       for (int i = 0; i < interpretations.Length; i++)
       {
-        // A ring start closes the group built so far and opens a new one. If the first
-        // interpretation is a ring start, the first group added is empty.
-        if (interpretations[i] == (short)Interpretations.FirstPointInIsolatedRingType || interpretations[i] == (short)Interpretations.FirstPointInPrimaryRingType)
+        // A ring start closes the group built so far and opens a new one. An empty group is not
+        // added.
+        if ((interpretations[i] == (short)Interpretations.FirstPointInIsolatedRingType || interpretations[i] == (short)Interpretations.FirstPointInPrimaryRingType) && vertices.Count > 0)
         {
           listOfVertices.Add(vertices);
           listOfBulges.Add(bulges);
