@@ -66,7 +66,7 @@ namespace Autodesk.Map.IM.MapToAcad.UI.Wizard.Pages
         {
             // With Alt held, WPF reports Key.System and puts the letter in SystemKey, which is why
             // both checks are needed.
-            if (e.Key.Equals(Key.L) || (e.KeyboardDevice.Modifiers.Equals(ModifierKeys.Alt) && e.SystemKey.Equals(Key.L)))
+            if (e.KeyboardDevice.Modifiers.Equals(ModifierKeys.Alt) && (e.Key.Equals(Key.L) || e.SystemKey.Equals(Key.L)))
             {
                 if (dwgSingleFileSelection.FocusToTextBox())
                 {
