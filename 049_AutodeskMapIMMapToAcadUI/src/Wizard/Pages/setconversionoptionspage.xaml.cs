@@ -446,12 +446,14 @@ namespace Autodesk.Map.IM.MapToAcad.UI.Wizard.Pages
 
         private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            // Convert.ToChar throws when the text is not exactly one character.
-            char c = Convert.ToChar(e.Text);
+            // The text may hold several characters at once, so each one is checked.
+            bool allDigits = true;
+            foreach (char c in e.Text)
+                allDigits &= Char.IsNumber(c);
 
             // Only digit characters are accepted, so a decimal point or a minus sign cannot be
             // typed.
-            if (Char.IsNumber(c))
+            if (allDigits)
             {
                 e.Handled = false;    
             }
