@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using JetBrains.Annotations;
 
 using Autodesk.Windows;
@@ -38,10 +39,9 @@ namespace Autodesk.Map.IM.MapToAcad.UI
                     dataObject.ExportWithSelection ? Commands.exportSelectionOptionYesGlobalName : Commands.exportSelectionOptionNoGlobalName);
                 if (dataObject.ExportWithSelection)
                 {
-                    // These numbers are formatted with the current culture. A culture that uses a
-                    // comma as the decimal separator would produce text the double prompts may
-                    // read differently.
-                    commandString += string.Format(" {0} {1} {2} {3} {4}",
+                    // These numbers are formatted with the invariant culture, so the double prompts
+                    // read them the same whatever the current culture is.
+                    commandString += string.Format(CultureInfo.InvariantCulture, " {0} {1} {2} {3} {4}",
                         dataObject.MapScale,
                         dataObject.ExportedEnvelope.Northing,
                         dataObject.ExportedEnvelope.Easting,
@@ -140,10 +140,10 @@ namespace Autodesk.Map.IM.MapToAcad.UI
                 {
                     wizardWindow = null;
                 }
+                window = null;
             }
 
-            // After a failed setup, a window created before the exception is still registered and
-            // shown.
+            // After a failed setup, no window is registered or shown.
             if (window != null)
             {
                 wizardWindow = window;
