@@ -883,8 +883,12 @@ namespace Autodesk.Map.IM.ModelEnabling
 				}
 				else
 				{
-					// Providers with a single schema report its name without a class filter.
-					return sds.SchemaName;
+					// Providers with a single schema report it when described without a class filter.
+					FeatureSchemaCollection schemas = sds.Execute();
+					if (schemas.Count > 0)
+					{
+						return schemas[0].Name;
+					}
 				}
 			}
 			return null;
