@@ -270,11 +270,11 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.LeicaGSI
                         }
                         catch (ImportMeasurementException ex)
                         {
-                            throw new GSIFormatException(string.Format(Properties.Resources.ExceptionGSIUnsupportedDataValue, codeBlockLine.LineNumber), ex);
+                            throw new GSIFormatException(string.Format(Properties.Resources.ExceptionGSIUnsupportedDataValue, (codeBlockLine ?? measureLine).LineNumber), ex);
                         }
                         catch (ImportInvalidDataException ex)
                         {
-                            throw new GSIFormatException(string.Format(Properties.Resources.ExceptionGSIUnsupportedDataValue, codeBlockLine.LineNumber), ex);
+                            throw new GSIFormatException(string.Format(Properties.Resources.ExceptionGSIUnsupportedDataValue, (codeBlockLine ?? measureLine).LineNumber), ex);
                         }
                         break;
                     case InstrumentType.TapeMeasure:
@@ -299,11 +299,11 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.LeicaGSI
                         }
                         catch (ImportMeasurementException ex)
                         {
-                            throw new GSIFormatException(string.Format(Properties.Resources.ExceptionGSIUnsupportedDataValue, codeBlockLine.LineNumber), ex);
+                            throw new GSIFormatException(string.Format(Properties.Resources.ExceptionGSIUnsupportedDataValue, (codeBlockLine ?? measureLine).LineNumber), ex);
                         }
                         catch (ImportInvalidDataException ex)
                         {
-                            throw new GSIFormatException(string.Format(Properties.Resources.ExceptionGSIUnsupportedDataValue, codeBlockLine.LineNumber), ex);
+                            throw new GSIFormatException(string.Format(Properties.Resources.ExceptionGSIUnsupportedDataValue, (codeBlockLine ?? measureLine).LineNumber), ex);
                         }
                         break;
                     case InstrumentType.Levelling:
@@ -328,11 +328,11 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.LeicaGSI
                         }
                         catch (ImportMeasurementException ex)
                         {
-                            throw new GSIFormatException(string.Format(Properties.Resources.ExceptionGSIUnsupportedDataValue, codeBlockLine.LineNumber), ex);
+                            throw new GSIFormatException(string.Format(Properties.Resources.ExceptionGSIUnsupportedDataValue, (codeBlockLine ?? measureLine).LineNumber), ex);
                         }
                         catch (ImportInvalidDataException ex)
                         {
-                            throw new GSIFormatException(string.Format(Properties.Resources.ExceptionGSIUnsupportedDataValue, codeBlockLine.LineNumber), ex);
+                            throw new GSIFormatException(string.Format(Properties.Resources.ExceptionGSIUnsupportedDataValue, (codeBlockLine ?? measureLine).LineNumber), ex);
                         }
                         break;
                     default:
