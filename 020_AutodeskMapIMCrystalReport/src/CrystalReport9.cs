@@ -140,6 +140,7 @@ namespace Autodesk.Map.IM.CrystalReport {
             rpt.crViewer.ReportSource = rpt.oRpt;
             rpt.crViewer.Refresh();
             rpt.ShowDialog();
+            rpt.Dispose();
         }
 
         /// <summary>
@@ -216,6 +217,7 @@ namespace Autodesk.Map.IM.CrystalReport {
                 rpt.crViewer.Refresh();
                 rpt.crViewer.ReportSource = rpt.oRpt;
                 rpt.ShowDialog();
+                rpt.Dispose();
             }
         }
 
