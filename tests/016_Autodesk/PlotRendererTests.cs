@@ -19,12 +19,18 @@ namespace Tests.Plot
             using (var fixture = new PlotFixture())
             {
                 PlotInstance plot = fixture.NewPlot("Sheet 1");
+                plot.Rotation = 100;
                 PltPlotDwg plotDwg = PlotFixture.Render(plot);
 
                 PltPlotLayout layout = plotDwg.GetPlotLayout(false, null);
                 Assert.NotNull(layout);
                 Assert.Equal("Sheet 1", PlotTBVariableHelper.GetTbVariables(fixture.Document.Connection)["PLOT_NAME"]);
-                Assert.Single(layout.Viewports);
+                // The plot's quarter turn (100 gon) turns the view of its paper by a quarter turn.
+                using (Transaction tr = plotDwg.AcadDocument.Database.TransactionManager.StartTransaction())
+                {
+                    Assert.Equal(System.Math.PI / 2, ((Viewport)tr.GetObject(Assert.Single(layout.Viewports).ViewportObjectId, OpenMode.ForRead)).TwistAngle, 9);
+                    tr.Commit();
+                }
             }
         }
     

@@ -1084,7 +1084,7 @@ namespace Autodesk.Map.IM.Plot.Api
 
                 viewport.ViewCenter = new Point2d((cover[0].X + cover[2].X) * 0.5, (cover[0].Y + cover[2].Y) * 0.5);
                 viewport.ViewHeight = heightModel;
-                viewport.TwistAngle = Conversion.FromUnitToUnit(dbPlot.Rotation, angleUnit, MeasuringUnit.DecimalDegree);
+                viewport.TwistAngle = Conversion.FromUnitToUnit(dbPlot.Rotation, angleUnit, MeasuringUnit.Radian);
                 viewport.On = true;
 
                 Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor.SwitchToPaperSpace();
