@@ -572,9 +572,8 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
                 catch (SurveyDataException exc)
                 {
                     # region Einträge Korrigieren
-                    // Unlike the fix-to-new path, the lists are used through their properties
-                    // without a load check. A list not yet loaded is loaded here with the already
-                    // partly changed state.
+                    // The move list may be loaded here with the partly changed state. The fix list is
+                    // only updated when it is already loaded.
                     foreach (SurveyMoveableFixpointMeasure item in moveablePoints)
                     {
                         // A group stays only if its main point is still a move point after the
@@ -588,7 +587,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
 
                     foreach (SurveyFieldPoint item in fieldPoints)
                     {
-                        if (item.PlaniType == PointCalcType.FixPoint)
+                        if (item.PlaniType == PointCalcType.FixPoint && this.IsPlanimetryFixPointsLoad)
                         {
                             this.PlanimetryFixPoints.Add(item);
                         }
@@ -678,7 +677,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
                     {
                         // Points whose type became new during the partial run are added, so the
                         // new list matches the database.
-                        if (item.PlaniType == PointCalcType.NewPoint)
+                        if (item.PlaniType == PointCalcType.NewPoint && this.IsPlanimetryNewPointsLoad)
                         {
                             this.PlanimetryNewPoints.Add(item);
                         }
@@ -770,7 +769,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
                             this.PlanimetryNewPoints.Remove(item);
                         }
 
-                        if (item.PlaniType == PointCalcType.FixPoint)
+                        if (item.PlaniType == PointCalcType.FixPoint && this.IsPlanimetryFixPointsLoad)
                         {
                             //Wenn eine Operation Erfolgeich war, diese Roll Back machen.
                             this.PlanimetryFixPoints.Add(item);
@@ -1171,7 +1170,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
 
                     foreach (SurveyFieldPoint item in fieldPoints)
                     {
-                        if (item.AltiType == PointCalcType.FixPoint)
+                        if (item.AltiType == PointCalcType.FixPoint && this.IsAltimetryFixPointsLoad)
                         {
                             this.AltimetryFixPoints.Add(item);
                         }
@@ -1195,7 +1194,10 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
 
                 foreach (SurveyFieldPoint item in fieldPoints)
                 {
-                    this.AltimetryFixPoints.Add(item);
+                    if (this.IsAltimetryFixPointsLoad)
+                    {
+                        this.AltimetryFixPoints.Add(item);
+                    }
                 }
                 #endregion
 
@@ -1252,7 +1254,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
                     {
                         // Points already converted to new are added to keep the list in step with
                         // the database.
-                        if (item.AltiType == PointCalcType.NewPoint)
+                        if (item.AltiType == PointCalcType.NewPoint && this.IsAltimetryNewPointsLoad)
                         {
                             this.AltimetryNewPoints.Add(item);
                         }
@@ -1275,7 +1277,10 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
 
                 foreach (SurveyFieldPoint item in fieldPoints)
                 {
-                    this.AltimetryNewPoints.Add(item);
+                    if (this.IsAltimetryNewPointsLoad)
+                    {
+                        this.AltimetryNewPoints.Add(item);
+                    }
                 }
                 #endregion
 
@@ -1336,7 +1341,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
                             this.AltimetryNewPoints.Remove(item);
                         }
 
-                        if (item.AltiType == PointCalcType.FixPoint)
+                        if (item.AltiType == PointCalcType.FixPoint && this.IsAltimetryFixPointsLoad)
                         {
                             //Wenn eine Operation Erfolgeich war, diese Roll Back machen.
                             this.AltimetryFixPoints.Add(item);
@@ -1356,7 +1361,10 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
                     //Collection bearbeiten
                     this.AltimetryNewPoints.Remove(item);
 
-                    this.AltimetryFixPoints.Add(item);
+                    if (this.IsAltimetryFixPointsLoad)
+                    {
+                        this.AltimetryFixPoints.Add(item);
+                    }
                 }
                 #endregion
 
