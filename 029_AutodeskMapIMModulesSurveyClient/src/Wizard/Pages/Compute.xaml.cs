@@ -853,6 +853,8 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Wizard.Pages
 
         private void StartAltimetryComputeIndicatorsBackgroundJob()
         {
+            this.altimetryComputeIndicatorsFailed = false;
+
             BackgroundJob<object> backgroundJob = new BackgroundJob<object>(this.AltimetryComputeIndicatorsBackgroundJob);
             StatusForm<object> statusForm = StatusForm<object>.CreateContinuousForm(backgroundJob);
 
