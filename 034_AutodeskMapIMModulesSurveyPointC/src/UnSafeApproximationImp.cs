@@ -748,8 +748,8 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation
                 double deltaN = NAT_L.get_Data(1, 0);
                 // Each axis gets its own rotation and scale. rot1 uses p2 and p4, and rot2 uses p3
                 // and p5. scaleE = sqrt(p4² + p2²) and scaleN = sqrt(p5² + p3²).
-                double rot1 = Math.Atan(NAT_L.get_Data(2, 0) / NAT_L.get_Data(4, 0));
-                double rot2 = Math.Atan(NAT_L.get_Data(3, 0) / NAT_L.get_Data(5, 0));
+                double rot1 = Math.Atan2(NAT_L.get_Data(2, 0), NAT_L.get_Data(4, 0));
+                double rot2 = Math.Atan2(NAT_L.get_Data(3, 0), NAT_L.get_Data(5, 0));
                 double scaleE = Math.Sqrt(NAT_L.get_Data(4, 0) * NAT_L.get_Data(4, 0) + NAT_L.get_Data(2, 0) * NAT_L.get_Data(2, 0));
                 double scaleN = Math.Sqrt(NAT_L.get_Data(5, 0) * NAT_L.get_Data(5, 0) + NAT_L.get_Data(3, 0) * NAT_L.get_Data(3, 0));
 
