@@ -400,9 +400,8 @@ namespace Autodesk.Map.IM.Modules.Survey.PointCalculation {
     /// A hash code for this instance.
     /// </returns>
     public override int GetHashCode() {
-      // This is reference-based while Equals compares by ID. Results that are equal can have
-      // different hash codes, so hashed collections will not treat them as equal.
-      return base.GetHashCode();
+      // The hash comes from the ID, the same value Equals compares.
+      return resCompensationID.GetHashCode();
     }
 
     #region methods
