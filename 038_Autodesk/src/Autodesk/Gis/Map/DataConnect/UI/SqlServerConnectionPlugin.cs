@@ -168,11 +168,9 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             }
             set
             {
-                // No null check on the control here, so it must already exist when parameters are
-                // assigned.
                 SqlServerConnectionControl _pTypedControl = _pControl as SqlServerConnectionControl;
 
-                if (value != null)
+                if (value != null && null != _pTypedControl)
                 {
                     // Service and Username must be present; a missing key gives null and ToString
                     // throws.
@@ -215,7 +213,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             {
                 SqlServerConnectionControl _pTypedControl = _pControl as SqlServerConnectionControl;
 
-                if (value != null)
+                if (value != null && null != _pTypedControl)
                 {
                     // Restores the stage-one fields first, then DataStore, which must be present
                     // in the dictionary.
