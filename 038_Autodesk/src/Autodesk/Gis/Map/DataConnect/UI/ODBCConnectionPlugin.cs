@@ -185,11 +185,9 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             }
             set
             {
-                // Unlike the getter, this path does not check for a missing control, so the
-                // control must exist before parameters are assigned.
                 ODBCConnectionControl _pTypedControl = _pControl as ODBCConnectionControl;
 
-                if (value != null)
+                if (value != null && null != _pTypedControl)
                 {
                     // Test if we set the connection name instead of the data source name
                     if (string.IsNullOrEmpty((value[k_strParamConnectionString]).ToString()))
