@@ -124,13 +124,12 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             }
             set
             {
-                if (null != value)
+                if (null != value && null != _pControl)
                 {
                     //assign the connection properties that are known before the datastore is chosen.
                     //this is everything needed to create an FDO connection except the connection state.
                     ArcSDEConnectionControl panel = _pControl as ArcSDEConnectionControl;
-                    // This setter casts without a null check, and indexes Server, Instance and
-                    // Username directly, so the panel and all three keys must exist.
+                    // Server, Instance and Username are indexed directly, so all three keys must exist.
                     panel.ServerName = value[k_strParamServer].ToString();
                     panel.InstanceName = value[k_strParamInstance].ToString();
                     panel.UserName = value[k_strParamUsername].ToString();
@@ -168,7 +167,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             }
             set
             {
-                if (null != value)
+                if (null != value && null != _pControl)
                 {
                     Control control = _pControl;
                     // The stage-one setter runs first; then the datastore is applied, and that key
