@@ -180,7 +180,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             }
             set
             {
-                if (value != null)
+                if (value != null && null != _pControl)
                 {
                     ArcGISProConnectionControl control = _pControl as ArcGISProConnectionControl;
                     // This is to re-load previous connection parameters...
@@ -232,7 +232,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             }
             set
             {
-                if (value != null)
+                if (value != null && null != _pControl)
                 {
                     Control control = _pControl as Control;
                     // Stage one is applied before the data store so that all control fields are
