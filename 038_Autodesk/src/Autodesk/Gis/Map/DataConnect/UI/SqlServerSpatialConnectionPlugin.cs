@@ -131,14 +131,13 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             {
                 try
                 {
-                    if (value != null)
+                    if (value != null && null != _pControl)
                     {
                       #region MyRegion
                       SqlServerSpatialConnectionControl ctrl = (SqlServerSpatialConnectionControl)_pControl;
 
                       // Service and Username must both be in the dictionary. A missing key gives
-                      // null and ToString then throws. This block also assumes the control already
-                      // exists.
+                      // null and ToString then throws.
                       ctrl.ServiceName = value[k_strParamService].ToString();
                       ctrl.UserName = value[k_strParamUsername].ToString();
 
@@ -187,7 +186,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             {
                 try
                 {
-                    if (value != null)
+                    if (value != null && null != _pControl)
                     {
                       #region MyRegion
                       // The stage-one fields are restored first. DataStore must be present, or
