@@ -119,6 +119,12 @@ namespace Tests.MapConnector
                 Assert.Equal(new[] { 0.0, 0, 10, 0, 15, -5, 20, 0 }, Coordinates(line.Line));
                 Assert.Equal(new[] { Interpretations.Start, Interpretations.Bulge, Interpretations.Arc, Interpretations.End }, line.Line.Select(p => p.Interpretation).ToArray());
 
+                // An empty answer at either arc prompt adds no arc.
+                net.Answer("0,0\n10,0\nArc\n\n\n");
+                Assert.Equal(new[] { 0.0, 0, 10, 0 }, Coordinates(digitize.DigitizeLineString(net.Handle, "Pipe", "PIPE", 2, false).Line));
+                net.Answer("0,0\n10,0\nArc\n15,5\n\n\n");
+                Assert.Equal(new[] { 0.0, 0, 10, 0 }, Coordinates(digitize.DigitizeLineString(net.Handle, "Pipe", "PIPE", 2, false).Line));
+
                 // Close ends a polygon at its start.
                 net.Answer("0,0\n10,0\n10,10\nClose\n");
                 PolygonResult area = digitize.DigitizePolygon(net.Handle, "Zone", "ZONE", 2, false);

@@ -365,9 +365,8 @@ namespace Autodesk.Map.IM.MapConnector.MapGeometry
             {
                 res = arcBuilder.EnterArcMidPoint(LastPoint);
 
-                // Only Cancel leaves arc mode here. Any other non-OK status falls through and adds
-                // an arc built from the default (origin) points.
-                if (res.Result.Status == PromptStatus.Cancel)
+                // Any status but OK, such as Cancel or an empty Enter, leaves arc mode here.
+                if (res.Result.Status != PromptStatus.OK)
                 {
                     // Skip arc modus...
                     return true;
@@ -383,7 +382,7 @@ namespace Autodesk.Map.IM.MapConnector.MapGeometry
                     {
                         res = arcBuilder.EnterArcEndPoint(out arcMidPoint, out arcEndPoint);
 
-                        if (res.Result.Status == PromptStatus.Cancel)
+                        if (res.Result.Status != PromptStatus.OK)
                         {
                             // Skip arc modus...
                             return true;
