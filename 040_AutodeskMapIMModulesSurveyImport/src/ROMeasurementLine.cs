@@ -361,6 +361,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.RO
                 if (!Double.TryParse(heightStr, NumberStyles.Float, CultureInfo.InvariantCulture, out targetHeight))
                 {
                     OnInsertMessage(Resources.MessageErrorParseTargetHeight0, LineNumber.ToString());
+                    targetHeight = Constant.NullDouble;
                 }
                 // [#178]"0.001" means "actually no target height"
                 if (targetHeight == 0.001)
@@ -373,12 +374,14 @@ namespace Autodesk.Map.IM.Modules.Survey.Import.RO
                     !(Double.TryParse(controlCharsTable[ROControlStrings.lengthOffset], NumberStyles.Float, CultureInfo.InvariantCulture, out lengthOffset)))
                 {
                     OnInsertMessage(Resources.MessageErrorParseLengthOffset0, LineNumber.ToString());
+                    lengthOffset = Constant.NullDouble;
                 }
             // Check Cross Offset
             if (controlCharsTable[ROControlStrings.crossOffset] != null &&
                     !(Double.TryParse(controlCharsTable[ROControlStrings.crossOffset], NumberStyles.Float, CultureInfo.InvariantCulture, out crossOffset)))
                 {
                     OnInsertMessage(Resources.MessageErrorParseCrossOffset0, LineNumber.ToString());
+                    crossOffset = Constant.NullDouble;
                 }
             // Set DistanceType
             if (controlCharsTable[ROControlStrings.distanceType] == "1")
