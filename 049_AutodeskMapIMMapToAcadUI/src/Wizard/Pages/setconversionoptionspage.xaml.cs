@@ -42,9 +42,9 @@ namespace Autodesk.Map.IM.MapToAcad.UI.Wizard.Pages
 
 		protected override void OnKeyDown(object sender, KeyEventArgs e)
 		{
-			// Plain C or Alt+C moves focus to the template box. The event is only marked handled
-			// when focus actually moves.
-			if (e.Key.Equals(Key.C) || e.KeyboardDevice.Modifiers.Equals(ModifierKeys.Alt) && e.SystemKey.Equals(Key.C))
+			// Alt+C moves focus to the template box. The event is only marked handled when focus
+			// actually moves.
+			if (e.KeyboardDevice.Modifiers.Equals(ModifierKeys.Alt) && (e.Key.Equals(Key.C) || e.SystemKey.Equals(Key.C)))
 			{
 				// Change focus to template
                 if(dwtSingleFileSelection.FocusToTextBox())
