@@ -54,12 +54,12 @@ namespace Tests.EnhancedStyleEditor
             EditorContext.Call(text, "DoScaleGeometryHeight", "%SIZE%");
 
             Assert.Equal("(5)*(((%SIZE%)+1-1))", ((TextGraphicViewModel)text).FontHeight.ValueParameter);
-            Assert.Equal(new object[] { 0.0, 0.0, 0.0, 0.0, "2.0", "(5)*", true }, Extent(text));
+            Assert.Equal(new object[] { 0.0, 0.0, 0.0, 0.0, "2.0", "(5)", true }, Extent(text));
             Assert.Equal(new object[] { "1.0", "(((%SIZE%)+1-1))", false }, Scale(text));
 
             // A second scale replaces the marker, the first one cut whole.
             EditorContext.Call(text, "DoScaleGeometryHeight", "3");
-            Assert.Equal("((5)*)*(((3)+1-1))", ((TextGraphicViewModel)text).FontHeight.ValueParameter);
+            Assert.Equal("(5)*(((3)+1-1))", ((TextGraphicViewModel)text).FontHeight.ValueParameter);
             Assert.Equal(new object[] { "1.0", "(((3)+1-1))", false }, Scale(text));
         }
 

@@ -125,7 +125,7 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
                 // The scale marker "(((s)+1-1))" is written by SetScaleWithMagic. The +1-1 leaves
                 // the value of s unchanged but lets this pattern find it again. The pattern is
                 // greedy and not anchored.
-                const string scaleFilter = @"\(\(\(.*\)\+1-1\)\)";
+                const string scaleFilter = @"\*(\(\(\(.*\)\+1-1\)\))";
                 string fontExpr = FontHeight.ValueParameter;
 
                 System.Text.RegularExpressions.Regex scaleRegEx = new System.Text.RegularExpressions.Regex(scaleFilter);
@@ -167,7 +167,7 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
         protected override bool GetScale(out string scaleX, out string scaleY)
         {
             string fontExpression = FontHeight.ValueParameter;
-            const string scaleFilter = @"\(\(\(.*\)\+1-1\)\)";
+            const string scaleFilter = @"\*(\(\(\(.*\)\+1-1\)\))";
             
             System.Text.RegularExpressions.Regex scaleRegEx = new System.Text.RegularExpressions.Regex(scaleFilter);
             System.Text.RegularExpressions.Match scaleMatch = scaleRegEx.Match(fontExpression);
@@ -175,7 +175,7 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
             {
                 // The matched marker keeps its parentheses and never parses as a number. So this
                 // returns true only when no marker is found.
-                scaleY = scaleMatch.Value;
+                scaleY = scaleMatch.Groups[1].Value;
             }
             else
             {
@@ -245,7 +245,7 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
         private string SetScaleWithMagic(string original, string newScale)
         {
             string retVal;
-            const string scaleFilter = @"\(\(\(.*\)\+1-1\)\)";
+            const string scaleFilter = @"\*(\(\(\(.*\)\+1-1\)\))";
             System.Text.RegularExpressions.Regex scaleRegEx = new System.Text.RegularExpressions.Regex(scaleFilter);
             System.Text.RegularExpressions.Match scaleMatch = scaleRegEx.Match(original);
             if (scaleMatch.Success)
