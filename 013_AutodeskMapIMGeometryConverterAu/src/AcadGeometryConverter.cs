@@ -271,7 +271,7 @@ namespace Autodesk.Map.IM.GeometryConverter.AutoCAD
                     // endPointAdded is true when the previous arc already wrote this vertex as its
                     // ArcEnd. The vertex is then skipped once and the flag reset, so it is not
                     // written twice.
-                    if (bulgeForCurrentVertex == 0)
+                    if (bulgeForCurrentVertex == 0 || (vertexIndex == vertexCount - 1 && !polyline.Closed))
                     {
                         //add the endpoint as a point
                         if (!endPointAdded)
