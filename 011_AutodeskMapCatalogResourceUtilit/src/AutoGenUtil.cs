@@ -450,7 +450,7 @@ namespace Autodesk.Map.Catalog.Resource.Utility
         private unsafe static horizsysType GetHorizontalCS(CSUtil* cs)
         {
             horizsysType horizsys = new horizsysType();
-            string projectionCategory = new string(Module1.chn(cs));
+            string projectionCategory = new string(Module1.GetProjectionCategory(cs));
 
             // Latitude and longitude.
             if (projectionCategory.Contains("LL"))
@@ -458,9 +458,9 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                 horizsys.Items = new object[1];
                 geographType geogcs = new geographType();
                 horizsys.Items[0] = geogcs;
-                geogcs.latres = Math.Round(Module1.chu(cs), CommonUtility.PRECISION);
-                geogcs.longres = Math.Round(Module1.chv(cs), CommonUtility.PRECISION);
-                int measure = Module1.che(cs);
+                geogcs.latres = Math.Round(Module1.GetLatitudeResolution(cs), CommonUtility.PRECISION);
+                geogcs.longres = Math.Round(Module1.GetLongitudeResolution(cs), CommonUtility.PRECISION);
+                int measure = Module1.GetUnitCode(cs);
                 // Unit codes other than those listed leave geogunit unset.
                 if (measure == 1001)
                 {
@@ -489,7 +489,7 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                 planarType planar = new planarType();
                 horizsys.Items[0] = planar;
 
-                int type = Module1.chm(cs);
+                int type = Module1.GetProjectionCode(cs);
                 // Branches alternate between category-name tests and numeric type tests. The first
                 // true test wins, so a category name that matches an earlier branch takes priority
                 // over a later type test.
@@ -501,12 +501,12 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     albersType albers = new albersType();
                     mapproj.Item = albers;
                     albers.stdparll = new double[2];
-                    albers.stdparll[0] = Math.Round(Module1.cht(cs, 1), CommonUtility.PRECISION);
-                    albers.stdparll[1] = Math.Round(Module1.cht(cs, 2), CommonUtility.PRECISION);
-                    albers.longcm = Math.Round(Module1.cho(cs), CommonUtility.PRECISION);
-                    albers.latprjo = Math.Round(Module1.chp(cs), CommonUtility.PRECISION);
-                    albers.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    albers.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    albers.stdparll[0] = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
+                    albers.stdparll[1] = Math.Round(Module1.GetParameter(cs, 2), CommonUtility.PRECISION);
+                    albers.longcm = Math.Round(Module1.GetOriginLongitude(cs), CommonUtility.PRECISION);
+                    albers.latprjo = Math.Round(Module1.GetOriginLatitude(cs), CommonUtility.PRECISION);
+                    albers.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    albers.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (string.Compare(projectionCategory, "AZMED", true) == 0)
                 {
@@ -515,10 +515,10 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mapproj.mapprojn = "Azimuthal Equidistant";
                     azimequiType azimequi = new azimequiType();
                     mapproj.Item = azimequi;
-                    azimequi.longcm = Math.Round(Module1.cho(cs), CommonUtility.PRECISION);
-                    azimequi.latprjo = Math.Round(Module1.chp(cs), CommonUtility.PRECISION);
-                    azimequi.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    azimequi.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    azimequi.longcm = Math.Round(Module1.GetOriginLongitude(cs), CommonUtility.PRECISION);
+                    azimequi.latprjo = Math.Round(Module1.GetOriginLatitude(cs), CommonUtility.PRECISION);
+                    azimequi.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    azimequi.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (type == 12)
                 {
@@ -528,12 +528,12 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     equiconType equicon = new equiconType();
                     mapproj.Item = equicon;
                     equicon.stdparll = new double[2];
-                    equicon.stdparll[0] = Math.Round(Module1.cht(cs, 1), CommonUtility.PRECISION);
-                    equicon.stdparll[1] = Math.Round(Module1.cht(cs, 2), CommonUtility.PRECISION);
-                    equicon.longcm = Math.Round(Module1.cht(cs, 1), CommonUtility.PRECISION);
-                    equicon.latprjo = Math.Round(Module1.chp(cs), CommonUtility.PRECISION);
-                    equicon.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    equicon.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    equicon.stdparll[0] = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
+                    equicon.stdparll[1] = Math.Round(Module1.GetParameter(cs, 2), CommonUtility.PRECISION);
+                    equicon.longcm = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
+                    equicon.latprjo = Math.Round(Module1.GetOriginLatitude(cs), CommonUtility.PRECISION);
+                    equicon.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    equicon.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (string.Compare(projectionCategory, "EDCYL", true) == 0)
                 {
@@ -542,10 +542,10 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mapproj.mapprojn = "Equirectangular";
                     equirectType equirect = new equirectType();
                     mapproj.Item = equirect;
-                    equirect.stdparll = Math.Round(Module1.cht(cs, 1), CommonUtility.PRECISION);
-                    equirect.longcm = Math.Round(Module1.cht(cs, 1), CommonUtility.PRECISION);
-                    equirect.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    equirect.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    equirect.stdparll = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
+                    equirect.longcm = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
+                    equirect.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    equirect.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (type == 19)
                 {
@@ -554,10 +554,10 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mapproj.mapprojn = "Gnomonic";
                     gnomonicType gnomonic = new gnomonicType();
                     mapproj.Item = gnomonic;
-                    gnomonic.longpc = Math.Round(Module1.cho(cs), CommonUtility.PRECISION);
-                    gnomonic.latprjc = Math.Round(Module1.chp(cs), CommonUtility.PRECISION);
-                    gnomonic.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    gnomonic.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    gnomonic.longpc = Math.Round(Module1.GetOriginLongitude(cs), CommonUtility.PRECISION);
+                    gnomonic.latprjc = Math.Round(Module1.GetOriginLatitude(cs), CommonUtility.PRECISION);
+                    gnomonic.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    gnomonic.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (string.Compare(projectionCategory, "AZMEA", true) == 0)
                 {
@@ -566,10 +566,10 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mapproj.mapprojn = "Lambert Azimuthal Equal Area";
                     lambertaType lambertA = new lambertaType();
                     mapproj.Item = lambertA;
-                    lambertA.longpc = Math.Round(Module1.cht(cs, 1), CommonUtility.PRECISION);
-                    lambertA.latprjc = Math.Round(Module1.chp(cs), CommonUtility.PRECISION);
-                    lambertA.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    lambertA.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    lambertA.longpc = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
+                    lambertA.latprjc = Math.Round(Module1.GetOriginLatitude(cs), CommonUtility.PRECISION);
+                    lambertA.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    lambertA.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (string.Compare(projectionCategory, "LM", true) == 0 || 
                     string.Compare(projectionCategory, "LM1SP", true) == 0)
@@ -580,12 +580,12 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     lambertcType lambertC = new lambertcType();
                     mapproj.Item = lambertC;
                     lambertC.stdparll = new double[2];
-                    lambertC.stdparll[0] = Math.Round(Module1.cht(cs, 1), CommonUtility.PRECISION);
-                    lambertC.stdparll[1] = Math.Round(Module1.cht(cs, 2), CommonUtility.PRECISION);
-                    lambertC.longcm = Math.Round(Module1.cho(cs), CommonUtility.PRECISION);
-                    lambertC.latprjo = Math.Round(Module1.chp(cs), CommonUtility.PRECISION);
-                    lambertC.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    lambertC.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    lambertC.stdparll[0] = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
+                    lambertC.stdparll[1] = Math.Round(Module1.GetParameter(cs, 2), CommonUtility.PRECISION);
+                    lambertC.longcm = Math.Round(Module1.GetOriginLongitude(cs), CommonUtility.PRECISION);
+                    lambertC.latprjo = Math.Round(Module1.GetOriginLatitude(cs), CommonUtility.PRECISION);
+                    lambertC.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    lambertC.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (string.Compare(projectionCategory, "MRCAT", true) == 0)
                 {
@@ -595,10 +595,10 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mercatorType mecator = new mercatorType();
                     mapproj.Item = mecator;
                     mecator.ItemElementName = ItemChoiceType.stdparll;
-                    mecator.Item = Math.Round(Module1.cht(cs, 2), CommonUtility.PRECISION);
-                    mecator.longcm = Math.Round(Module1.cht(cs, 1), CommonUtility.PRECISION);
-                    mecator.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    mecator.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    mecator.Item = Math.Round(Module1.GetParameter(cs, 2), CommonUtility.PRECISION);
+                    mecator.longcm = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
+                    mecator.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    mecator.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (type == 49)
                 {
@@ -610,10 +610,10 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mercator.ItemElementName = ItemChoiceType.sfctrmer;
                     // Math.Round is called here without a digit count, so the value is rounded to
                     // a whole number.
-                    mercator.Item = Math.Round(Module1.chs(cs));
+                    mercator.Item = Math.Round(Module1.GetScaleFactor(cs));
                     mercator.longcm = 0.0;
-                    mercator.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    mercator.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    mercator.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    mercator.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (type == 15)
                 {
@@ -622,8 +622,8 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mapproj.mapprojn = "Modified Stereographic for Alaska";
                     modsakType modsab = new modsakType();
                     mapproj.Item = modsab;
-                    modsab.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    modsab.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    modsab.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    modsab.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (string.Compare(projectionCategory, "MILLER", true) == 0)
                 {
@@ -632,9 +632,9 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mapproj.mapprojn = "Miller Cylindrical";
                     millerType miller = new millerType();
                     mapproj.Item = miller;
-                    miller.longcm = Math.Round(Module1.cht(cs, 1), CommonUtility.PRECISION);
-                    miller.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    miller.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    miller.longcm = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
+                    miller.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    miller.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (string.Compare(projectionCategory, "HOM1XY", true) == 0)
                 {
@@ -643,10 +643,10 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mapproj.mapprojn = "Oblique Mercator";
                     obqmercType obqmerc = new obqmercType();
                     mapproj.Item = obqmerc;
-                    obqmerc.Item = Math.Round(Module1.cht(cs, 3), CommonUtility.PRECISION);
-                    obqmerc.latprjo = Math.Round(Module1.cht(cs, 2), CommonUtility.PRECISION);
-                    obqmerc.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    obqmerc.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    obqmerc.Item = Math.Round(Module1.GetParameter(cs, 3), CommonUtility.PRECISION);
+                    obqmerc.latprjo = Math.Round(Module1.GetParameter(cs, 2), CommonUtility.PRECISION);
+                    obqmerc.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    obqmerc.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (type == 18)
                 {
@@ -657,8 +657,8 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mapproj.Item = orthogr;
                     orthogr.longpc = 0.0;
                     orthogr.latprjc = 0.0;
-                    orthogr.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    orthogr.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    orthogr.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    orthogr.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (type == 53)
                 {
@@ -670,8 +670,8 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     polarst.svlong = 0.0;
                     polarst.Item = 0.0;
                     polarst.ItemElementName = ItemChoiceType1.stdparll;
-                    polarst.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    polarst.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    polarst.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    polarst.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (type == 33)
                 {
@@ -681,10 +681,10 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     polarstType polarst = new polarstType();
                     mapproj.Item = polarst;
                     polarst.svlong = 0.0;
-                    polarst.Item = Math.Round(Module1.chs(cs), CommonUtility.PRECISION);
+                    polarst.Item = Math.Round(Module1.GetScaleFactor(cs), CommonUtility.PRECISION);
                     polarst.ItemElementName = ItemChoiceType1.sfprjorg;
-                    polarst.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    polarst.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    polarst.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    polarst.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (string.Compare(projectionCategory, "PLYCN", true) == 0)
                 {
@@ -693,10 +693,10 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mapproj.mapprojn = "Polyconic";
                     polyconType polycon = new polyconType();
                     mapproj.Item = polycon;
-                    polycon.longcm = Math.Round(Module1.cht(cs, 1), CommonUtility.PRECISION);
-                    polycon.latprjo = Math.Round(Module1.chp(cs), CommonUtility.PRECISION);
-                    polycon.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    polycon.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    polycon.longcm = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
+                    polycon.latprjo = Math.Round(Module1.GetOriginLatitude(cs), CommonUtility.PRECISION);
+                    polycon.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    polycon.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (string.Compare(projectionCategory, "ROBINSON", true) == 0)
                 {
@@ -705,9 +705,9 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mapproj.mapprojn = "Robinson";
                     robinsonType robinson = new robinsonType();
                     mapproj.Item = robinson;
-                    robinson.longpc = Math.Round(Module1.cht(cs, 1), CommonUtility.PRECISION);
-                    robinson.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    robinson.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    robinson.longpc = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
+                    robinson.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    robinson.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (string.Compare(projectionCategory, "SINUS", true) == 0)
                 {
@@ -716,9 +716,9 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mapproj.mapprojn = "Sinusoidal";
                     sinusoidType sinusoid = new sinusoidType();
                     mapproj.Item = sinusoid;
-                    sinusoid.longcm = Math.Round(Module1.cht(cs, 1), CommonUtility.PRECISION);
-                    sinusoid.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    sinusoid.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    sinusoid.longcm = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
+                    sinusoid.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    sinusoid.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (type == 34)
                 {
@@ -729,8 +729,8 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mapproj.Item = spaceobq;
                     spaceobq.landsat = "0";
                     spaceobq.pathnum = "0";
-                    spaceobq.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    spaceobq.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    spaceobq.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    spaceobq.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (string.Compare(projectionCategory, "OSTERO", true) == 0)
                 {
@@ -739,10 +739,10 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mapproj.mapprojn = "Stereographic";
                     stereoType stereo = new stereoType();
                     mapproj.Item = stereo;
-                    stereo.longpc = Math.Round(Module1.cho(cs), CommonUtility.PRECISION);
-                    stereo.latprjc = Math.Round(Module1.chp(cs), CommonUtility.PRECISION);
-                    stereo.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    stereo.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    stereo.longpc = Math.Round(Module1.GetOriginLongitude(cs), CommonUtility.PRECISION);
+                    stereo.latprjc = Math.Round(Module1.GetOriginLatitude(cs), CommonUtility.PRECISION);
+                    stereo.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    stereo.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (string.Compare(projectionCategory, "TM", true) == 0)
                 {
@@ -751,11 +751,11 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mapproj.mapprojn = "Transverse Mercator";
                     transmerType transmer = new transmerType();
                     mapproj.Item = transmer;            
-                    transmer.sfctrmer = Math.Round(Module1.chs(cs), CommonUtility.PRECISION);
-                    transmer.longcm = Math.Round(Module1.cht(cs, 1), CommonUtility.PRECISION);
-                    transmer.latprjo = Math.Round(Module1.chp(cs), CommonUtility.PRECISION);
-                    transmer.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    transmer.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    transmer.sfctrmer = Math.Round(Module1.GetScaleFactor(cs), CommonUtility.PRECISION);
+                    transmer.longcm = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
+                    transmer.latprjo = Math.Round(Module1.GetOriginLatitude(cs), CommonUtility.PRECISION);
+                    transmer.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    transmer.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (string.Compare(projectionCategory, "VDGRNTN", true) == 0)
                 {
@@ -764,9 +764,9 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mapproj.mapprojn = "van der Grinten";
                     vdgrinType vdgrin = new vdgrinType();
                     mapproj.Item = vdgrin;
-                    vdgrin.longcm = Math.Round(Module1.cht(cs, 1), CommonUtility.PRECISION);
-                    vdgrin.feast = Math.Round(Module1.chq(cs), CommonUtility.PRECISION);
-                    vdgrin.fnorth = Math.Round(Module1.chr(cs), CommonUtility.PRECISION);
+                    vdgrin.longcm = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
+                    vdgrin.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
+                    vdgrin.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
                 }
                 else if (string.Compare(projectionCategory, "UTM", true) == 0)
                 {
@@ -777,17 +777,17 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     gridsys.Item = utm;
                     // The zone is taken from the double value as text, for example 10.0 becomes
                     // "10".
-                    utm.utmzone = Convert.ToString(Module1.cht(cs, 1));
+                    utm.utmzone = Convert.ToString(Module1.GetParameter(cs, 1));
                     utm.transmer = new transmerType();
                     // The UTM scale factor is the fixed value 0.9996 and is not read from the
                     // coordinate system.
                     utm.transmer.sfctrmer = 0.9996;
                     // The central meridian is zone times 6 minus 183. For example, zone 10 gives
                     // -123 and zone 31 gives 3.
-                    utm.transmer.longcm = Math.Round(Module1.cht(cs, 1) * 6 - 183, CommonUtility.PRECISION);
+                    utm.transmer.longcm = Math.Round(Module1.GetParameter(cs, 1) * 6 - 183, CommonUtility.PRECISION);
                     utm.transmer.latprjo = 0.0;
                     double unitFactor = MeterUnitFactor;
-                    string planci = new string(Module1.chc(cs));
+                    string planci = new string(Module1.GetName(cs));
                     // "IF" must be tested before "F" because every name ending in "IF" also ends
                     // in "F".
                     if (planci.EndsWith("IF"))
@@ -806,7 +806,7 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     double fnorth;
                     // A negative value selects the 10,000,000 false northing, while zero or a
                     // positive value gives 0.
-                    if (Module1.cht(cs, 2) >= 0)
+                    if (Module1.GetParameter(cs, 2) >= 0)
                     {
                         fnorth = 0.0;
                     }
@@ -821,23 +821,23 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                 planar.planci = new planciType();                
                 // Plane units are set in every planar branch, including when no projection branch
                 // matched and planar.Item stays unset.
-                planar.planci.plandu = ConvertToFGDCUnit(new string(Module1.chf(cs)));
+                planar.planci.plandu = ConvertToFGDCUnit(new string(Module1.GetUnit(cs)));
             }
 
             // Set geodetic info.
             horizsys.geodetic = new geodeticType();
-            horizsys.geodetic.horizdn = new string(Module1.chh(cs));
-            horizsys.geodetic.ellips = new string(Module1.chj(cs));
-            horizsys.geodetic.semiaxis = Math.Round(Module1.chk(cs), CommonUtility.PRECISION);
+            horizsys.geodetic.horizdn = new string(Module1.GetDatum(cs));
+            horizsys.geodetic.ellips = new string(Module1.GetEllipsoid(cs));
+            horizsys.geodetic.semiaxis = Math.Round(Module1.GetSemiMajorAxis(cs), CommonUtility.PRECISION);
             // The flattening value is inverted. For example, 0.0033528107 gives about 298.257. A
             // value of 0 produces infinity.
-            horizsys.geodetic.denflat = Math.Round(1.0 / Module1.chl(cs), CommonUtility.PRECISION);
+            horizsys.geodetic.denflat = Math.Round(1.0 / Module1.GetFlattening(cs), CommonUtility.PRECISION);
 
             // The pointer is released only after every read above, so any new read of cs must be
             // placed before this block.
             if (cs != null)
             {
-                Module1.cgz(cs);
+                Module1.ClearCSUtil(cs);
                 Module1.delete(cs);
             }
 
