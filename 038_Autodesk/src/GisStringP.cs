@@ -8,11 +8,11 @@ internal unsafe struct GisStringP
 {
     public static void CopyConstruct(GisStringP* target, GisStringP* source)
     {
-        Module1.cmb(target, source);
+        Module1.CopyGisString(target, source);
     }
 
     public static void Destruct(GisStringP* target)
     {
-        Module1.cma(target);
+        Module1.FreeGisString(target);
     }
 }

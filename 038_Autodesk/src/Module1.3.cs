@@ -23,7 +23,7 @@ internal partial class Module1
         try
         {
             // Runs before the count is taken, so a failure here skips OnUnloadFailure.
-            gze((GcHandleRef*)c, "The C++ module failed to load.\n");
+            SetLoadErrorMessage((GcHandleRef*)c, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             // The increment and the flag are set together in a finally block, so an asynchronous
             // exception cannot land between them.
@@ -32,10 +32,10 @@ internal partial class Module1
             }
             finally
             {
-                Interlocked.Increment(ref ghj);
+                Interlocked.Increment(ref ModuleLoadCount);
                 flag = true;
             }
-            jcn(c);
+            RunInitializers(c);
         }
         catch (Exception ex)
         {
@@ -44,7 +44,7 @@ internal partial class Module1
             {
                 OnUnloadFailure(c, ex);
             }
-            ThrowLoadExceptionWithInner(gzd((GcHandleRef*)c), ex);
+            ThrowLoadExceptionWithInner(GetLoadErrorMessage((GcHandleRef*)c), ex);
         }
         catch
         {
@@ -52,7 +52,7 @@ internal partial class Module1
             {
                 OnUnloadFailure(c, null);
             }
-            ThrowLoadExceptionWithInner(gzd((GcHandleRef*)c), null);
+            ThrowLoadExceptionWithInner(GetLoadErrorMessage((GcHandleRef*)c), null);
         }
     }
     [ReliabilityContractAttribute(Consistency.WillNotCorruptState, Cer.Success)]
@@ -80,14 +80,14 @@ internal partial class Module1
     internal static unsafe void ResetStoredHandle(object value)
     {
         StoredHandle = null;
-        jcz(value);
+        AllocStoredHandle(value);
     }
     [DebuggerStepThroughAttribute]
     [SecurityCriticalAttribute]
     [return: MarshalAsAttribute(UnmanagedType.U1)]
     internal static unsafe bool IsLockInitialized()
     {
-        return (jda() != null);
+        return (GetStoredHandleTarget() != null);
     }
     [DebuggerStepThroughAttribute]
     [SecurityCriticalAttribute]
@@ -107,23 +107,23 @@ internal partial class Module1
     internal static unsafe void EndInitScope()
     {
         InitRefCount--;
-        // Only the call that brings the count back to zero runs jdb.
+        // Only the call that brings the count back to zero runs FreeStoredHandle.
         if (InitRefCount == 0)
         {
-            jdb();
+            FreeStoredHandle();
         }
     }
     [DebuggerStepThroughAttribute]
     [SecurityCriticalAttribute]
     internal static unsafe void EnterInitLock()
     {
-        System.Threading.Monitor.Enter(jda());
+        System.Threading.Monitor.Enter(GetStoredHandleTarget());
     }
     [DebuggerStepThroughAttribute]
     [SecurityCriticalAttribute]
     internal static unsafe void ExitInitLock()
     {
-        System.Threading.Monitor.Exit(jda());
+        System.Threading.Monitor.Exit(GetStoredHandleTarget());
     }
     [DebuggerStepThroughAttribute]
     [SecurityCriticalAttribute]
@@ -180,9 +180,9 @@ internal partial class Module1
             // 256 bytes holds 32 pointer-sized entries on 64-bit (256 / 8 = 32). The list is empty
             // while the begin and end pointers are equal, and the stored pointer is encoded.
             System.IntPtr global = System.Runtime.InteropServices.Marshal.AllocHGlobal(256);
-            gjo = (delegate* <void>*)EncodePointer(global.ToPointer());
-            gjs = gjo;
-            gjp = 32uL;
+            __onexitbegin_m = (delegate* <void>*)EncodePointer(global.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size_m = 32uL;
             result = 1;
         }
         return result;

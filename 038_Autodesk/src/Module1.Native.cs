@@ -9,16 +9,16 @@ using System.Runtime.InteropServices;
 /// </summary>
 internal unsafe partial class Module1
 {
-    /// <summary>Set with emk when the module was demand-loaded and is to be unloaded with the application.</summary>
-    internal static bool eml;
-    internal static char* emk;
+    /// <summary>Set with DemandLoadedModuleName when the module was demand-loaded and is to be unloaded with the application.</summary>
+    internal static bool DemandLoaded;
+    internal static char* DemandLoadedModuleName;
 
     internal static int InitRefCount;
     internal static void* StoredHandle;
-    internal static int ghj;
-    internal static delegate*<void>* gjo;
-    internal static delegate*<void>* gjs;
-    internal static ulong gjp;
+    internal static int ModuleLoadCount;
+    internal static delegate*<void>* __onexitbegin_m;
+    internal static delegate*<void>* __onexitend_m;
+    internal static ulong __exit_list_size_m;
     internal static delegate*<void>* __onexitbegin_app_domain;
     internal static delegate*<void>* __onexitend_app_domain;
     internal static ulong __exit_list_size_app_domain;
@@ -28,7 +28,7 @@ internal unsafe partial class Module1
     internal static void* @new(ulong size) => Marshal.AllocHGlobal((IntPtr)(long)Math.Max(size, 1UL)).ToPointer();
 
     /// <summary>Large blocks come from the same heap.</summary>
-    internal static void* gri(ulong size) => @new(size);
+    internal static void* AllocateLarge(ulong size) => @new(size);
 
     internal static void NativeFree(void* block)
     {
@@ -36,22 +36,22 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Frees an FDO array block when its last reference goes.</summary>
-    internal static void jdn(FdoArrayHelper.GenericArray* array, int count) => NativeFree(array);
+    internal static void FreeFdoArray(FdoArrayHelper.GenericArray* array, int count) => NativeFree(array);
 
     /// <summary>Releases the buffer of a native string.</summary>
-    internal static void glo(AcString* str) => NativeFree(*(void**)str);
+    internal static void FreeAcString(AcString* str) => NativeFree(*(void**)str);
 
-    internal static void cma(GisStringP* target) => NativeFree(*(void**)target);
+    internal static void FreeGisString(GisStringP* target) => NativeFree(*(void**)target);
 
     /// <summary>Copies the string pointer and length slots of a native string.</summary>
-    internal static void cmb(GisStringP* target, GisStringP* source) => *target = *source;
+    internal static void CopyGisString(GisStringP* target, GisStringP* source) => *target = *source;
 
     /// <summary>The character buffer of a native hash key.</summary>
-    internal static char* gsg(NativeLayout.abv* key) => *(char**)key;
+    internal static char* GetHashKeyChars(NativeLayout.abv* key) => *(char**)key;
 
-    internal static void jfk(AcMapDMProjectReactor* reactor) => NativeFree(reactor);
+    internal static void FreeProjectReactor(AcMapDMProjectReactor* reactor) => NativeFree(reactor);
 
-    internal static void jfi(AcMapDMMapReactor* reactor) => NativeFree(reactor);
+    internal static void FreeMapReactor(AcMapDMMapReactor* reactor) => NativeFree(reactor);
 
     private static char* programPath;
 
@@ -65,7 +65,7 @@ internal unsafe partial class Module1
     private static char* helpPath;
 
     /// <summary>The host's help file, beside the host program.</summary>
-    internal static char* jfe()
+    internal static char* GetAcadHelpFilePath()
     {
         if (helpPath == null) helpPath = (char*)Marshal.StringToHGlobalUni(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "acad.chm"));
         return helpPath;
@@ -77,24 +77,24 @@ internal unsafe partial class Module1
     /// <summary>Pushes the message onto the map's error stack.</summary>
     internal static void PushMessage(string message, AcMap.EErrType type) => AcMapErrorStack.Push(message, type);
 
-    internal static void gze(GcHandleRef* context, string message) => loadErrorMessages[(IntPtr)context] = message;
+    internal static void SetLoadErrorMessage(GcHandleRef* context, string message) => loadErrorMessages[(IntPtr)context] = message;
 
-    internal static string gzd(GcHandleRef* context) => loadErrorMessages.TryGetValue((IntPtr)context, out string message) ? message : string.Empty;
+    internal static string GetLoadErrorMessage(GcHandleRef* context) => loadErrorMessages.TryGetValue((IntPtr)context, out string message) ? message : string.Empty;
 
     /// <summary>Runs the module's initializers; this module has none.</summary>
-    internal static void jcn(b.LanguageSupport* context)
+    internal static void RunInitializers(b.LanguageSupport* context)
     {
     }
 
-    internal static void OnUnloadFailure(b.LanguageSupport* context, Exception ex) => Interlocked.Decrement(ref ghj);
+    internal static void OnUnloadFailure(b.LanguageSupport* context, Exception ex) => Interlocked.Decrement(ref ModuleLoadCount);
 
     internal static void ThrowLoadExceptionWithInner(string message, Exception inner) => throw new TypeLoadException(message, inner);
 
-    internal static void jcz(object value) => StoredHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
+    internal static void AllocStoredHandle(object value) => StoredHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
 
-    internal static object jda() => StoredHandle == null ? null : GCHandle.FromIntPtr((IntPtr)StoredHandle).Target;
+    internal static object GetStoredHandleTarget() => StoredHandle == null ? null : GCHandle.FromIntPtr((IntPtr)StoredHandle).Target;
 
-    internal static void jdb()
+    internal static void FreeStoredHandle()
     {
         if (StoredHandle == null) return;
         GCHandle.FromIntPtr((IntPtr)StoredHandle).Free();

@@ -31,7 +31,7 @@ internal partial class Module1
     }
     internal static unsafe void ReleaseString(AcString* str)
     {
-        glo(str);
+        FreeAcString(str);
     }
     /// <summary>
     /// True for lengths 0 to 19; 20 and above count as long.
@@ -232,7 +232,7 @@ internal partial class Module1
     }
     /// <summary>
     /// Drops one reference from the count held in the first four bytes and returns what remains.
-    /// Only when the count reaches exactly zero is the block passed to jdn; a nonzero result means
+    /// Only when the count reaches exactly zero is the block passed to FreeFdoArray; a nonzero result means
     /// other holders still own it, so callers must not touch the block after a zero return.
     /// </summary>
     internal static unsafe int ReleaseRefCount(gp* @this)
@@ -243,7 +243,7 @@ internal partial class Module1
         {
             return num;
         }
-        jdn((FdoArrayHelper.GenericArray*)@this, 1);
+        FreeFdoArray((FdoArrayHelper.GenericArray*)@this, 1);
         return 0;
     }
     /// <summary>
@@ -260,7 +260,7 @@ internal partial class Module1
             int num = *(int*)localgp;
             if (0 == num)
             {
-                jdn((FdoArrayHelper.GenericArray*)localgp, 1);
+                FreeFdoArray((FdoArrayHelper.GenericArray*)localgp, 1);
             }
         }
     }
@@ -296,12 +296,12 @@ internal partial class Module1
         return target;
     }
     /// <summary>
-    /// Passes the block to jdn at once, with no count check, so use it only when no other holder
+    /// Passes the block to FreeFdoArray at once, with no count check, so use it only when no other holder
     /// remains.
     /// </summary>
     internal static unsafe void ReleaseArray(gp* array)
     {
-        jdn((FdoArrayHelper.GenericArray*)array, 1);
+        FreeFdoArray((FdoArrayHelper.GenericArray*)array, 1);
     }
     /// <summary>
     /// When the two values are equal, or either one is NaN, the left pointer is returned. The
@@ -405,7 +405,7 @@ internal partial class Module1
         }
         if (_Bytes >= 4096uL)
         {
-            return gri(_Bytes);
+            return AllocateLarge(_Bytes);
         }
         return @new(_Bytes);
     }
@@ -427,7 +427,7 @@ internal partial class Module1
         }
         if (_Count >= 4096uL)
         {
-            result = gri(_Count);
+            result = AllocateLarge(_Count);
             return (sbyte*)result;
         }
         result = @new(_Count);
@@ -506,7 +506,7 @@ internal partial class Module1
     }
     internal static unsafe char* GetAbvPointer(NativeLayout.HashKeyValue* @this)
     {
-        return gsg((NativeLayout.abv*)@this);
+        return GetHashKeyChars((NativeLayout.abv*)@this);
     }
     internal static unsafe sbyte* IdentitySbyte(sbyte* _Ptr)
     {
@@ -810,11 +810,11 @@ internal partial class Module1
     }
     internal static unsafe void ReleaseProjectReactor(AcMapDMProjectReactorEx* reactor)
     {
-        jfk((AcMapDMProjectReactor*)reactor);
+        FreeProjectReactor((AcMapDMProjectReactor*)reactor);
     }
     internal static unsafe void ReleaseMapReactor(AcMapDMMapReactorEx* reactor)
     {
-        jfi((AcMapDMMapReactor*)reactor);
+        FreeMapReactor((AcMapDMMapReactor*)reactor);
     }
     /// <summary>
     /// Copies the returned native characters into a managed string, so the result stays valid after
@@ -822,7 +822,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe string GetAcadHelpPath()
     {
-        return new string(jfe());
+        return new string(GetAcadHelpFilePath());
     }
     /// <summary>
     /// Both parent and message must be non-null, otherwise ArgumentNullException is thrown and

@@ -58,18 +58,18 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             m_dataConnectUIControl = null;
             m_ps = null;
 
-            // The module is unloaded only when Module1.eml is set. Its name is read from a char
+            // The module is unloaded only when Module1.DemandLoaded is set. Its name is read from a char
             // pointer, which is why the method is unsafe.
-            if (Module1.eml)
+            if (Module1.DemandLoaded)
             {
-                char* emkrem = Module1.emk;
+                char* moduleNameChars = Module1.DemandLoadedModuleName;
 
-                string sdmms = new string(emkrem);
+                string moduleName = new string(moduleNameChars);
 
                 // Checking first avoids asking the linker to unload a module that is not loaded.
-                if (SystemObjects.DynamicLinker.IsModuleLoaded(sdmms))
+                if (SystemObjects.DynamicLinker.IsModuleLoaded(moduleName))
                 {
-                    SystemObjects.DynamicLinker.UnloadModule(sdmms, true);
+                    SystemObjects.DynamicLinker.UnloadModule(moduleName, true);
                 }
             }
         }
