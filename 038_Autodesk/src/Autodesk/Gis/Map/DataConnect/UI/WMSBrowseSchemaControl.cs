@@ -1005,7 +1005,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             OnAddButtonUpdateState();
         }
 
-        protected void listViewSchema_MouseUp(object __unnamed000, MouseEventArgs e)
+        protected void listViewSchema_MouseUp(object sender, MouseEventArgs e)
         {
             if (_iRowHit != -1 && _iColHit != -1)
             {
@@ -1058,17 +1058,17 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             }
         }
 
-        protected void listViewSchema_MouseMove(object __unnamed000, MouseEventArgs e)
+        protected void listViewSchema_MouseMove(object sender, MouseEventArgs e)
         {
 
         }
 
-        protected void colorpicker_Leave(object A_0, System.EventArgs A_1)
+        protected void colorpicker_Leave(object sender, System.EventArgs e)
         {
             RemoveColorPickerFromCell(_colorpicker);
         }
 
-        protected void colorpicker_SelectedIndexChanged(object A_0, System.EventArgs A_1)
+        protected void colorpicker_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             int index = _iColHit;
             if (-1 != index)
@@ -1077,7 +1077,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             }
         }
 
-        protected void colorpicker_KeyPress(object __unnamed000, KeyPressEventArgs e)
+        protected void colorpicker_KeyPress(object sender, KeyPressEventArgs e)
         {
             switch ((int)e.KeyChar)
             {
@@ -1093,12 +1093,12 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             }
         }
 
-        protected void listViewSchema_CheckedStatusChanged(object __unnamed000, TreeGridNode e)
+        protected void listViewSchema_CheckedStatusChanged(object sender, TreeGridNode e)
         {
             listViewSchemaItemChecked(e);
         }
         
-        protected void csPicker_Leave(object A_0, System.EventArgs A_1)
+        protected void csPicker_Leave(object sender, System.EventArgs e)
         {
             if (_listViewSchema.ContainsEmbeddedControl(_csPicker))
             {
@@ -1153,7 +1153,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
        
         }
 
-        protected void csPickerCombined_Leave(object A_0, System.EventArgs A_1)
+        protected void csPickerCombined_Leave(object sender, System.EventArgs e)
         {
             if (_listViewCombinedInfo.ContainsEmbeddedControl(_csPickerCombined) && _iRowHit>=0)
             {
@@ -1194,12 +1194,12 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             }
         }
 
-        protected void colorPickerCombined_Leave(object A_0, System.EventArgs A_1)
+        protected void colorPickerCombined_Leave(object sender, System.EventArgs e)
         {
             RemoveColorPickerCombinedFromCell(_colorPickerCombined);
         }
 
-        protected void colorpickerCombined_SelectedIndexChanged(object A_0, System.EventArgs A_1)
+        protected void colorpickerCombined_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             int index = _iColHit;
             if (-1 != index)
@@ -1329,7 +1329,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         ///     .
         /// <para>Workaround is to override the ListView class and bypass (?) the ListHitTestInfo</para>
         /// </summary>
-        protected void listViewCombinedInfo_MouseUp(object __unnamed000, MouseEventArgs e)
+        protected void listViewCombinedInfo_MouseUp(object sender, MouseEventArgs e)
         {
             if ((-1 != _iColHit) && (-1 != _iRowHit))
             {
@@ -1381,13 +1381,13 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             
         }
 
-        protected void comBoxCombined_Leave(object A_0, System.EventArgs A_1)
+        protected void comBoxCombined_Leave(object sender, System.EventArgs e)
         {
             SaveColumnComBoxCombined(_comBoxCombined, _iColHit, _iRowHit);
             RemoveComBoxCombinedFromCell(_comBoxCombined);
         }
 
-        protected void comBoxCombined_KeyPress(object __unnamed000, KeyPressEventArgs e)
+        protected void comBoxCombined_KeyPress(object sender, KeyPressEventArgs e)
         {
             switch ((int)e.KeyChar)
             {
@@ -1447,7 +1447,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
             }
          }
 
-        protected void comBoxCombined_SelectedValueChanged(object A_0, System.EventArgs A_1)
+        protected void comBoxCombined_SelectedValueChanged(object sender, System.EventArgs e)
         {
             // Format and EPSG code same
             SaveColumnComBoxCombined(_comBoxCombined, _iColHit, _iRowHit);
@@ -1886,9 +1886,9 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         /// On disposing, the idle handler is detached and the components are freed before the base
         /// dispose. The finally block makes sure the base dispose runs even if that cleanup throws.
         /// </summary>
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
@@ -1900,7 +1900,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
                     base.Dispose(true);
                 }
             }
-            base.Dispose(A_0);
+            base.Dispose(disposing);
         }
 
         #endregion
