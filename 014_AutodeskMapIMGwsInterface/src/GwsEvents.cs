@@ -95,10 +95,10 @@ namespace Autodesk.Map.IM.GwsInterface
 
         #region Protected methods
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose(bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
             // Both branches call Cleanup, so the same release happens on either path.
-            if (A_0)
+            if (disposing)
             {
                 ReleaseOnDispose();
             }

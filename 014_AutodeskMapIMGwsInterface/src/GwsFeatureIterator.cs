@@ -57,11 +57,11 @@ namespace Autodesk.Map.IM.GwsInterface
         # region IDisposable Members
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose(bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
             // Both branches end in Cleanup: the explicit Dispose passes true through to it, and a
             // false argument passes false.
-            if (A_0)
+            if (disposing)
             {
                 _ReleaseUnManagedResources();
             }

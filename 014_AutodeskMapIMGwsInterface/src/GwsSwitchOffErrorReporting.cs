@@ -12,9 +12,9 @@ namespace Autodesk.Map.IM.GwsInterface
         /// <summary>
         /// Only the explicit Dispose path reaches Cleanup; a false argument does nothing here.
         /// </summary>
-        protected virtual void Dispose(bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 Cleanup();
             }
