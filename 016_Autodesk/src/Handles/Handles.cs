@@ -24,31 +24,17 @@ namespace Handles {
 		}
 
 		private void DisposeHandle() {
-			object disposable;
-			IDisposableCollection<Region> handle = m_handle;
-			int hasHandle;
-			if ((object)handle == null) {
-				hasHandle = 0;
-			} else {
-				hasHandle = 1;
-			}
-			if (hasHandle != 0) {
-				disposable = handle;
+			if (m_handle != null) {
+				IDisposable disposable = m_handle;
 				if (disposable != null) {
-					((IDisposable)disposable).Dispose();
+					disposable.Dispose();
 				}
 			}
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		private bool valid() {
-			int hasHandle;
-			if ((object)m_handle == null) {
-				hasHandle = 0;
-			} else {
-				hasHandle = 1;
-			}
-			return hasHandle != 0;
+			return m_handle != null;
 		}
 
 		/// <summary>
@@ -174,16 +160,10 @@ namespace Handles {
 		public void reset(PltProgressBar _new_ptr) {
 			PltProgressBar current = m_handle;
 			if ((object)current != (object)_new_ptr) {
-				int hasHandle;
-				if (current == null) {
-					hasHandle = 0;
-				} else {
-					hasHandle = 1;
-				}
-				if (hasHandle != 0) {
-					object disposable = current;
+				if (current != null) {
+					IDisposable disposable = current;
 					if (disposable != null) {
-						((IDisposable)disposable).Dispose();
+						disposable.Dispose();
 					}
 				}
 				m_handle = _new_ptr;
@@ -191,31 +171,17 @@ namespace Handles {
 		}
 
 		private void DisposeHandle() {
-			object disposable;
-			PltProgressBar handle = m_handle;
-			int hasHandle;
-			if (handle == null) {
-				hasHandle = 0;
-			} else {
-				hasHandle = 1;
-			}
-			if (hasHandle != 0) {
-				disposable = handle;
+			if (m_handle != null) {
+				IDisposable disposable = m_handle;
 				if (disposable != null) {
-					((IDisposable)disposable).Dispose();
+					disposable.Dispose();
 				}
 			}
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		private bool valid() {
-			int hasHandle;
-			if (m_handle == null) {
-				hasHandle = 0;
-			} else {
-				hasHandle = 1;
-			}
-			return hasHandle != 0;
+			return m_handle != null;
 		}
 
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
@@ -245,31 +211,17 @@ namespace Handles {
 		}
 
 		private void DisposeHandle() {
-			object disposable;
-			PltExternalDrawingRepository handle = m_handle;
-			int hasHandle;
-			if (handle == null) {
-				hasHandle = 0;
-			} else {
-				hasHandle = 1;
-			}
-			if (hasHandle != 0) {
-				disposable = handle;
+			if (m_handle != null) {
+				IDisposable disposable = m_handle;
 				if (disposable != null) {
-					((IDisposable)disposable).Dispose();
+					disposable.Dispose();
 				}
 			}
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		private bool valid() {
-			int hasHandle;
-			if (m_handle == null) {
-				hasHandle = 0;
-			} else {
-				hasHandle = 1;
-			}
-			return hasHandle != 0;
+			return m_handle != null;
 		}
 
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
