@@ -15,9 +15,7 @@ namespace Autodesk.Gis.Map.Platform.DataExchange
 
 		internal unsafe Autodesk.Gis.Map.Platform.DataExchange.AcDxDataExchangeFeatureCancelledEventArgs* GetImpObj()
 		{
-			System.IntPtr runtimeResult;
-			runtimeResult = UnmanagedObject;
-			return ((Autodesk.Gis.Map.Platform.DataExchange.AcDxDataExchangeFeatureCancelledEventArgs*)((runtimeResult).ToPointer()));
+			return ((Autodesk.Gis.Map.Platform.DataExchange.AcDxDataExchangeFeatureCancelledEventArgs*)(UnmanagedObject.ToPointer()));
 		}
 
 		/// <summary>
@@ -25,9 +23,7 @@ namespace Autodesk.Gis.Map.Platform.DataExchange
 		/// </summary>
 		public override unsafe System.IntPtr GetDisposableObject()
 		{
-			System.IntPtr runtimeResult;
-			runtimeResult = new System.IntPtr(GetImpObj());
-			return runtimeResult;
+			return new System.IntPtr(GetImpObj());
 		}
 	}
 }
