@@ -26,8 +26,8 @@ namespace Autodesk.Map.IM.GwsInterface
       IntPtr pSymbolName = Marshal.StringToHGlobalUni( symbolName );
       try
       {
-        // The symbol name counts as valid only when the native check returns exactly 5100.
-        valid = (NativeMethods.acdbSNValid( (char*)pSymbolName.ToPointer(), 1) == 5100);
+        // The symbol name counts as valid only when the native check returns RTNORM.
+        valid = (NativeMethods.acdbSNValid( (char*)pSymbolName.ToPointer(), 1) == NativeMethods.RTNORM);
       }
       finally
       {

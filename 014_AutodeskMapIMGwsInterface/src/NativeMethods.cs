@@ -7,7 +7,7 @@ namespace Autodesk.Map.IM.GwsInterface
   /// </summary>
   internal static unsafe class NativeMethods
   {
-    private const int RTNORM = 5100;
+    internal const int RTNORM = 5100;
     private const int RTERROR = -5001;
 
     /// <summary>
