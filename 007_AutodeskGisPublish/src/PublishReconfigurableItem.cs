@@ -88,16 +88,16 @@ namespace Autodesk.Gis.Publish
                 throw new ArgumentException(Resources.PublishReconfigurableName_NullOriginalName);
             }
             this.mOriginalName = text;
-            string text2 = element.GetAttribute("Name");
+            string name = element.GetAttribute("Name");
             // A missing or empty Name falls back to the original name, so Name is never empty
             // after loading.
-            if (string.IsNullOrEmpty(text2))
+            if (string.IsNullOrEmpty(name))
             {
                 this.mName = this.mOriginalName;
             }
             else
             {
-                this.mName = text2;
+                this.mName = name;
             }
             text = element.GetAttribute("IsShown");
             if (!string.IsNullOrEmpty(text))
@@ -141,25 +141,25 @@ namespace Autodesk.Gis.Publish
                 {
                     text = value;
                 }
-                string text2 = text;
+                string cleanedName = text;
                 if (text.Contains("&"))
                 {
-                    text2 = text.Replace("&", string.Empty);
+                    cleanedName = text.Replace("&", string.Empty);
                 }
-                if (text2.Contains("%"))
+                if (cleanedName.Contains("%"))
                 {
-                    text2 = text2.Replace("%", string.Empty);
+                    cleanedName = cleanedName.Replace("%", string.Empty);
                 }
-                if (text2.Contains("$"))
+                if (cleanedName.Contains("$"))
                 {
-                    text2 = text2.Replace("$", string.Empty);
+                    cleanedName = cleanedName.Replace("$", string.Empty);
                 }
                 // The comparison uses the cleaned name, so setting a value that differs only by
                 // stripped characters raises no events.
-                if (!string.Equals(this.mName, text2, StringComparison.InvariantCulture))
+                if (!string.Equals(this.mName, cleanedName, StringComparison.InvariantCulture))
                 {
                     // Handlers see the current name as OldName and the cleaned name as NewName.
-                    RenamingEventArgs renamingEventArgs = new RenamingEventArgs(this.mName, text2);
+                    RenamingEventArgs renamingEventArgs = new RenamingEventArgs(this.mName, cleanedName);
                     if (this.mPreRename != null)
                     {
                         this.mPreRename(this, renamingEventArgs);
@@ -175,7 +175,7 @@ namespace Autodesk.Gis.Publish
                         }
                         return;
                     }
-                    this.mName = text2;
+                    this.mName = cleanedName;
                     base.InvokePropertyChanged("Name");
                 }
             }
