@@ -82,11 +82,11 @@ internal unsafe partial class Module1
     internal static string GetLoadErrorMessage(GcHandleRef* context) => loadErrorMessages.TryGetValue((IntPtr)context, out string message) ? message : string.Empty;
 
     /// <summary>Runs the module's initializers; this module has none.</summary>
-    internal static void RunInitializers(b.LanguageSupport* context)
+    internal static void RunInitializers(CrtImplementationDetails.LanguageSupport* context)
     {
     }
 
-    internal static void OnUnloadFailure(b.LanguageSupport* context, Exception ex) => Interlocked.Decrement(ref ModuleLoadCount);
+    internal static void OnUnloadFailure(CrtImplementationDetails.LanguageSupport* context, Exception ex) => Interlocked.Decrement(ref ModuleLoadCount);
 
     internal static void ThrowLoadExceptionWithInner(string message, Exception inner) => throw new TypeLoadException(message, inner);
 

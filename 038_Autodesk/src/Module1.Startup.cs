@@ -16,7 +16,7 @@ internal partial class Module1
     [ReliabilityContractAttribute(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCriticalAttribute]
     [DebuggerStepThroughAttribute]
-    internal static unsafe void RunModuleInitialization(b.LanguageSupport* c)
+    internal static unsafe void RunModuleInitialization(CrtImplementationDetails.LanguageSupport* c)
     {
         bool flag = false;
         RuntimeHelpers.PrepareConstrainedRegions();
@@ -205,7 +205,7 @@ internal partial class Module1
     [DebuggerStepThroughAttribute]
     internal static System.ModuleHandle GetThisModuleHandle()
     {
-        return typeof(b.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
     [DebuggerStepThroughAttribute]
     [SecurityCriticalAttribute]

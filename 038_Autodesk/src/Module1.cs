@@ -53,11 +53,11 @@ internal partial class Module1
     /// assumed by every Read, Write and As routine below, so these casts stay valid only while the
     /// pointer is the first member.
     /// </summary>
-    internal static unsafe nl* ReadNl(NativeRecord051* @this)
+    internal static unsafe nl* ReadNl(FdoPointPtr* @this)
     {
         return *(nl**)@this;
     }
-    internal static unsafe FdoIPoint* ReadFdoPoint(NativeRecord051* @this)
+    internal static unsafe FdoIPoint* ReadFdoPoint(FdoPointPtr* @this)
     {
         return *(FdoIPoint**)@this;
     }
@@ -65,30 +65,30 @@ internal partial class Module1
     /// Overwrites the stored pointer without releasing the old one or adding a reference to the new
     /// one; ownership is the caller's to manage. The same holds for every Write routine here.
     /// </summary>
-    internal static unsafe NativeRecord051* WriteFdoPoint(NativeRecord051* @this, FdoIPoint* lp)
+    internal static unsafe FdoPointPtr* WriteFdoPoint(FdoPointPtr* @this, FdoIPoint* lp)
     {
         * (FdoIPoint**)@this = lp;
         return @this;
     }
-    internal static unsafe nm* ReadNm(NativeRecord023* @this)
+    internal static unsafe nm* ReadNm(GeometryFactoryPtr* @this)
     {
         return *(nm**)@this;
     }
-    internal static unsafe NativeRecord023* WriteGeometryFactory(NativeRecord023* @this, FdoFgfGeometryFactory* lp)
+    internal static unsafe GeometryFactoryPtr* WriteGeometryFactory(GeometryFactoryPtr* @this, FdoFgfGeometryFactory* lp)
     {
         * (FdoFgfGeometryFactory**)@this = lp;
         return @this;
     }
-    internal static unsafe nn* ReadNn(nh* @this)
+    internal static unsafe nn* ReadNn(ConverterFactoryPtr* @this)
     {
         return *(nn**)@this;
     }
-    internal static unsafe nh* WriteConverterFactory(nh* @this, IGWSCoordinateSystemConverterFactory* lp)
+    internal static unsafe ConverterFactoryPtr* WriteConverterFactory(ConverterFactoryPtr* @this, IGWSCoordinateSystemConverterFactory* lp)
     {
         * (IGWSCoordinateSystemConverterFactory**)@this = lp;
         return @this;
     }
-    internal static unsafe no* ReadNo(ng* @this)
+    internal static unsafe no* ReadNo(ConverterPtr* @this)
     {
         return *(no**)@this;
     }
@@ -96,11 +96,11 @@ internal partial class Module1
     /// Reinterprets the handle as the address of its pointer slot, so callers can write an
     /// out-parameter straight into it.
     /// </summary>
-    internal static unsafe IGWSCoordinateSystemConverter** AsConverterArray(ng* @this)
+    internal static unsafe IGWSCoordinateSystemConverter** AsConverterArray(ConverterPtr* @this)
     {
         return (IGWSCoordinateSystemConverter**)@this;
     }
-    internal static unsafe IGWSCoordinateSystemConverter* ReadConverter(ng* @this)
+    internal static unsafe IGWSCoordinateSystemConverter* ReadConverter(ConverterPtr* @this)
     {
         return *(IGWSCoordinateSystemConverter**)@this;
     }
@@ -108,25 +108,25 @@ internal partial class Module1
     /// Sets the stored converter pointer to null without releasing it, so any release has to happen
     /// before this call or the reference is leaked.
     /// </summary>
-    internal static unsafe ng* ClearConverter(ng* @this)
+    internal static unsafe ConverterPtr* ClearConverter(ConverterPtr* @this)
     {
         *(long*)@this = 0L;
         return @this;
     }
-    internal static unsafe np* ReadNp(NativeFlagA* @this)
+    internal static unsafe np* ReadNp(GwsPtr* @this)
     {
         return *(np**)@this;
     }
-    internal static unsafe NativeFlagA* WriteGws(NativeFlagA* @this, IGWS* lp)
+    internal static unsafe GwsPtr* WriteGws(GwsPtr* @this, IGWS* lp)
     {
         * (IGWS**)@this = lp;
         return @this;
     }
-    internal static unsafe nq* ReadNq(NativeFlagB* @this)
+    internal static unsafe nq* ReadNq(FeatureSourcePtr* @this)
     {
         return *(nq**)@this;
     }
-    internal static unsafe NativeFlagB* WriteFeatureSource(NativeFlagB* @this, IGWSFeatureSource* lp)
+    internal static unsafe FeatureSourcePtr* WriteFeatureSource(FeatureSourcePtr* @this, IGWSFeatureSource* lp)
     {
         * (IGWSFeatureSource**)@this = lp;
         return @this;
@@ -134,36 +134,36 @@ internal partial class Module1
     /// <summary>
     /// True when the pointer stored in the first slot of the handle is null.
     /// </summary>
-    internal static unsafe bool IsEmptyHandle(nc* @this)
+    internal static unsafe bool IsEmptyHandle(CoordinateSystemPtr* @this)
     {
         return (*(nr**)@this == (nr*)0 ? 1 : 0) != 0;
     }
-    internal static unsafe nr* ReadNr(nc* @this)
+    internal static unsafe nr* ReadNr(CoordinateSystemPtr* @this)
     {
         return *(nr**)@this;
     }
-    internal static unsafe Autodesk.Gis.Map.SpatialReference.AcMapCoordinateSystem* ReadCoordinateSystem(nc* @this)
+    internal static unsafe Autodesk.Gis.Map.SpatialReference.AcMapCoordinateSystem* ReadCoordinateSystem(CoordinateSystemPtr* @this)
     {
         return *(Autodesk.Gis.Map.SpatialReference.AcMapCoordinateSystem**)@this;
     }
-    internal static unsafe ns* ReadNs(NativeRecord120* @this)
+    internal static unsafe ns* ReadNs(BoundingBoxPtr* @this)
     {
         return *(ns**)@this;
     }
-    internal static unsafe FdoWmtsBoundingBox* ReadBoundingBox(NativeRecord120* @this)
+    internal static unsafe FdoWmtsBoundingBox* ReadBoundingBox(BoundingBoxPtr* @this)
     {
         return *(FdoWmtsBoundingBox**)@this;
     }
-    internal static unsafe NativeRecord120* WriteBoundingBox(NativeRecord120* @this, FdoWmtsBoundingBox* lp)
+    internal static unsafe BoundingBoxPtr* WriteBoundingBox(BoundingBoxPtr* @this, FdoWmtsBoundingBox* lp)
     {
         * (FdoWmtsBoundingBox**)@this = lp;
         return @this;
     }
-    internal static unsafe nt* ReadNt(NativeRecord128* @this)
+    internal static unsafe nt* ReadNt(ExtentsQueryPtr* @this)
     {
         return *(nt**)@this;
     }
-    internal static unsafe NativeRecord128* WriteExtentsQuery(NativeRecord128* @this, FdoWmtsIGetFeatureClassExtents* lp)
+    internal static unsafe ExtentsQueryPtr* WriteExtentsQuery(ExtentsQueryPtr* @this, FdoWmtsIGetFeatureClassExtents* lp)
     {
         * (FdoWmtsIGetFeatureClassExtents**)@this = lp;
         return @this;
@@ -180,52 +180,52 @@ internal partial class Module1
         *(long*)@this = 0L;
         return @this;
     }
-    internal static unsafe nv* ReadNv(NativeRecord124* @this)
+    internal static unsafe nv* ReadNv(CrsQueryPtr* @this)
     {
         return *(nv**)@this;
     }
-    internal static unsafe NativeRecord124* WriteCrsQuery(NativeRecord124* @this, FdoWmtsIGetFeatureClassCRS* lp)
+    internal static unsafe CrsQueryPtr* WriteCrsQuery(CrsQueryPtr* @this, FdoWmtsIGetFeatureClassCRS* lp)
     {
         * (FdoWmtsIGetFeatureClassCRS**)@this = lp;
         return @this;
     }
-    internal static unsafe nw* ReadNw(NativeRecord131* @this)
+    internal static unsafe nw* ReadNw(OvClassDefinitionPtr* @this)
     {
         return *(nw**)@this;
     }
-    internal static unsafe NativeRecord131* WriteOvClassDefinition(NativeRecord131* @this, FdoWmtsOvClassDefinition* lp)
+    internal static unsafe OvClassDefinitionPtr* WriteOvClassDefinition(OvClassDefinitionPtr* @this, FdoWmtsOvClassDefinition* lp)
     {
         * (FdoWmtsOvClassDefinition**)@this = lp;
         return @this;
     }
-    internal static unsafe NativeRecord073* WritePhysicalMapping(NativeRecord073* @this, FdoPhysicalSchemaMapping* lp)
+    internal static unsafe PhysicalMappingPtr* WritePhysicalMapping(PhysicalMappingPtr* @this, FdoPhysicalSchemaMapping* lp)
     {
         * (FdoPhysicalSchemaMapping**)@this = lp;
         return @this;
     }
-    internal static unsafe nx* ReadNx(NativeRecord038* @this)
+    internal static unsafe nx* ReadNx(DescribeSchemaMappingPtr* @this)
     {
         return *(nx**)@this;
     }
-    internal static unsafe NativeRecord038* WriteDescribeMapping(NativeRecord038* @this, FdoIDescribeSchemaMapping* lp)
+    internal static unsafe DescribeSchemaMappingPtr* WriteDescribeMapping(DescribeSchemaMappingPtr* @this, FdoIDescribeSchemaMapping* lp)
     {
         * (FdoIDescribeSchemaMapping**)@this = lp;
         return @this;
     }
-    internal static unsafe ny* ReadNy(NativeRecord037* @this)
+    internal static unsafe ny* ReadNy(DescribeSchemaPtr* @this)
     {
         return *(ny**)@this;
     }
-    internal static unsafe NativeRecord037* WriteDescribeSchema(NativeRecord037* @this, FdoIDescribeSchema* lp)
+    internal static unsafe DescribeSchemaPtr* WriteDescribeSchema(DescribeSchemaPtr* @this, FdoIDescribeSchema* lp)
     {
         * (FdoIDescribeSchema**)@this = lp;
         return @this;
     }
-    internal static unsafe oa* ReadOa(NativeRecord130* @this)
+    internal static unsafe oa* ReadOa(OvClassCollectionPtr* @this)
     {
         return *(oa**)@this;
     }
-    internal static unsafe NativeRecord130* WriteOvCollection(NativeRecord130* @this, FdoWmtsOvClassCollection* lp)
+    internal static unsafe OvClassCollectionPtr* WriteOvCollection(OvClassCollectionPtr* @this, FdoWmtsOvClassCollection* lp)
     {
         * (FdoWmtsOvClassCollection**)@this = lp;
         return @this;
@@ -235,7 +235,7 @@ internal partial class Module1
     /// Only when the count reaches exactly zero is the block passed to FreeFdoArray; a nonzero result means
     /// other holders still own it, so callers must not touch the block after a zero return.
     /// </summary>
-    internal static unsafe int ReleaseRefCount(gp* @this)
+    internal static unsafe int ReleaseRefCount(RefCountedArray* @this)
     {
         *(int*)@this += -1;
         int num = *(int*)@this;
@@ -251,9 +251,9 @@ internal partial class Module1
     /// null slot is a no-op, so an empty handle can be released safely. The slot itself is not
     /// cleared, so releasing it twice would decrement the count twice.
     /// </summary>
-    internal static unsafe void ReleaseHandle(NativeRecord012* @this)
+    internal static unsafe void ReleaseHandle(RefCountedArrayPtr* @this)
     {
-        gp* localgp = *(gp**)@this;
+        RefCountedArray* localgp = *(RefCountedArray**)@this;
         if (localgp != null)
         {
             *(int*)localgp += -1;
@@ -268,30 +268,30 @@ internal partial class Module1
     /// Plain pointer store. It does not touch the reference count of either the old or the new
     /// block, so pair it with ReleaseHandle by hand.
     /// </summary>
-    internal static unsafe NativeRecord012* WriteRefHandle(NativeRecord012* @this, gp* lp)
+    internal static unsafe RefCountedArrayPtr* WriteRefHandle(RefCountedArrayPtr* @this, RefCountedArray* lp)
     {
-        * (gp**)@this = lp;
+        * (RefCountedArray**)@this = lp;
         return @this;
     }
-    internal static unsafe FdoIConnection** AsConnectionArray(NativeRecord028* @this)
+    internal static unsafe FdoIConnection** AsConnectionArray(ConnectionPtr* @this)
     {
         return (FdoIConnection**)@this;
     }
-    internal static unsafe NativeRecord028* WriteConnection(NativeRecord028* @this, FdoIConnection* lp)
+    internal static unsafe ConnectionPtr* WriteConnection(ConnectionPtr* @this, FdoIConnection* lp)
     {
         * (FdoIConnection**)@this = lp;
         return @this;
     }
-    internal static unsafe FdoIdentifier* ReadIdentifier(NativeRecord060* @this)
+    internal static unsafe FdoIdentifier* ReadIdentifier(IdentifierPtr* @this)
     {
         return *(FdoIdentifier**)@this;
     }
-    internal static unsafe NativeRecord060* WriteIdentifier(NativeRecord060* @this, FdoIdentifier* lp)
+    internal static unsafe IdentifierPtr* WriteIdentifier(IdentifierPtr* @this, FdoIdentifier* lp)
     {
         * (FdoIdentifier**)@this = lp;
         return @this;
     }
-    internal static unsafe NativeLayout.wc* AssignAllocator(NativeLayout.wc* target, NativeLayout.wc* _Al)
+    internal static unsafe NativeLayout.Allocator* AssignAllocator(NativeLayout.Allocator* target, NativeLayout.Allocator* _Al)
     {
         return target;
     }
@@ -299,7 +299,7 @@ internal partial class Module1
     /// Passes the block to FreeFdoArray at once, with no count check, so use it only when no other holder
     /// remains.
     /// </summary>
-    internal static unsafe void ReleaseArray(gp* array)
+    internal static unsafe void ReleaseArray(RefCountedArray* array)
     {
         FreeFdoArray((FdoArrayHelper.GenericArray*)array, 1);
     }
@@ -341,17 +341,17 @@ internal partial class Module1
     /// Reports no size limit at all, so callers cannot rely on this value to reject an oversized
     /// request.
     /// </summary>
-    internal static unsafe ulong MaxAllocationSize(NativeLayout.wc* allocator)
+    internal static unsafe ulong MaxAllocationSize(NativeLayout.Allocator* allocator)
     {
         return 0xffffffffffffffffuL;
     }
-    internal static unsafe NativeLayout.wc* AsAllocator(NativeLayout.aoi* @this)
+    internal static unsafe NativeLayout.Allocator* AsAllocator(NativeLayout.aoi* @this)
     {
-        return (NativeLayout.wc*)@this;
+        return (NativeLayout.Allocator*)@this;
     }
-    internal static unsafe NativeLayout.wc* AsAllocatorFromMk(NativeLayout.mk* @this)
+    internal static unsafe NativeLayout.Allocator* AsAllocatorFromMk(NativeLayout.mk* @this)
     {
-        return (NativeLayout.wc*)@this;
+        return (NativeLayout.Allocator*)@this;
     }
     /// <summary>
     /// Ties keep the left pointer, and the returned pointer aliases one of the arguments.
@@ -417,7 +417,7 @@ internal partial class Module1
     /// Same size split as AllocateBytes, with the count taken as a byte count. A zero count returns
     /// null, so callers must handle a null buffer for empty input.
     /// </summary>
-    internal static unsafe sbyte* AllocateCount(NativeLayout.wc* @this, ulong _Count)
+    internal static unsafe sbyte* AllocateCount(NativeLayout.Allocator* @this, ulong _Count)
     {
         void* result;
         if (_Count == 0uL)
@@ -433,7 +433,7 @@ internal partial class Module1
         result = @new(_Count);
         return (sbyte*)result;
     }
-    internal static unsafe sbyte* AllocateFromCount(NativeLayout.wc* _Al, ulong* _Count)
+    internal static unsafe sbyte* AllocateFromCount(NativeLayout.Allocator* _Al, ulong* _Count)
     {
         return AllocateCount(_Al, *(ulong*)_Count);
     }
@@ -442,7 +442,7 @@ internal partial class Module1
     /// a trailing terminator. The capacity is put back afterwards, so the caller sees its value
     /// unchanged whatever size was actually requested.
     /// </summary>
-    internal static unsafe sbyte* AllocateWithGuard(NativeLayout.wc* _Al, ulong* _Capacity)
+    internal static unsafe sbyte* AllocateWithGuard(NativeLayout.Allocator* _Al, ulong* _Capacity)
     {
         *_Capacity += 1;
         ulong capacity = *(ulong*)_Capacity;
@@ -512,11 +512,11 @@ internal partial class Module1
     {
         return _Ptr;
     }
-    internal static unsafe NativeLayout.wc* IdentityAllocator(NativeLayout.wc* _Arg)
+    internal static unsafe NativeLayout.Allocator* IdentityAllocator(NativeLayout.Allocator* _Arg)
     {
         return _Arg;
     }
-    internal static unsafe NativeLayout.wc* IdentityAllocatorAlt(NativeLayout.wc* _Arg)
+    internal static unsafe NativeLayout.Allocator* IdentityAllocatorAlt(NativeLayout.Allocator* _Arg)
     {
         return _Arg;
     }
@@ -567,13 +567,13 @@ internal partial class Module1
     internal static unsafe void DestroyContainer(NativeLayout._Container_base0* container)
     {
     }
-    internal static unsafe NativeLayout.wc* AsAllocatorFromAoi(NativeLayout.aoi* @this)
+    internal static unsafe NativeLayout.Allocator* AsAllocatorFromAoi(NativeLayout.aoi* @this)
     {
-        return (NativeLayout.wc*)@this;
+        return (NativeLayout.Allocator*)@this;
     }
-    internal static unsafe NativeLayout.wc* AsAllocatorFromMkAlt(NativeLayout.mk* @this)
+    internal static unsafe NativeLayout.Allocator* AsAllocatorFromMkAlt(NativeLayout.mk* @this)
     {
-        return (NativeLayout.wc*)@this;
+        return (NativeLayout.Allocator*)@this;
     }
     internal static unsafe void DestroyBytePointer(sbyte** _Obj)
     {
@@ -911,15 +911,15 @@ internal partial class Module1
         }
         throw new ArgumentNullException();
     }
-    internal static unsafe aqz* ReadAqz(aqy* @this)
+    internal static unsafe aqz* ReadAqz(ExtendedDescriptionPtr* @this)
     {
         return *(aqz**)@this;
     }
-    internal static unsafe IGWSExtendedFeatureDescription** AsExtendedDescriptionArray(aqy* @this)
+    internal static unsafe IGWSExtendedFeatureDescription** AsExtendedDescriptionArray(ExtendedDescriptionPtr* @this)
     {
         return (IGWSExtendedFeatureDescription**)@this;
     }
-    internal static unsafe IGWSExtendedFeatureDescription* ReadExtendedDescription(aqy* @this)
+    internal static unsafe IGWSExtendedFeatureDescription* ReadExtendedDescription(ExtendedDescriptionPtr* @this)
     {
         return *(IGWSExtendedFeatureDescription**)@this;
     }
@@ -927,16 +927,16 @@ internal partial class Module1
     /// Nulls the description pointer without releasing it; release it first if this handle owns a
     /// reference.
     /// </summary>
-    internal static unsafe aqy* ClearExtendedDescription(aqy* @this)
+    internal static unsafe ExtendedDescriptionPtr* ClearExtendedDescription(ExtendedDescriptionPtr* @this)
     {
         *(long*)@this = 0L;
         return @this;
     }
-    internal static unsafe IGWSFeatureSource** AsFeatureSourceArray(NativeFlagB* @this)
+    internal static unsafe IGWSFeatureSource** AsFeatureSourceArray(FeatureSourcePtr* @this)
     {
         return (IGWSFeatureSource**)@this;
     }
-    internal static unsafe IGWSFeatureSource* ReadFeatureSource(NativeFlagB* @this)
+    internal static unsafe IGWSFeatureSource* ReadFeatureSource(FeatureSourcePtr* @this)
     {
         return *(IGWSFeatureSource**)@this;
     }

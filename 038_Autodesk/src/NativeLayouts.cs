@@ -1,8 +1,8 @@
 // The module's native layouts: the C++ records, smart-pointer slots and reactor classes that Module1 and the
 // palette handle by pointer only. Their fields live in native memory, so each is an opaque struct here.
-internal struct nc { }
-internal struct ng { }
-internal struct nh { }
+internal struct CoordinateSystemPtr { }
+internal struct ConverterPtr { }
+internal struct ConverterFactoryPtr { }
 internal struct nl { }
 internal struct nm { }
 internal struct nn { }
@@ -18,28 +18,28 @@ internal struct nw { }
 internal struct nx { }
 internal struct ny { }
 internal struct oa { }
-internal struct aqy { }
+internal struct ExtendedDescriptionPtr { }
 internal struct aqz { }
 internal struct ara { }
-internal struct gp { }
+internal struct RefCountedArray { }
 internal struct GcHandleRef { }
 internal struct GwsLayerSourceRef { }
-internal struct NativeFlagA { }
-internal struct NativeFlagB { }
-internal struct NativeRecord012 { }
-internal struct NativeRecord023 { }
-internal struct NativeRecord028 { }
-internal struct NativeRecord037 { }
-internal struct NativeRecord038 { }
-internal struct NativeRecord051 { }
-internal struct NativeRecord060 { }
-internal struct NativeRecord073 { }
-internal struct NativeRecord120 { }
+internal struct GwsPtr { }
+internal struct FeatureSourcePtr { }
+internal struct RefCountedArrayPtr { }
+internal struct GeometryFactoryPtr { }
+internal struct ConnectionPtr { }
+internal struct DescribeSchemaPtr { }
+internal struct DescribeSchemaMappingPtr { }
+internal struct FdoPointPtr { }
+internal struct IdentifierPtr { }
+internal struct PhysicalMappingPtr { }
+internal struct BoundingBoxPtr { }
 internal struct NativeRecord121 { }
-internal struct NativeRecord124 { }
-internal struct NativeRecord128 { }
-internal struct NativeRecord130 { }
-internal struct NativeRecord131 { }
+internal struct CrsQueryPtr { }
+internal struct ExtentsQueryPtr { }
+internal struct OvClassCollectionPtr { }
+internal struct OvClassDefinitionPtr { }
 public struct DataConnectGWSEvents { }
 public struct DataConnectMapReactorsHandler
 {
@@ -50,14 +50,14 @@ internal struct en
 {
     internal struct __clr_placement_new_t { }
 }
-internal struct b
+internal struct CrtImplementationDetails
 {
     internal struct LanguageSupport { }
     internal class ThisModule { }
 }
 internal struct NativeLayout
 {
-    internal struct wc { }
+    internal struct Allocator { }
     internal struct aoi { }
     internal struct mk { }
     internal struct abv { internal struct _Bxty { } }
