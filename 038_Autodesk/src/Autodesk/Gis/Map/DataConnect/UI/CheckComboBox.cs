@@ -43,15 +43,15 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         /// </summary>
         public CheckComboBox()
         {
-            bool result1 = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
-                result1 = true;
+                initialized = true;
             }
             finally
             {
-                if (!result1)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
@@ -66,14 +66,14 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         {
             get
             {
-                ArrayList list1 = new ArrayList();
-                foreach (TreeNode item1 in base.Tree.Nodes)
+                ArrayList items = new ArrayList();
+                foreach (TreeNode node in base.Tree.Nodes)
                 {
-                    CheckComboBoxItem item2 = new CheckComboBoxItem(item1.Text, item1.Checked);
-                    list1.Add(item2);
+                    CheckComboBoxItem item = new CheckComboBoxItem(node.Text, node.Checked);
+                    items.Add(item);
                 }
            
-                return list1;
+                return items;
             }
         }
 
@@ -81,17 +81,17 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         {
             get
             {
-                ArrayList list1 = new ArrayList();
-                foreach (TreeNode item1 in this.Tree.Nodes)
+                ArrayList items = new ArrayList();
+                foreach (TreeNode node in this.Tree.Nodes)
                 {
-                    if (item1.Checked)
+                    if (node.Checked)
                     {
-                        CheckComboBoxItem item2 = new CheckComboBoxItem(item1.Text, true);
-                        list1.Add(item2);
+                        CheckComboBoxItem item = new CheckComboBoxItem(node.Text, true);
+                        items.Add(item);
                     }
                 }
            
-                return list1;
+                return items;
             }
         }
 
@@ -99,16 +99,16 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         {
             get
             {
-                int num1 = 0;
-                foreach (TreeNode item1 in base.Tree.Nodes)
+                int count = 0;
+                foreach (TreeNode node in base.Tree.Nodes)
                 {
-                    if (item1.Checked)
+                    if (node.Checked)
                     {
-                        num1 = num1 + 1;
+                        count = count + 1;
                     }
                 }
             
-                return num1;
+                return count;
             }
         }
 
@@ -155,11 +155,11 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         /// </summary>
         public void SetCheckStatus(string text, bool bChecked)
         {
-            foreach (TreeNode item1 in base.Tree.Nodes)
+            foreach (TreeNode node in base.Tree.Nodes)
             {
-                if (item1.Text == text)
+                if (node.Text == text)
                 {
-                    item1.Checked = bChecked;
+                    node.Checked = bChecked;
                 }
             }
         }
@@ -190,30 +190,30 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         /// </summary>
         protected string GetText()
         {
-            string text1 = "";
-            ArrayList list1 = this.CheckedItems;
-            int num1 = list1.Count;
-            int num2 = 0;
-            if (0 < num1)
+            string text = "";
+            ArrayList items = this.CheckedItems;
+            int count = items.Count;
+            int index = 0;
+            if (0 < count)
             {
-                int num3 = num1 - 1;
+                int last = count - 1;
                 while (true)
                 {
-                    text1 = text1 + ((CheckComboBoxItem)list1[num2]).Text;
-                    if (num2 < num3)
+                    text = text + ((CheckComboBoxItem)items[index]).Text;
+                    if (index < last)
                     {
-                        text1 = text1 + " ";
-                        text1 = text1 + Delimiter;
-                        text1 = text1 + " ";
+                        text = text + " ";
+                        text = text + Delimiter;
+                        text = text + " ";
                     }
-                    num2 = num2 + 1;
-                    if (num2 >= num1)
+                    index = index + 1;
+                    if (index >= count)
                     {
                         break;
                     }
                 }
             }
-            return text1;
+            return text;
         }
 
         /// <summary>

@@ -18,12 +18,12 @@ namespace Autodesk.Gis.Map.DataConnect.UI
         /// </summary>
         protected override bool IsInputKey(Keys keyData)
         {
-            bool result1 = true;
+            bool isInputKey = true;
             if (keyData != Keys.Enter && keyData != Keys.Escape)
             {
-                result1 = base.IsInputKey(keyData);
+                isInputKey = base.IsInputKey(keyData);
             }
-            return result1;
+            return isInputKey;
         }
 
         protected override void Dispose(bool disposing)
