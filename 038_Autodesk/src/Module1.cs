@@ -486,7 +486,7 @@ internal partial class Module1
     {
         return (NativeLayout.adr*)@this;
     }
-    internal static unsafe NativeLayout.adr* AsAdrFromOq(NativeLayout.HashKeyValue* @this)
+    internal static unsafe NativeLayout.adr* AsAdrFromHashKeyValue(NativeLayout.HashKeyValue* @this)
     {
         return (NativeLayout.adr*)@this;
     }
