@@ -80,7 +80,7 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
             }
 
             x1 = bounds.Left;
-            // RectangleF.Bottom is Y + Height and Top is Y, so y1 gets the larger Y value.
+            // The extents come with Y up (Top is the upper edge), so y1 gets the lower edge and y2 the upper one.
             y1 = bounds.Bottom;
             x2 = bounds.Right;
             y2 = bounds.Top;
