@@ -276,7 +276,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 
         /// <summary>
         /// ProviderName
-        /// The name of the Autodesk_FDO provider being used with this plugin (without a version number)
+        /// The name of the Autodesk_FDO provider being used with this plugin (with its version number)
         /// </summary>
         public override string ProviderName
         {

@@ -113,7 +113,7 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 		}
 
 		/// <summary>
-		/// The name of the Autodesk_FDO provider being used with this plugin (without a version number)
+		/// The name of the Autodesk_FDO provider being used with this plugin (with its version number)
 		/// </summary>
 		public override string ProviderName
 		{
