@@ -78,7 +78,7 @@ namespace Tests.Publish
             MapPublisher.Instance.PublishComplete += complete;
             try
             {
-                MapPublisher.Instance.AsyncPublish(configuration);
+                AsyncPublish(configuration);
                 Wait(done);
             }
             finally
@@ -109,7 +109,7 @@ namespace Tests.Publish
             MapPublisher.Instance.PublishComplete += complete;
             try
             {
-                MapPublisher.Instance.AsyncPublish(configuration);
+                AsyncPublish(configuration);
             }
             finally
             {
@@ -150,7 +150,7 @@ namespace Tests.Publish
             MapPublisher.Instance.PublishComplete += complete;
             try
             {
-                MapPublisher.Instance.AsyncPublish(configuration);
+                AsyncPublish(configuration);
                 Wait(done);
             }
             finally
@@ -158,6 +158,25 @@ namespace Tests.Publish
                 MapPublisher.Instance.PublishComplete -= complete;
             }
             return log;
+        }
+
+        /// <summary>
+        /// Starts the publish with no synchronization context. Under xunit's, the worker's completion was work of the test still
+        /// running on a pool thread after the test had seen it; xunit waited for it and went on with the next tests on that thread,
+        /// where the host's windows made on the first thread (the data connect palette) wait forever for their X events.
+        /// </summary>
+        private static void AsyncPublish(PublishConfiguration configuration)
+        {
+            SynchronizationContext context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            try
+            {
+                MapPublisher.Instance.AsyncPublish(configuration);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
         }
 
         /// <summary>Waits for the worker, running the window messages its completion may be posted to.</summary>
