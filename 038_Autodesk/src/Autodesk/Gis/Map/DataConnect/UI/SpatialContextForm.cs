@@ -425,13 +425,8 @@ namespace Autodesk.Gis.Map.DataConnect.UI
 
         protected virtual void OnCancel()
 		{
-            // A null changed list tells callers that nothing was applied. Rows already written by
-            // an earlier OK press stay listed. ChangedSpatialContexts also returns null when the
-            // list is empty.
-            if ((m_listChangedSpatialContexts != null) && (m_listChangedSpatialContexts.Count == 0))
-            {
-                m_listChangedSpatialContexts = null;
-            }
+            // Rows already written by an earlier OK press stay listed; with none,
+            // ChangedSpatialContexts returns null, which tells callers that nothing was applied.
             this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 		}
 
