@@ -265,7 +265,7 @@ namespace Autodesk.Gis.Map.PointCloud.UI
             MgResourceService resourceService = Util.ResourceService;
 
             // Create a simple feature source definition linking the selected file to the resource identifier
-            string fsDef = CreateRasterFeatureSourceDefinition(info.FullName, info.Name);
+            string fsDef = CreateRasterFeatureSourceDefinition(info.FullName, "config.xml");
             
             // Create a resource identifier for the new feature source
             MgResourceIdentifier featureSourceId = new MgResourceIdentifier(PopulateUniqueFeatureSourceName(Path.GetFileNameWithoutExtension(pathName)));
@@ -306,8 +306,8 @@ namespace Autodesk.Gis.Map.PointCloud.UI
 
             NameValuePair pair = new NameValuePair() { Name = "DefaultRasterFileLocation", Value = pathName };
             featureSource.Parameters = new NameValuePairCollection() { pair };
-            // The configuration document name is the file or folder name passed in, so the
-            // reference is to resource data attached to this feature source.
+            // The configuration document name is the one passed in (config.xml for a single file,
+            // the folder name for a folder), a reference to resource data of this feature source.
             featureSource.ConfigurationDocument = "config://" + configName;
             featureSource.LongTransaction = "";
 
