@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
+using System.Xml;
 using Autodesk.Map.IM.Exchange.XmlSpy2008Schema.Types;
 using Autodesk.Map.IM.GeometryConverter.Gml.Exceptions;
 using Autodesk.Map.IM.GeometryConverter.Gml.Structure;
@@ -32,14 +33,18 @@ namespace Autodesk.Map.IM.GeometryConverter.Gml
         {
             string gmlValues = posList.Value.Value;
             string[] strArray = gmlValues.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-            // Every coordinate needs an X and Y partner. For example, "1 2 3 4" gives two points
-            // and "1 2 3" throws.
-            if ( strArray.Length%2 == 1 )
+            // Each position has as many values as the srsDimension of the posList, or of the
+            // nearest element around it that gives one, else two; only its X and Y are used. For
+            // example, "1 2 3 4" gives two points and "1 2 3" throws; with srsDimension="3",
+            // "1 2 3 4 5 6" gives (1 2) and (4 5).
+            XmlNode srsDimension = posList.DomNode.SelectSingleNode("ancestor-or-self::*[@srsDimension][1]/@srsDimension");
+            int dimension = srsDimension != null ? Convert.ToInt32(srsDimension.Value, CultureInfo.InvariantCulture) : 2;
+            if ( strArray.Length%dimension != 0 )
             {
                 throw new GmlGeometryNotValidException();
             }
             var results = new List<LinePoint>();
-            for ( int i = 0; i < strArray.Length; i += 2 )
+            for ( int i = 0; i < strArray.Length; i += dimension )
             {
                 var linePoint = new LinePoint(Convert.ToDouble(strArray[i], CultureInfo.InvariantCulture), Convert.ToDouble(strArray[i + 1], CultureInfo.InvariantCulture));
                 results.Add(linePoint);

@@ -72,6 +72,19 @@ namespace Tests.GmlGeometryConverter
         }
 
         [Fact]
+        public void PosListIsReadInItsSrsDimension()
+        {
+            var curve = new CurveType(Parse("<gml:Curve GML><gml:segments><gml:LineStringSegment>" +
+                "<gml:posList srsDimension=\"3\">0 0 5 1 0 6 2 1 7</gml:posList></gml:LineStringSegment></gml:segments></gml:Curve>"));
+
+            var line = (LineString)converter.ConvertFrom(curve);
+
+            Assert.Equal(3, line.Count);
+            AssertPoint(line[1], 1, 0, Interpretations.None);
+            AssertPoint(line[2], 2, 1, Interpretations.None);
+        }
+
+        [Fact]
         public void UnreadableCurvesAreRefused()
         {
             var circle = new CurveType(Parse("<gml:Curve GML><gml:segments><gml:Circle/></gml:segments></gml:Curve>"));
