@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.Map.IM.Data;
@@ -109,6 +110,17 @@ namespace Tests.Plot
                     PltMapBlockOverrule.Instance.ViewportDraw(plain, modelView);
                     Assert.Equal(new Drawable[] { plain }, modelView.Drawn);
                     Assert.False(PltMapBlockOverrule.Instance.WorldDraw(mapBlock, new WorldDraw()));
+
+                    // A controller of the other reference clears that reference's settings alone.
+                    const BindingFlags inner = BindingFlags.Instance | BindingFlags.NonPublic;
+                    object block = Activator.CreateInstance(typeof(PltDisplayModelMapBlockDescriptor), inner, null, new object[] { mapBlock.BlockTableRecord, new ObjectIdCollection() }, null);
+                    var plainOverlay = new PltMapBlockOverruleController(plotDwg.AcadDocument, (PltDisplayModelMapBlockRefDescriptor)Activator.CreateInstance(
+                        typeof(PltDisplayModelMapBlockRefDescriptor), inner, null, new[] { block, plain.ObjectId, ObjectId.Null }, null));
+                    plainOverlay.AssociateWithModelSpace();
+                    Assert.True(PltMapBlockOverrule.Instance.IsApplicable(plain));
+                    plainOverlay.ClearOverrules();
+                    Assert.False(PltMapBlockOverrule.Instance.IsApplicable(plain));
+                    Assert.True(PltMapBlockOverrule.Instance.IsApplicable(mapBlock));
 
                     PltMapBlockOverruleController.ClearOverrules(plotDwg.AcadDocument);
                     Assert.False(PltMapBlockOverrule.Instance.IsApplicable(mapBlock));

@@ -269,6 +269,29 @@ namespace Autodesk.Map.IM.Plot.Api
             }
         }
 
+        /// <summary>
+        /// Forgets the one reference of the document, so it draws normally again; the document's
+        /// other references keep their settings.
+        /// </summary>
+        internal static void ClearVisibilitySettings(AcAp.Document targetDoc, AcDb.ObjectId blockRefId)
+        {
+            if (null == targetDoc)
+            {
+                throw new System.ArgumentNullException("targetDoc");
+            }
+
+            using (PltSyncLock syncLock = new PltSyncLock(lockObject))
+            {
+                knownRefs.RemoveValue(targetDoc, blockRefId);
+                MdImCol.Generic.MultiHashMap<AcDb.ObjectId, AcDb.ObjectId, MdImCol.Generic.HashSet<AcDb.ObjectId>> vPortMap;
+                if (vportVisibility.TryGetValue(targetDoc, out vPortMap))
+                {
+                    vPortMap.Remove(blockRefId);
+                }
+                modelSpaceVisible.RemoveValue(targetDoc, blockRefId);
+            }
+        }
+
         #endregion
 
         #region Utility

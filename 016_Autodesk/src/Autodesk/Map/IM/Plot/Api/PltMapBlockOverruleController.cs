@@ -147,9 +147,7 @@ namespace Autodesk.Map.IM.Plot.Api
 		/// </summary>
 		public void ClearOverrules()
 		{
-			// Clears the settings of the whole document, not only this controller's block
-			// reference.
-			PltMapBlockOverrule.ClearVisibilitySettings( targetDocument );
+			PltMapBlockOverrule.ClearVisibilitySettings( targetDocument , blockRefId );
 		}
 		
 		/// <summary>
