@@ -64,13 +64,10 @@ namespace Autodesk.Map.IM.Display.DisplayModelManagement
 				}
 				catch(UnauthorizedAccessException e)
 				{
-					// An access failure becomes a warning only; the file and resource id below are
-					// still updated as if the write succeeded.
-					ErrorReport.WriteWarningToPrompt(Environment.NewLine + e.Message);
+					throw new WriteFailedException(fileResourceId, e.Message, e);
 				}
 			}
-			// The stored location changes only after a successful write or a swallowed access
-			// warning, never after a resource manager failure.
+			// The stored location changes only after a successful write.
 			file = resourceInfo.File;
 			resourceId = resourceInfo.DisplayModelResourceId;
 		}

@@ -78,6 +78,10 @@ namespace Tests.DisplayModelManagement
                 Assert.Throws<DisplayModelException>(() => repository.Save(model));
                 repository.SaveAs(model, "/Model.tbdm", false);
                 Assert.Throws<ResourceExistsException>(() => repository.SaveAs(DisplayModelFactory.Create(town.Settings), "/Model.tbdm", false));
+                // A repository folder without write access (the system's) fails the save, and the model keeps its place.
+                town.Settings.RepositoryPath = "/sys";
+                Assert.Throws<WriteFailedException>(() => town.CreateRepository().SaveAs(model, "/Locked/Model.tbdm", true, false));
+                Assert.Equal("/Model.tbdm", model.ResourceId);
                 Assert.Throws<ResourceDoesNotExistException>(() => repository.Load("/Missing.tbdm"));
             }
         }
