@@ -18,7 +18,8 @@ namespace Autodesk.Map.IM.GwsInterface
       SDO_Overlaps,
       SDO_Touch,
       SDO_Inside,
-      SDO_CoverdBY
+      SDO_CoverdBY,
+      SDO_AnyInteract
     }
 
     private Dictionary<string, SpatialOperation> operations = new Dictionary<string, SpatialOperation>();

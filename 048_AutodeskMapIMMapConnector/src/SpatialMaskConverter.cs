@@ -54,8 +54,7 @@ namespace Autodesk.Map.IM.MapConnector
 						sdoRelateOpType = GwsSpatialMask.SpatialOperation.SDO_CoverdBY;
 						break;
 					case SpatialMaskBits.ANYINTERACT:
-						// ANYINTERACT is mapped to SDO_Inside, not to an operator of its own.
-						sdoRelateOpType = GwsSpatialMask.SpatialOperation.SDO_Inside;
+						sdoRelateOpType = GwsSpatialMask.SpatialOperation.SDO_AnyInteract;
 						break;
 					case SpatialMaskBits.OnBoundary:
 						// OnBoundary is mapped to SDO_Crosses.

@@ -260,6 +260,11 @@ namespace Tests.MapConnector
                 // Relations are tested in the data store only where it has the relate function (Oracle).
                 net.MapInterface.SetSpatialMask(net.Handle, "PIPE", SpatialMaskBits.Within);
                 Assert.Equal(string.Empty, gws.SpatialMask.GetSpatialRelateString("PIPE"));
+                net.Application.Connection.Documents.Add("NetOracle", new Autodesk.Map.IM.Data.Provider.ConnectionIdentifier.Oracle { UserName = "NET", ServiceName = "orcl" });
+                net.Application.Documents.CheckIn("NetOracle");
+                int oracle = net.MapInterface.GetConnectionHandle(net.Application.Documents.Open("NetOracle").Connection);
+                net.MapInterface.SetSpatialMask(oracle, "PIPE", SpatialMaskBits.AnyInteract);
+                Assert.Equal("mask=ANYINTERACT", gws.SpatialMask.GetSpatialRelateString("PIPE"));
 
                 Document other = CadApplication.DocumentManager.Add(null);
                 Assert.NotSame(gws, net.MapInterface.NativeInterface);
