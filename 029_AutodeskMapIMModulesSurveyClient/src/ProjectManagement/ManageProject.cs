@@ -326,6 +326,12 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.ProjectManagement
         {
             try
             {
+                // The pending calculation and distribution edits are saved first: selecting the
+                // new project's field code list below fires OnFieldCodeListChanged, and that and
+                // LoadAndBindProjectFieldCodes replace documentCalculations and
+                // documentDistributions. Saving later would drop the previous project's edits.
+                this.SaveFCCalc();
+                this.SaveFCDistr();
                 if (this.SurveyApplication.DataObject.Cache.SurveyProject != null)
                 {
                     if (this.SurveyApplication.DataObject.Cache.SurveyProject.FieldCodeList == null)
@@ -350,12 +356,6 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.ProjectManagement
                         }
                     }
                 }
-                // The pending calculation and distribution edits are saved before
-                // LoadAndBindProjectFieldCodes replaces documentCalculations and
-                // documentDistributions. Reversing the order would drop the previous project's
-                // edits.
-                this.SaveFCCalc();
-                this.SaveFCDistr();
                 this.LoadAndBindProjectFieldCodes();
             }
             catch (Exception ex)
