@@ -21,6 +21,7 @@ namespace Autodesk.Map.IM.Modules.Survey.Client
         /// </summary>
         private SurveyApplication SurveyApplication { get; set; }
         private readonly object lockObject = new object(); // just to synchronize event handlers registration/removal
+        private static readonly WeakReference instanceWR = new WeakReference(null);
 
         #endregion Private Members
 
@@ -55,16 +56,23 @@ namespace Autodesk.Map.IM.Modules.Survey.Client
         }
 
         /// <summary>
-        /// Returns a new accessor instance bound to the current SurveyApplication
+        /// Returns the accessor bound to the current SurveyApplication
         /// </summary>
         public static TBSurveyApplication Instance
         {
             get
             {
-                // Each read builds a new accessor, which subscribes to the application's Closed
-                // event, and to Loaded or the cache. Callers should keep one instance; otherwise
-                // events are hooked again on every read.
-                return new TBSurveyApplication();
+                // An accessor subscribes to the application's Loaded and Closed events and to the
+                // cache, so one is built only for a new application and reused on later reads.
+                // It is held weakly: the application's handlers keep it alive as long as the
+                // application.
+                TBSurveyApplication instance = instanceWR.Target as TBSurveyApplication;
+                if (instance == null || instance.SurveyApplication != WeakSingleton<SurveyApplication>.Instance)
+                {
+                    instance = new TBSurveyApplication();
+                    instanceWR.Target = instance;
+                }
+                return instance;
             }
         }
 
