@@ -238,12 +238,12 @@ namespace Autodesk.Map.IM.Modules.Survey.Client.Utils.BusinessLayer
                 throw new ArgumentNullException("observationGroup");
             }
 
-            // Levelling groups are stored as the position group and trigonometrical height
-            // difference groups as the height group; other types are ignored and a later group of
-            // the same type replaces an earlier one.
+            // Levelling and trigonometrical height difference groups are height groups, so both
+            // are stored as the height group; other types are ignored and a later group replaces
+            // an earlier one.
             if (observationGroup.Type == SurveyObservationGroup.SurveyObservationGroupType.Levelling)
             {
-                surPositionGroup = observationGroup;
+                surHeightGroup = observationGroup;
             }
             else if (observationGroup.Type ==
                      SurveyObservationGroup.SurveyObservationGroupType.TrigonometricalHeightDifference)
