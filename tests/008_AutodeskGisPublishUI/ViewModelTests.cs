@@ -91,6 +91,19 @@ namespace Tests.PublishUI
         }
 
         [Fact]
+        public void AStoredFilterLocksItsPropertyWhenTheDialogOpensAndStaysInTheConfiguration()
+        {
+            PublishConfiguration configuration = Drawings.Configuration(Drawings.Site(), "Library://A/", Drawings.Create("Plan"));
+            configuration.DWGConfigurationCollection[0].SchemaConfigurationCollection[0].FeatureClassConfigurationCollection[0].Filter = "Area > 5";
+            var viewModel = new PublishConfigurationViewModel(configuration);
+            FeatureClassConfigurationViewModel parcels = viewModel.DWGConfigurationCollection[0].SchemaConfigurationCollection[0].FeatureClassConfigurationCollection[0];
+
+            Assert.Equal("Area > 5", parcels.Configuration.Filter);
+            Assert.False(parcels.PropertyConfigurationCollection[2].IsEnabled);
+            Assert.Null(parcels.ErrorMessage);
+        }
+
+        [Fact]
         public void ARefusedRenameOfTheIdentityReachesTheDialogAsItsErrorMessage()
         {
             PublishConfigurationViewModel viewModel = Dialog(out FeatureClassConfigurationViewModel parcels);

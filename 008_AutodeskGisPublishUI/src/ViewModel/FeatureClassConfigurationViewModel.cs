@@ -175,16 +175,16 @@ namespace Autodesk.Gis.Publish.UI.ViewModel
                     IsShown = true;
                     IsEnabled = false;
                 }
-                // Runs Filter through the setter, which rebuilds the locks. If the configuration
-                // is null the setter's try block throws and the catch blocks skip the
-                // configuration and set ErrorMessage.
-                Filter = mConfiguration == null ? null : mConfiguration.Filter;
-
                 if (mConfiguration != null)
                 {
                     mConfiguration.PropertyChanged += mConfiguration_PropertyChanged;
                     BindedPropertyCollection = mConfiguration.PropertyConfigurationCollection;
                 }
+                // Runs Filter through the setter, which rebuilds the locks; this comes after the
+                // property view models are built, because the locks are looked up among them. If
+                // the configuration is null the setter's try block throws and the catch blocks
+                // skip the configuration and set ErrorMessage.
+                Filter = mConfiguration == null ? null : mConfiguration.Filter;
             }
         }
 
