@@ -335,7 +335,9 @@ namespace Autodesk.Map.IM.Loader
 
         private void DeleteSqLiteFile(string fileName)
         {
-            if (!string.IsNullOrEmpty(fileName))
+            // A database named by its Uri is the user's own file, used in place, and is never
+            // deleted; only unpacked copies are.
+            if (!string.IsNullOrEmpty(fileName) && (ReferenceEquals(null, schema) || !schema.Databases.Any(db => string.Equals(db.Uri, fileName, StringComparison.OrdinalIgnoreCase))))
             {
                 // The Idle handler is attached only when the queue is created, so it is subscribed
                 // once per batch of files.
@@ -414,7 +416,7 @@ namespace Autodesk.Map.IM.Loader
             }
             if (ReferenceEquals(null, checkedInDocument))
             {
-                // On failure the registration and the file are removed, and null is returned.
+                // On failure the registration and an unpacked file are removed, and null is returned.
                 application.Connection.Documents.Remove(document.Name);
                 DeleteSqLiteFile(filename);
                 return null;

@@ -166,6 +166,30 @@ namespace Tests.Loader
         }
 
         [Fact]
+        public void ClosingADrawingKeepsTheDatabaseFileItNamesBesideItsEmbeddedOne() => HostDomain.Run(typeof(LoaderTests), nameof(ClosingADrawingKeepsTheDatabaseFileItNamesBesideItsEmbeddedOneInHost));
+
+        private static void ClosingADrawingKeepsTheDatabaseFileItNamesBesideItsEmbeddedOneInHost()
+        {
+            Start();
+            string drawing = EmbeddedDrawing("Main street");
+            string file = Path.Combine(Path.GetDirectoryName(drawing), "Water.sqlite");
+            Execute(file, "CREATE TABLE PIPE (FID INTEGER PRIMARY KEY, NAME TEXT); INSERT INTO PIPE (NAME) VALUES ('Harbour');");
+            var database = new Database(false, true);
+            database.ReadDwgFile(drawing, FileShare.Read, false, null);
+            EmbeddedDrawingFiles schema = new AutoCADFileReader(database).ReadEmbeddedSchema();
+            schema.AddDatabase(new EmbeddedDrawingFilesDatabase { Id = "Water", Uri = file });
+            new AutoCADFileWriter(database).WriteEmbeddedSchema(schema);
+            database.SaveAs(drawing, DwgVersion.AC1027);
+
+            Run("OPEN\n" + drawing + "\n\n\n");
+            CadDocument document = CoreApplication.DocumentManager.MdiActiveDocument;
+            Assert.Contains(file, TopobaseLoader.DocumentManager.GetIDMDocument(document).Documents.Select(d => ((SQLite)d.ConnectionIdentifier).FileName));
+            Run("CLOSE\n");
+            Assert.True(File.Exists(file));
+            Assert.Equal("Harbour", Execute(file, "SELECT NAME FROM PIPE"));
+        }
+
+        [Fact]
         public void TheHostStartsTheLoaderOnTheOpenDrawingAndItsQuitReleasesTheDatabases()
         {
             // A host of its own (an application domain), since quitting ends the loader for the process.
