@@ -90,7 +90,7 @@ namespace Autodesk.Gis.ObjectModels.SymbolDefinition
         protected void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
         {
             // Hook up/unhook child model's change events
-            if (args.Action == NotifyCollectionChangedAction.Add)
+            if (args.NewItems != null)
             {
                 // Every added item must be a SymbolDefinitionObject, or the cast in this loop
                 // throws.
@@ -99,7 +99,7 @@ namespace Autodesk.Gis.ObjectModels.SymbolDefinition
                     model.ModelChanged += new EventHandler(OnChildModelChanged);
                 }
             }
-            else if (args.Action == NotifyCollectionChangedAction.Remove)
+            if (args.OldItems != null)
             {
                 foreach (SymbolDefinitionObject model in args.OldItems)
                 {

@@ -74,7 +74,7 @@ namespace Autodesk.Gis.ObjectModels.WatermarkDefinition
 
         protected void OnCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs args)
         {
-			if (args.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add)
+			if (args.NewItems != null)
 			{
 			    // Every added item must be a WatermarkDefinitionObject, or the cast throws.
 			    foreach (WatermarkDefinitionObject item in args.NewItems)
@@ -82,7 +82,7 @@ namespace Autodesk.Gis.ObjectModels.WatermarkDefinition
 			        item.ModelChanged += OnChildModelChanged;
 			    }
 			}
-			else if (args.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove)
+			if (args.OldItems != null)
 			{
 			    foreach (WatermarkDefinitionObject item in args.OldItems)
 			    {

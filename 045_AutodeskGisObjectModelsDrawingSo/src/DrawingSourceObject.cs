@@ -106,13 +106,14 @@ namespace Autodesk.Gis.ObjectModels.DrawingSource
         /// Monitors the 
         /// NotifyCollectionChanged event and forwards all events
         /// to the ModelChanged event. Added items are watched
-        /// for their ModelChanged event, removed items are released.
+        /// for their ModelChanged event, removed items are released;
+        /// a replacement does both.
         /// </summary>
         /// <param name="sender">Changed event sender.</param>
         /// <param name="args">Changed event arguments.</param>
         protected void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
         {
-            if (args.Action == NotifyCollectionChangedAction.Add)
+            if (args.NewItems != null)
             {
                 // Every added item must be a DrawingSourceObject, or the cast throws
                 // InvalidCastException.
@@ -121,7 +122,7 @@ namespace Autodesk.Gis.ObjectModels.DrawingSource
                     item.ModelChanged += new EventHandler(this.OnChildModelChanged);
                 }
             }
-            else if (args.Action == NotifyCollectionChangedAction.Remove)
+            if (args.OldItems != null)
             {
                 foreach (DrawingSourceObject item in args.OldItems)
                 {
@@ -131,7 +132,8 @@ namespace Autodesk.Gis.ObjectModels.DrawingSource
                 }
             }
        
-            // For other actions, subscriptions are left unchanged and the event is only forwarded.
+            // A Reset names no items, so its subscriptions are left unchanged and the event is only
+            // forwarded.
             if (this.ModelChanged != null)
             {
                 // The sender here is the collection and the args are

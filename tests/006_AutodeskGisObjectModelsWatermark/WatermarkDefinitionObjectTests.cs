@@ -50,5 +50,21 @@ namespace Tests.WatermarkDefinition
             Assert.Equal(new object[] { parent.Children, child, parent.Children }, seen);
             Assert.Equal(new[] { "property", "model", "property", "model" }, order);
         }
+
+        [Fact]
+        public void AReplacedChildStopsBubblingAndItsReplacementStarts()
+        {
+            var parent = new SimpleWatermark();
+            SimpleWatermark first = new SimpleWatermark(), second = new SimpleWatermark();
+            parent.Children.Add(first);
+            var seen = new List<object>();
+            parent.ModelChanged += (s, e) => seen.Add(s);
+
+            parent.Children[0] = second;
+            first.Name = "x";
+            second.Name = "y";
+
+            Assert.Equal(new object[] { parent.Children, second }, seen);
+        }
     }
 }

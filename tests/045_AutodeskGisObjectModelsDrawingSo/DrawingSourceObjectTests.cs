@@ -50,5 +50,21 @@ namespace Tests.DrawingSource
             Assert.Equal(new object[] { parent.Children, child, parent.Children }, seen);
             Assert.Equal(new[] { "property", "model", "property", "model" }, order);
         }
+
+        [Fact]
+        public void AReplacedChildStopsBubblingAndItsReplacementStarts()
+        {
+            var parent = new SimpleDrawingSource();
+            SimpleDrawingSource first = new SimpleDrawingSource(), second = new SimpleDrawingSource();
+            parent.Children.Add(first);
+            var seen = new List<object>();
+            parent.ModelChanged += (s, e) => seen.Add(s);
+
+            parent.Children[0] = second;
+            first.Name = "x";
+            second.Name = "y";
+
+            Assert.Equal(new object[] { parent.Children, second }, seen);
+        }
     }
 }
