@@ -125,15 +125,16 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
                                 var progress = new ProgressIndicator { ShowCancel = false };
                                 progress.Start(Resources.ProgressIndicatorRedrawGraphicsTitle,
                                     Resources.ProgressIndicatorPrepareRedrawGraphicsLayer, 0);
+                                EventHandler<GraphicsGeneratorLayerEventArgs> layerGenerating =
+                                    (sender, e) =>
+                                        progress.Message = string.Format(
+                                            Resources.ProgressIndicatorRedrawGraphicsLayer,
+                                            e.DisplayModelMapLayer.FeatureClassName);
                                 try
                                 {
-                                    // This handler is never detached, so it stays on the generator
-                                    // after this call.
-                                    graphicsGenerator.LayerGenerating +=
-                                        (sender, e) =>
-                                            progress.Message = string.Format(
-                                                Resources.ProgressIndicatorRedrawGraphicsLayer,
-                                                e.DisplayModelMapLayer.FeatureClassName);
+                                    // Detached in the finally block, so no handler stays on the
+                                    // shared generator after this call.
+                                    graphicsGenerator.LayerGenerating += layerGenerating;
 
                                     // The prepareRedraw is true because it will invoke the drawing reset
                                     // that will cause the generation of imAnonymous layers. This in return will 
@@ -146,6 +147,7 @@ namespace Autodesk.Map.IM.Exchange.AddData.UI
                                 }
                                 finally
                                 {
+                                    graphicsGenerator.LayerGenerating -= layerGenerating;
                                     progress.End();
                                     progress.Dispose();
                                 }

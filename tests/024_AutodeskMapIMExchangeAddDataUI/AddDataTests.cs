@@ -11,6 +11,7 @@ using Autodesk.Map.IM.Exchange.AddData.UI;
 using Autodesk.Map.IM.Exchange.AddData.UI.Context;
 using Autodesk.Map.IM.Forms;
 using Autodesk.Map.IM.Forms.Events;
+using Autodesk.Map.IM.Forms.Init;
 using Autodesk.Map.IM.TopologyExplorer;
 using OSGeo.FDO.Expression;
 using Xunit;
@@ -103,6 +104,40 @@ namespace Tests.AddDataUI
                 Autodesk.Map.IM.Graphic.BoundingCube view = water.Document.Map.View;
                 Assert.Equal(new[] { 110.0, 215.0, 131.0, 240.0 }, new[] { view.MinX, view.MinY, view.MaxX, view.MaxY });
                 Assert.DoesNotContain("_TBGENERATEGRAPHIC", RunQueuedHostInput());
+            }
+        }
+
+        [Fact]
+        public void EditSetModeRedrawsTheConnectedMapAndLeavesNoHandlerOnTheGraphicsGenerator()
+        {
+            string plugIns = StartSettings.PlugIns;
+            StartSettings.PlugIns = typeof(GraphicGeneratorPlugIn).Assembly.Location;
+            try
+            {
+                using (var water = new WaterFixture(() => new EmbeddedApplication("Water", false)))
+                {
+                    water.Document.Settings.Write("EditSetModeAndOfflineEditing", "EditSetModeAndOfflineEditingIsInEditSetMode", Autodesk.Map.IM.Settings.Dependency.Database, true);
+                    water.Document.Map.Connected = true;
+                    var generator = (GraphicsGenerator)water.Application.Services.GetService<IGraphicsGenerator>();
+                    var application = (EmbeddedApplication)water.Application;
+                    application.OpenIDMWorkspace();
+                    generator.DisplayModel = Autodesk.Map.IM.Display.DisplayModelManagement.DefaultDisplayModelCreator.Create(generator.Settings, application.Workspace);
+                    var plugIn = new TopobaseTargetPlugin();
+                    var manager = new AddDataManager(new[] { MappedSource(water) }, plugIn.CreateTarget());
+                    plugIn.PreExchange(manager);
+                    Assert.Equal(0, water.Document.Map.DrawBurstCount);
+                    manager.Exchange();
+                    plugIn.PostExchange(manager);
+
+                    Autodesk.Map.IM.Graphic.BoundingCube view = water.Document.Map.View;
+                    Assert.Equal(new[] { 110.0, 215.0, 131.0, 240.0 }, new[] { view.MinX, view.MinY, view.MaxX, view.MaxY });
+                    // The layer handler of the redraw's progress is gone from the generator.
+                    Assert.Null(typeof(GraphicsGenerator).GetField("LayerGenerating", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(generator));
+                }
+            }
+            finally
+            {
+                StartSettings.PlugIns = plugIns;
             }
         }
 

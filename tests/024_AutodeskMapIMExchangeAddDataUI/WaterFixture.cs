@@ -41,6 +41,12 @@ CREATE TABLE spatial_ref_sys (srid INTEGER PRIMARY KEY, srtext TEXT);
 INSERT INTO spatial_ref_sys VALUES (4326, 'GEOGCS[""WGS84""]');";
 
         public WaterFixture(params System.Reflection.Assembly[] plugInAssemblies)
+            : this(() => new Application(LocalSysConnectionManager.Instance.LocalSysConnection, plugInAssemblies))
+        {
+        }
+
+        /// <summary>The document opened in the application that <paramref name="start"/> starts.</summary>
+        public WaterFixture(Func<Application> start)
         {
             ProductInfo.SetCurrentlyRunningProduct(Product.Desktop);
             Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "water" + Guid.NewGuid().ToString("N"))).FullName;
@@ -48,7 +54,7 @@ INSERT INTO spatial_ref_sys VALUES (4326, 'GEOGCS[""WGS84""]');";
             Run(model, Model);
             SourceFile = Path.Combine(Folder, "Survey.sqlite");
             Run(SourceFile, Source);
-            Application = new Application(LocalSysConnectionManager.Instance.LocalSysConnection, plugInAssemblies);
+            Application = start();
             if (CadApplication.DocumentManager.MdiActiveDocument == null)
                 CadApplication.DocumentManager.Add(null);
             Application.Connection.Documents.Add("Water" + Guid.NewGuid().ToString("N"), new SQLite { FileName = model });
