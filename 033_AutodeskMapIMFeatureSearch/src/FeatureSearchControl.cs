@@ -735,9 +735,9 @@ namespace Autodesk.Map.IM.FeatureSearch
                 result = cbx.SelectedItem as Autodesk.Map.IM.Data.PositionFinderEntry.PFSeqResult;
             }
 
-            // An empty key comes from a placeholder item, so the cascade ends here. A null result,
-            // meaning nothing selected or an unset Tag, still continues.
-            if (result != null && result.Key.Length == 0)
+            // An empty key comes from a placeholder item, and a null result means nothing selected
+            // or an unset Tag, so the cascade ends here.
+            if (result == null || result.Key.Length == 0)
             {
                 // Result not found -> stop searching!
                 return false;
