@@ -83,7 +83,7 @@ namespace Autodesk.Map.IM.Plot.Api {
 
 		/// <summary>
 		/// Handles the ObjectAppended event of a foreign AutoCAD document (databae) in order to record
-		/// inserted layers for later modification purposes.
+		/// inserted layers and blocks for later modification purposes.
 		/// </summary>
 		/// <param name="sender">The sending database.
 		///	<para>Type: <see cref="Autodesk.AutoCAD.DatabaseServices.Database"/></para></param>
@@ -93,7 +93,7 @@ namespace Autodesk.Map.IM.Plot.Api {
 			DBObject DBObj = eventArgs.DBObject;
 			LayerTableRecord ltr;
 
-			// Only layer table records are recorded; every other appended object is ignored.
+			// Only layer and block table records are recorded; every other appended object is ignored.
 			if (null != (ltr = DBObj as LayerTableRecord)) {
 				this.appendedLayers.Put(ltr);
 			}
@@ -208,8 +208,8 @@ namespace Autodesk.Map.IM.Plot.Api {
 					try {
 						this.appendedLayers = new HashSet<LayerTableRecord>();
 						this.appendedBlockRecords = new HashSet<BlockTableRecord>();
-						// Subscribed only while the DWG is inserted, so only layers brought in by
-						// this import are recorded.
+						// Subscribed only while the DWG is inserted, so only layers and blocks brought
+						// in by this import are recorded.
 						tdb.ObjectAppended += eventHandler;
 
 						PltExportDwgInspector iDb = new PltExportDwgInspector(targetDocument, exportAcadLayerName, plotMap);
