@@ -153,6 +153,10 @@ namespace Tests.MapConnector
                 // A radius shorter than half the chord gives no arc: a straight segment.
                 net.Answer("0,0\n10,0\nRadius\n2\n20,0\n\n");
                 Assert.Equal(3, digitize.DigitizeLineString(net.Handle, "Pipe", "PIPE", 2, false).Line.Count);
+
+                // An empty answer at the radius prompt adds nothing.
+                net.Answer("0,0\n10,0\nRadius\n\n\n");
+                Assert.Equal(new[] { 0.0, 0, 10, 0 }, Coordinates(digitize.DigitizeLineString(net.Handle, "Pipe", "PIPE", 2, false).Line));
             }
         }
 

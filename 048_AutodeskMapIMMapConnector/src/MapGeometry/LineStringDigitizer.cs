@@ -427,7 +427,8 @@ namespace Autodesk.Map.IM.MapConnector.MapGeometry
 
                 MapEditorDoubleResult radiusResult = mapEditor.GetDistance(radiusKeyword, LastPoint);
 
-                if (radiusResult.EditorResult.Status == PromptStatus.Cancel)
+                // Any status but OK, such as Cancel or an empty Enter, leaves the line unchanged.
+                if (radiusResult.EditorResult.Status != PromptStatus.OK)
                 {
                     return true;
                 }
@@ -469,8 +470,7 @@ namespace Autodesk.Map.IM.MapConnector.MapGeometry
                 }
             }
 
-            // The end point is moved into WCS here, outside the OK branch. If the radius prompt
-            // returned neither OK nor Cancel, the default origin is used as the end point.
+            // The end point is moved into WCS here, outside the OK branch.
             midPoint = midPoint.TransformBy(ucsToWcsMatrix);
             double bulge = 0;
 
