@@ -530,7 +530,7 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     equicon.stdparll = new double[2];
                     equicon.stdparll[0] = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
                     equicon.stdparll[1] = Math.Round(Module1.GetParameter(cs, 2), CommonUtility.PRECISION);
-                    equicon.longcm = Math.Round(Module1.GetParameter(cs, 1), CommonUtility.PRECISION);
+                    equicon.longcm = Math.Round(Module1.GetOriginLongitude(cs), CommonUtility.PRECISION);
                     equicon.latprjo = Math.Round(Module1.GetOriginLatitude(cs), CommonUtility.PRECISION);
                     equicon.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
                     equicon.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);
@@ -608,9 +608,7 @@ namespace Autodesk.Map.Catalog.Resource.Utility
                     mercatorType mercator = new mercatorType();
                     mapproj.Item = mercator;
                     mercator.ItemElementName = ItemChoiceType.sfctrmer;
-                    // Math.Round is called here without a digit count, so the value is rounded to
-                    // a whole number.
-                    mercator.Item = Math.Round(Module1.GetScaleFactor(cs));
+                    mercator.Item = Math.Round(Module1.GetScaleFactor(cs), CommonUtility.PRECISION);
                     mercator.longcm = 0.0;
                     mercator.feast = Math.Round(Module1.GetFalseEasting(cs), CommonUtility.PRECISION);
                     mercator.fnorth = Math.Round(Module1.GetFalseNorthing(cs), CommonUtility.PRECISION);

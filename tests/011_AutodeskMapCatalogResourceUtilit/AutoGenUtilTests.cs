@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Autodesk.Map.Catalog.Resource.Utility;
@@ -117,6 +118,37 @@ namespace Tests.CatalogResourceUtility
             Assert.Equal(AutoGenUtil.GetNativeEnvironment(), attributes["native"]);
             Assert.True(DateTime.Now - DateTime.Parse((string)attributes["metd"]) < TimeSpan.FromMinutes(1));
             Assert.Equal("FGDC-STD-001-1998", attributes["metstdv"]);
+        }
+
+        [Fact]
+        public void ProjectedSystemsKeepTheirScaleFactorAndCentralMeridian()
+        {
+            var mercator = (mercatorType)Projection(49);
+            Assert.Equal(ItemChoiceType.sfctrmer, mercator.ItemElementName);
+            Assert.Equal(0.9996, mercator.Item);
+
+            var conic = (equiconType)Projection(12);
+            Assert.Equal(new[] { 33.0, 45.0 }, conic.stdparll);
+            Assert.Equal(-96.0, conic.longcm);
+        }
+
+        /// <summary>The projection parameters of a coordinate system record of the given type, as the metadata holds them.</summary>
+        private static object Projection(int type)
+        {
+            Type record = typeof(AutoGenUtil).Assembly.GetType("CSUtil");
+            int size = Marshal.SizeOf(record);
+            IntPtr cs = Marshal.AllocHGlobal(size);
+            Marshal.Copy(new byte[size], 0, cs, size);
+            Marshal.WriteInt32(cs, (int)Marshal.OffsetOf(record, "ProjectionCode"), type);
+            Marshal.WriteInt64(cs, (int)Marshal.OffsetOf(record, "ScaleFactor"), BitConverter.DoubleToInt64Bits(0.9996));
+            Marshal.WriteInt64(cs, (int)Marshal.OffsetOf(record, "OriginLongitude"), BitConverter.DoubleToInt64Bits(-96.0));
+            int parameters = (int)Marshal.OffsetOf(record, "Parameters");
+            Marshal.WriteInt64(cs, parameters, BitConverter.DoubleToInt64Bits(33.0));
+            Marshal.WriteInt64(cs, parameters + 8, BitConverter.DoubleToInt64Bits(45.0));
+            // The method frees the record.
+            var horizsys = (horizsysType)typeof(AutoGenUtil).GetMethod("GetHorizontalCS", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { cs });
+            return ((mapprojType)((planarType)horizsys.Items[0]).Item).Item;
         }
 
         private static FeatureClass NewClass(string name, int geometryTypes, string description)
