@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Reflection;
+using System.Threading;
 using Autodesk.Gis.ObjectModels.LayerDefinition;
 using Autodesk.Gis.ObjectModels.SymbolDefinition;
 using Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel;
@@ -44,6 +46,28 @@ namespace Tests.EnhancedStyleEditor
             Assert.Equal("3", text.PositionYParameter.ValueParameter);
             Assert.Equal("0", text.PositionXParameter.ValueParameter);
             Assert.True(text.IsHeightConfigurable());
+        }
+
+        [Fact]
+        public void ATextScalesItsDotDecimalsUnderACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                var text = (TextGraphicViewModel)EditorContext.Graphic(EditorContext.Symbol(new Text { Height = "4.0", PositionX = "", PositionY = "1.5" }), 0);
+                Assert.Equal(new object[] { 0.0, -2.0, 0.0, 2.0, "", "", false }, Extent(text));
+
+                EditorContext.Call(text, "DoScaleGeometryHeight", "1.5");
+
+                Assert.Equal("6", text.FontHeight.ValueParameter);
+                Assert.Equal("0", text.PositionXParameter.ValueParameter);
+                Assert.Equal("2.25", text.PositionYParameter.ValueParameter);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using Autodesk.Gis.ObjectModels.SymbolDefinition;
 using Autodesk.Gis.UI.ExpressionEditor;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows;
 
 
@@ -64,7 +65,7 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
         {                       
             if (PositionYParameter.Value.IsDouble() && scaleHeight.IsDouble())
             {                
-                PositionYParameter.Value = (PositionYParameter.Value.ToDouble() * scaleHeight.ToDouble()).ToString();
+                PositionYParameter.Value = (PositionYParameter.Value.ToDouble() * scaleHeight.ToDouble()).ToString(CultureInfo.InvariantCulture);
             }
         }
 
@@ -110,7 +111,7 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
             double fontHeight;
             // A numeric font height gives a zero-width box centred on the origin: height 4 gives y
             // from -2 to 2.
-            if (double.TryParse(FontHeight.ValueParameter, out fontHeight) == true)
+            if (double.TryParse(FontHeight.ValueParameter, NumberStyles.Float, CultureInfo.InvariantCulture, out fontHeight) == true)
             {
                 x1 = 0.0;
                 y1 = -(fontHeight / 2);
@@ -147,7 +148,7 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
                 widthExpr = "2.0";
 
                 double height;
-                if (double.TryParse(heightExpr, out height))
+                if (double.TryParse(heightExpr, NumberStyles.Float, CultureInfo.InvariantCulture, out height))
                 {
                     x1 = -1.0;
                     x2 = 1.0;
@@ -198,12 +199,12 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
         {
             double scaleChange;
             
-            if(double.TryParse(scale, out scaleChange))
+            if(double.TryParse(scale, NumberStyles.Float, CultureInfo.InvariantCulture, out scaleChange))
             {
                 double fontHeight;
-                if (double.TryParse(FontHeight.ValueParameter, out fontHeight))
+                if (double.TryParse(FontHeight.ValueParameter, NumberStyles.Float, CultureInfo.InvariantCulture, out fontHeight))
                 {                   
-                    FontHeight.ValueParameter = (fontHeight * scaleChange).ToString();
+                    FontHeight.ValueParameter = (fontHeight * scaleChange).ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {                    
@@ -211,9 +212,9 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
                 }
 
                 double positionX;
-                if (double.TryParse(PositionXParameter.ValueParameter, out positionX))
+                if (double.TryParse(PositionXParameter.ValueParameter, NumberStyles.Float, CultureInfo.InvariantCulture, out positionX))
                 {                    
-                    PositionXParameter.ValueParameter = (positionX * scaleChange).ToString();
+                    PositionXParameter.ValueParameter = (positionX * scaleChange).ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {                    
@@ -221,9 +222,9 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
                 }
 
                 double positionY;
-                if (double.TryParse(PositionYParameter.ValueParameter, out positionY))
+                if (double.TryParse(PositionYParameter.ValueParameter, NumberStyles.Float, CultureInfo.InvariantCulture, out positionY))
                 {                   
-                    PositionYParameter.ValueParameter = (positionY * scaleChange).ToString();
+                    PositionYParameter.ValueParameter = (positionY * scaleChange).ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {                    
