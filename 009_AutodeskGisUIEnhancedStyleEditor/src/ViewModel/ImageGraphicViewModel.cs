@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Autodesk.Gis.ObjectModels.SymbolDefinition;
 using Autodesk.Gis.UI.ExpressionEditor;
 using System.Windows;
@@ -274,8 +275,8 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
             // Numeric sizes give a box centred on the position: width 4 and height 2 at position
             // (1, 0) give x from -1 to 3 and y from -1 to 1. A non-numeric position leaves that
             // axis centred on the origin.
-            if ((double.TryParse(widthExpr, out width) == true) &&
-                (double.TryParse(heightExpr, out height) == true))
+            if ((double.TryParse(widthExpr, NumberStyles.Float, CultureInfo.InvariantCulture, out width) == true) &&
+                (double.TryParse(heightExpr, NumberStyles.Float, CultureInfo.InvariantCulture, out height) == true))
             {
                 x1 = -(width / 2);
                 x2 = (width / 2);
@@ -337,12 +338,12 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
             // Only the height changes here and the position is left alone. The parsed local holds
             // the current height.
             double scaleChange;
-            if (double.TryParse(scale, out scaleChange))
+            if (double.TryParse(scale, NumberStyles.Float, CultureInfo.InvariantCulture, out scaleChange))
             {
                 double width;
-                if (double.TryParse(ImageHeight, out width))
+                if (double.TryParse(ImageHeight, NumberStyles.Float, CultureInfo.InvariantCulture, out width))
                 {                    
-                    ImageHeight = (width * scaleChange).ToString();
+                    ImageHeight = (width * scaleChange).ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {                    
@@ -363,12 +364,12 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
         internal override void DoScaleGeometryHeight(string scale)
         {
             double scaleChange;
-            if (double.TryParse(scale, out scaleChange))
+            if (double.TryParse(scale, NumberStyles.Float, CultureInfo.InvariantCulture, out scaleChange))
             {
                 double height;
-                if (double.TryParse(ImageHeight, out height))
+                if (double.TryParse(ImageHeight, NumberStyles.Float, CultureInfo.InvariantCulture, out height))
                 {                    
-                    ImageHeight = (height * scaleChange).ToString();
+                    ImageHeight = (height * scaleChange).ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {                    
@@ -376,9 +377,9 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
                 }
 
                 double positionY;
-                if (double.TryParse(PositionYParameter.ValueParameter, out positionY))
+                if (double.TryParse(PositionYParameter.ValueParameter, NumberStyles.Float, CultureInfo.InvariantCulture, out positionY))
                 {                   
-                    PositionYParameter.ValueParameter = (positionY * scaleChange).ToString();
+                    PositionYParameter.ValueParameter = (positionY * scaleChange).ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {                    
@@ -399,21 +400,21 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
         internal override void DoScaleGeometryWidth(string scale)
         {
             double scaleChange;
-            if (double.TryParse(scale, out scaleChange))
+            if (double.TryParse(scale, NumberStyles.Float, CultureInfo.InvariantCulture, out scaleChange))
             {
                 double width;
-                if (double.TryParse(ImageWidth, out width))
+                if (double.TryParse(ImageWidth, NumberStyles.Float, CultureInfo.InvariantCulture, out width))
                 {                    
-                    ImageWidth = (width * scaleChange).ToString();
+                    ImageWidth = (width * scaleChange).ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {                    
                     ImageWidth = SetScaleWithMagic(ImageWidth, scale);
                 }
                 double positionX;
-                if (double.TryParse(PositionXParameter.ValueParameter, out positionX))
+                if (double.TryParse(PositionXParameter.ValueParameter, NumberStyles.Float, CultureInfo.InvariantCulture, out positionX))
                 {                    
-                    PositionXParameter.ValueParameter = (positionX * scaleChange).ToString();
+                    PositionXParameter.ValueParameter = (positionX * scaleChange).ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {                    

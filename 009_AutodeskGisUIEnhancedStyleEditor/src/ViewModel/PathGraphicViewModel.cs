@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Autodesk.Gis.ObjectModels.SymbolDefinition;
 using Autodesk.Gis.UI.ExpressionEditor;
 using System.Windows;
@@ -117,10 +118,10 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
             double scaleChange = 0.0;           
             // Numeric case multiplies in place: a Y scale of 2 with a change of 1.5 gives "3".
             // Otherwise the two are joined as "(old) * (change)" and simplified.
-            if ((double.TryParse(PathScaleYParameter.ValueParameter, out originalScale) == true)
-                && (double.TryParse(scale, out scaleChange) == true))                
+            if ((double.TryParse(PathScaleYParameter.ValueParameter, NumberStyles.Float, CultureInfo.InvariantCulture, out originalScale) == true)
+                && (double.TryParse(scale, NumberStyles.Float, CultureInfo.InvariantCulture, out scaleChange) == true))                
             {
-                PathScaleYParameter.ValueParameter = (originalScale * scaleChange).ToString();                 
+                PathScaleYParameter.ValueParameter = (originalScale * scaleChange).ToString(CultureInfo.InvariantCulture);                 
             }
             else
             {                                
@@ -133,10 +134,10 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
             double originalScale = 0.0;
             double scaleChange = 0.0;
             // Same rule as the height, applied to the X scale.
-            if ((double.TryParse(PathScaleXParameter.ValueParameter, out originalScale) == true)
-                && (double.TryParse(scale, out scaleChange) == true))
+            if ((double.TryParse(PathScaleXParameter.ValueParameter, NumberStyles.Float, CultureInfo.InvariantCulture, out originalScale) == true)
+                && (double.TryParse(scale, NumberStyles.Float, CultureInfo.InvariantCulture, out scaleChange) == true))
             {
-                PathScaleXParameter.ValueParameter = (originalScale * scaleChange).ToString();                                              
+                PathScaleXParameter.ValueParameter = (originalScale * scaleChange).ToString(CultureInfo.InvariantCulture);                                              
             }
             else
             {                

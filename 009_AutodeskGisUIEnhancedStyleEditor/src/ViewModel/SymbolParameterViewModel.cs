@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Autodesk.Gis.ObjectModels.LayerDefinition;
@@ -103,7 +104,7 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
                 if (TakesNoScale)
                     return value;
                 if (value.IsDouble() && _instanceScale.IsDouble())
-                    return (value.ToDouble() * _instanceScale.ToDouble()).ToString();
+                    return (value.ToDouble() * _instanceScale.ToDouble()).ToString(CultureInfo.InvariantCulture);
                 return string.Format("({0})*({1})", value, _instanceScale);
             }
             set
@@ -111,7 +112,7 @@ namespace Autodesk.Gis.UI.EnhancedStyleEditor.ViewModel
                 if (TakesNoScale)
                     ValueParameter = value;
                 else if (value.IsDouble() && _instanceScale.IsDouble())
-                    ValueParameter = (value.ToDouble() / _instanceScale.ToDouble()).ToString();
+                    ValueParameter = (value.ToDouble() / _instanceScale.ToDouble()).ToString(CultureInfo.InvariantCulture);
                 else
                     ValueParameter = string.Format("({0})/({1})", value, _instanceScale);
             }
