@@ -13,11 +13,15 @@ namespace Autodesk.Map.IM.GeometryConverter.Gml
 		public Geometry ConvertToGeometry(object gmlGeometry)
 		{
             var gmlCurve = gmlGeometry as CurveType;
-            var segments = gmlCurve.Getsegments();
-            var lineString = GmlHelperConverting.ConvertCurveSegmentArrayProperty(segments);
+            // All segments blocks are read, in document order, and joined into one line.
+            var lineStringBuilder = new LineStringBuilder();
+            for (int i = 0; i < gmlCurve.GetsegmentsCount(); i++)
+            {
+                lineStringBuilder.AddLineStringSegment(GmlHelperConverting.ConvertCurveSegmentArrayProperty(gmlCurve.GetsegmentsAt(i)));
+            }
             // The line is cleaned to the shared tolerance, so GmlConverterSettings must be
             // initialised first.
-            return GmlHelperConverting.GetCleanedLineString(lineString);
+            return GmlHelperConverting.GetCleanedLineString(lineStringBuilder.LineString);
         }
 
 		public object ConvertFromGeometry(Geometry tbGeometry)

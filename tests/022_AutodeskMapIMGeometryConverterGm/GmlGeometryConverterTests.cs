@@ -72,6 +72,19 @@ namespace Tests.GmlGeometryConverter
         }
 
         [Fact]
+        public void CurveOfSeveralSegmentsBlocksReadsThemAll()
+        {
+            var curve = new CurveType(Parse("<gml:Curve GML>" +
+                "<gml:segments><gml:LineStringSegment><gml:posList>0 0 1 0</gml:posList></gml:LineStringSegment></gml:segments>" +
+                "<gml:segments><gml:LineStringSegment><gml:posList>1 0 1 1</gml:posList></gml:LineStringSegment></gml:segments></gml:Curve>"));
+
+            var line = (LineString)converter.ConvertFrom(curve);
+
+            Assert.Equal(3, line.Count);
+            AssertPoint(line[2], 1, 1, Interpretations.None);
+        }
+
+        [Fact]
         public void PosListIsReadInItsSrsDimension()
         {
             var curve = new CurveType(Parse("<gml:Curve GML><gml:segments><gml:LineStringSegment>" +
