@@ -632,7 +632,7 @@ namespace Autodesk.Map.IM.FeatureSearch
                             tbx.Text = result.Value;
                             tbx.Tag = result;
                             
-                            this.SetGeometry(searchNumber - 1, this.CurrentSequentialParameters);
+                            this.SetGeometry(searchNumber, this.CurrentSequentialParameters);
 
                             // Advances to the next step. Called with 5 after the fourth box,
                             // SeqMakeSearch matches no case and falls through with the ComboBox

@@ -40,7 +40,7 @@ namespace Tests.FeatureSearch
             {
                 int changes = 0;
                 control.GeometryCanged += (s, e) => changes++;
-                Assert.Equal(new[] { "<Choose>", "Parcel", "Address", "Coordinates", "Address by name", "No table", "Wrong key", "Broken", "No assembly", "No class", "Not a plug-in" },
+                Assert.Equal(new[] { "<Choose>", "Parcel", "Address", "Coordinates", "Address by name", "No table", "Wrong key", "Broken", "No assembly", "No class", "Not a plug-in", "Address typed" },
                     user.Items("cbxSearch"));
 
                 user.Choose("cbxSearch", "Parcel");
@@ -100,6 +100,13 @@ namespace Tests.FeatureSearch
                 user.Click("btn1_TextBoxSearchOne", row: 1);
                 Assert.Equal("Hill", user.Find<TextBox>("tbx1_ResultOne").Text);
                 Assert.Equal(new[] { "<Choose>", "7" }, user.Items("cbx1_ResultTwo"));
+
+                // Before a second typed step, the map shows the street found by the first.
+                user.Choose("cbxSearch", "Address typed");
+                user.Type("tbx1_ResultOne", "Main");
+                user.Click("btn1_TextBoxSearchOne");
+                Assert.True(user.Find<TextBox>("tbx1_ResultTwo").Visible);
+                Assert.Equal(new[] { 0.0, 0, 40, 0 }, Shapes.Box(control.SelectedGeometry));
             });
         }
 
